@@ -1,0 +1,164 @@
+using UnityEngine;
+
+
+class Finger
+{
+	public int index;
+	public Vector2 world2DPos;
+	
+	public Collider[] colliders;
+	
+	public static Finger resetFinger(int index, Vector2 w2d)
+	{
+		Finger retfinger = new Finger();
+		
+		retfinger.index = index;
+		retfinger.world2DPos = w2d;		
+		
+		return retfinger;
+	}
+	
+	
+	
+	public TouchData doTouchingColliders(FingerManager fm, RaycastHit[] c)
+	{
+		colliders = new Collider[c.Length];
+		TouchData td = new TouchData();
+		td.ID = index;
+		td.TouchPos = world2DPos;
+		td.World2DPos = world2DPos;
+		
+		for(int i=0; i<c.Length; i++)
+		{
+			colliders[i] = c[i].collider;
+			fm.callColliderTouches(colliders[i], TouchColliderEvent.Touched, td);
+		}
+		
+		return td;
+	}
+	
+	
+	
+	
+	public TouchData doDetouchingColliders(FingerManager fm, RaycastHit[] c)
+	{
+		TouchData td = new TouchData();
+		td.ID = index;
+		td.TouchPos = world2DPos;
+		td.World2DPos = world2DPos;
+		
+		for(int i=0; i<c.Length; i++)
+		{
+			if(colliders != null)
+			{	
+				for(int o=0; o<colliders.Length; o++)
+				{
+					if(c[i].collider == colliders[o])
+					{
+						colliders[o] = null;
+					}
+				}
+			}
+			
+			fm.callColliderTouches(c[i].collider, TouchColliderEvent.Detouched, td);
+		}
+		
+		if(colliders != null)
+		for(int i=0; i<colliders.Length; i++)
+		{
+			if(colliders[i] != null)
+				fm.callColliderTouches(colliders[i], TouchColliderEvent.Exited, td);
+		}
+		
+		
+		index = -1;
+		world2DPos = Vector2.zero;
+		
+		colliders = null;
+		
+		return td;
+	}
+	
+	
+	public TouchData doMoveColliders(FingerManager fm, RaycastHit[] c)
+	{
+		TouchData td = new TouchData();
+		td.ID = index;
+		td.TouchPos = world2DPos;
+		td.World2DPos = world2DPos;
+		
+		if(colliders != null)
+		{
+			bool came;
+			
+			
+			//first send the move messages to allready touching items plus enter
+			for(int i=0; i<c.Length; i++)
+			{
+				came = false;
+				for(int o=0; o<colliders.Length; o++)
+				{
+					if(colliders[o] == c[i].collider)
+					{
+						came = true;
+						break;
+						
+					}
+				}
+				
+				if(came)
+				{
+					fm.callColliderTouches(c[i].collider, TouchColliderEvent.Moved, td);
+				}
+				else
+				{
+					fm.callColliderTouches(c[i].collider, TouchColliderEvent.Entered, td);
+				}
+			}
+			
+			
+			//secound call exit function!
+			for(int i=0; i<colliders.Length; i++)
+			{
+				came = false;
+				for(int o=0; o<c.Length; o++)
+				{
+					if(c[o].collider == colliders[i])
+					{
+						came = true;
+						break;
+						
+					}
+				}
+				
+				if(!came)
+				{
+					fm.callColliderTouches(colliders[i], TouchColliderEvent.Exited, td);
+				}
+			}
+			
+			
+			colliders = new Collider[c.Length];
+			
+			for(int i=0; i<c.Length; i++)
+			{
+				colliders[i] = c[i].collider;
+			}
+		}
+		else
+		{
+			colliders = new Collider[c.Length];
+			
+			for(int i=0; i<c.Length; i++)
+			{
+				colliders[i] = c[i].collider;
+				fm.callColliderTouches(c[i].collider, TouchColliderEvent.Entered, td);
+			}
+		}
+		
+		
+		return td;
+	}
+	
+	
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CameraDestroyer : MonoBehaviour 
+{
+	void OnSceneLoad()
+	{
+		Destroy(gameObject);
+	}
+	
+}

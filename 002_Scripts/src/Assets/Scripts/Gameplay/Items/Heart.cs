@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class Heart : Item {
+
+    public override void SetNewRandomSettings(int lineIndex) {
+        this.lineIndex = lineIndex;
+        currnetLine = CameraMover.Main.CurrentLevel.lines[lineIndex];
+        degree = Random.Range(currnetLine.StartDegreeForItems, currnetLine.FinishDegreeForItems);
+        Activate((Vector3)currnetLine.GetPointOnCirlceArea(degree));
+
+        Sprite.Size = originalSize;
+        Sprite.animator.ScaleTo(originalSize * Settings.Main.HeartLargeK, 
+            new ActionSetting(Settings.Main.HeartBeatingTime, 0, true, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, null));
+    }
+
+    protected override void PostDie() { }
+
+    protected override void Hitted(TouchColliderEvent ev, TouchData t) {
+        ReadyToDeactivate(false);
+        currentEffect.Die();
+        Sprite.animator.StopScale();
+        Vector3 heartsPosition = GameController.Main.hud.HeartsPosition;
+        Sprite.animator.MovePosTo(new Vector3(heartsPosition.x, heartsPosition.y, myTransform.position.z), 
+            new ActionSetting(Settings.Main.IceHitEffectTime, 1, false, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, Beat3));
+        Sprite.animator.ScaleTo(originalSize, 
+            new ActionSetting(Settings.Main.IceHitEffectTime, 1, true, EaseMode.Linear, AnimatorEndAct.NO_ACTION, null));
+    }
+
+    void Beat3(object sender, AnimatorEvent ev) {
+        if (ev == AnimatorEvent.FINISH) {
+            Sprite.Size = originalSize;
+            Sprite.animator.ScaleTo(originalSize * Settings.Main.HeartLargeK,
+                new ActionSetting(Settings.Main.HeartBeatingTime, 6, true, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, ResetAndDeactive));
+        }
+    }
+
+    void ResetAndDeactive(object sender, AnimatorEvent ev) {
+        if (ev == AnimatorEvent.FINISH) {
+            Deactivate();
+        }
+    }
+}

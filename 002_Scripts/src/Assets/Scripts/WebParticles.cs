@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class WebParticles : MonoBehaviour {
+    ParticleEmitter particleEmitter;
+    Transform myTransform;
+
+    void Start() {
+        particleEmitter = GetComponent<ParticleEmitter>();
+        myTransform = transform;
+        particleEmitter.minEmission = particleEmitter.maxEmission = 0;
+    }
+
+    public Color SetLevel(int l) {
+        particleEmitter.minSize = 2;
+        particleEmitter.maxSize = 4 + l;
+        particleEmitter.minEmission = l * 2;
+        particleEmitter.maxEmission = l * 4;
+        return Color.Lerp(Color.white, Settings.Main.webMaxYellow, l / 5f);
+    }
+
+    public void Clear() {
+        particleEmitter.ClearParticles();
+    }
+
+    public void SetLength(float l, bool firstminussecond) {
+        float length = l / 200;
+        particleEmitter.minEnergy = particleEmitter.maxEnergy = length;
+        if (firstminussecond)
+            myTransform.localPosition = new Vector3(l / 2, 0, myTransform.localPosition.z);
+        else
+            myTransform.localPosition = new Vector3(-l / 2, 0, myTransform.localPosition.z);
+    }
+
+    public void SetPosition(Vector2 CenterPoint) {
+        myTransform.position = new Vector3(CenterPoint.x, CenterPoint.y, myTransform.position.z);
+    }
+
+    public void SetDegree(float degrees) {
+        myTransform.rotation = Quaternion.AngleAxis(degrees, Vector3.forward);
+    }
+}

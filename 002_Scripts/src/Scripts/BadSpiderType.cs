@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum BadSpiderType
+{
+    Big,
+    Normal,
+    Fast
+}

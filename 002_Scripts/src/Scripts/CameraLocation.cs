@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum CameraLocation
+{
+    Menu,
+    Options,
+    LevelSelect,
+    Gameplay,
+    Minigames
+}

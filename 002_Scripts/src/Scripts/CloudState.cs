@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum CloudState
+{
+    FreeMoving,
+    DecreasingSpeed,
+    Delay,
+    IncreasingSpeed
+}

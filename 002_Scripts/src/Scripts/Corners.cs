@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum Corners
+{
+    BottomLeft,
+    BottomRight,
+    TopLeft,
+    TopRight
+}

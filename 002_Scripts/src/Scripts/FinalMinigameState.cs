@@ -1,0 +1,6 @@
+using UnityEngine;
+
+enum FinalMinigameState
+{
+    BadSpiderComming,BadSpiderRunningOut, GoodSpidersComming
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+
+public enum GamePlayFlowState
+{
+    Free , WaveChangingDelay , Paused , Delay
+}

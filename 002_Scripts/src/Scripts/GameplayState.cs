@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum GameplayState
+{
+    NormalGameplay,
+    WaveChanging,
+    LevelChanging
+}

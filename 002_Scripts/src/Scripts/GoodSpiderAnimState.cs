@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum GoodSpiderAnimState
+{
+    Sleep,
+    Awaking,
+    Awake,
+    Sleeping
+}

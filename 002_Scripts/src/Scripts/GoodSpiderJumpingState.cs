@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum GoodSpiderJumpingState
+{
+    None,
+    PrepareForJump,
+    Jumping,
+    Landing
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum HandState
+{
+    FollowAndOrTap,
+    DrawLine,
+    Point2Points
+}

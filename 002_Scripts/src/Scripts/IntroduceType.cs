@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum IntroduceType
+{
+    Spider,
+    Item,
+    Minigame,
+    Info
+}

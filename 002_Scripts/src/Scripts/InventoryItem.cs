@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum InventoryItem
+{
+    Ice,
+    Bomb,
+    Wind,
+    Color,
+    Heart
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum Items
+{
+    Heart, TNT , Ice, GoldenStar, SilverStar, BronzeStar
+}

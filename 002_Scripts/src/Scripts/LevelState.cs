@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum LevelState
+{
+    Locked,
+    Unlocked,
+    AllPassed
+}

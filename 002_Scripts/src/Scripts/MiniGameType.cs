@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum MiniGameType
+{
+    AllStars, AllEvils, Candy, Lights, Final, InitTutorials, BroomStick
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum Sides
+{
+    Bottom,
+    Left,
+    Right,
+    Top
+}

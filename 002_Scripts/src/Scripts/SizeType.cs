@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum SizeType
+{
+    Normal,
+    Prepare,
+    Jumping,
+    Crazy
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum SpiderColor
+{
+    Red,
+    Blue,
+    Yellow
+}

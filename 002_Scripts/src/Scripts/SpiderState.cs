@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum SpiderState
+{
+    Walking,
+    Jumping,
+    OnWeb,
+    JumpingBack,
+    EffectingByWind,
+    TurnAround
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum SpiderType
+{
+    Good,
+    Bad,
+    Big,
+    Fast
+}

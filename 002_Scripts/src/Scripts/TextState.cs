@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum TextState
+{
+    InitializingDelay,
+    TurnToBlack,
+    GoingIn,
+    Stay,
+    GoingOut,
+    TurnLight
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public struct TimeLimit
+{
+    public float time;
+    public bool mindPause;
+    public Lock.breakingFinished finished;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum TutorialLockState
+{
+    AllLocked , DrawAllowed , SpeedEffectAllowed , CleaningAllowed
+}

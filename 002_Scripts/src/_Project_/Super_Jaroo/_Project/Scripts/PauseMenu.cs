@@ -1,0 +1,14 @@
+using UnityEngine;
+using Irrelevant.Assets.Scripts;
+
+public class PauseMenu : MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	// Update is called once per frame
+	void Update()
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using Irrelevant.Assets.Scripts;
+
+public class Player : MonoBehaviour
+{
+	public static Player Main;
+
+	void Awake()
+	{
+		if (Main == null)
+			Main = this;
+	}
+}
