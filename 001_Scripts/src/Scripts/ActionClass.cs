@@ -26,7 +26,7 @@ public struct ActionSetting {
     // --------------------------
     // constructor
     // --------------------------
-    public ActionSetting (float dur, int pc, bool pp, EaseMode em, AnimatorEndAct end, Animator.HandleAnimatorEvent ev) {
+    public ActionSetting (float dur, int pc = 1, bool pp = false, EaseMode em = EaseMode.Linear, AnimatorEndAct end = AnimatorEndAct.Nothing, Animator.HandleAnimatorEvent ev = null) {
         playing = false;
         flow = 0;
         playedcount = 0;
@@ -76,7 +76,7 @@ public struct ActionSetting {
     // --------------------------
     // static helper function
     // --------------------------
-    public static ActionSetting PlayAndDie (float duration, EaseMode mode, Animator.HandleAnimatorEvent ev) {
+    public static ActionSetting PlayAndDie (float duration, EaseMode mode = EaseMode.Linear, Animator.HandleAnimatorEvent ev = null) {
         return new ActionSetting(duration, 1, false, mode, AnimatorEndAct.DisableGOResc, ev);
     }
 

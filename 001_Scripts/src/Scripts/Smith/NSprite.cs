@@ -147,7 +147,7 @@ public class NSprite : NSpriteBase {
 
     protected override void _implUpdateAnchor() {
         if(null != _meshref) {
-            if( _anchor != NEMO_ANCHOR.CUSTOM) {
+            if( _anchor != AnchorPoint.CustomPivot) {
                 _meshref.SetAnchor((int)_anchor, _size, _Clockwise);
             } else {
                 _meshref.SetAnchor(CustomPivot, _size, _Clockwise);
