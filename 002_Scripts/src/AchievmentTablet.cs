@@ -1,5 +1,3 @@
-using Irrelevant.Storage.Local;
-using Irrelevant.GraphicDesign.ElementarySpriteManager;
 using UnityEngine;
 
 /// <summary>
@@ -25,56 +23,56 @@ public class AchievmentTablet : MonoBehaviour {
 	}
 	void Awake(){
 		details = new string[56];
-		details[(int)AchievementIDs.Wave1] = "Lead 100 spider to its destination";
-		details[(int)AchievementIDs.Wave2] = "Lead 1000 spiders to the party";
-		details[(int)AchievementIDs.Wave3] = "Lead 5000 spiders to the party";
-		details[(int)AchievementIDs.Wave4] = "Lead 10000 spiders to the party";
-		details[(int)AchievementIDs.Hunter1] = "Kill 50 Bad Spiders";
-		details[(int)AchievementIDs.Hunter2] = "Kill 150 Bad Spiders";
-		details[(int)AchievementIDs.Hunter3] = "Kill 500 Bad Spiders";
-		details[(int)AchievementIDs.Hunter4] = "Kill 2000 Bad Spiders";
-		details[(int)AchievementIDs.FastSpider] = "Kill 120 Fast Bad Spiders";
-		details[(int)AchievementIDs.Haunted] = "Hold your finger on the haunted house on the main menu for 30 seconds";
-		details[(int)AchievementIDs.BroomJustFirstBadSpiderKilled] = "Kill the first bad spider by broomstick";
-		details[(int)AchievementIDs.MaxCombo1] = "Use 30 web string to maximum combo";
-		details[(int)AchievementIDs.MaxCombo2] = "Use 100 web string to maximum combo";
-		details[(int)AchievementIDs.super_combo] = "Reach a web to max combo under 5 seconds";
-		details[(int)AchievementIDs.mini_combo] = "Reach 8 web strings to maximum combo in a single wave";
-		details[(int)AchievementIDs.PureWin] = "Complete a wave without using the broomstick";
-		details[(int)AchievementIDs.perfect_combo] = "Complete a wave with just 1 web string.";
-		details[(int)AchievementIDs.super_combo_2] = "Complete an all turbo spider wave";
-		details[(int)AchievementIDs.JustGameTime] = "Play a minigame via minigame sign in main menu";
-		details[(int)AchievementIDs.Minigameserexpert] = "Play all minigames via minigame sign in main menu";
-		details[(int)AchievementIDs.Winner] = "Complete the game";
-		details[(int)AchievementIDs.PowerupsFullEatCandy_1] = "Sweet Candies - Eat your 10 first candy";
-		details[(int)AchievementIDs.PowerupsFullEatCandy_2] = "Eat 50 candies";
-		details[(int)AchievementIDs.PowerupsFullEatCandy_3] = "Eat 200 candies";
-		details[(int)AchievementIDs.PowerupsFullEatCandy_4] = "Eat 1000 candies";
-		details[(int)AchievementIDs.Giftss1] = "Deliver 20 gifts or champagnes to party";
-		details[(int)AchievementIDs.Giftss2] = "Deliver 200 gifts or champagnes to party";
-		details[(int)AchievementIDs.Giftss3] = "Deliver 1000 gifts or champagnes to party";
-		details[(int)AchievementIDs.Count] = "Drag the black spider that indicates the wave number";
-		details[(int)AchievementIDs.Pumpkin] = "Tap 32 times on the pumpkin in the middle of the menu";
-		details[(int)AchievementIDs.SettingsAchievement] = "Tap on the spider who has an <i> on back in the options";
-		details[(int)AchievementIDs.TimeInGame1] = "Play the game for 1 hour";
-		details[(int)AchievementIDs.TimeInGame2] = "Play the game for 3 hour";
-		details[(int)AchievementIDs.Progress] = "Improve your results in a level";
-		details[(int)AchievementIDs.FirstOne] = "Complete first Level";
-		details[(int)AchievementIDs.ShopLittleOne] = "Buy 10 things from store";
-		details[(int)AchievementIDs.ShopMediumOne] = "Buy 25 things from store";
-		details[(int)AchievementIDs.ShopBigOne] = "Buy 100 things from store";
-		details[(int)AchievementIDs.IceUseLittle] = "Use Ice 10 times";
-		details[(int)AchievementIDs.BombUseLittle] = "Use bomb 10 times";
-		details[(int)AchievementIDs.WindUseLittle] = "Use wind 10 times";
-		details[(int)AchievementIDs.ColoringUseLittle] = "Use paint bucket 10 times";
-		details[(int)AchievementIDs.IceUseBig] = "Use Ice 50 times";
-		details[(int)AchievementIDs.BombUseBig] = "Use bomb 50 times";
-		details[(int)AchievementIDs.WindUseBig] = "Use wind 50 times";
-		details[(int)AchievementIDs.ColoringUseBig] = "Use paint bucket 50 times";
-		details[(int)AchievementIDs.ItemUseMedium] = "Use all items 80 times";
-		details[(int)AchievementIDs.ItemUseBig] = "Use all items 200 times";
-		details[(int)AchievementIDs.BooGetHit] = "Hunt the witch in main menu";
-		details[(int)AchievementIDs.ResetScores] = "Reset the game";
+		details[(int)AchievementIDs.Leader] = "Lead 100 spider to its destination";
+		details[(int)AchievementIDs.LegendaryLeader] = "Lead 1000 spiders to the party";
+		details[(int)AchievementIDs.AlmightyLeader] = "Lead 5000 spiders to the party";
+		details[(int)AchievementIDs.GodOfSpiders] = "Lead 10000 spiders to the party";
+		details[(int)AchievementIDs.Fighter] = "Kill 50 Bad Spiders";
+		details[(int)AchievementIDs.Warrior] = "Kill 150 Bad Spiders";
+		details[(int)AchievementIDs.InYourFaceEvil] = "Kill 500 Bad Spiders";
+		details[(int)AchievementIDs.ThereIsNoEvilAnyMore] = "Kill 2000 Bad Spiders";
+		details[(int)AchievementIDs.Samurai] = "Kill 120 Fast Bad Spiders";
+		details[(int)AchievementIDs.WhatsUpInTheHouse] = "Hold your finger on the haunted house on the main menu for 30 seconds";
+		details[(int)AchievementIDs.CuriousDude] = "Kill the first bad spider by broomstick";
+		details[(int)AchievementIDs.WiseMan] = "Use 30 web string to maximum combo";
+		details[(int)AchievementIDs.YouKnowTheGame] = "Use 100 web string to maximum combo";
+		details[(int)AchievementIDs.Thunder] = "Reach a web to max combo under 5 seconds";
+		details[(int)AchievementIDs.ComboGod] = "Reach 8 web strings to maximum combo in a single wave";
+		details[(int)AchievementIDs.Confident] = "Complete a wave without using the broomstick";
+		details[(int)AchievementIDs.Impossible] = "Complete a wave with just 1 web string.";
+		details[(int)AchievementIDs.ILoveSpeed] = "Complete an all turbo spider wave";
+		details[(int)AchievementIDs.MinigameBuddy] = "Play a minigame via minigame sign in main menu";
+		details[(int)AchievementIDs.MinigameLegend] = "Play all minigames via minigame sign in main menu";
+		details[(int)AchievementIDs.SpiderWayLegend] = "Complete the game";
+		details[(int)AchievementIDs.SweetCandies] = "Sweet Candies - Eat your 10 first candy";
+		details[(int)AchievementIDs.CandiesAreGreat] = "Eat 50 candies";
+		details[(int)AchievementIDs.ILOVECandies] = "Eat 200 candies";
+		details[(int)AchievementIDs.IAmCany] = "Eat 1000 candies";
+		details[(int)AchievementIDs.PoliteGuest] = "Deliver 20 gifts or champagnes to party";
+		details[(int)AchievementIDs.GenerousGuest] = "Deliver 200 gifts or champagnes to party";
+		details[(int)AchievementIDs.PartyOwner] = "Deliver 1000 gifts or champagnes to party";
+		details[(int)AchievementIDs.HurryTrophy] = "Drag the black spider that indicates the wave number";
+		details[(int)AchievementIDs.ForHardCoresOnly] = "Tap 32 times on the pumpkin in the middle of the menu";
+		details[(int)AchievementIDs.Appreciate] = "Tap on the spider who has an <i> on back in the options";
+		details[(int)AchievementIDs.YouAreAFan] = "Play the game for 1 hour";
+		details[(int)AchievementIDs.BigFanMySon] = "Play the game for 3 hour";
+		details[(int)AchievementIDs.NeverEnough] = "Improve your results in a level";
+		details[(int)AchievementIDs.ItIsAStart] = "Complete first Level";
+		details[(int)AchievementIDs.RegularCustomer] = "Buy 10 things from store";
+		details[(int)AchievementIDs.GoodCustomer] = "Buy 25 things from store";
+		details[(int)AchievementIDs.StoreOwner] = "Buy 100 things from store";
+		details[(int)AchievementIDs.IceMan] = "Use Ice 10 times";
+		details[(int)AchievementIDs.Bomber] = "Use bomb 10 times";
+		details[(int)AchievementIDs.WindMan] = "Use wind 10 times";
+		details[(int)AchievementIDs.Painter] = "Use paint bucket 10 times";
+		details[(int)AchievementIDs.IceForEver] = "Use Ice 50 times";
+		details[(int)AchievementIDs.Terorist] = "Use bomb 50 times";
+		details[(int)AchievementIDs.MasterOfWind] = "Use wind 50 times";
+		details[(int)AchievementIDs.Davinci] = "Use paint bucket 50 times";
+		details[(int)AchievementIDs.ItemGuy] = "Use all items 80 times";
+		details[(int)AchievementIDs.ItemGod] = "Use all items 200 times";
+		details[(int)AchievementIDs.HitWitch] = "Hunt the witch in main menu";
+		details[(int)AchievementIDs.IronMan] = "Reset the game";
 	}
 
 	public void ComeIn(AchievementIDs ach){
@@ -101,11 +99,11 @@ public class AchievmentTablet : MonoBehaviour {
 				
 			if(SharedManager.Device.iPadDevice)
 				sprite.animator.MoveTo(new Vector3(0, -320, myTransform.localPosition.z), 
-			                       new ActionSetting(0.75f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, 
+			                       new ActionSetting(0.75f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			                                         new Animator.HandleAnimatorEvent(FirstRoundFinished)));
 			else
 				sprite.animator.MoveTo(new Vector3(0, -240, myTransform.localPosition.z), 
-			                       new ActionSetting(0.75f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, 
+			                       new ActionSetting(0.75f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			                                         new Animator.HandleAnimatorEvent(FirstRoundFinished)));
 		}
 		else{
@@ -128,20 +126,20 @@ public class AchievmentTablet : MonoBehaviour {
 	
 	// raised when the first animation is finished i.e. post comes down
 	private void FirstRoundFinished(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			float time = Mathf.Max((detailstext.text.Length + 5) / 10.0f, 2.2f);
 			
 			// finish off animation by moving up
 			sprite.animator.MoveTo(new Vector3(0,-600, myTransform.localPosition.z), 
 			                       time,
-			                       new ActionSetting(0.75f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, 
+			                       new ActionSetting(0.75f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			                                         new Animator.HandleAnimatorEvent(Finished)));
 		}
 	}
 	
 	// raised when everything is finished and the post has gone up
 	private void Finished(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			// removes this achievment from the other achievment lists
 			achLines.Remove(currentAch);
 			// unlocking the bool, so another achievement could be shown
@@ -172,7 +170,7 @@ public class AchievmentTablet : MonoBehaviour {
 		if(myGameObject.active){
 			sprite.animator.StopAll();
 			sprite.animator.MoveTo(new Vector3(0, -600, myTransform.localPosition.z),
-			                       new ActionSetting(0.75f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, 
+			                       new ActionSetting(0.75f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			                                         new Animator.HandleAnimatorEvent(Finished)));
 		}
 	}

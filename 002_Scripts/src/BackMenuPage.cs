@@ -1,5 +1,3 @@
-using Irrelevant.Storage.Local;
-using Irrelevant.GraphicDesign.ElementarySpriteManager;
 using UnityEngine;
 
 // this class is the visual representation of the backmenu  GUI
@@ -14,7 +12,7 @@ public class BackMenuPage : MonoBehaviour {
 	private bool setvisibleoff;
 	private void Start(){
 		// defining the action settings (how much time should animate, ...)
-		actionSetting = new ActionSetting(settings.HUDComingTime, 1, false, EaseMode.Cubic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(VisibleOff));
+		actionSetting = new ActionSetting(settings.HUDComingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(VisibleOff));
 	}
 	// set color and alpha to the sprite and make it visible
 	public void TurnOn(Color c){
@@ -54,7 +52,7 @@ public class BackMenuPage : MonoBehaviour {
 	}
 
 	private void VisibleOff(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished && setvisibleoff){
+		if(ev == AnimatorEvent.Ended && setvisibleoff){
 			// setting visible property
 			sprite.Visible = false;
 		}

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Irrelevant.Storage.Local;
 using Irrelevant.Assets.Scripts;
-using Irrelevant.GraphicDesign.ElementarySpriteManager;
 public class BilbilButton : UIEvent {
 	public bool isAnimated;
 	public float EveryMoveDuration = 0.1f;
@@ -21,7 +19,7 @@ public class BilbilButton : UIEvent {
 					activeAgain = false;
 					Activate();
 				}else{
-					SharedManager.RecieveUIEvent(this, UIEventType.OnTouched);
+					SharedManager.RecieveUIEvent(this, UIEventType.ButtonTapped);
 				}
 			}
 		}
@@ -64,7 +62,7 @@ public class BilbilButton : UIEvent {
 			}
 		}
 		else
-			SharedManager.RecieveUIEvent(this, UIEventType.OnTouched);
+			SharedManager.RecieveUIEvent(this, UIEventType.ButtonTapped);
 	}
 	
 	void Update () {
@@ -87,7 +85,7 @@ public class BilbilButton : UIEvent {
 			// translates
 			time += Time.deltaTime;
 			float previousK = kt;
-			kt = GeneralOperations.Cubic(time / duration, EaseMode.Cubic);
+			kt = GeneralOperations.Cubic(time / duration, EaseMode.CubicInOut);
 			float difK = kt - previousK;
 			if(kt >= 1){
 				if(state == OptionSpiderState.goingTop){
@@ -122,7 +120,7 @@ public class BilbilButton : UIEvent {
 				Activate();
 			else{
 				if(moveAmount <= 1 && Mathf.Abs(touchtime - Time.time) < 0.2f)
-					SharedManager.RecieveUIEvent(this, UIEventType.OnTouched);
+					SharedManager.RecieveUIEvent(this, UIEventType.ButtonTapped);
 			}
 		}
 	}

@@ -1,5 +1,3 @@
-using Irrelevant.GraphicDesign.ElementarySpriteManager;
-using Irrelevant.Storage.Local;
 using UnityEngine;
 public class BlackScreen : MonoBehaviour {
 	public delegate void finished();
@@ -31,26 +29,26 @@ public class BlackScreen : MonoBehaviour {
 		this.finishedMethod = finishedMethod;
 		sprite.SetAlpha(0);
 		sprite.Visible = true;
-		sprite.animator.FadeTo(alpha, new ActionSetting(duration, 1, false, EaseMode.Cubic, AnimatorEndAct.None, 
+		sprite.animator.FadeTo(alpha, new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			new Animator.HandleAnimatorEvent(RaiseEvent)));
 	}
 	
 	public void LightOn(float duration, finished finishedMethod){
 		this.finishedMethod = finishedMethod;
 		sprite.Visible = true;
-		sprite.animator.FadeTo(0, new ActionSetting(duration, 1, false, EaseMode.Cubic, AnimatorEndAct.None, 
+		sprite.animator.FadeTo(0, new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			new Animator.HandleAnimatorEvent(VisibleOff)));
 	}
 	
 	void VisibleOff(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			sprite.Visible = false;
 			sprite.SetColor(defaultColor);
-			RaiseEvent(null, AnimatorEvent.Finished);
+			RaiseEvent(null, AnimatorEvent.Ended);
 		}
 	}
 	private void RaiseEvent(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished && finishedMethod != null)
+		if(ev == AnimatorEvent.Ended && finishedMethod != null)
 			finishedMethod();
 	}
 	

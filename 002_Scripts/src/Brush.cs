@@ -1,4 +1,3 @@
-using Irrelevant.GraphicDesign.ElementarySpriteManager;
 using UnityEngine;
 public class Brush : MonoBehaviour {
 	public NSpriteBase sprite;
@@ -12,9 +11,9 @@ public class Brush : MonoBehaviour {
 	private Vector3 firstPoint;
 	private bool lastPaused;
 	private void Start(){
-		exitSettings = new ActionSetting(1, 1, false, EaseMode.Cubic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(Deactivate));
-		startSettings = new ActionSetting(1, 1, false, EaseMode.Cubic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(Reached));
-		rotateSettings = new ActionSetting(0.07f, 5, true, EaseMode.Quadratic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(Finished));
+		exitSettings = new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(Deactivate));
+		startSettings = new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(Reached));
+		rotateSettings = new ActionSetting(0.07f, 5, true, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(Finished));
 		defaultPos = myTransform.position;
 		this.enabled = false;
 	}
@@ -35,7 +34,7 @@ public class Brush : MonoBehaviour {
 	}
 	
 	private void Reached(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			// spider should paint this line, so sets brushes degree and rotate it
 			spider.ToRainBow();
 			// sets first degree
@@ -44,13 +43,13 @@ public class Brush : MonoBehaviour {
 		}
 	}
 	private void Finished(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			// goes back
 			sprite.animator.MovePosTo(firstPoint, exitSettings);
 		}
 	}
 	private void Deactivate(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			myTransform.position = defaultPos;
 			this.enabled = false;
 		}

@@ -158,7 +158,7 @@ public class StatisticsTablet : Tablet
 
     private void PrevButtonHitted(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.FingerPressed)
+        if (e == TouchColliderEvent.Touched)
         {
             SharedManager.SoundManager.PlaySFXSound(32);
             this.PageIndex--;
@@ -167,7 +167,7 @@ public class StatisticsTablet : Tablet
 
     private void NextButtonHitted(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.FingerPressed)
+        if (e == TouchColliderEvent.Touched)
         {
             SharedManager.SoundManager.PlaySFXSound(32);
             this.PageIndex++;
@@ -176,7 +176,7 @@ public class StatisticsTablet : Tablet
 
     private void ShareOnFacebookHitted(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.FingerPressed)
+        if (e == TouchColliderEvent.Touched)
         {
             SharedManager.SoundManager.PlaySFXSound(32);
             GameController.Main.ShareStatsOnfacebook();

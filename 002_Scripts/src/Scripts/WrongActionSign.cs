@@ -25,8 +25,8 @@ public class WrongActionSign : MonoBehaviour {
 		myTransform.position = new Vector3(p1.x, p1.y , myTransform.position.z);
 
 
-		sprite.animator.MovePosTo(new Vector3(p2.x, p2.y , myTransform.position.z), new ActionSetting(.4f, 1, false, EaseMode.OutBack, AnimatorEndAct.ResetAndStop));
-		sprite.animator.ScaleTo(originalSize, new ActionSetting(.8f , 1 , false , EaseMode.OutBack , AnimatorEndAct.ResetAndStop ,  ShowingComplete));
+		sprite.animator.MovePosTo(new Vector3(p2.x, p2.y , myTransform.position.z), new ActionSetting(.4f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing));
+		sprite.animator.ScaleTo(originalSize, new ActionSetting(.8f , 1 , false , EaseMode.CubicOut , AnimatorEndAct.Nothing ,  ShowingComplete));
 	}
 
 	public void Activate(int lineIndex)
@@ -38,13 +38,13 @@ public class WrongActionSign : MonoBehaviour {
 	}
 
 	void  ShowingComplete ( object sender,   AnimatorEvent ev){
-		if(ev == AnimatorEvent.Stopped){
-			sprite.animator.ScaleTo(Vector2.zero, new ActionSetting(.38f , 1 , false , EaseMode.OutBack, AnimatorEndAct.ResetAndStop , ShowingComplete2));
+		if(ev == AnimatorEvent.Ended){
+			sprite.animator.ScaleTo(Vector2.zero, new ActionSetting(.38f , 1 , false , EaseMode.CubicOut, AnimatorEndAct.Nothing , ShowingComplete2));
 		}
 	}
 
 	void  ShowingComplete2 ( object sender,   AnimatorEvent ev){
-		if(ev == AnimatorEvent.Stopped){
+		if(ev == AnimatorEvent.Ended){
 			Deactivate();
 		}
 	}

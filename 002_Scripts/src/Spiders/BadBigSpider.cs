@@ -1,5 +1,4 @@
 // big bad spider class
-using Irrelevant.GraphicDesign.ElementarySpriteManager;
 using UnityEngine;
 
 public class BadBigSpider : Spider {
@@ -103,18 +102,18 @@ public class BadBigSpider : Spider {
 		}
 		
 		animator.MovePosTo(desVec, new 
-			ActionSetting(1f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, null));
+			ActionSetting(1f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 		// spins in turn angle
 		if(!currentLine.IsClockwise)
 			animator.RotateZTo(afterWindDegree + 180, new 
-			ActionSetting(1f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(WindCompleted)));
+			ActionSetting(1f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(WindCompleted)));
 		else
 			animator.RotateZTo(afterWindDegree, new 
-			ActionSetting(1f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(WindCompleted)));
+			ActionSetting(1f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(WindCompleted)));
 	}
 	
 	void WindCompleted(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			if(freezed){
 				iceCube.myTransform.parent = iceCubeParent;
 			}
@@ -170,9 +169,9 @@ public class BadBigSpider : Spider {
 			if(Gameplay.Main.GState == NormalGameplayState.Drawing || smash)
 				return;
 			switch (Gameplay.Main.GState) {
-			case NormalGameplayState.Normal:
-				if(ev == TouchColliderEvent.Hit)
-					Smashed(null, AnimatorEvent.Finished);
+			case NormalGameplayState.Free:
+				if(ev == TouchColliderEvent.Touched)
+					Smashed(null, AnimatorEvent.Ended);
 				break;
 			}
 			break;
@@ -180,7 +179,7 @@ public class BadBigSpider : Spider {
 			if(!smash){
 				// if its first sample then we automatically reduce hit from the level
 				GameController.Main.introducer.SetHits(resistance - 1);
-				Smashed(null, AnimatorEvent.Finished);
+				Smashed(null, AnimatorEvent.Ended);
 			}
 			break;
 		}
@@ -188,9 +187,9 @@ public class BadBigSpider : Spider {
 	
 	// raised when the broomstick reached the spider, turns the broom and then smashes the spider
 	private void Smashed1(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			dying = true;
-			Gameplay.Main.jaroo.animator.RotateZTo(360, new ActionSetting(0.1f, 1, false, EaseMode.Quadratic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(Smashed)));
+			Gameplay.Main.jaroo.animator.RotateZTo(360, new ActionSetting(0.1f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(Smashed)));
 		}
 	}
 	
@@ -207,7 +206,7 @@ public class BadBigSpider : Spider {
 	// raised either by hitting with broom stick in normal gameplay or if its firstsample
 	// then it should be smashed automatically
 	private void Smashed(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			// sound
 			GameController.Main.BadSpidersKilled++;
 			if(IsBig)
@@ -350,15 +349,15 @@ public class BadBigSpider : Spider {
 					}
 					IsLock = true;
 					if(GameController.Main.CurrentLevel.IsClockwise)
-						animator.RotateZTo(360, new ActionSetting(0.5f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, null));
+						animator.RotateZTo(360, new ActionSetting(0.5f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 					else
-						animator.RotateZTo(0, new ActionSetting(0.5f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, null));
+						animator.RotateZTo(0, new ActionSetting(0.5f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 					if(freezed){
 						freezed = false;
 						iceCube.Deactivate();
 					}
 					
-					NowFall(null, AnimatorEvent.Finished);
+					NowFall(null, AnimatorEvent.Ended);
 				}
 				else{
 					gAnim.UnSmash();
@@ -377,7 +376,7 @@ public class BadBigSpider : Spider {
 	}
 	
 	private void NowFall(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			// this goes down and then meet its deactivator
 			falling = true;
 			if(!IsBig)
@@ -388,7 +387,7 @@ public class BadBigSpider : Spider {
 				GameController.Main.bigBadKilled++;
 			Vector3 dest = new Vector3(myTransform.position.x, -600, myTransform.position.z);
 			float time = 0.8f;
-			animator.MovePosTo(dest, new ActionSetting(time, 1, false, EaseMode.Quadratic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(Deactivate)));
+			animator.MovePosTo(dest, new ActionSetting(time, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(Deactivate)));
 		}
 	}
 	public override void TurnAround(float wait, float targetSpeed){
@@ -398,10 +397,10 @@ public class BadBigSpider : Spider {
 	private void TurnAround(){
 		state = SpiderState.TurnAround;
 		reverse = true;
-		animator.RotateZTo(degree, new ActionSetting(0.5f, 1, false, EaseMode.Cubic, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(TurnAroundCompleted)));
+		animator.RotateZTo(degree, new ActionSetting(0.5f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(TurnAroundCompleted)));
 	}
 	private void TurnAroundCompleted(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			speed = targetSpeedAfterTurnAround;
 			state = SpiderState.Walking;
 		}
@@ -464,7 +463,7 @@ public class BadBigSpider : Spider {
 		deathInSilence = true;
 		resistance = 1;
 		pauseDonotMatter = true;
-		Hitted(TouchColliderEvent.Hit, new TouchData());
+		Hitted(TouchColliderEvent.Touched, new TouchData());
 	}
 	
 	public void RefreshFace(){

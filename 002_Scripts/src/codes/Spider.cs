@@ -218,7 +218,7 @@ public abstract class Spider : MonoBehaviour {
 		if(GameController.Main.minigames.IsFinalMinigameRunning || Gameplay.Main.ThingsTouched || DonotAcceptTap)
 			return;
 
-		 if(ev == TouchColliderEvent.TouchDown || ev == TouchColliderEvent.TouchUp){
+		 if(ev == TouchColliderEvent.Touched || ev == TouchColliderEvent.Detouched){
 			if(System.Math.Abs(hittingTime - Time.time) > 0.15f){
 				hittingTime = Time.time;
                 //Jumping after being hit
@@ -232,7 +232,7 @@ public abstract class Spider : MonoBehaviour {
 
 	//Something like dislocating
 	public void Deactivate(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished)
+		if(ev == AnimatorEvent.Ended)
 			Deactivate();
 	}
 

@@ -31,7 +31,7 @@ public class BuyBanner : MonoBehaviour {
 		myGameObject = gameObject;
 		Disable();
 		if (!SharedManager.main.isFullVersion) {
-			swing = new ActionSetting(this.duration, 1, false, ease, AnimatorEndAct.None, SwingAgain);
+			swing = new ActionSetting(this.duration, 1, false, ease, AnimatorEndAct.Nothing, SwingAgain);
 			myAnimator = GetComponent(typeof(GOAnimator)) as GOAnimator;
 			myTransform = transform;
 			right = false;
@@ -46,8 +46,8 @@ public class BuyBanner : MonoBehaviour {
 			SharedManager.TouchManager.RegisterColliderListener(Hitted, buttonCollider);
 			
 			float duration = 1.1f;
-			falling = new ActionSetting(duration, 1, false, EaseMode.InQuad, AnimatorEndAct.None, FallingFinished);
-			rotating = new ActionSetting(duration + 0.1f, 1, false, EaseMode.InQuad, AnimatorEndAct.None, null);
+			falling = new ActionSetting(duration, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, FallingFinished);
+			rotating = new ActionSetting(duration + 0.1f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, null);
 			
 			shouldCome = true;
 			Timer.Main.Set(Settings.Main.cameraFirstMoveDuration, comeIntoScene);
@@ -69,12 +69,12 @@ public class BuyBanner : MonoBehaviour {
 			Vector3 targetPos = myTransform.position;
 			myTransform.position += Vector3.up * 200;
 			myGameObject.SetActiveRecursively(true);
-			myAnimator.MovePosTo(targetPos, new ActionSetting(1, 1, false, EaseMode.OutQuad, AnimatorEndAct.None, null));
+			myAnimator.MovePosTo(targetPos, new ActionSetting(1, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 		}
 	}
 	
 	void SwingAgain(System.Object sender, AnimatorEvent ev) {
-		if (ev == AnimatorEvent.Finished) {
+		if (ev == AnimatorEvent.Ended) {
 			if (!right) {
 				myAnimator.RotateZTo(- degree, swing);
 			} else {
@@ -85,7 +85,7 @@ public class BuyBanner : MonoBehaviour {
 	}
 	
 	void Hitted(TouchColliderEvent e, TouchData t) {
-		if (e == TouchColliderEvent.MouseButtonUp) {
+		if (e == TouchColliderEvent.Detouched) {
 			SharedManager.SoundManager.PlaySFXSound(32);
 			GameUnlocked();
 		}
@@ -117,7 +117,7 @@ public class BuyBanner : MonoBehaviour {
 	}
 	
 	void FallingFinished(System.Object sender, AnimatorEvent ev) {
-		if (ev == AnimatorEvent.Finished) {
+		if (ev == AnimatorEvent.Ended) {
 			GameController.Main.BuyFullVersionTapped();
 			shouldCome = true;
 			animating = false;

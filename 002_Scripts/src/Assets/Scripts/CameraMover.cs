@@ -231,7 +231,7 @@ public class CameraMover : MonoBehaviour {
 		if (IsActive) {
 			float dt = Time.deltaTime;
 			time += dt;
-			float newK = GeneralOperations.Cubic(time / currentDuration, EaseMode.OutQuad);
+			float newK = GeneralOperations.Cubic(time / currentDuration, EaseMode.CubicOut);
 			if (newK > 1) {
 				newK = 1;
 			}
@@ -283,7 +283,7 @@ public class CameraMover : MonoBehaviour {
 			} else {
 				cameraEffectTime -= Time.deltaTime;
 			}
-			timeEfftect = GeneralOperations.Cubic(cameraEffectTime / cameraEffectDuration, EaseMode.InOutSain);
+			timeEfftect = GeneralOperations.Cubic(cameraEffectTime / cameraEffectDuration, EaseMode.CubicInOut);
 			if (timeEfftect > 1) {
 				enlargement = true;
 				timeEfftect = 1;

@@ -33,7 +33,7 @@ public class CoinMover : MonoBehaviour {
 	}
 	
 	void Deactivate(System.Object sender, AnimatorEvent ev) {
-		if (ev == AnimatorEvent.Finished) {
+		if (ev == AnimatorEvent.Ended) {
 			Deactivate();
 		}
 	}
@@ -47,7 +47,7 @@ public class CoinMover : MonoBehaviour {
 		Timer.Main.Set(0.5f, PlaySound);
 		myTransform.localPosition = new Vector3(firstPos.x, firstPos.y, myTransform.localPosition.z);
 		go.SetActiveRecursively(true);
-		sprite.animator.MoveTo(new Vector3(destinationPos.x, destinationPos.y, myTransform.localPosition.z), wait, new ActionSetting(1,1,false, EaseMode.OutQuad, AnimatorEndAct.None, Deactivate));
+		sprite.animator.MoveTo(new Vector3(destinationPos.x, destinationPos.y, myTransform.localPosition.z), wait, new ActionSetting(1,1,false, EaseMode.CubicOut, AnimatorEndAct.Nothing, Deactivate));
 	}
 	
 	void PlaySound() {

@@ -17,8 +17,8 @@ public class Counting : MonoBehaviour {
 	Vector2[] originalSize;
 	
 	void Start() {
-		moveSettings = new ActionSetting(eachNumberDuration, 1, false, EaseMode.OutQuad, AnimatorEndAct.None, null);
-		fadeSetting = new ActionSetting(eachNumberDuration, 1, false, EaseMode.OutQuad, AnimatorEndAct.None, NextLevel);
+		moveSettings = new ActionSetting(eachNumberDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null);
+		fadeSetting = new ActionSetting(eachNumberDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, NextLevel);
 		
 		firstPos = new Vector3(0, -20, numbersTransform[0].position.z);
 		finalPos = new Vector3(0, 20, numbersTransform[0].position.z);
@@ -32,7 +32,7 @@ public class Counting : MonoBehaviour {
 	}
 	
 	void NextLevel(System.Object sender, AnimatorEvent ev) {
-		if (ev == AnimatorEvent.Finished) {
+		if (ev == AnimatorEvent.Ended) {
 			if (index != -1) {
 				numbers[index].Visible = false;
 			}
@@ -61,7 +61,7 @@ public class Counting : MonoBehaviour {
 	
 	public void Count() {
 		index = -1;
-		NextLevel(null, AnimatorEvent.Finished);
+		NextLevel(null, AnimatorEvent.Ended);
 		
 		isPaused = false;
 		enabled = true;

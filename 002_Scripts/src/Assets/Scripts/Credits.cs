@@ -21,12 +21,12 @@ public class Credits : MonoBehaviour{
 		
 		LayerManager.SetLayer(Layers.Credits);
 		myTransform.position = outScenePos;
-		creditsSprite.animator.MovePosTo(inScenePos, new ActionSetting(0.6f, 1, false, EaseMode.OutQuad, AnimatorEndAct.None, null));
-		creditsSprite.animator.RotateZTo(360, new ActionSetting(0.6f, 1, false, EaseMode.OutQuad, AnimatorEndAct.None, null));
+		creditsSprite.animator.MovePosTo(inScenePos, new ActionSetting(0.6f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
+		creditsSprite.animator.RotateZTo(360, new ActionSetting(0.6f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 	}
 	public void GoOut() {
-		creditsSprite.animator.RotateZTo(75, new ActionSetting(0.5f, 1, false, EaseMode.InOutSain, AnimatorEndAct.None, null));
-		creditsSprite.animator.MovePosTo(outScenePos, new ActionSetting(0.5f, 1, false, EaseMode.InOutSain, AnimatorEndAct.None, finish));
+		creditsSprite.animator.RotateZTo(75, new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
+		creditsSprite.animator.MovePosTo(outScenePos, new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, finish));
 	}
 	
 	void finish(System.Object sender, AnimatorEvent ev) {

@@ -124,14 +124,14 @@ public class FunnyCredits : MonoBehaviour
 	{
 		switch (e)
 		{
-		case TouchEvent.Pressed:
+		case TouchEvent.Touched:
 			controlByUser = true;
 			firstTouchPos = t.TouchPos;
 			break;
-		case TouchEvent.Released:
+		case TouchEvent.Detouched:
 			controlByUser = false;
 			break;
-		case TouchEvent.Dragged:
+		case TouchEvent.Moved:
 			float dif = t.TouchPos.y - firstTouchPos.y;
 			dif = Mathf.Clamp(myTransform.localPosition.y + dif, startY + 80, 3700);
 			myTransform.localPosition = new Vector3(myTransform.localPosition.x, dif, myTransform.localPosition.z);

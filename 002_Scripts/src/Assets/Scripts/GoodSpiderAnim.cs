@@ -379,11 +379,11 @@ public class GoodSpiderAnim : MonoBehaviour {
 
 						Vector3 v = new Vector3(targetJumpingPoint.x, targetJumpingPoint.y, myTransform.position.z);
 						
-						mainScript.sprite.animator.MovePosTo(v, new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false,  EaseMode.None, AnimatorEndAct.CONTINUE, null));
+						mainScript.sprite.animator.MovePosTo(v, new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false,  EaseMode.Linear, AnimatorEndAct.Nothing, null));
 						
 						if (jumpDegree < currentDeg) jumpDegree += 360;
 						
-						mainScript.sprite.animator.RotateZTo(jumpDegree, new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false, EaseMode.None, AnimatorEndAct.CONTINUE, null));
+						mainScript.sprite.animator.RotateZTo(jumpDegree, new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 					}
 					break;
 				
@@ -416,10 +416,10 @@ public class GoodSpiderAnim : MonoBehaviour {
 	
 	
 	void SetAllSizes() {
-		mainScript.sprite.animator.ScaleTo(sizes[2][0], new ActionSetting(Settings.Main.SpiderJumpingTime/2, 2, true, EaseMode.None, AnimatorEndAct.CONTINUE, null));
-		leftEye.animator.ScaleTo(sizes[2][1], new ActionSetting(Settings.Main.SpiderJumpingTime/2, 2, true, EaseMode.None, AnimatorEndAct.CONTINUE, null));
-		rightEye.animator.ScaleTo(sizes[2][2], new ActionSetting(Settings.Main.SpiderJumpingTime/2, 2, true, EaseMode.None, AnimatorEndAct.CONTINUE, null));
-		mouth.animator.ScaleTo(sizes[2][3], new ActionSetting(Settings.Main.SpiderJumpingTime/2, 2, true, EaseMode.None, AnimatorEndAct.CONTINUE, null));
+		mainScript.sprite.animator.ScaleTo(sizes[2][0], new ActionSetting(Settings.Main.SpiderJumpingTime/2, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
+		leftEye.animator.ScaleTo(sizes[2][1], new ActionSetting(Settings.Main.SpiderJumpingTime/2, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
+		rightEye.animator.ScaleTo(sizes[2][2], new ActionSetting(Settings.Main.SpiderJumpingTime/2, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
+		mouth.animator.ScaleTo(sizes[2][3], new ActionSetting(Settings.Main.SpiderJumpingTime/2, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 	}
 	
 	

@@ -117,8 +117,8 @@ public class HUD : MonoBehaviour {
 		
 		minigameSignsIsOut = true;
 		
-		heartSetting = new ActionSetting(0.4f, 1, false, EaseMode.NormalBoth, AnimatorEndAct.CONTINUE, null);
-		setting1 = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.NormalBoth, AnimatorEndAct.CONTINUE, null);
+		heartSetting = new ActionSetting(0.4f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+		setting1 = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
 		
 		heartsRemains = GetHearts();
 		heartsText.text = heartsRemains.ToString();
@@ -236,7 +236,7 @@ public int GetHearts() {
 	}
 	
 	void EnableEverything(object sender, AnimatorEvent ev) {
-		if (ev == AnimatorEvent.End) {
+		if (ev == AnimatorEvent.Ended) {
 			pauseSignTransform.gameObject.SetActiveRecursively(true);
 			scoreboard.SetActive(true);
 			webIconTransform.gameObject.SetActiveRecursively(true);
@@ -261,7 +261,7 @@ public int GetHearts() {
 		else Gameplay.Main.backJarooLight.SetColor(Settings.Main.BroomStickLockLight);
 		
 		SetIconsPosition();
-		ActionSetting s = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.NormalBoth, AnimatorEndAct.CONTINUE, func);
+		ActionSetting s = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, func);
 		
 		animator.MovePosTo(inScreenPos, s);
 		
@@ -294,7 +294,7 @@ public int GetHearts() {
 	
 	
 	public void JumpOut(Animator.HandleAnimatorEvent func) {
-		ActionSetting s = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.NormalBoth, AnimatorEndAct.CONTINUE, func);
+		ActionSetting s = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, func);
 		animator.MovePosTo(outScreenPos, s);
 		Gameplay.Main.jaroo.animator.MovePosTo(jarooOutScreenPos, setting1);
 	}

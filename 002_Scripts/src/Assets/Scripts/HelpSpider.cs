@@ -28,7 +28,7 @@ public class HelpSpider : MonoBehaviour
 
     private void Start()
     {
-        setting = new ActionSetting(duration, 1, false, EaseMode.EaseInAndOut, AnimatorEndAct.DoNothing, IsInScene);
+        setting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, IsInScene);
         defaultZ = myTransform.position.z;
         window.ShowingTextCompleted += new Window.textfinished(window_ShowingTextCompleted);
         window.TextFinished += new Window.textfinished(window_TextFinished);
@@ -49,7 +49,7 @@ public class HelpSpider : MonoBehaviour
     // if user tap on spider it will skip phrase and go out 
     private void Touched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Down && tellingJoke)
+        if (e == TouchColliderEvent.Touched && tellingJoke)
         {
             window.Hide();
             GoOutFast(CommonFinishJoking);
@@ -103,7 +103,7 @@ public class HelpSpider : MonoBehaviour
 
     private void IsInScene(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.FinishedAction && finishMethod != null)
+        if (ev == AnimatorEvent.Ended && finishMethod != null)
             finishMethod();
     }
 
@@ -113,7 +113,7 @@ public class HelpSpider : MonoBehaviour
 
     public void GoOut(Lock.breakingFinished finishMethod) // this method ignore isBusy because player may want to skip a phrase that spider is speaking
     {
-        ActionSetting offSetting = new ActionSetting(1, 1, false, EaseMode.EaseInAndOut, AnimatorEndAct.DoNothing, OffScene);
+        ActionSetting offSetting = new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, OffScene);
         this.finishMethod = finishMethod;
         web.animator.ScaleTo(new Vector2(web.Size.x, 40), offSetting);
         spiderSprite.animator.MoveTo(new Vector3(0, -45, spiderTransform.localPosition.z), offSetting);
@@ -124,7 +124,7 @@ public class HelpSpider : MonoBehaviour
     /// </summary>
     public void GoOutFast(Lock.breakingFinished finishMethod)
     {
-        ActionSetting offSetting = new ActionSetting(0.4f, 1, false, EaseMode.EaseInAndOut, AnimatorEndAct.DoNothing, OffScene);
+        ActionSetting offSetting = new ActionSetting(0.4f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, OffScene);
         this.finishMethod = finishMethod;
         web.animator.ScaleTo(new Vector2(web.Size.x, 40), offSetting);
         spiderSprite.animator.MoveTo(new Vector3(0, -45, spiderTransform.localPosition.z), offSetting);
@@ -149,7 +149,7 @@ public class HelpSpider : MonoBehaviour
         Speak(null, lines);
     }
 
-    public void Speak(textLineEvent finishMethod, string[] lines)
+    public void Speak(textLineEvent finishMethod, params string[] lines)
     {
         Speak(finishMethod, lines, -1);
     }
@@ -177,7 +177,7 @@ public class HelpSpider : MonoBehaviour
 
     private void OffScene(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.FinishedAction)
+        if (ev == AnimatorEvent.Ended)
         {
             isBusy = false;
             if (finishMethod != null)
@@ -257,14 +257,14 @@ public class HelpSpider : MonoBehaviour
         currentSpider.RevealedByHelpSpider();
 
         if(GameController.Main.CurrentLevel.IsClockwise)
-        currentSpider.animator.RotateZTo(degrees, new ActionSetting(0.3f, 1, false, EaseMode.EaseInAndOut, AnimatorEndAct.DoNothing, Ended));
+        currentSpider.animator.RotateZTo(degrees, new ActionSetting(0.3f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, Ended));
         else
-            currentSpider.animator.RotateZTo(180f + degrees, new ActionSetting(0.3f, 1, false, EaseMode.EaseInAndOut, AnimatorEndAct.DoNothing, Ended));
+            currentSpider.animator.RotateZTo(180f + degrees, new ActionSetting(0.3f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, Ended));
     }
 
     private void Ended(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.FinishedAction)
+        if (ev == AnimatorEvent.Ended)
         {
             currentSpider.myTransform.parent = null;
             currentSpider.SetNewSettings(lineIndex, degrees, spiderIsSick, spiderSpeed);

@@ -9,7 +9,7 @@ public class HelpSpiderArm : MonoBehaviour
 
     public void Raise(float time)
     {
-        settings = new ActionSetting(time, 2, true, EaseMode.EaseInAndOut,AnimatorEndAct.DoNothing,null);
+        settings = new ActionSetting(time, 2, true, EaseMode.CubicInOut,AnimatorEndAct.Nothing,null);
 
         if (isRight)
         {
@@ -27,7 +27,7 @@ public class HelpSpiderArm : MonoBehaviour
 
     private void BackToNormal(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.FinishedAction)
+        if (ev == AnimatorEvent.Ended)
             if (!isRight)
             {
                 topPartSprite.animator.RotateZTo(45, settings);

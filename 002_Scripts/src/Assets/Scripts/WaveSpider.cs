@@ -41,19 +41,19 @@ public class WaveSpider : MonoBehaviour {
 
     void Touched(TouchColliderEvent ev, TouchData t) {
         if (state != WaveTextState.Delay) return;
-        if (!dragging && ev == TouchColliderEvent.Began) {
-            SharedManager.SoundManager.PlaySFXSound(GlobalSFXs.Spidering, true);
+        if (!dragging && ev == TouchColliderEvent.Touched) {
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Spidering, true);
             Vector2 spiderCenter = new Vector2(WebTransform.position.x, WebTransform.position.y);
             firstLength = (t.TouchPos - spiderCenter).magnitude;
 
-            SharedManager.SoundManager.PlaySFXSound(GlobalSFXs.Spidering, true);
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Spidering, true);
             dragging = true;
             unlockAvhievement = true;
 
             menuSpider.CloseEyes();
         }
 
-        if (dragging && ev == TouchColliderEvent.Tap) {
+        if (dragging && ev == TouchColliderEvent.Moved) {
             Vector2 spiderCenter = new Vector2(WebTransform.position.x, WebTransform.position.y);
             
             float nAngle = MathHelper.AngleBetween(t.TouchPos, spiderCenter, true) + 90;
@@ -69,9 +69,9 @@ public class WaveSpider : MonoBehaviour {
         }
 
         if (dragging)
-            if (ev == TouchColliderEvent.FingerUp || ev == TouchColliderEvent.Canceled) {
-                SharedManager.SoundManager.StopSFXSound(GlobalSFXs.Spidering);
-                SharedManager.SoundManager.PlaySFXOneShot(GlobalSFXs.ClickSpider);
+            if (ev == TouchColliderEvent.Detouched || ev == TouchColliderEvent.Exited) {
+                SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.Spidering);
+                SharedManager.SoundManager.PlaySFXOneShot(GameSoundIndexes.ClickSpider);
 
                 time = Settings.Main.WaveSpiderStayTime;
                 menuSpider.OpenEyes();
@@ -128,11 +128,11 @@ public class WaveSpider : MonoBehaviour {
         WebTransform.position = new Vector3(0, 1500, WebTransform.position.z);
         isActive = true;
         time = 0;
-        WebSprite.animator.MovePosTo(defaultLocalPos, 1.2f, new ActionSetting(Settings.Main.WaveSpiderCommingTime, 1, false, EaseMode.InOut, AnimatorEndAct.None, NextLevel));
+        WebSprite.animator.MovePosTo(defaultLocalPos, 1.2f, new ActionSetting(Settings.Main.WaveSpiderCommingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, NextLevel));
     }
 
     void NextLevel(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.Finish)
+        if (ev == AnimatorEvent.Ended)
             if (state == WaveTextState.goingDown) {
                 state = WaveTextState.Delay;
             }
@@ -153,14 +153,14 @@ public class WaveSpider : MonoBehaviour {
                     time += Time.deltaTime;
                     if (time >= Settings.Main.WaveSpiderStayTime) {
                         if (firstLength == -1) {
-                            WebSprite.animator.MovePosTo(defaultPos, new ActionSetting(Settings.Main.WaveSpiderCommingTime, 1, false, EaseMode.InOut, AnimatorEndAct.None, NextLevel));
+                            WebSprite.animator.MovePosTo(defaultPos, new ActionSetting(Settings.Main.WaveSpiderCommingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, NextLevel));
                         }
                         else {
                             Vector3 half = myTransform.position - WebTransform.position;
                             half = WebTransform.position - half;
                             half = new Vector3(half.x * 2, half.y * 2, WebTransform.position.z);
                             
-                            WebSprite.animator.MovePosTo(half, new ActionSetting(Settings.Main.WaveSpiderCommingTime / 3, 1, false, EaseMode.InOut, AnimatorEndAct.None, NextLevel));
+                            WebSprite.animator.MovePosTo(half, new ActionSetting(Settings.Main.WaveSpiderCommingTime / 3, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, NextLevel));
                         }
 
                         state = WaveTextState.goingUp;

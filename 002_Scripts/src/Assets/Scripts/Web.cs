@@ -174,7 +174,7 @@ public class Web : MonoBehaviour {
 
         Vector2 pFirst = lineFirst.GetPointOnCirlceArea(firstDegree), pSec = lineSecond.GetPointOnCirlceArea(secondDegree);
 
-        sprite.Anchor = firstLineIndex < secondLineIndex ? AnchorPoint.Middle_Left : AnchorPoint.Middle_Right;
+        sprite.Anchor = firstLineIndex < secondLineIndex ? AnchorPoint.MiddleLeft : AnchorPoint.MiddleRight;
         myTransform.position = new Vector3(pFirst.x, pFirst.y, myTransform.position.z);
         sprite.Size = new Vector2((pFirst - pSec).magnitude, sprite.Size.y);
 
@@ -419,11 +419,11 @@ public class Web : MonoBehaviour {
             float factor = 0;
             switch (state) {
                 case 0:
-                    factor = ease_flow(EaseMode.In, percentage);
+                    factor = ease_flow(EaseMode.CubicIn, percentage);
                     d = factor * targetDegree;
                     break;
                 case 1:
-                    factor = 1 - ease_flow(EaseMode.Out, percentage);
+                    factor = 1 - ease_flow(EaseMode.CubicOut, percentage);
                     d = targetDegree - factor * diff;
                     break;
             }
@@ -540,11 +540,11 @@ public class Web : MonoBehaviour {
 
     public float ease_flow(EaseMode ActionEase, float flow) {
         switch (ActionEase) {
-            case EaseMode.InOut:
+            case EaseMode.CubicInOut:
                 return flow * 2.0f < 1.0f ? (flow * flow * flow * 4.0f) : (((((flow - 1.0f) * (flow - 1.0f) * (flow - 1.0f)) * 8.0f) + 1.0f) / 2.0f) + 0.5f;
-            case EaseMode.In:
+            case EaseMode.CubicIn:
                 return flow * flow * flow;
-            case EaseMode.Out:
+            case EaseMode.CubicOut:
                 return ((flow - 1.0f) * (flow - 1.0f) * (flow - 1.0f)) + 1.0f;
             default: return flow;
         }

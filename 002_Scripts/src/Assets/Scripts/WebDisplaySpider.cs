@@ -16,7 +16,7 @@ public class WebDisplaySpider : MonoBehaviour {
         sprite = GetComponent<NSprite>();
         myTransform = transform;
         defaultY = myTransform.localPosition.y;
-        actS = new ActionSetting(Settings.Main.DisplaySpidersTime, 1, false, EaseMode.InOut, AnimatorEndAct.None, null);
+        actS = new ActionSetting(Settings.Main.DisplaySpidersTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
     }
 
     void CalculateMoves() {

@@ -74,7 +74,7 @@ public class Story : MonoBehaviour {
 				return;
 			}
 			
-			if (e == TouchEvent.Pressed)
+			if (e == TouchEvent.Touched)
 			{
 				if (!GameController.Main.blackScreen.IsActive)
 				{
@@ -89,7 +89,7 @@ public class Story : MonoBehaviour {
 		
 		
 		
-		if (e == TouchEvent.Pressed)
+		if (e == TouchEvent.Touched)
 		{
 			if (frameAnimating)
 			{
@@ -188,9 +188,9 @@ public class Story : MonoBehaviour {
 		case 0:
 			GameController.PlayMusic(BackGroundMusic.Intro);
 			framesSprites[0].animator.RotateZTo(340, 
-				new ActionSetting(1, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, null));
+				new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
 			framesSprites[0].animator.MoveTo(new Vector3(0, 0, framesTransforms[0].localPosition.z), 
-				new ActionSetting(1, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, 
+				new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 				new Animator.HandleAnimatorEvent(StartSpeak0)));
 			textLines[0].Reset();
 			textLines[1].Reset();
@@ -203,7 +203,7 @@ public class Story : MonoBehaviour {
 			skipped[3] = false;
 			frameAnimating = true;
 			framesSprites[3].animator.MoveTo(inPos[3], 
-				new ActionSetting(1, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, 
+				new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 				new Animator.HandleAnimatorEvent(StartSpeakEnd)));
 			textLines[2].Reset();
 			textLines[3].Reset();
@@ -230,7 +230,7 @@ public class Story : MonoBehaviour {
 	
 	void StartSpeak0(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			if (!skipped[0])
 			{
@@ -240,7 +240,7 @@ public class Story : MonoBehaviour {
 	}
 	void StartSpeak1(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			if (!skipped[1])
 			{
@@ -250,7 +250,7 @@ public class Story : MonoBehaviour {
 	}
 	void StartSpeak2(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			if (!skipped[2])
 			{
@@ -263,9 +263,9 @@ public class Story : MonoBehaviour {
 	{
 		skipped[1] = false;
 		framesSprites[1].animator.RotateZTo(-340, 
-				new ActionSetting(1, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, null));
+				new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
 		framesSprites[1].animator.MoveTo(new Vector3(0, 0, framesTransforms[1].localPosition.z), 
-			new ActionSetting(1, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, 
+			new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			new Animator.HandleAnimatorEvent(StartSpeak1)));
 		textLines[0].Reset();
 		textLines[1].Reset();
@@ -278,9 +278,9 @@ public class Story : MonoBehaviour {
 	{
 		skipped[2] = false;
 		framesSprites[2].animator.RotateZTo(-370, 
-				new ActionSetting(1, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, null));
+				new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
 		framesSprites[2].animator.MoveTo(new Vector3(0, 0, framesTransforms[2].localPosition.z), 
-			new ActionSetting(1, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, 
+			new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			new Animator.HandleAnimatorEvent(StartSpeak2)));
 		textLines[0].Reset();
 		textLines[1].Reset();
@@ -309,13 +309,13 @@ public class Story : MonoBehaviour {
 	void Frame5()
 	{
 		framesSprites[4].animator.MoveTo(inPos[4], 
-			new ActionSetting(1, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, 
+			new ActionSetting(1, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			new Animator.HandleAnimatorEvent(StartSpeakEnd)));
 	}
 	
 	void StartSpeakEnd(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			if (currentframe == 3)
 			{

@@ -21,9 +21,9 @@ public class StoryTeller : MonoBehaviour
 	{
 		z = new float[3]{237, 278, 259};
 		lightsRotating = new ActionSetting[3];
-		lightsRotating[0] = new ActionSetting(0.6f, 0, true, EaseMode.easeInOut, AnimatorEndAct.DoNothing, null);
-		lightsRotating[1] = new ActionSetting(0.6f, 0, true, EaseMode.easeInOut, AnimatorEndAct.DoNothing, null);
-		lightsRotating[2] = new ActionSetting(0.5f, 0, true, EaseMode.easeInOut, AnimatorEndAct.DoNothing, null);
+		lightsRotating[0] = new ActionSetting(0.6f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+		lightsRotating[1] = new ActionSetting(0.6f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+		lightsRotating[2] = new ActionSetting(0.5f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
 		
 		textlines[0].LineFinished += new TextLine.linefinished(StoryTeller_LineFinished);
 		textlines[1].LineFinished += new TextLine.linefinished(StoryTeller2_LineFinished);

@@ -35,10 +35,10 @@ public class Tablet : MonoBehaviour
 		LayerManager.SetLayer(Layers.None);
 		myTransform.position = outScenePos;
 		tabletSprite.animator.MovePosTo(inScenePos, 
-			new ActionSetting(0.6f, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing, 
+			new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, 
 			new Animator.HandleAnimatorEvent(ItIsInPage)));
 		tabletSprite.animator.RotateZTo(360, 
-			new ActionSetting(0.6f, 1, false, EaseMode.easeInOut, AnimatorEndAct.DoNothing,
+			new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing,
 			null));
 		
 		this.enabled = true;
@@ -46,7 +46,7 @@ public class Tablet : MonoBehaviour
 	
 	void ItIsInPage(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			LayerManager.SetLayer(Layers.Credits);
 			isInPage = true;
@@ -55,7 +55,7 @@ public class Tablet : MonoBehaviour
 	
 	void _GoOut(TouchColliderEvent e, TouchData t)
 	{
-		if (e == TouchColliderEvent.Pressed)
+		if (e == TouchColliderEvent.Touched)
 		{
 			
 			SharedManager.SoundManager.PlaySFXSound(32);
@@ -67,17 +67,17 @@ public class Tablet : MonoBehaviour
 	{
 		LayerManager.SetLayer(Layers.None);
 		tabletSprite.animator.RotateZTo(75, 
-			new ActionSetting(0.5f, 1, false, EaseMode.linear, AnimatorEndAct.DoNothing,
+			new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing,
 			null));
 		tabletSprite.animator.MovePosTo(outScenePos, 
-			new ActionSetting(0.5f, 1, false, EaseMode.linear, AnimatorEndAct.DoNothing, 
+			new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, 
 			new Animator.HandleAnimatorEvent(finish)));
 	
 	}
 	
 	void finish(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			isInPage = enabled = false;
 			LayerManager.SetLayer(Layers.MenuAndOptions);

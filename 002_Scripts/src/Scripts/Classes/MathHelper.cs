@@ -13,11 +13,11 @@ namespace Irrelevant.Assets.Scripts
             {
                 case EaseMode.Linear:
                     return flow;
-                case EaseMode.QuadraticEaseIn:
+                case EaseMode.CubicIn:
                     return flow * flow * flow;
-                case EaseMode.QuadraticEaseOut:
+                case EaseMode.CubicOut:
                     return (flow - 1) * (flow - 1) * (flow - 1) + 1;
-                case EaseMode.QuadraticEaseInOut:
+                case EaseMode.CubicInOut:
                     if ((flow * 2) < 1)
                         return (flow * flow * flow * 4);
                     return (((flow - 1) * (flow - 1) * (flow - 1)) * 8 + 1) / 2 + 0.5f; ;

@@ -27,12 +27,12 @@ public class MinigameWrongSign : MonoBehaviour {
 		
 		myTransform = transform;
 		
-		scaleSettings = new ActionSetting (0.5f, 1, false, EaseMode.easeIn, AnimatorEndAct.BackToNone, ShowingComplete);		
+		scaleSettings = new ActionSetting (0.5f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, ShowingComplete);		
 		
-		moveSettings = new ActionSetting (0.3f, 1, false, EaseMode.easeIn, AnimatorEndAct.BackToNone, Disable);		
+		moveSettings = new ActionSetting (0.3f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, Disable);		
 		
-		scale2Settings = new ActionSetting (0.3f, 1, false, EaseMode.easeIn, AnimatorEndAct.BackToNone, null);
-		shakeSettings = new ActionSetting (0.05f, -1, true, EaseMode.easeOut, AnimatorEndAct.BackToNone, null);
+		scale2Settings = new ActionSetting (0.3f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, null);
+		shakeSettings = new ActionSetting (0.05f, -1, true, EaseMode.CubicOut, AnimatorEndAct.Nothing, null);
 	
 		enabled = false;				
 	}
@@ -50,7 +50,7 @@ public class MinigameWrongSign : MonoBehaviour {
 			myTransform.position.z);
 		
 		underTransform.position = new Vector3(outsidePos.x, outsidePos.y, underTransform.position.z);		
-		underSprite.animator.MovePosTo(fixedPos, new ActionSetting (0.25f, 1, false, EaseMode.easeOut, AnimatorEndAct.BackToNone, null));
+		underSprite.animator.MovePosTo(fixedPos, new ActionSetting (0.25f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 		
 		sprite.Visible = false;
 	}
@@ -70,7 +70,7 @@ public class MinigameWrongSign : MonoBehaviour {
 	
 	void ShowingComplete (object sender, AnimatorEvent ev) {
 		
-		if (ev != AnimatorEvent.Finished)
+		if (ev != AnimatorEvent.Ended)
 			return;
 		
 		sprite.animator.MovePosTo(new Vector3(fixedPos.x, fixedPos.y, myTransform.position.z), 0.1f, moveSettings);
@@ -79,7 +79,7 @@ public class MinigameWrongSign : MonoBehaviour {
 	
 	void Disable (object sender, AnimatorEvent ev) {
 	
-		if (ev != AnimatorEvent.Finished)
+		if (ev != AnimatorEvent.Ended)
 			return;
 		
 		underSprite.animator.StopMove();
@@ -89,6 +89,6 @@ public class MinigameWrongSign : MonoBehaviour {
 	}
 	
 	public void GoOut () {
-		underSprite.animator.MovePosTo(outsidePos, new ActionSetting (0.25f, 1, false, EaseMode.easeOut, AnimatorEndAct.BackToNone, null));
+		underSprite.animator.MovePosTo(outsidePos, new ActionSetting (0.25f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 	}
 }

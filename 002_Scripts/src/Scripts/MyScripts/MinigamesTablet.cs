@@ -53,13 +53,13 @@ public class MinigamesTablet : MonoBehaviour {
 		}
 					
 		myTransform.position = outScenePos;
-		tabletSprite.animator.MovePosTo(inScenePos, new ActionSetting (0.6f, 1, false, EaseMode.easeOut, AnimatorEndAct.BackToNone, ItIsInPage));																	
+		tabletSprite.animator.MovePosTo(inScenePos, new ActionSetting (0.6f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, ItIsInPage));																	
 		enabled = true;
 	}
 	
 	void ItIsInPage (object sender, AnimatorEvent ev) {
 		
-		if (ev == AnimatorEvent.Finished)		
+		if (ev == AnimatorEvent.Ended)		
 			LayerManager.SetLayer(Layers.Credits);		
 	}	
 	
@@ -68,12 +68,12 @@ public class MinigamesTablet : MonoBehaviour {
 		LayerManager.SetLayer(Layers.None);
 		
 		this.method = method;		
-		tabletSprite.animator.MovePosTo(outScenePos, new ActionSetting (0.5f, 1, false, EaseMode.easeOut, AnimatorEndAct.BackToNone, finish));								
+		tabletSprite.animator.MovePosTo(outScenePos, new ActionSetting (0.5f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, finish));								
 	}
 	
 	void finish (object sender, AnimatorEvent ev) {
 		
-		if (ev != AnimatorEvent.Finished)
+		if (ev != AnimatorEvent.Ended)
 			return;
 		
 		LayerManager.SetLayer(Layers.MenuAndOptions);
@@ -96,6 +96,6 @@ public class MinigamesTablet : MonoBehaviour {
 	public void BackToMainPage () {		
 		
 		LayerManager.SetLayer(Layers.None);
-		tabletSprite.animator.MovePosTo(inScenePos, new ActionSetting (animationDuration, 1, false, EaseMode.easeOut, AnimatorEndAct.BackToNone, detailsInScene));		
+		tabletSprite.animator.MovePosTo(inScenePos, new ActionSetting (animationDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, detailsInScene));		
 	}	
 }

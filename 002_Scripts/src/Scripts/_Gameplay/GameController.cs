@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System;
 using Assets.Scripts.MyScripts;
+using Prime31;
 
 using UnityEngine;
 
@@ -621,7 +622,7 @@ public class GameController : MonoBehaviour
         hud.JumpOut(null);
 
         Gameplay.Main.allPauseAnimator.MoveTo(new Vector3(0, 0, Gameplay.Main.allPauseTransform.localPosition.z), new ActionSetting(
-                                                  Settings.Main.HUDComingTime, 1, false, EaseMode.easeInOutSin, AnimatorEndAct.DoNothing, null));
+                                                  Settings.Main.HUDComingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
         LayerManager.SetLayer(Layers.PauseMenu);
 
 
@@ -736,7 +737,7 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
-                    if (CurrentLevel.LevelState == LevelState.New)
+                    if (CurrentLevel.LevelState == LevelState.Locked)
                     {
                         _UnLockLevel(new Lock.breakingFinished(levelUnlocked), levelIndex);
                     }
@@ -821,7 +822,7 @@ public class GameController : MonoBehaviour
 
     private void LightsIsOn(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Finished)
+        if (ev == AnimatorEvent.Ended)
         {
             blackScreen.LightOn(1f, blackScreen_OperationFinished);
         }
@@ -836,12 +837,12 @@ public class GameController : MonoBehaviour
     void blackScreen_OperationFinished()
     {
         isThisGameARestart = false;
-        StartAGame(null, AnimatorEvent.Finished);
+        StartAGame(null, AnimatorEvent.Ended);
     }
 
     private void StartAGame(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Finished)
+        if (ev == AnimatorEvent.Ended)
         {
             GameplayFlow.Main.DeactiveEveryThings();
             GameplayFlow.Main.StartSettings(isThisGameARestart);
@@ -893,13 +894,13 @@ public class GameController : MonoBehaviour
 		{
 			if( ev.ID != 904 && ev.ID != 704 )
 			{
-				SharedManager.SoundManager.PlaySFXSound(InterfaceSound.Active);
+				SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
 			}
 		}
 		
 		if( ev.ID >= 201 && ev.ID <= 212 )
 		{
-			SharedManager.SoundManager.PlaySFXSound(InterfaceSound.ChangeMenu);
+			SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.ChangeMenu);
 		}
 		
 		switch (ev.ID)
@@ -1069,7 +1070,7 @@ public class GameController : MonoBehaviour
 
 						GameplayFlow.Main.SetWaveIndex(0);
 						PauseMusic();
-					    SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.StartGame);
+					    SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.StartGame);
 
                         // This is the first wave
 						minigames.TutorialsNeeded();
@@ -1141,7 +1142,7 @@ public class GameController : MonoBehaviour
             PauseOff();
 
             ThisIsARestart(true);
-            StartAGame(null, AnimatorEvent.Finished);
+            StartAGame(null, AnimatorEvent.Ended);
             break;
 		// Go to main menu
         case 404:
@@ -1367,7 +1368,7 @@ public class GameController : MonoBehaviour
             }
 
             PauseMusic();
-		    SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.StartGame);
+		    SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.StartGame);
 
             minigames.NoTutorials();
             
@@ -1409,7 +1410,7 @@ public class GameController : MonoBehaviour
             }
 
             PauseMusic();
-		    SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.StartGame);
+		    SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.StartGame);
 
             minigames.NoTutorials();
 
@@ -1451,7 +1452,7 @@ public class GameController : MonoBehaviour
             }
 
             PauseMusic();
-		    SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.StartGame);
+		    SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.StartGame);
 
         	minigames.NoTutorials();	
 			
@@ -1706,7 +1707,7 @@ public class GameController : MonoBehaviour
         levelIndex = first / 10;
 		GameplayFlow.Main.SetWaveIndex(first % 10);
         PauseMusic();
-        SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.StartGame);
+        SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.StartGame);
         cameraMover.cameraEffectOn = false;
         Main.blackScreen.GetDark(1,Blacekd);
         LayerManager.SetLayer(Layers.None);
@@ -1764,7 +1765,7 @@ public class GameController : MonoBehaviour
     #region Cheat
     private void Cheat(int cheatIndex)
     {
-        SharedManager.SoundManager.PlaySFXSound( SFXSoundIndex.CheatA + (cheatIndex-1) );
+        SharedManager.SoundManager.PlaySFXSound( GameSoundIndexes.CheatA + (cheatIndex-1) );
 
         float diff = Time.time - lastCheatTime;
         if (diff <= CHEAT_TIME_INTERVAL)
@@ -1848,7 +1849,7 @@ public class GameController : MonoBehaviour
 
     private void PLayDada()
     {
-        SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.DadaHuhuh);
+        SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.DadaHuhuh);
     }
 
     private void ResetCheats()
@@ -2470,7 +2471,7 @@ public class GameController : MonoBehaviour
 
         LayerManager.SetLayer( Layers.MenuAndOptions );
 
-        SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.StartGame);
+        SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.StartGame);
         if (cameraMoving)
             cameraMover.GoTo(CameraLocation.Menu);
         else
@@ -2485,13 +2486,13 @@ public class GameController : MonoBehaviour
         backMenuPage.TurnOff();
         Gameplay.Main.allPauseAnimator.MoveTo(new Vector3(
                                                   0, 1000, Gameplay.Main.allPauseTransform.localPosition.z),
-                                              new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.easeInOutSin,
-                                                                AnimatorEndAct.DoNothing, EndPauseOff)
+                                              new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.CubicInOut,
+                                                                AnimatorEndAct.Nothing, EndPauseOff)
             );
     }
     private void EndPauseOff(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Finished)
+        if (ev == AnimatorEvent.Ended)
         {
             Gameplay.Main.Paused = false;
             if(LayerManager.CurrnetLayer == Layers.None)
@@ -2535,7 +2536,7 @@ public class GameController : MonoBehaviour
 
         blackScreen.LightOn(cameraMover.Duration - cameraMover.gettingDarkStartAt, null);
 
-        SharedManager.SoundManager.PlaySFXSound( SFXSoundIndex.StartGame);
+        SharedManager.SoundManager.PlaySFXSound( GameSoundIndexes.StartGame);
 
         cameraMover.GoTo(CameraLocation.LevelSelect);
 
@@ -2548,7 +2549,7 @@ public class GameController : MonoBehaviour
     {
         switch (e)
         {
-            case TouchEvent.Stationary:
+            case TouchEvent.Detouched:
                 break;
             case TouchEvent.Moved:
                 OnMoved(t);
@@ -2616,8 +2617,8 @@ public class GameController : MonoBehaviour
 
             if (Mathf.Abs(diffY) < 0.5f)
             {
-                if(SharedManager.SoundManager.sfxsource[SFXSoundIndex.WebDown].isPlaying)
-                    SharedManager.SoundManager.StopSFXSound(SFXSoundIndex.WebDown);
+                if(SharedManager.SoundManager.sfxsource[GameSoundIndexes.WebDown].isPlaying)
+                    SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WebDown);
                 WebAccelerating = false;
             }
         }
@@ -2642,8 +2643,8 @@ public class GameController : MonoBehaviour
 
             if (Mathf.Abs(diffY) < 0.5f)
             {
-                if (SharedManager.SoundManager.sfxsource[SFXSoundIndex.WebDown].isPlaying)
-                    SharedManager.SoundManager.StopSFXSound(SFXSoundIndex.WebDown);
+                if (SharedManager.SoundManager.sfxsource[GameSoundIndexes.WebDown].isPlaying)
+                    SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WebDown);
                 waveDetailsAccelerating = false;
             }
         }
@@ -2659,11 +2660,11 @@ public class GameController : MonoBehaviour
 	{
 		if( maxPitch == 0 )
 		{
-            SharedManager.SoundManager.StopSFXSound(SFXSoundIndex.WebDown);
+            SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WebDown);
 			return;
 		}
 		float diff = Mathf.Abs(speed);
-        SharedManager.SoundManager.sfxsource[SFXSoundIndex.WebDown].pitch = 1 - (1 - diff/maxPitch)/8;
+        SharedManager.SoundManager.sfxsource[GameSoundIndexes.WebDown].pitch = 1 - (1 - diff/maxPitch)/8;
 	}
 
     private void ShowWaveDetailsTabletNumber(int n)
@@ -2707,21 +2708,21 @@ public class GameController : MonoBehaviour
 
         switch (e)
         {
-            case TouchColliderEvent.Stationary:
+            case TouchColliderEvent.Entered:
                 break;
-            case TouchColliderEvent.TouchedEnd:
-            case TouchColliderEvent.TouchedEndOutside:
+            case TouchColliderEvent.Detouched:
+            case TouchColliderEvent.Exited:
                 if (dragging)
                 {
                     WebAccelerating = true;
                 }
                 break;
-            case TouchColliderEvent.TouchedBegin:
-                SharedManager.SoundManager.StopSFXSound(SFXSoundIndex.WebDown);
+            case TouchColliderEvent.Touched:
+                SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WebDown);
                 draggingPos = touch.TouchPos;
                 totalOptionsMove = 0f;
                 break;
-            case TouchColliderEvent.TouchedMoved:
+            case TouchColliderEvent.Moved:
                 dragging = true;
                 diffY = touch.TouchPos.y - draggingPos.y;
                 
@@ -2732,9 +2733,9 @@ public class GameController : MonoBehaviour
                 movesToDown = diffY > 0;
                 totalOptionsMove += diffY;
 
-                if (Mathf.Abs(diffY) > 0.5f && !SharedManager.SoundManager.sfxsource[SFXSoundIndex.WebDown].isPlaying)
+                if (Mathf.Abs(diffY) > 0.5f && !SharedManager.SoundManager.sfxsource[GameSoundIndexes.WebDown].isPlaying)
                 {
-                    SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.WebDown,true);
+                    SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.WebDown,true);
                 }
 
                 RoundWeb();
@@ -2759,10 +2760,10 @@ public class GameController : MonoBehaviour
 
         switch (e)
         {
-            case TouchColliderEvent.Stationary:
+            case TouchColliderEvent.Entered:
                 break;
-            case TouchColliderEvent.TouchedEnd:
-            case TouchColliderEvent.TouchedEndOutside:
+            case TouchColliderEvent.Detouched:
+            case TouchColliderEvent.Exited:
                 if (dragging)
                 {
                     if (wavesProxyTransform.localPosition.y < 0 )
@@ -2776,13 +2777,13 @@ public class GameController : MonoBehaviour
                     waveDetailsAccelerating = true;
                 }
                 break;
-            case TouchColliderEvent.TouchedBegin:
-                SharedManager.SoundManager.StopSFXSound(SFXSoundIndex.WebDown);
+            case TouchColliderEvent.Touched:
+                SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WebDown);
                 waveDetailsAccelerating = false;
                 draggingPos = touch.TouchPos;
                 totalOptionsMove = 0f;
                 break;
-            case TouchColliderEvent.TouchedMoved:
+            case TouchColliderEvent.Moved:
                 dragging = true;
                 waveDetailsAccelerating = false;
                 diffY = touch.TouchPos.y - draggingPos.y;
@@ -2800,9 +2801,9 @@ public class GameController : MonoBehaviour
                     diffY = (-wavesProxyTransform.localPosition.y) + amount2;
                 }
 
-                if (Mathf.Abs(diffY) > 0.5f && !SharedManager.SoundManager.sfxsource[SFXSoundIndex.WebDown].isPlaying)
+                if (Mathf.Abs(diffY) > 0.5f && !SharedManager.SoundManager.sfxsource[GameSoundIndexes.WebDown].isPlaying)
                 {
-                    SharedManager.SoundManager.PlaySFXSound(SFXSoundIndex.WebDown, true);
+                    SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.WebDown, true);
                 }
 
                 wavesProxyTransform.Translate(Vector3.up * diffY);

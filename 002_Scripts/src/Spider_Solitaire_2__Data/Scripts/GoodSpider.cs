@@ -108,32 +108,28 @@ public class GoodSpider : Spider
         if (cl != this.inProgressCollider && cl.tag == "Candy")
         {
             this.inProgressCollider = cl;
-            using (List<Candy>.Enumerator enumerator = Gameplay.Main.candies.GetEnumerator())
+            foreach (Candy current in Gameplay.Main.candies)
             {
-                while (enumerator.MoveNext())
+                if (current.enabled && !(current.myCollider != cl))
                 {
-                    Candy current = enumerator.Current;
-                    if (current.enabled && !(current.myCollider != cl))
+                    if ((current.CandyColor == this.color || this.IsInRainbowMode) && !current.Eaten)
                     {
-                        if ((current.CandyColor == this.color || this.IsInRainbowMode) && !current.Eaten)
+                        if (current.FirstSample == 1)
                         {
-                            if (current.FirstSample == 1)
-                            {
-                                return;
-                            }
-                            SharedManager.SoundManager.PlaySFXSound(34 + GoodSpider.CandySoundIndex);
-                            current.Eated();
-                            if (!GameController.Main.minigames.IsActive)
-                            {
-                                Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
-                            }
-                            else
-                            {
-                                Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
-                                GameController.Main.minigames.candyMinigame.CandyTaken(current.CandyColor);
-                            }
-                            break;
+                            return;
                         }
+                        SharedManager.SoundManager.PlaySFXSound(34 + GoodSpider.CandySoundIndex);
+                        current.Eated();
+                        if (!GameController.Main.minigames.IsActive)
+                        {
+                            Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
+                        }
+                        else
+                        {
+                            Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
+                            GameController.Main.minigames.candyMinigame.CandyTaken(current.CandyColor);
+                        }
+                        break;
                     }
                 }
             }
@@ -141,36 +137,28 @@ public class GoodSpider : Spider
         if (!this.gift.Visible && cl != this.inProgressCollider && cl.tag == "Gift")
         {
             this.inProgressCollider = cl;
-            using (List<GiftChampagne>.Enumerator enumerator1 = Gameplay.Main.gifts.GetEnumerator())
+            foreach (GiftChampagne giftChampagne in Gameplay.Main.gifts)
             {
-                while (enumerator1.MoveNext())
+                if (giftChampagne.enabled && !(giftChampagne.myCollider != cl) && !giftChampagne.Eaten)
                 {
-                    GiftChampagne giftChampagne = enumerator1.Current;
-                    if (giftChampagne.enabled && !(giftChampagne.myCollider != cl) && !giftChampagne.Eaten)
-                    {
-                        SharedManager.SoundManager.PlaySFXSound(76);
-                        giftChampagne.Eated();
-                        this.gift.Visible = true;
-                        break;
-                    }
+                    SharedManager.SoundManager.PlaySFXSound(76);
+                    giftChampagne.Eated();
+                    this.gift.Visible = true;
+                    break;
                 }
             }
         }
         if (!this.champagne.Visible && cl != this.inProgressCollider && cl.tag == "Champagne")
         {
             this.inProgressCollider = cl;
-            using (List<GiftChampagne>.Enumerator enumerator2 = Gameplay.Main.champagnes.GetEnumerator())
+            foreach (GiftChampagne giftChampagne1 in Gameplay.Main.champagnes)
             {
-                while (enumerator2.MoveNext())
+                if (giftChampagne1.enabled && !(giftChampagne1.myCollider != cl) && !giftChampagne1.Eaten)
                 {
-                    GiftChampagne giftChampagne1 = enumerator2.Current;
-                    if (giftChampagne1.enabled && !(giftChampagne1.myCollider != cl) && !giftChampagne1.Eaten)
-                    {
-                        SharedManager.SoundManager.PlaySFXSound(77);
-                        giftChampagne1.Eated();
-                        this.champagne.Visible = true;
-                        break;
-                    }
+                    SharedManager.SoundManager.PlaySFXSound(77);
+                    giftChampagne1.Eated();
+                    this.champagne.Visible = true;
+                    break;
                 }
             }
         }
@@ -219,19 +207,15 @@ public class GoodSpider : Spider
             bool flag = false;
             if (this.State == SpiderState.Walking)
             {
-                using (List<Candy>.Enumerator enumerator = Gameplay.Main.candies.GetEnumerator())
+                foreach (Candy current in Gameplay.Main.candies)
                 {
-                    while (enumerator.MoveNext())
+                    if (current.enabled && (current.enabled && !current.IsDeactiving) && (current.LineIndex == this.lineIndex && (this.IsInRainbowMode || current.CandyColor == this.Color)))
                     {
-                        Candy current = enumerator.Current;
-                        if (current.enabled && (current.enabled && !current.IsDeactiving) && (current.LineIndex == this.lineIndex && (this.IsInRainbowMode || current.CandyColor == this.Color)))
+                        float distance = this.GetDistance(current.position, this.MyTransform.position);
+                        if (distance <= (float)120 || current.FirstSample > 0 && distance <= (float)150)
                         {
-                            float distance = this.GetDistance(current.position, this.MyTransform.position);
-                            if (distance <= (float)120 || current.FirstSample > 0 && distance <= (float)150)
-                            {
-                                flag = true;
-                                break;
-                            }
+                            flag = true;
+                            break;
                         }
                     }
                 }
@@ -257,7 +241,7 @@ public class GoodSpider : Spider
 
     private void Painted(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Ending)
+        if (ev == AnimatorEvent.Ended)
         {
             this.speed = Settings.Main.SpiderMaxSpeed;
         }
@@ -393,7 +377,7 @@ public class GoodSpider : Spider
 
     public override void Hitted(TouchColliderEvent ev, TouchData t)
     {
-        if (Gameplay.Main.Paused || ev != TouchColliderEvent.Stay || (GameController.Main.introducer.Introducing && GameController.Main.introducer.Type == IntroduceType.Item && GameplayFlow.Main.GoodSpidersInScene <= 3))
+        if (Gameplay.Main.Paused || ev != TouchColliderEvent.Touched || (GameController.Main.introducer.Introducing && GameController.Main.introducer.Type == IntroduceType.Item && GameplayFlow.Main.GoodSpidersInScene <= 3))
         {
             return;
         }
@@ -577,20 +561,20 @@ public class GoodSpider : Spider
             base.iceCubeParent = this.iceCube.myTransform.parent;
             this.iceCube.myTransform.parent = this.sprite.transform;
         }
-        this.sprite.animator.MovePosTo(vector3, new ActionSetting(1f, 1, false, EaseMode.InOut, AnimatorEndAct.FIRE_EVENT));
+        this.sprite.animator.MovePosTo(vector3, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing));
         if (!base.currentLine.IsClockwise)
         {
-            this.sprite.animator.RotateZTo(base.afterWindDegree + 180f, new ActionSetting(1f, 1, false, EaseMode.InOut, AnimatorEndAct.FIRE_EVENT, new Animator.HandleAnimatorEvent(this.WindCompleted)));
+            this.sprite.animator.RotateZTo(base.afterWindDegree + 180f, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.WindCompleted)));
         }
         else
         {
-            this.sprite.animator.RotateZTo(base.afterWindDegree, new ActionSetting(1f, 1, false, EaseMode.InOut, AnimatorEndAct.FIRE_EVENT, new Animator.HandleAnimatorEvent(this.WindCompleted)));
+            this.sprite.animator.RotateZTo(base.afterWindDegree, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.WindCompleted)));
         }
     }
 
     private void WindCompleted(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Ending)
+        if (ev == AnimatorEvent.Ended)
         {
             if (base.freezed)
             {
@@ -810,8 +794,8 @@ public class GoodSpider : Spider
         this.rainbowBody.Visible = true;
         this.gettingColored.Emit(40);
         this.gettingColored2.Emit(10);
-        this.sprite.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.InOut, AnimatorEndAct.FIRE_EVENT));
-        this.rainbowBody.animator.FadeTo(1f, new ActionSetting(0.5f, 1, false, EaseMode.InOut, AnimatorEndAct.FIRE_EVENT, new Animator.HandleAnimatorEvent(this.Painted)));
+        this.sprite.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing));
+        this.rainbowBody.animator.FadeTo(1f, new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.Painted)));
         this.isInRainbowMode = true;
     }
 

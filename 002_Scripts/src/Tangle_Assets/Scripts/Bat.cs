@@ -70,9 +70,9 @@ public class Bat : MonoBehaviour
                         sprite[i].Visible = true;
 
                         if (i == 0)
-                            sprite[i].animator.FadeTo(1, new ActionSetting(fadingDuration, 1, false, EaseMode.Linear, AnimatorEndAct.None, NextLevel));
+                            sprite[i].animator.FadeTo(1, new ActionSetting(fadingDuration, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, NextLevel));
                         else
-                            sprite[i].animator.FadeTo(1, new ActionSetting(fadingDuration, 1, false, EaseMode.Linear, AnimatorEndAct.None, null));
+                            sprite[i].animator.FadeTo(1, new ActionSetting(fadingDuration, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 
                     }
 
@@ -87,12 +87,12 @@ public class Bat : MonoBehaviour
 
     void NextLevel()
     {
-        NextLevel(null, AnimatorEvent.Finished);
+        NextLevel(null, AnimatorEvent.Ended);
     }
 
     void NextLevel(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Finished)
+        if (ev == AnimatorEvent.Ended)
         {
             switch (state)
             {
@@ -109,9 +109,9 @@ public class Bat : MonoBehaviour
                         sprite[i].Visible = true;
 
                         if (i == 0)
-                            sprite[i].animator.FadeTo(0, new ActionSetting(fadingDuration, 1, false, EaseMode.Linear, AnimatorEndAct.None, NextLevel));
+                            sprite[i].animator.FadeTo(0, new ActionSetting(fadingDuration, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, NextLevel));
                         else
-                            sprite[i].animator.FadeTo(0, new ActionSetting(fadingDuration, 1, false, EaseMode.Linear, AnimatorEndAct.None, null));
+                            sprite[i].animator.FadeTo(0, new ActionSetting(fadingDuration, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 
                     }
 

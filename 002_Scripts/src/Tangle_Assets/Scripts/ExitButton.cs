@@ -13,7 +13,7 @@ public class ExitButton : UIEvent {
     public override void OnDetouch(TouchData d)
     {
 
-        SharedManager.RecieveUIEvent(this, UIEventType.touchExit);
+        SharedManager.RecieveUIEvent(this, UIEventType.ButtonTapped);
     }
 
     public override void OnTouched(TouchData d)

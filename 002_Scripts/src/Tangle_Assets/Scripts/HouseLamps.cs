@@ -41,12 +41,12 @@ public class HouseLamps : MonoBehaviour {
 
     void HouseTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Ended || e == TouchColliderEvent.Exit)
+        if (e == TouchColliderEvent.Detouched || e == TouchColliderEvent.Exited)
         {
             moving = false;
             Timer.Main.Set(0.005f, Helper);
         }
-        else if (e == TouchColliderEvent.Began)
+        else if (e == TouchColliderEvent.Touched)
         {
             if (!holded)
             {

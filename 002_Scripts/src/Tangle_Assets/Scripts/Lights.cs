@@ -122,9 +122,9 @@ public class Lights : MonoBehaviour {
             lights[i].Visible = true;
 
             if (i < 5)
-                lights[i].animator.FadeTo(Settings.Main.LightsAlpha, new ActionSetting(Settings.Main.LightsTurnOnTime, 1, false, EaseMode.EaseInQuad, AnimatorEndAct.None, null));
+                lights[i].animator.FadeTo(Settings.Main.LightsAlpha, new ActionSetting(Settings.Main.LightsTurnOnTime, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, null));
             else
-                lights[i].animator.FadeTo(Settings.Main.LightsAlpha, new ActionSetting(Settings.Main.LightsTurnOnTime, 1, false, EaseMode.EaseInQuad, AnimatorEndAct.None, func));
+                lights[i].animator.FadeTo(Settings.Main.LightsAlpha, new ActionSetting(Settings.Main.LightsTurnOnTime, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, func));
         }
 
     }
@@ -164,13 +164,13 @@ public class Lights : MonoBehaviour {
 
         moving = true;
 
-        ActionSetting setting = new ActionSetting(.5f, 1, false, EaseMode.EaseInQuad, AnimatorEndAct.None, null);
+        ActionSetting setting = new ActionSetting(.5f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, null);
 
         firstLeg.StopBlinkingLights();
         secondLeg.SwapLightTransforms(firstLeg);
 
         firstLeg.groupAnimator.MoveTo(secondLeg.lightsGroupTransform.localPosition, setting);
-        secondLeg.groupAnimator.MoveTo(firstLeg.lightsGroupTransform.localPosition, new ActionSetting(.5f, 1, false, EaseMode.EaseInQuad, AnimatorEndAct.None, switched));
+        secondLeg.groupAnimator.MoveTo(firstLeg.lightsGroupTransform.localPosition, new ActionSetting(.5f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, switched));
     }
 
     public void StopBlinkingAllLines()
@@ -181,7 +181,7 @@ public class Lights : MonoBehaviour {
 
     void switched(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Finished)
+        if (ev == AnimatorEvent.Ended)
         {
             SpiderColor color = firstLeg.LineColor;
             firstLeg.LineColor = secondLeg.LineColor;
@@ -210,14 +210,14 @@ public class Lights : MonoBehaviour {
     public void EnlargeLights()
     {
         for (int i = 0; i < 6; i++)
-            lights[i].animator.ScaleTo(lightLargeSize, new ActionSetting(.5f, 1, false, EaseMode.EaseInQuad, AnimatorEndAct.None, null));
+            lights[i].animator.ScaleTo(lightLargeSize, new ActionSetting(.5f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, null));
 
     }
 
     public void ReduceLightsSize()
     {
         for (int i = 0; i < 6; i++)
-            lights[i].animator.ScaleTo(lightDefaultSize, new ActionSetting(.5f, 1, false, EaseMode.EaseInQuad, AnimatorEndAct.None, null));
+            lights[i].animator.ScaleTo(lightDefaultSize, new ActionSetting(.5f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, null));
     }
 
     public Vector2 CenterPoint(int index)

@@ -16,7 +16,7 @@ public class Stars : MonoBehaviour {
         {
             int index = Random.Range(0, stars.Length);
             if (!stars[index].animator.enabled)
-                stars[index].animator.FadeTo(0.2f, new ActionSetting(Random.Range(.5f, 1.5f), Random.Range(6, 14), true, EaseMode.EaseInQuad, AnimatorEndAct.None, null));
+                stars[index].animator.FadeTo(0.2f, new ActionSetting(Random.Range(.5f, 1.5f), Random.Range(6, 14), true, EaseMode.CubicIn, AnimatorEndAct.Nothing, null));
             time = 0;
         }
 	}

@@ -71,9 +71,9 @@ public class Witch : MonoBehaviour {
 
                 targetPoint = (Vector2)GetVector3(points[index * 2 + 1]) - (Vector2)parentTransform.localPosition;
 
-                sprite.animator.MoveTo(GetVector3(targetPoint), new ActionSetting(flyingtime, 1, false, EaseMode.Linear, AnimatorEndAct.None, NextLevel));
+                sprite.animator.MoveTo(GetVector3(targetPoint), new ActionSetting(flyingtime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, NextLevel));
 
-                parentAnimator.MoveTo(parentTransform.localPosition + waveDirection * waveHeight, new ActionSetting(waveDuration, 1, false, waveMode, AnimatorEndAct.None, NextMove));
+                parentAnimator.MoveTo(parentTransform.localPosition + waveDirection * waveHeight, new ActionSetting(waveDuration, 1, false, waveMode, AnimatorEndAct.Nothing, NextMove));
 
                 index++;
                 if (index == points.Length / 2)
@@ -84,11 +84,11 @@ public class Witch : MonoBehaviour {
 
     void NextMove(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Finished)
+        if (ev == AnimatorEvent.Ended)
         {
             waveDirection = new Vector3(0, waveDirection.y * -1, 0);
 
-            parentAnimator.MoveTo(parentTransform.localPosition + waveDirection * waveHeight, new ActionSetting(waveDuration, 1, false, waveMode, AnimatorEndAct.None, NextMove));
+            parentAnimator.MoveTo(parentTransform.localPosition + waveDirection * waveHeight, new ActionSetting(waveDuration, 1, false, waveMode, AnimatorEndAct.Nothing, NextMove));
         }
     }
 
@@ -101,7 +101,7 @@ public class Witch : MonoBehaviour {
 
     void NextLevel(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Finished)
+        if (ev == AnimatorEvent.Ended)
         {
             hiding = true;
 
@@ -129,7 +129,7 @@ public class Witch : MonoBehaviour {
 
         Vector3 v = new Vector3(x, y, fallingZ);
 
-        sprite.animator.MoveTo(v, new ActionSetting(.7f, 1, false, EaseMode.Linear, AnimatorEndAct.None, NextLevel));
+        sprite.animator.MoveTo(v, new ActionSetting(.7f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, NextLevel));
     }
 
 }

@@ -221,7 +221,7 @@ public class SpiderAnim : MonoBehaviour {
 									pause_time = Random.Range(1,2) + random;
 									
 									Vector2 random_point = new Vector2(Random.Range(-FreeLookBounds.x, FreeLookBounds.x),  Random.Range(-FreeLookBounds.y, FreeLookBounds.y));
-                                    DotPivot.MoveTo(new Vector3(random_point.x, random_point.y), new ActionSetting(random, 1, false, EaseMode.QuadInOut, AnimatorEndAct.None, null));
+                                    DotPivot.MoveTo(new Vector3(random_point.x, random_point.y), new ActionSetting(random, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
                                 }
 							}
 						}
@@ -271,9 +271,9 @@ public class SpiderAnim : MonoBehaviour {
 						
 						SetAllSizes();
 						Vector3 target = new Vector3(targetJumpingPoint.x, targetJumpingPoint.y, myTransform.position.z);
-						mainScript.animator.MovePosTo(target, new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false, EaseMode.None, AnimatorEndAct.None, null));
+						mainScript.animator.MovePosTo(target, new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 						
-						mainScript.animator.RotateZTo(jumpDegree,  new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false, EaseMode.None, AnimatorEndAct.None, NextLevel));
+						mainScript.animator.RotateZTo(jumpDegree,  new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, NextLevel));
 					}
 					break;
 				case GoodSpiderJumpingState.Jumping:
@@ -293,16 +293,16 @@ public class SpiderAnim : MonoBehaviour {
 	}
 	
 	void NextLevel(object sender, AnimatorEvent ev){
-		if(ev == AnimatorEvent.Finished){
+		if(ev == AnimatorEvent.Ended){
 			myTransform.rotation = Quaternion.AngleAxis(jumpDegree, Vector3.forward);
 		}
 		
 	}
 	
 	void SetAllSizes() {
-		mainScript.sprite.animator.ScaleTo(sizes[2][0], new ActionSetting(Settings.Main.SpiderJumpingTime/2f, 2, true, EaseMode.None, AnimatorEndAct.None, null));
-		LeftEye.animator.ScaleTo(sizes[2][1], new ActionSetting(Settings.Main.SpiderJumpingTime/2f, 2, true, EaseMode.None, AnimatorEndAct.None, null));
-		RightEye.animator.ScaleTo(sizes[2][1], new ActionSetting(Settings.Main.SpiderJumpingTime/2f, 2, true, EaseMode.None, AnimatorEndAct.None, null));
+		mainScript.sprite.animator.ScaleTo(sizes[2][0], new ActionSetting(Settings.Main.SpiderJumpingTime/2f, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
+		LeftEye.animator.ScaleTo(sizes[2][1], new ActionSetting(Settings.Main.SpiderJumpingTime/2f, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
+		RightEye.animator.ScaleTo(sizes[2][1], new ActionSetting(Settings.Main.SpiderJumpingTime/2f, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 		
 	}
 	

@@ -57,8 +57,8 @@ public class Level : UIEvent
 		{
 			this.loc.Disapear();
 		}
-		ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.None, null);
-		ActionSetting actionSetting2 = new ActionSetting(0.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(this.invisibleAll));
+		ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+		ActionSetting actionSetting2 = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.invisibleAll));
 		for (int i = 0; i < 3; i++)
 		{
 			this.emptyStars[i].animator.FadeTo(0f, actionSetting);
@@ -84,7 +84,7 @@ public class Level : UIEvent
 
 	public void Blink()
 	{
-		this.sprite.animator.FadeTo(0.2f, new ActionSetting(Settings.Main.LevelSelectingBlinkingTime, 0, true, EaseMode.EaseInOut, AnimatorEndAct.None, null));
+		this.sprite.animator.FadeTo(0.2f, new ActionSetting(Settings.Main.LevelSelectingBlinkingTime, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
 	}
 
 	public void StopBlinking()
@@ -95,7 +95,7 @@ public class Level : UIEvent
 
 	public override void OnDetouch(TouchData d)
 	{
-		SharedManager.RecieveUIEvent(this, UIEventType.Click);
+		SharedManager.RecieveUIEvent(this, UIEventType.ButtonTapped);
 	}
 
 	public override void OnTouchExit(TouchData d)
@@ -283,7 +283,7 @@ public class Level : UIEvent
 		case global::LevelState.AllPassed:
 		{
 			int starsAverage = this.StarsAverage;
-			ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.None, null);
+			ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
 			for (int i = 0; i < 3; i++)
 			{
 				this.emptyStars[i].SetAlpha(0f);
@@ -314,8 +314,8 @@ public class Level : UIEvent
 			break;
 		case global::LevelState.AllPassed:
 		{
-			ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.None, null);
-			ActionSetting actionSetting2 = new ActionSetting(0.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(this.invisibleAll));
+			ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+			ActionSetting actionSetting2 = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.invisibleAll));
 			for (int i = 0; i < 3; i++)
 			{
 				this.emptyStars[i].animator.FadeTo(0f, actionSetting);
@@ -361,7 +361,7 @@ public class Level : UIEvent
 
 	private void invisibleAll(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			for (int i = 0; i < 3; i++)
 			{

@@ -110,7 +110,7 @@ public class Line : MonoBehaviour
 
 	public void BlinkLights()
 	{
-		ActionSetting actionSetting = new ActionSetting(0.1f, 0, true, EaseMode.EaseInOut, AnimatorEndAct.None, null);
+		ActionSetting actionSetting = new ActionSetting(0.1f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
 		this.l1.animator.FadeTo(0f, actionSetting);
 		this.l2.animator.FadeTo(0f, actionSetting);
 	}

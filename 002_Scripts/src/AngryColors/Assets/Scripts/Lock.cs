@@ -34,9 +34,9 @@ public class Lock : MonoBehaviour
 			this.piecesThrowtPos[i] *= this.ThrowAmount;
 			this.piecesSprite[i].Visible = false;
 		}
-		this.beatingSetting = new ActionSetting(0.15f, 4, true, EaseMode.EaseInOut, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(this.NextLevel));
-		this.setting = new ActionSetting(1f, 1, false, EaseMode.EaseOut, AnimatorEndAct.None, null);
-		this.finalSetting = new ActionSetting(1f, 1, false, EaseMode.EaseOut, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(this.finished));
+		this.beatingSetting = new ActionSetting(0.15f, 4, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.NextLevel));
+		this.setting = new ActionSetting(1f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null);
+		this.finalSetting = new ActionSetting(1f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.finished));
 		base.enabled = false;
 	}
 
@@ -62,17 +62,17 @@ public class Lock : MonoBehaviour
 	{
 		this.mySprite.SetAlpha(0f);
 		this.mySprite.Visible = true;
-		this.mySprite.animator.FadeTo(1f, new ActionSetting(0.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.None, null));
+		this.mySprite.animator.FadeTo(1f, new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
 	}
 
 	public void Disapear()
 	{
-		this.mySprite.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(this.Invisible)));
+		this.mySprite.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.Invisible)));
 	}
 
 	private void Invisible(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			this.mySprite.Visible = false;
 		}
@@ -87,7 +87,7 @@ public class Lock : MonoBehaviour
 
 	private void NextLevel(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			Timer.Main.Set(0.25f, new Lock.breakingFinished(this.BreakingIntoPieces));
 		}
@@ -114,7 +114,7 @@ public class Lock : MonoBehaviour
 
 	private void finished(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished && this.finishMethod != null)
+		if (ev == AnimatorEvent.Ended && this.finishMethod != null)
 		{
 			this.finishMethod();
 		}

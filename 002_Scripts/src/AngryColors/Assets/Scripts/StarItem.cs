@@ -15,7 +15,7 @@ public class StarItem : Item
 		this.degree = UnityEngine.Random.Range(this.currnetLine.StartDegreeForItems, this.currnetLine.FinishDegreeForItems);
 		this.Activate(this.currnetLine.GetPointOnCirlceArea(this.degree));
 		this.myTransform.rotation = UnityEngine.Quaternion.AngleAxis(0f, UnityEngine.Vector3.forward);
-		this.Sprite.animator.RotateZTo(180f, new ActionSetting(Settings.Main.ItemEffectFullAroundTime, 0, true, EaseMode.Linear, AnimatorEndAct.None, null));
+		this.Sprite.animator.RotateZTo(180f, new ActionSetting(Settings.Main.ItemEffectFullAroundTime, 0, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 	}
 
 	public void SetNewRandomSettings(int lineIndex, float duration)
@@ -26,7 +26,7 @@ public class StarItem : Item
 		this.degree = UnityEngine.Random.Range(this.currnetLine.StartDegreeForItems, this.currnetLine.FinishDegreeForItems);
 		this.Activate(this.currnetLine.GetPointOnCirlceArea(this.degree));
 		this.myTransform.rotation = UnityEngine.Quaternion.AngleAxis(0f, UnityEngine.Vector3.forward);
-		this.Sprite.animator.RotateZTo(180f, new ActionSetting(duration, 0, true, EaseMode.Linear, AnimatorEndAct.None, null));
+		this.Sprite.animator.RotateZTo(180f, new ActionSetting(duration, 0, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 	}
 
 	public void SetSettingsForFirstOne()
@@ -37,7 +37,7 @@ public class StarItem : Item
 		this.degree = this.currnetLine.StartDegreeForItems + 2f;
 		this.Activate(this.currnetLine.GetPointOnCirlceArea(this.degree));
 		this.myTransform.rotation = UnityEngine.Quaternion.AngleAxis(0f, UnityEngine.Vector3.forward);
-		this.Sprite.animator.RotateZTo(180f, new ActionSetting(Settings.Main.ItemEffectFullAroundTime, 0, true, EaseMode.Linear, AnimatorEndAct.None, null));
+		this.Sprite.animator.RotateZTo(180f, new ActionSetting(Settings.Main.ItemEffectFullAroundTime, 0, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 	}
 
 	protected override void Hitted(TouchColliderEvent ev, TouchData t)
@@ -63,8 +63,8 @@ public class StarItem : Item
 		}
 		this.taken = true;
 		Gameplay.Main.FlyScore(this.myTransform.position, SettingsPoints.Main.StarPoints[(int)this.type]);
-		this.Sprite.animator.ScaleTo(this.Sprite.Size * Settings.Main.IceLargeK, new ActionSetting(Settings.Main.StarHitEffectTime, 1, false, EaseMode.Linear, AnimatorEndAct.None, null));
-		this.Sprite.animator.FadeTo(0f, new ActionSetting(Settings.Main.StarHitEffectTime, 1, false, EaseMode.Linear, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(this.ResetAndDeactive)));
+		this.Sprite.animator.ScaleTo(this.Sprite.Size * Settings.Main.IceLargeK, new ActionSetting(Settings.Main.StarHitEffectTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, null));
+		this.Sprite.animator.FadeTo(0f, new ActionSetting(Settings.Main.StarHitEffectTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.ResetAndDeactive)));
 		GameplayFlow.Main.InSceneItemDestroyed();
 	}
 
@@ -90,7 +90,7 @@ public class StarItem : Item
 
 	private void ResetAndDeactive(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			this.Deactivate();
 			this.Sprite.Size = this.originalSize;

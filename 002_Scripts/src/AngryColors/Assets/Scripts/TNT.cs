@@ -28,15 +28,15 @@ public class TNT : Item
 		this.Sprite.Size = this.originalSize;
 		this.emitter.minEmission = this.emitter.maxEmission = 250f;
 		this.emitter.emit = true;
-		this.RepeatEffect(null, AnimatorEvent.Finished);
+		this.RepeatEffect(null, AnimatorEvent.Ended);
 	}
 
 	public void RepeatEffect(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			float num = UnityEngine.Random.Range(1.1f, 1.2f);
-			this.Sprite.animator.ScaleTo(this.Sprite.Size * num, new ActionSetting(Settings.Main.TNTEachMoveTime, 2, true, EaseMode.Linear, AnimatorEndAct.None, new Animator.HandleAnimatorEvent(this.RepeatEffect)));
+			this.Sprite.animator.ScaleTo(this.Sprite.Size * num, new ActionSetting(Settings.Main.TNTEachMoveTime, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.RepeatEffect)));
 		}
 	}
 
@@ -60,7 +60,7 @@ public class TNT : Item
 		if (this.time >= this.stayTime)
 		{
 			this.emitter.emit = false;
-			this.Hitted(TouchColliderEvent.TimeOut, default(TouchData));
+			this.Hitted(TouchColliderEvent.Exited, default(TouchData));
 		}
 	}
 }

@@ -32,7 +32,7 @@ public class _News : MonoBehaviour {
 		                                   + SystemInfo.deviceUniqueIdentifier ,
 		                                   (ev, data) => 
 		                                     {
-												if(ev == URLConnectionEvent.Response)
+												if(ev == URLConnectionEvent.ConnectionCompleted)
 												{
 													Debug.Log("News Responde: " + data);
 													GotNews = data.StartsWith("yes");

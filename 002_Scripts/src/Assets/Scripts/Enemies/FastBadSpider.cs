@@ -89,17 +89,17 @@ public class FastBadSpider : Spider
             iceCubeParent = iceCube.myTransform.parent;
             iceCube.myTransform.parent = sprite.transform;
         }
-        animator.MovePosTo(v3, new ActionSetting(1, 1, false, EaseMode.QuadEaseOut, AnimatorEndAct.STOP, null));
+        animator.MovePosTo(v3, new ActionSetting(1, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 
         if (!currentLine.IsClockwise)
-            animator.RotateZTo(afterWindDegree + 180f, new ActionSetting(1, 1, false, EaseMode.QuadEaseOut, AnimatorEndAct.STOP, WindCompleted));
+            animator.RotateZTo(afterWindDegree + 180f, new ActionSetting(1, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, WindCompleted));
         else
-            animator.RotateZTo(afterWindDegree, new ActionSetting(1, 1, false, EaseMode.QuadEaseOut, AnimatorEndAct.STOP, WindCompleted));
+            animator.RotateZTo(afterWindDegree, new ActionSetting(1, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, WindCompleted));
     }
 
     private void WindCompleted(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.COMPLETED)
+        if (ev == AnimatorEvent.Ended)
         {
             if (freezed)
                 iceCube.myTransform.parent = iceCubeParent;
@@ -145,7 +145,7 @@ public class FastBadSpider : Spider
     public void HittedByBomb()
     {
         pauseDonotMatter = true;
-        Hitted(TouchColliderEvent.REPLACED, new TouchData());
+        Hitted(TouchColliderEvent.Touched, new TouchData());
     }
 
     public override void Hitted(TouchColliderEvent ev, TouchData t)
@@ -158,26 +158,26 @@ public class FastBadSpider : Spider
         else
             pauseDonotMatter = false;
 
-        if (Gameplay.Main.GState == NormalGameplayState.Deleting && ev == TouchColliderEvent.BIG_ENOUGHT)
+        if (Gameplay.Main.GState == NormalGameplayState.Deleting && ev == TouchColliderEvent.Detouched)
         {
-            Gameplay.Main.jaroo.animator.RotateZTo(-90, new ActionSetting(0.1f, 1, false, EaseMode.Linear, AnimatorEndAct.STOP, Smashed1));
+            Gameplay.Main.jaroo.animator.RotateZTo(-90, new ActionSetting(0.1f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Smashed1));
         }
 
-        if (Gameplay.Main.GState == NormalGameplayState.Free && ev == TouchColliderEvent.REPLACED)
-            Smashed(null, AnimatorEvent.COMPLETED);
+        if (Gameplay.Main.GState == NormalGameplayState.Free && ev == TouchColliderEvent.Touched)
+            Smashed(null, AnimatorEvent.Ended);
     }
 
     private void Smashed1(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.COMPLETED)
+        if (ev == AnimatorEvent.Ended)
         {
             dying = true;
-            Gameplay.Main.jaroo.animator.RotateZTo(360, new ActionSetting(0.1f, 1, false, EaseMode.Linear, AnimatorEndAct.STOP, Smashed));
+            Gameplay.Main.jaroo.animator.RotateZTo(360, new ActionSetting(0.1f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Smashed));
         }
     }
     private void Smashed(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.COMPLETED)
+        if (ev == AnimatorEvent.Ended)
         {
             if (FirstSample == 2)
                 GameController.Main.introducer.FirstSampleDied();
@@ -310,18 +310,18 @@ public class FastBadSpider : Spider
 
     private void Falling()
     {
-        animator.RotateZTo(0, new ActionSetting(.5f, 1, false, EaseMode.QuadEaseOut, AnimatorEndAct.STOP, null));
-        NowFall(null, AnimatorEvent.COMPLETED);
+        animator.RotateZTo(0, new ActionSetting(.5f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
+        NowFall(null, AnimatorEvent.Ended);
     }
 
     private void NowFall(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.COMPLETED)
+        if (ev == AnimatorEvent.Ended)
         {
             falling = true;
             Vector3 v = new Vector3(myTransform.position.x, -600, myTransform.position.z);
             float time = .7f;
-            animator.MovePosTo(v, new ActionSetting(time, 1, false, EaseMode.Linear, AnimatorEndAct.STOP, Deactivate));
+            animator.MovePosTo(v, new ActionSetting(time, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Deactivate));
         }
     }
 
@@ -368,11 +368,11 @@ public class FastBadSpider : Spider
         state = SpiderState.TurnAround;
         reverse = true;
         float deg = Random.Range(0, 2) * 360;
-        animator.RotateZTo(degree + deg, new ActionSetting(.5f, 1, false, EaseMode.QuadEaseOut, AnimatorEndAct.STOP, TurnAroundCompleted));
+        animator.RotateZTo(degree + deg, new ActionSetting(.5f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, TurnAroundCompleted));
     }
     private void TurnAroundCompleted(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.COMPLETED)
+        if (ev == AnimatorEvent.Ended)
         {
             speed = targetSpeedAfterTurnAround;
             state = SpiderState.Walking;

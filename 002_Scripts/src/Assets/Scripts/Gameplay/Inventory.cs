@@ -84,8 +84,8 @@ public class Inventory : MonoBehaviour {
         SharedManager.TouchManager.RegisterColliderListener(WindTouched, colliders[2]);
         SharedManager.TouchManager.RegisterColliderListener(ColorTouched, colliders[3]);
 
-        settings1 = new ActionSetting(animDuration, 1, false, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, null);
-        settings2 = new ActionSetting(animDuration, 1, false, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, UnlockButtons);
+        settings1 = new ActionSetting(animDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null);
+        settings2 = new ActionSetting(animDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, UnlockButtons);
 
         iconDefaultSizes = new Vector2[4];
         for (int i = 0; i < 4; i++) {
@@ -129,7 +129,7 @@ public class Inventory : MonoBehaviour {
 
         iconTransforms[intItem].localPosition = new Vector3(xPositionHide, iconTransforms[intItem].localPosition.y, iconTransforms[intItem].localPosition.z);
         Vector3 nextValue = new Vector3(xPosition, iconTransforms[intItem].localPosition.y, iconTransforms[intItem].localPosition.z);
-        icons[intItem].animator.MoveTo(nextValue, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, null));
+        icons[intItem].animator.MoveTo(nextValue, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
     }
 
     public InventoryItem SuggestingItem {
@@ -156,7 +156,7 @@ public class Inventory : MonoBehaviour {
         mainIcons[intItem].Size = originalSizes[intItem];
         mainIcons[intItem].animator.ScaleTo(
             originalSizes[intItem] * 1.5f, 
-            new ActionSetting(0.2f, 4, true, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, EndSuggesting)
+            new ActionSetting(0.2f, 4, true, EaseMode.CubicOut, AnimatorEndAct.Nothing, EndSuggesting)
             );
     }
 
@@ -165,12 +165,12 @@ public class Inventory : MonoBehaviour {
         
         int intItem = (int)suggestingItem;
         mainIcons[intItem].animator.ScaleTo(originalSizes[intItem]
-            , new ActionSetting(0.25f, 1, false, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, null)
+            , new ActionSetting(0.25f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null)
             );
     }
 
     void EndSuggesting(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.FINISH) {
+        if (ev == AnimatorEvent.Ended) {
             Timer.Main.Set(3f, EndSuggest);
         }
     }
@@ -261,11 +261,11 @@ public class Inventory : MonoBehaviour {
             }
         }
 
-        if (e == TouchColliderEvent.PRESS) {
+        if (e == TouchColliderEvent.Touched) {
             Gameplay.Main.InventoryTouched();
             touchingItem = inventoryItem;
         }
-        else if (e == TouchColliderEvent.RELEASE) {
+        else if (e == TouchColliderEvent.Detouched) {
             if (touchingItem == inventoryItem) {
                 Stats(inventoryItem);
 
@@ -392,7 +392,7 @@ public class Inventory : MonoBehaviour {
 
                 float duration1 = GetDuration(touchingItem);
                 backIcons[i].animator.MoveTo(new Vector3(0, backIconTransforms[i].localPosition.y, backIconTransforms[i].localPosition.z),
-                    new ActionSetting(duration1, 1, false, EaseMode.EaseInQuint, AnimatorEndAct.NO_ACTION, BackToNormal));
+                    new ActionSetting(duration1, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, BackToNormal));
             }
         }
     }
@@ -425,13 +425,13 @@ public class Inventory : MonoBehaviour {
     }
 
     void UnlockButtons(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.FINISH) {
+        if (ev == AnimatorEvent.Ended) {
             lockButtons = false;
         }
     }
 
     void BackToNormal(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.FINISH) {
+        if (ev == AnimatorEvent.Ended) {
             backIcons[buttonIndex].animator.FadeTo(0, settings1);
 
             for (int i = 0; i < 4; i++) {

@@ -144,7 +144,7 @@ public class MenuSpider : MonoBehaviour
     {
         movetime += Time.deltaTime;
         float lastKT = kt;
-        kt = GeneralOperations.Cubic((movetime / MovingDuration), EaseMode.QuadraticEaseInOut);
+        kt = GeneralOperations.Cubic((movetime / MovingDuration), EaseMode.CubicInOut);
 
         float move = kt - lastKT;
         if (kt >= 1)

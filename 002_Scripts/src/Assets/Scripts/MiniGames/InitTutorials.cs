@@ -49,7 +49,7 @@ public class InitTutorials : MiniGame
 	
 	private void TakeOutFinished(object sender,AnimatorEvent ev)
 	{
-		if((ev==AnimatorEvent.Finished)&&takeout)
+		if((ev==AnimatorEvent.Ended)&&takeout)
 		{
 			GameController.Main.hud.scoreboard.SetScore(0);
 			GameController.Main.hud.scoreboard.BestScore=GameplayFlow.Main.waves[0].BestPoints;
@@ -101,7 +101,7 @@ public class InitTutorials : MiniGame
 		l=new int[] {
 			2, 1,0};
 		skipButtonDefaultPos=skipButtonTransform.position;
-		act=new ActionSetting(1,1,false,EaseMode.QuarticOut,AnimatorEndAct.None,new Animator. HandleAnimatorEvent (TakeOutFinished));
+		act=new ActionSetting(1,1,false,EaseMode.CubicOut,AnimatorEndAct.Nothing,new Animator. HandleAnimatorEvent (TakeOutFinished));
 	}
 	
 	private int flow;

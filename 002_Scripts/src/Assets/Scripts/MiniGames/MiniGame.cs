@@ -168,7 +168,7 @@ public abstract class MiniGame : MonoBehaviour
 		else{
 
 		GameController.Main.UnlockCurrentMinigame();
-		GameController.Main.hud.JumpOut();
+		GameController.Main.hud.JumpOut(null);
 		GameController.Main.endminigameTablet.ComeIn((int)GameController.Main.hud.scoreboard.CurrentLevelTime,
 			GameController.Main.hud.scoreboard.CurrentLevelScore);
 		}

@@ -49,7 +49,7 @@ public class SwitchLights : MiniGame
 	
 	private bool GetTouch(TouchColliderEvent ev)
 	{
-		return ev==TouchColliderEvent.Begin;
+		return ev==TouchColliderEvent.Touched;
 	}
 	private void DetectLine(SpiderColor color)
 	{
@@ -251,11 +251,11 @@ private GoodSpider FirstAvailableBadSpider {
 	
 	public override  void OnScreenTouchEvent (TouchEvent e, TouchData t)
 	{
-		if (e == TouchEvent. LongTouching) {
+		if (e == TouchEvent. Detouched) {
 			abuseTapsCount++;
 			if ( abuseTapsCount== 30)
 				RemindTutorials ();
-		}else if (e == TouchEvent.Begin) {
+		}else if (e == TouchEvent.Touched) {
 			if (Gameplay.Main.ThingsTouched)
 				return;
 				

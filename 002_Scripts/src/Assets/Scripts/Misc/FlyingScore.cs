@@ -60,19 +60,19 @@ public class FlyingScore : MonoBehaviour
 
     private void ItIsUp(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.COMPLETED)
-            Reached(null, AnimatorEvent.COMPLETED);
+        if (ev == AnimatorEvent.Ended)
+            Reached(null, AnimatorEvent.Ended);
     }
 
     private void GoToScores()
     {
         sprite.MovePosTo(
-            GameController.Main.hud.ScorePosition, new ActionSetting(Settings.Main.FlyingScoreMoveTime, 1, false, EaseMode.QuadEaseOut, AnimatorEndAct.STOP, Reached));
+            GameController.Main.hud.ScorePosition, new ActionSetting(Settings.Main.FlyingScoreMoveTime, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, Reached));
     }
 
     private void Reached(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.COMPLETED)
+        if (ev == AnimatorEvent.Ended)
             Deactivate();
     }
 
@@ -90,7 +90,7 @@ public class FlyingScore : MonoBehaviour
             }
             return;
         }
-        flow = MathHelper.Ease(time / .3f, EaseMode.QuadEaseOut);
+        flow = MathHelper.Ease(time / .3f, EaseMode.CubicOut);
 
         if (flow >= 1)
         {
@@ -101,7 +101,7 @@ public class FlyingScore : MonoBehaviour
                 waiting = true;
             }
             else
-                Reached(null, AnimatorEvent.COMPLETED);
+                Reached(null, AnimatorEvent.Ended);
         }
         if (scaling)
             myTransform.localScale = new Vector3(flow, flow, 1);

@@ -8,11 +8,11 @@ namespace Irrelevant.Assets.Scripts
         {
             switch (ActionEase)
             {
-                case EaseMode.EaseInOut:
+                case EaseMode.CubicInOut:
                     return (flow < 0.5f ? (flow * flow * flow) * 4f : ((flow - 1f) * (flow - 1f) * (flow - 1f) * 8f + 1f) / 2f + 0.5f);
-                case EaseMode.EaseIn:
+                case EaseMode.CubicIn:
                     return (flow * flow * flow);
-                case EaseMode.EaseOut:
+                case EaseMode.CubicOut:
                     return ((flow - 1f) * (flow - 1f) * (flow - 1f) + 1f);
             }
             return flow;

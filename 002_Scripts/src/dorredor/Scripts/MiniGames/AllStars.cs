@@ -158,8 +158,8 @@ public class AllStars : MiniGame
         finalPos = new Vector3(0, -1000, songNameTextTransform.position.z);;
 
         settings = new ActionSetting(1,
-                        act: AnimatorEndAct.None,
-                        evHandler: SongNameIsInScebe);
+                        end: AnimatorEndAct.Nothing,
+                        ev: SongNameIsInScebe);
         enabled = false;
     }
 
@@ -218,7 +218,7 @@ public class AllStars : MiniGame
 
     private void SongNameIsInScebe(System.Object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Finished)
+        if (ev == AnimatorEvent.Ended)
         {
             if (!IssongNameInScene)
             {

@@ -110,7 +110,7 @@ public class Store : MonoBehaviour {
         readyPos = new Vector3(-80, 340, -0.1f);
         inScenePos = new Vector3(15, 260, -0.1f);
         settings = new ActionSetting(0.3f);
-        exitSetting = new ActionSetting(0.6f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.Nothing, Deactivate);
+        exitSetting = new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, Deactivate);
         insufficentMoneySettings = new ActionSetting(0.2f, 4, true);
 
         for (int i = 0; i < 4; i++)
@@ -259,7 +259,7 @@ public class Store : MonoBehaviour {
     {
         if (value)
         {
-            rateLogo.animator.VertexColorTo(disableColor, new ActionSetting(0.5f, enable : false));
+            rateLogo.animator.VertexColorTo(disableColor, new ActionSetting(0.5f, pp : false));
             freeIconsColliders[1].enabled = false;
             rateText[0].characterSize = 9;
             rateText[0].text = "You have already rated";
@@ -268,7 +268,7 @@ public class Store : MonoBehaviour {
         }
         else
         {
-            rateLogo.animator.VertexColorTo(Color.white, new ActionSetting(0.5f, enable : false));
+            rateLogo.animator.VertexColorTo(Color.white, new ActionSetting(0.5f, pp : false));
             freeIconsColliders[1].enabled = true;
             rateText[0].characterSize = 10;
             rateText[0].text = "Rate SpiderWay";
@@ -281,7 +281,7 @@ public class Store : MonoBehaviour {
     {
         if (value)
         {
-            facebookLogo.animator.VertexColorTo(disableColor, new ActionSetting(0.5f, enable : false));
+            facebookLogo.animator.VertexColorTo(disableColor, new ActionSetting(0.5f, pp : false));
             freeIconsColliders[0].enabled = false;
             facebookText[0].characterSize = 9;
             facebookText[0].text = "Facebook sharing is";
@@ -290,7 +290,7 @@ public class Store : MonoBehaviour {
         }
         else
         {
-            facebookLogo.animator.VertexColorTo(Color.white, new ActionSetting(0.5f, enable : false));
+            facebookLogo.animator.VertexColorTo(Color.white, new ActionSetting(0.5f, pp : false));
             freeIconsColliders[0].enabled = true;
             facebookText[0].characterSize = 10;
             facebookText[0].text = "Share us on facebook";
@@ -302,7 +302,7 @@ public class Store : MonoBehaviour {
 
     void OneDollarTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Began)
+        if (e == TouchColliderEvent.Touched)
         {
             Debug.Log("Buy product: 0");
             // 1 USD
@@ -316,7 +316,7 @@ public class Store : MonoBehaviour {
 
     void TwoDollarsTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Began)
+        if (e == TouchColliderEvent.Touched)
         {
             // 2 USD 
             Debug.Log("Buy product: 1");
@@ -330,7 +330,7 @@ public class Store : MonoBehaviour {
 
     void FiveDollarsTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Began)
+        if (e == TouchColliderEvent.Touched)
         {
             // 5 USD 
             Debug.Log("Buy product: 2");
@@ -344,7 +344,7 @@ public class Store : MonoBehaviour {
 
     void TenDollarsTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Began)
+        if (e == TouchColliderEvent.Touched)
         {
             // 10 USD
             Debug.Log("Buy product: 3");
@@ -445,9 +445,9 @@ public class Store : MonoBehaviour {
             return;
         if (!GameController.Main.hud.inventory.GetItemVisible(inventoryItem))
             return;
-        if (e == TouchColliderEvent.Began)
+        if (e == TouchColliderEvent.Touched)
             inProgressItem = inventoryItem;
-        if ((e == TouchColliderEvent.Ended) && (inProgressItem == inventoryItem))
+        if ((e == TouchColliderEvent.Detouched) && (inProgressItem == inventoryItem))
         {
             int itemPrice = GetItemPrice(inventoryItem);
             if (coins >= itemPrice)
@@ -468,7 +468,7 @@ public class Store : MonoBehaviour {
                 }
 
                 buying = true;
-                extraIcons[index].animator.MovePosTo(new Vector3(itemPos.x, itemPos.y, extraIcons[index].transform.position.z), new ActionSetting(0.6f, onEnd : Reached));
+                extraIcons[index].animator.MovePosTo(new Vector3(itemPos.x, itemPos.y, extraIcons[index].transform.position.z), new ActionSetting(0.6f, ev : Reached));
                 changingDuration = 0.6f;
                 time = 0;
                 GameController.Main.ItemsPurchased++;
@@ -493,7 +493,7 @@ public class Store : MonoBehaviour {
 
     void Reached(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.End)
+        if (ev == AnimatorEvent.Ended)
         {
             if (inProgressItem != InventoryItem.Heart)
                 GameController.Main.hud.inventory.AddOneToItem(inProgressItem);
@@ -524,7 +524,7 @@ public class Store : MonoBehaviour {
 
     void BackPressed(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Ended)
+        if (e == TouchColliderEvent.Detouched)
         {
             SharedManager.SoundManager.PlaySFXSound(32);
             CloseTablet();
@@ -536,7 +536,7 @@ public class Store : MonoBehaviour {
 
     void FreeCoinsTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Ended)
+        if (e == TouchColliderEvent.Detouched)
         {
             SharedManager.SoundManager.PlaySFXSound(32);
             CloseTablet();
@@ -548,7 +548,7 @@ public class Store : MonoBehaviour {
 
     void BuyMoreCoinsTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Ended)
+        if (e == TouchColliderEvent.Detouched)
         {
             SharedManager.SoundManager.PlaySFXSound(32);
             CloseTablet();
@@ -560,7 +560,7 @@ public class Store : MonoBehaviour {
 
     void XTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Ended)
+        if (e == TouchColliderEvent.Detouched)
         {
             SharedManager.SoundManager.PlaySFXSound(32);
             GameController.Main.StoreClosed();
@@ -569,7 +569,7 @@ public class Store : MonoBehaviour {
 
     void FacebookTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Ended)
+        if (e == TouchColliderEvent.Detouched)
         {
             _SafeFacebook.instance.SafelyShareWallpost(FacebookAgent.instance.Name + " is playing SpiderWay", "I played Spiderway and enjoyed it, make sure you give it a try too.", (ev, data) =>
                 {
@@ -583,7 +583,7 @@ public class Store : MonoBehaviour {
 
     void RateTouched(TouchColliderEvent e, TouchData t)
     {
-        if (e == TouchColliderEvent.Ended)
+        if (e == TouchColliderEvent.Detouched)
         {
             SharedManager.main.OpenAppRatePage();
             GameController.Main.RateTouched();
@@ -621,7 +621,7 @@ public class Store : MonoBehaviour {
 
     void Enabled(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.End)
+        if (ev == AnimatorEvent.Ended)
         {
             LayerManager.SetLayer(Layers.Credits);
             neonCollider.enabled = true;
@@ -631,7 +631,7 @@ public class Store : MonoBehaviour {
 
     void Enabled2(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.End)
+        if (ev == AnimatorEvent.Ended)
         {
             neonCollider.enabled = true;
             LayerManager.SetLayer(Layers.Credits);
@@ -644,7 +644,7 @@ public class Store : MonoBehaviour {
         backbutton.SetActiveRecursively(b);
         buyMoreCoins.SetActiveRecursively(!b);
         lastState = state;
-        tabletSprite.animator.RotateZTo(380, new ActionSetting(0.5f, onEnd: CollidersEnabled));
+        tabletSprite.animator.RotateZTo(380, new ActionSetting(0.5f, ev: CollidersEnabled));
         if (b && (state != StoreState.FreeIconsComming) && freeCoinsTabletShouldCome)
             freeCoinsTabletSprite.animator.RotateZTo(340, new ActionSetting(0.5f));
     }
@@ -654,13 +654,13 @@ public class Store : MonoBehaviour {
         neonCollider.enabled = false;
         LayerManager.SetLayer(Layers.None);
         iconColliders[5].enabled = backCollider.enabled = freeCoinsCollider.enabled = false;
-        tabletSprite.animator.RotateZTo(180, new ActionSetting(0.5f, onEnd: Enabled2));
-        freeCoinsTabletSprite.animator.RotateZTo(180, new ActionSetting(0.5f, onEnd: Enabled2));
+        tabletSprite.animator.RotateZTo(180, new ActionSetting(0.5f, ev: Enabled2));
+        freeCoinsTabletSprite.animator.RotateZTo(180, new ActionSetting(0.5f, ev: Enabled2));
     }
 
     void CollidersEnabled(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.End)
+        if (ev == AnimatorEvent.Ended)
         {
             bool b = (lastState == StoreState.DollarsComming) || (lastState == StoreState.FreeIconsComming);
             backCollider.enabled = b;
@@ -717,7 +717,7 @@ public class Store : MonoBehaviour {
             case StoreState.FreeIconsComming:
                 time += Time.deltaTime;
                 flow = time / changingDuration;
-                float f2 = ease_flow(EaseMode.EaseInOut, flow);
+                float f2 = ease_flow(EaseMode.CubicInOut, flow);
                 if (f2 >= 1)
                 {
                     LayerManager.SetLayer(Layers.Credits);
@@ -732,7 +732,7 @@ public class Store : MonoBehaviour {
             case StoreState.FreeIconsGoing:
                 time += Time.deltaTime;
                 flow = time / changingDuration;
-                float f = 1 - ease_flow(EaseMode.EaseInOut, flow);
+                float f = 1 - ease_flow(EaseMode.CubicInOut, flow);
                 if (f > 0)
                     SetScale(f);
                 else if (!closing)
@@ -833,13 +833,13 @@ public class Store : MonoBehaviour {
     {
         switch (ActionEase)
         {
-            case EaseMode.EaseInOut:
+            case EaseMode.CubicInOut:
                 if (flow * 2f < 1)
                     return flow * flow * flow * 4;
                 return ((flow - 1) * (flow - 1) * (flow - 1) * 8 + 1) / 2 + 0.5f;
-            case EaseMode.EaseIn:
+            case EaseMode.CubicIn:
                 return flow * flow * flow;
-            case EaseMode.EaseOut:
+            case EaseMode.CubicOut:
                 return (flow - 1) * (flow - 1) * (flow - 1) + 1;
         }
         return flow;
@@ -973,7 +973,7 @@ public class Store : MonoBehaviour {
 
     private void Deactivate(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.End)
+        if (ev == AnimatorEvent.Ended)
         {
             enabled = false;
             myGameObject.SetActiveRecursively(false);

@@ -547,8 +547,8 @@ public class Introducer : MonoBehaviour
     public void SetHits(int resistance)
     {
 
-        hitsSprite[resistance].animator.FadeTo(0, new ActionSetting(0.25f, 1, false, EaseMode.easeInQuad, AnimatorEndAct.CallBack, null));
-        hitsSprite[resistance].animator.ScaleTo(hitsLargeSize, new ActionSetting(0.25f, 2, true, EaseMode.easeInQuad, AnimatorEndAct.CallBack, ScaleFinished));
+        hitsSprite[resistance].animator.FadeTo(0, new ActionSetting(0.25f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, null));
+        hitsSprite[resistance].animator.ScaleTo(hitsLargeSize, new ActionSetting(0.25f, 2, true, EaseMode.CubicIn, AnimatorEndAct.Nothing, ScaleFinished));
         if (resistance > 0)
             hitsSprite[resistance - 1].Visible = true;
 

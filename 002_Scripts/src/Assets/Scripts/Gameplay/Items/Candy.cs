@@ -53,7 +53,7 @@ public class Candy : MonoBehaviour {
     float time;
 
     void Start() {
-        sprite.animator.RotateZTo(360f, new ActionSetting(1f, 0, false, EaseMode.Linear, AnimatorEndAct.NO_ACTION, null));
+        sprite.animator.RotateZTo(360f, new ActionSetting(1f, 0, false, EaseMode.Linear, AnimatorEndAct.Nothing, null));
         originalSize = sprite.Size;
 
         bool state = false;
@@ -62,8 +62,8 @@ public class Candy : MonoBehaviour {
         sprite.animator.enabled = state;
         enabled = state;
 
-        settings = new ActionSetting(0.6f, 1, false, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, null);
-        settings2 = new ActionSetting(0.6f, 1, false, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, Deactivate);
+        settings = new ActionSetting(0.6f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null);
+        settings2 = new ActionSetting(0.6f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, Deactivate);
     }
 
     int firstSample;
@@ -150,7 +150,7 @@ public class Candy : MonoBehaviour {
     bool force;
 
     void Deactivate(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.FINISH) {
+        if (ev == AnimatorEvent.Ended) {
             enabled = false;
             if (GameController.Main.minigames.IsActive
               && GameController.Main.minigames.CurrentMinigameType == MiniGameType.Candy
@@ -287,7 +287,7 @@ public class Candy : MonoBehaviour {
     }
 
     void DeactivateHelp() {
-        Deactivate(null, AnimatorEvent.FINISH);
+        Deactivate(null, AnimatorEvent.Ended);
     }
 
     #region Help

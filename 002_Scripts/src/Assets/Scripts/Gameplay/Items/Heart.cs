@@ -10,7 +10,7 @@ public class Heart : Item {
 
         Sprite.Size = originalSize;
         Sprite.animator.ScaleTo(originalSize * Settings.Main.HeartLargeK, 
-            new ActionSetting(Settings.Main.HeartBeatingTime, 0, true, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, null));
+            new ActionSetting(Settings.Main.HeartBeatingTime, 0, true, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
     }
 
     protected override void PostDie() { }
@@ -21,21 +21,21 @@ public class Heart : Item {
         Sprite.animator.StopScale();
         Vector3 heartsPosition = GameController.Main.hud.HeartsPosition;
         Sprite.animator.MovePosTo(new Vector3(heartsPosition.x, heartsPosition.y, myTransform.position.z), 
-            new ActionSetting(Settings.Main.IceHitEffectTime, 1, false, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, Beat3));
+            new ActionSetting(Settings.Main.IceHitEffectTime, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, Beat3));
         Sprite.animator.ScaleTo(originalSize, 
-            new ActionSetting(Settings.Main.IceHitEffectTime, 1, true, EaseMode.Linear, AnimatorEndAct.NO_ACTION, null));
+            new ActionSetting(Settings.Main.IceHitEffectTime, 1, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
     }
 
     void Beat3(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.FINISH) {
+        if (ev == AnimatorEvent.Ended) {
             Sprite.Size = originalSize;
             Sprite.animator.ScaleTo(originalSize * Settings.Main.HeartLargeK,
-                new ActionSetting(Settings.Main.HeartBeatingTime, 6, true, EaseMode.EaseOutCirc, AnimatorEndAct.NO_ACTION, ResetAndDeactive));
+                new ActionSetting(Settings.Main.HeartBeatingTime, 6, true, EaseMode.CubicOut, AnimatorEndAct.Nothing, ResetAndDeactive));
         }
     }
 
     void ResetAndDeactive(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.FINISH) {
+        if (ev == AnimatorEvent.Ended) {
             Deactivate();
         }
     }

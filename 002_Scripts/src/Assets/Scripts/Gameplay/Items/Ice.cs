@@ -5,15 +5,15 @@ public class Ice : Item {
     protected override void Hitted(TouchColliderEvent ev, TouchData t) {
         Gameplay.Main.Ice();
         Sprite.animator.ScaleTo(Sprite.Size * Settings.Main.IceLargeK, 
-            new ActionSetting(Settings.Main.IceHitEffectTime, 1, false, EaseMode.Linear, AnimatorEndAct.NO_ACTION, null));
+            new ActionSetting(Settings.Main.IceHitEffectTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, null));
         Sprite.animator.FadeTo(0f,
-            new ActionSetting(Settings.Main.IceHitEffectTime, 1, false, EaseMode.Linear, AnimatorEndAct.NO_ACTION, ResetAndDeactive));
+            new ActionSetting(Settings.Main.IceHitEffectTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, ResetAndDeactive));
     }
 
     protected override void PostDie() { }
 
     void ResetAndDeactive(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.FINISH) {
+        if (ev == AnimatorEvent.Ended) {
             Deactivate();
             Sprite.Size = originalSize;
             Sprite.SetAlpha(1f);
@@ -28,6 +28,6 @@ public class Ice : Item {
 
         myTransform.rotation = Quaternion.AngleAxis(0, Vector3.forward);
         Sprite.animator.RotateZTo(180f, 
-            new ActionSetting(Settings.Main.ItemEffectFullAroundTime, 0, true, EaseMode.Linear, AnimatorEndAct.NO_ACTION, null));
+            new ActionSetting(Settings.Main.ItemEffectFullAroundTime, 0, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
     }
 }

@@ -34,14 +34,14 @@ public class GiftChampagne : MonoBehaviour {
     private bool paused = false;
 
     void Start(){
-        sprite.animator.MoveTo(new Vector3(0.0f, 20f, 0.0f), new ActionSetting(0.4f, 0, true, EaseMode.EaseIn, AnimatorEndAct.eNothing, null));
+        sprite.animator.MoveTo(new Vector3(0.0f, 20f, 0.0f), new ActionSetting(0.4f, 0, true, EaseMode.CubicIn, AnimatorEndAct.Nothing, null));
 
         originalSize = sprite.Size;
 
         enabled = sprite.animator.enabled = particles.emit = false;
 
-        settings = new ActionSetting(0.6f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null);
-        settings2 = new ActionSetting(0.6f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, this.Deactivate);
+        settings = new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+        settings2 = new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.Deactivate);
     }
 
     public void Activate(int lineIndex, Vector3 pos){
@@ -80,7 +80,7 @@ public class GiftChampagne : MonoBehaviour {
     }
 
     private void Deactivate(object sender, AnimatorEvent ev){
-        if (ev == AnimatorEvent.eFinished){
+        if (ev == AnimatorEvent.Ended){
             myTransform.position = new Vector3(-2000f, 0f, myTransform.position.z);
             sprite.animator.enabled = enabled = false;
             if (!eaten){
@@ -190,7 +190,7 @@ public class GiftChampagne : MonoBehaviour {
     }
 
     private void DeactivateHelp(){
-        Deactivate(null, AnimatorEvent.eFinished);
+        Deactivate(null, AnimatorEvent.Ended);
     }
 
     public static int GetFreeHouse(int lineIndex){

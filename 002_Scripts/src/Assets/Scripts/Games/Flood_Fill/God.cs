@@ -37,10 +37,10 @@ public class God : MonoBehaviour {
     private Transform parent;
 
     void Start(){
-        setting = new ActionSetting(duration, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null);
-        finalSetting = new ActionSetting(duration, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, this.finished);
-        finalSetting2 = new ActionSetting(duration, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null);
-        fadeSetting = new ActionSetting(.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null);
+        setting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+        finalSetting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.finished);
+        finalSetting2 = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+        fadeSetting = new ActionSetting(.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
         bigLightOriginalSize = bigLight.Size;
         bigLightSecondSize = new Vector2(bigLightOriginalSize.x * 0.95f, bigLightOriginalSize.y);
 
@@ -171,13 +171,13 @@ public class God : MonoBehaviour {
     }
 
     private void finished(object sender, AnimatorEvent ev){
-        if (ev == AnimatorEvent.eFinished){
-            backLight.animator.FadeTo(0.5f, new ActionSetting(2.6f, 0, true, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null));
-            branchesBack.animator.FadeTo(.25f, new ActionSetting(.8f, 0, true, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null));
-            bigLight.animator.ScaleTo(bigLightSecondSize, new ActionSetting(1f, 0, true, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null));
+        if (ev == AnimatorEvent.Ended){
+            backLight.animator.FadeTo(0.5f, new ActionSetting(2.6f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
+            branchesBack.animator.FadeTo(.25f, new ActionSetting(.8f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
+            bigLight.animator.ScaleTo(bigLightSecondSize, new ActionSetting(1f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
 
-            lines[1].animator.RotateZTo(0f, new ActionSetting(1f, 0, true, EaseMode.Linear, AnimatorEndAct.eNothing, null));
-            lines[2].animator.RotateZTo(360f, new ActionSetting(1f, 0, true, EaseMode.Linear, AnimatorEndAct.eNothing, null));
+            lines[1].animator.RotateZTo(0f, new ActionSetting(1f, 0, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
+            lines[2].animator.RotateZTo(360f, new ActionSetting(1f, 0, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 
             touchable = true;
         }
@@ -186,7 +186,7 @@ public class God : MonoBehaviour {
     private bool touchable = false;
 
     private void Hitted(TouchColliderEvent ev, TouchData t){
-        if (touchable && ev == TouchColliderEvent.eFingerUp){
+        if (touchable && ev == TouchColliderEvent.Detouched){
             DoParticles(false);
             InvisibleEverythingExceptHeart();
             SharedManager.SoundManager.StopSFXSound(33);
@@ -202,15 +202,15 @@ public class God : MonoBehaviour {
 
             GameController.Main.hud.inventory.SetItemVisibleAnimation(item, true);
 
-            iconSprite.animator.ScaleTo(iconOriginalSize, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, this.DeactivateHelper));
-            iconSprite.animator.MoveTo(defaultPos, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null));
+            iconSprite.animator.ScaleTo(iconOriginalSize, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.DeactivateHelper));
+            iconSprite.animator.MoveTo(defaultPos, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
             MusicOn();
             touchable = false;
         }
     }
 
     private void DeactivateHelper(object sender, AnimatorEvent ev){
-        if (ev == AnimatorEvent.eFinished){
+        if (ev == AnimatorEvent.Ended){
             Deactivate(true);
         }
     }
@@ -226,7 +226,7 @@ public class God : MonoBehaviour {
     }
 
     private void ResetAndDeactive(object sender, AnimatorEvent ev){
-        if (ev == AnimatorEvent.eFinished){
+        if (ev == AnimatorEvent.Ended){
             Deactivate(true);
         }
     }

@@ -34,10 +34,10 @@ public class GodHeart : MonoBehaviour {
     public Vector3 HeartPosition { get { return heartTransform.position; } }
 
     void Start(){
-        setting = new ActionSetting(duration, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null);
-        finalSetting = new ActionSetting(duration, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, this.finished);
-        heartSetting = new ActionSetting(.125f, 4, true, EaseMode.EaseInOut, AnimatorEndAct.eNothing, this.beat);
-        fadeSetting = new ActionSetting(.5f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null);
+        setting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+        finalSetting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.finished);
+        heartSetting = new ActionSetting(.125f, 4, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.beat);
+        fadeSetting = new ActionSetting(.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
         bigLightOriginalSize = bigLight.Size;
         bigLightSecondSize = new Vector2(bigLightOriginalSize.x * 0.95f, bigLightOriginalSize.y);
 
@@ -101,7 +101,7 @@ public class GodHeart : MonoBehaviour {
     }
 
     private void FallHelper(){
-        if (GameplayFlow.Main.enabled && GameplayFlow.Main.State == GameplayFlow.STATES.eCountdaun){
+        if (GameplayFlow.Main.enabled && GameplayFlow.Main.State == GamePlayFlowState.Free){
             Fall(fallpos);
         }else{
             Gameplay.Main.Paused = false;
@@ -148,14 +148,14 @@ public class GodHeart : MonoBehaviour {
     }
 
     private void finished(object sender, AnimatorEvent ev){
-        if (ev == AnimatorEvent.eFinished){
+        if (ev == AnimatorEvent.Ended){
             SharedManager.SoundManager.SetVolume(17, 0.3f);
-            backLight.animator.FadeTo(0.5f, new ActionSetting(2.6f, 0, true, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null));
-            branchesBack.animator.FadeTo(.25f, new ActionSetting(.8f, 0, true, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null));
-            bigLight.animator.ScaleTo(bigLightSecondSize, new ActionSetting(1f, 0, true, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null));
+            backLight.animator.FadeTo(0.5f, new ActionSetting(2.6f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
+            branchesBack.animator.FadeTo(.25f, new ActionSetting(.8f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
+            bigLight.animator.ScaleTo(bigLightSecondSize, new ActionSetting(1f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
 
-            lines[1].animator.RotateZTo(0f, new ActionSetting(1f, 0, true, EaseMode.Linear, AnimatorEndAct.eNothing, null));
-            lines[2].animator.RotateZTo(360f, new ActionSetting(1f, 0, true, EaseMode.Linear, AnimatorEndAct.eNothing, null));
+            lines[1].animator.RotateZTo(0f, new ActionSetting(1f, 0, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
+            lines[2].animator.RotateZTo(360f, new ActionSetting(1f, 0, true, EaseMode.Linear, AnimatorEndAct.Nothing, null));
 
             SharedManager.SoundManager.PlaySFXSound(33);
             playbeat = true;
@@ -167,10 +167,10 @@ public class GodHeart : MonoBehaviour {
     }
 
     private void beat(object sender, AnimatorEvent ev){
-        if ((ev == AnimatorEvent.eStarted) && !playbeat){
+        if ((ev == AnimatorEvent.Started) && !playbeat){
             return;
         }
-        if ((ev == AnimatorEvent.eFinished) && playbeat){
+        if ((ev == AnimatorEvent.Ended) && playbeat){
             Timer.Main.Set(.5f, PlayBeatSound);
             heart.animator.ScaleTo(heartOriginalSize*Settings.Main.HeartLargeK, .5f, heartSetting);
         }
@@ -186,22 +186,22 @@ public class GodHeart : MonoBehaviour {
     private bool playbeat;
 
     private void Hitted(TouchColliderEvent ev, TouchData t){
-        if (touchable && ev == TouchColliderEvent.eFingerUp){
+        if (touchable && ev == TouchColliderEvent.Detouched){
             SharedManager.SoundManager.PlaySFXSound( 38 );
             DoParticles(false);
             InvisibleEverythingExceptHeart();
             SharedManager.SoundManager.StopSFXSound(33);
             SharedManager.SoundManager.StopSFXSound(17);
             heart.animator.StopScale();
-            heart.animator.ScaleTo(GameController.Main.hud.HeartIconSize, new ActionSetting(1f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, null));
-            heart.animator.MovePosTo(GameController.Main.hud.HeartsPosition + new Vector3(0f, -25f), new ActionSetting(1f, 1, false, EaseMode.EaseInOut, AnimatorEndAct.eNothing, this.DeactivateHelper));
+            heart.animator.ScaleTo(GameController.Main.hud.HeartIconSize, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
+            heart.animator.MovePosTo(GameController.Main.hud.HeartsPosition + new Vector3(0f, -25f), new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.DeactivateHelper));
             MusicOn();
             touchable = playbeat = false;
         }
     }
 
     private void DeactivateHelper(object sender, AnimatorEvent ev){
-        if (ev == AnimatorEvent.eFinished){
+        if (ev == AnimatorEvent.Ended){
             GameController.Main.hud.AddOneHeart();
             Deactivate(true);
         }
@@ -218,7 +218,7 @@ public class GodHeart : MonoBehaviour {
     }
 
     private void ResetAndDeactive(object sender, AnimatorEvent ev){
-        if (ev == AnimatorEvent.eFinished){
+        if (ev == AnimatorEvent.Ended){
             Deactivate(true);
         }
     }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Prime31;
 
 public class DroidBilling : MonoBehaviour {
 

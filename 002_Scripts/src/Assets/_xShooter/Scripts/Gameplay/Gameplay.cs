@@ -344,7 +344,7 @@ public class Gameplay : MonoBehaviour
 
 	public void SetJarooPos(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			this.jarooDefaultPos = this.jarooTransform.position;
 		}
@@ -386,7 +386,7 @@ public class Gameplay : MonoBehaviour
 	public void BroomStickAttack(Animator.HandleAnimatorEvent func)
 	{
 		GameController.Main.UnlockAchivement(AchievementIDs.CuriousDude);
-		Main.jaroo.animator.RotateZTo(-90f, new ActionSetting(0.05f, 1, false, EaseMode.None, AnimatorEndAct.DoNothing, func));
+		Main.jaroo.animator.RotateZTo(-90f, new ActionSetting(0.05f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, func));
 	}
 
 	private void JarooTouched(TouchColliderEvent ev, TouchData t)
@@ -420,7 +420,7 @@ public class Gameplay : MonoBehaviour
 		}
 		this.backJarooLight.animator.StopAll();
 		this.gState = NormalGameplayState.Deleting;
-		ActionSetting action = new ActionSetting(0.3f, 1, false, EaseMode.Out2, AnimatorEndAct.DoNothing, null);
+		ActionSetting action = new ActionSetting(0.3f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
 		this.backJarooLight.animator.FadeTo(0f, action);
 		this.backJarooTransform.localPosition = new Vector3(12000f, 0f, 0f);
 	}
@@ -432,7 +432,7 @@ public class Gameplay : MonoBehaviour
 
 	private void OnScreenTouchEvent(TouchEvent e, TouchData t)
 	{
-		if (GameController.Main.introducer.Introducing && e == TouchEvent.Ended)
+		if (GameController.Main.introducer.Introducing && e == TouchEvent.Detouched)
 		{
 			this.thingsTouched = false;
 		}
@@ -442,7 +442,7 @@ public class Gameplay : MonoBehaviour
 		}
 		if (GameController.Main.minigames.IsActive)
 		{
-			if (e == TouchEvent.Ended)
+			if (e == TouchEvent.Detouched)
 			{
 				this.Detouched();
 			}
@@ -471,7 +471,7 @@ public class Gameplay : MonoBehaviour
 		}
 		switch (e)
 		{
-		case TouchEvent.Started:
+		case TouchEvent.Touched:
 			if (this.gState != NormalGameplayState.Free)
 			{
 				break;
@@ -523,7 +523,7 @@ public class Gameplay : MonoBehaviour
 				this.Deleting(t);
 			}
 			break;
-		case TouchEvent.Ended:
+		case TouchEvent.Detouched:
 			this.Detouched();
 			break;
 		}
@@ -648,7 +648,7 @@ public class Gameplay : MonoBehaviour
 				}
 				this.jarooTransform.rotation = Quaternion.AngleAxis(0f, Vector3.forward);
 				SharedManager.SoundManager.PlaySFXSound(4);
-				this.jaroo.animator.RotateZTo(30f, new ActionSetting(0.05f, 4, true, EaseMode.None, AnimatorEndAct.DoNothing, new Animator.HandleAnimatorEvent(this.JarooReleased)));
+				this.jaroo.animator.RotateZTo(30f, new ActionSetting(0.05f, 4, true, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.JarooReleased)));
 			}
 		}
 	}
@@ -658,7 +658,7 @@ public class Gameplay : MonoBehaviour
 		if (this.gState == NormalGameplayState.Deleting)
 		{
 			this.forceRelaseJaroo = true;
-			this.JarooReleased(null, AnimatorEvent.Finished);
+			this.JarooReleased(null, AnimatorEvent.Ended);
 		}
 	}
 
@@ -670,7 +670,7 @@ public class Gameplay : MonoBehaviour
 			this.gState = NormalGameplayState.Free;
 			this.jaroo.animator.StopRotate();
 			this.jarooTransform.rotation = Quaternion.AngleAxis(0f, Vector3.forward);
-			ActionSetting action = new ActionSetting(0.3f, 1, false, EaseMode.Out2, AnimatorEndAct.DoNothing, new Animator.HandleAnimatorEvent(this.broomstickreached));
+			ActionSetting action = new ActionSetting(0.3f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.broomstickreached));
 			this.backJarooLight.animator.StopAll();
 			this.backJarooLight.animator.FadeTo(0.5f, action);
 			this.backJarooTransform.localPosition = this.jarooBackLightDefaultLocalPosition;
@@ -680,7 +680,7 @@ public class Gameplay : MonoBehaviour
 
 	private void broomstickreached(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished && GameController.Main.minigames.IsTutorials)
+		if (ev == AnimatorEvent.Ended && GameController.Main.minigames.IsTutorials)
 		{
 			GameController.Main.minigames.tutorials.ReleasedBroomstick();
 		}
@@ -1066,12 +1066,12 @@ public class Gameplay : MonoBehaviour
 	{
 		SharedManager.SoundManager.StopSFXSound(7);
 		this.IceScreen.animator.StopFade();
-		this.IceScreen.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.None, AnimatorEndAct.DoNothing, new Animator.HandleAnimatorEvent(this.IceVisibleFalse)));
+		this.IceScreen.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.IceVisibleFalse)));
 	}
 
 	private void IceVisibleFalse(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			SharedManager.SoundManager.StopSFXSound(7);
 			this.IceScreen.Visible = false;
@@ -1085,7 +1085,7 @@ public class Gameplay : MonoBehaviour
 		SharedManager.SoundManager.PlaySFXSound(7);
 		this.IceScreen.SetAlpha(1f);
 		this.IceScreen.Visible = true;
-		this.IceScreen.animator.FadeTo(0f, new ActionSetting(action, 1, false, EaseMode.None, AnimatorEndAct.DoNothing, new Animator.HandleAnimatorEvent(this.IceGone)));
+		this.IceScreen.animator.FadeTo(0f, new ActionSetting(action, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.IceGone)));
 		foreach (Spider spider in this.GoodSpiders)
 		{
 			if (spider.IsActive && !spider.IsLock && spider.IsInScene && !spider.Locked && spider.FirstSample == 0)
@@ -1167,7 +1167,7 @@ public class Gameplay : MonoBehaviour
 
 	public void IceGone(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			SharedManager.SoundManager.StopSFXSound(7);
 			GameController.ResumeMusic();
@@ -1198,7 +1198,7 @@ public class Gameplay : MonoBehaviour
 		Main.Paused = true;
 		CameraMover.Main.EarthQuake(this.boomTime);
 		GameplayFlow.Main.Delay(this.boomTime);
-		if (GameController.Main.minigames.IsActive && GameController.Main.minigames.CurrentMinigameType == MiniGameType.Stars)
+		if (GameController.Main.minigames.IsActive && GameController.Main.minigames.CurrentMinigameType == MiniGameType.AllStars)
 		{
 			foreach (SoundStar soundStar in Main.stars)
 			{
@@ -1286,8 +1286,8 @@ public class Gameplay : MonoBehaviour
 	{
 		this.correctSprite.Size = Vector2.zero;
 		this.correctTransform.position = new Vector3(p1.x, p1.y, this.correctTransform.position.z);
-		this.correctSprite.animator.MovePosTo(new Vector3(p2.x, p2.y, this.correctTransform.position.z), new ActionSetting(0.4f, 1, false, EaseMode.Out, AnimatorEndAct.DoNothing, null));
-		this.correctSprite.animator.ScaleTo(this.correctOriginalSize, new ActionSetting(0.8f, 1, false, EaseMode.Out, AnimatorEndAct.DoNothing, new Animator.HandleAnimatorEvent(this.CorrectShowingComplete)));
+		this.correctSprite.animator.MovePosTo(new Vector3(p2.x, p2.y, this.correctTransform.position.z), new ActionSetting(0.4f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
+		this.correctSprite.animator.ScaleTo(this.correctOriginalSize, new ActionSetting(0.8f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.CorrectShowingComplete)));
 	}
 
 	public void ShowCorrectSign(int lineIndex)
@@ -1299,7 +1299,7 @@ public class Gameplay : MonoBehaviour
 
 	private void CorrectShowingComplete(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			this.correctTransform.position = this.correctDefaultPos;
 		}
@@ -1328,7 +1328,7 @@ public class Gameplay : MonoBehaviour
 	{
 		if (!this.speedUp)
 		{
-			this.IceScreen.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.None, AnimatorEndAct.DoNothing, new Animator.HandleAnimatorEvent(this.IceGone)));
+			this.IceScreen.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.IceGone)));
 			this.speedUp = true;
 		}
 	}
@@ -1363,7 +1363,7 @@ public class Gameplay : MonoBehaviour
 
 	private void FlashComplete(object sender, AnimatorEvent ev)
 	{
-		if (ev == AnimatorEvent.Finished)
+		if (ev == AnimatorEvent.Ended)
 		{
 			this.bombFlash.Visible = false;
 		}

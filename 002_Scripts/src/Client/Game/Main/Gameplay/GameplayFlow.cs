@@ -160,7 +160,7 @@ public class GameplayFlow : MonoBehaviour
         Gameplay.Main.winds.Cancel();
         if (Gameplay.Main.ItIsWind)
         {
-            SharedManager.SoundManager.StopSFXSound(SoundType.WindFX);
+            SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WindFX);
             Gameplay.Main.ItIsWind = false;
         }
     }
@@ -1379,9 +1379,9 @@ public class GameplayFlow : MonoBehaviour
     }
     private void BringInMinigameSigns(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.Opened)
+        if (ev == AnimatorEvent.Ended)
         {
-            Gameplay.Main.SetJarooPos(null, AnimatorEvent.Opened);
+            Gameplay.Main.SetJarooPos(null, AnimatorEvent.Ended);
             GameController.Main.hud.BringInMinigamesSigns();
         }
 

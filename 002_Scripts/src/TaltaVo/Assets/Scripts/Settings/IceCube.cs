@@ -35,11 +35,11 @@ public class IceCube : MonoBehaviour {
         defaultZ = defaultPos.z;
         SharedManager.TouchManager.RegisterColliderListener(Hitted, myCollider);
         for (int i = 0; i < 4; i++) piecesDefaultPos[i] = piecesTransform[i].localPosition;
-        piecesSetting = new ActionSetting(3, LoopType.noLoop, false, EaseMode.easeIn, AnimatorEndAct.holdFinalValue);
-        mainCubeSettings = new ActionSetting(3, LoopType.noLoop, false, EaseMode.easeIn, AnimatorEndAct.holdFinalValue, Melted);
-        moveSetting = new ActionSetting(Settings.Main.IceCubePiecesCrackingTime, LoopType.noLoop, false, EaseMode.none, AnimatorEndAct.holdFinalValue);
-        rotateSetting = new ActionSetting(Settings.Main.IceCubePiecesCrackingTime, LoopType.infiniteLoop, true, EaseMode.none, AnimatorEndAct.holdFinalValue);
-        finalMoveSetting = new ActionSetting(Settings.Main.IceCubePiecesCrackingTime, LoopType.noLoop, false, EaseMode.easeOut, AnimatorEndAct.holdFinalValue, EndBreaking);
+        piecesSetting = new ActionSetting(3, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing);
+        mainCubeSettings = new ActionSetting(3, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, Melted);
+        moveSetting = new ActionSetting(Settings.Main.IceCubePiecesCrackingTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing);
+        rotateSetting = new ActionSetting(Settings.Main.IceCubePiecesCrackingTime, -1, true, EaseMode.Linear, AnimatorEndAct.Nothing);
+        finalMoveSetting = new ActionSetting(Settings.Main.IceCubePiecesCrackingTime, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, EndBreaking);
         directions = new Vector3[] { Vector3.left, Vector3.up, Vector3.down, Vector3.right };
         enabled = false;
     }
@@ -51,7 +51,7 @@ public class IceCube : MonoBehaviour {
     private void Hitted(TouchColliderEvent ev, TouchData t) {
         if (breaking || Gameplay.Main.ThingsTouched) return;
 
-        if (ev == TouchColliderEvent.BeginTocuh) {
+        if (ev == TouchColliderEvent.Touched) {
             JustBreak();
         }
     }
@@ -119,18 +119,18 @@ public class IceCube : MonoBehaviour {
     }
 
     private void Melted(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.AnimatoEndMyValue) {
+        if (ev == AnimatorEvent.Ended) {
             spider.Unfreezed();
             Deactivate();
         }
     }
 
     public void SpeedUpMelting() {
-        sprite.animator.FadeTo(0, new ActionSetting(0.5f, LoopType.noLoop, false, EaseMode.easeIn, AnimatorEndAct.holdFinalValue, Melted));
+        sprite.animator.FadeTo(0, new ActionSetting(0.5f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, Melted));
     }
 
     private void EndBreaking(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.AnimatoEndMyValue) {
+        if (ev == AnimatorEvent.Ended) {
             for (int i = 0; i < 4; i++) {
                 piecesSprite[i].animator.StopRotate();
                 piecesTransform[i].rotation = Quaternion.AngleAxis(0, Vector3.forward);

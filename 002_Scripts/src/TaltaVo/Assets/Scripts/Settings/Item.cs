@@ -41,12 +41,12 @@ public abstract class Item : MonoBehaviour {
 		myTransform.position = new Vector3(position.x, position.y, myTransform.position.z);
 		enabled = isShowing = true;
 		time = 0;
-		sprite.animator.ScaleTo(originalSize, new ActionSetting(Settings.Main.ItemDieTime, LoopType.noLoop, false, EaseMode.easeOut, AnimatorEndAct.holdFinalValue));
+		sprite.animator.ScaleTo(originalSize, new ActionSetting(Settings.Main.ItemDieTime, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing));
 		readyToDeactivate = isVulenrable = wasVulenrable = true;
 	}
 
 	private void AfterDie(object sender, AnimatorEvent ev) {
-		if (ev == AnimatorEvent.AnimatoEndMyValue) {
+		if (ev == AnimatorEvent.Ended) {
 			sprite.animator.StopRotate(); sprite.animator.StopScale();
 			PostDie();
 			Deactivate ();
@@ -66,7 +66,7 @@ public abstract class Item : MonoBehaviour {
 	protected void Die() {
 		enabled = false;
 		if (currentEffect != null) currentEffect.Die();
-		sprite.animator.ScaleTo(Vector2.zero, new ActionSetting(Settings.Main.ItemDieTime, LoopType.noLoop, false, EaseMode.easeOut, AnimatorEndAct.holdFinalValue, AfterDie));
+		sprite.animator.ScaleTo(Vector2.zero, new ActionSetting(Settings.Main.ItemDieTime, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, AfterDie));
 	}
 
 	protected void Start() {
@@ -87,7 +87,7 @@ public abstract class Item : MonoBehaviour {
 		if (GameController.Main.introducer.Introducing && !GameController.Main.introducer.Waiting && wasVulenrable) return;
 		if (!enabled) return;
 		if (GameController.Main.hand.FollowingTransform == myTransform) GameController.Main.hand.Deactivate();
-		if (ev == TouchColliderEvent.BeginTocuh && IsActive) { Gameplay.Main.ItemTouched(); Hitted(ev, t); }
+		if (ev == TouchColliderEvent.Touched && IsActive) { Gameplay.Main.ItemTouched(); Hitted(ev, t); }
 	}
 
 	protected void ReadyToDeactivate(bool state) {

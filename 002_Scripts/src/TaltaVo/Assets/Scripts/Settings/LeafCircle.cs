@@ -50,7 +50,7 @@ public class Leaf : MonoBehaviour {
 
         sprite.SetColor(Color.Lerp(Settings.Main.LeafColor[0],Settings.Main.LeafColor[1], rand));
         distanceGrow = rand * 6f;
-        state = inside ? CirclePointState.inside : CirclePointState.outside;
+        state = inside ? CirclePointState.Inside : CirclePointState.Outside;
         inside = !inside;
         rotateDuration = rand * 2+3;
         if (duration == -1) {
@@ -61,7 +61,7 @@ public class Leaf : MonoBehaviour {
         increaseDegrees = GameController.Main.CurrentLevel.IsClockwise;
         targetLine = GameController.Main.CurrentLevel.lines[1];
         myTransform.rotation = Quaternion.AngleAxis(0, Vector3.forward);
-        sprite.animator.RotateZTo(360, new ActionSetting(rotateDuration, LoopType.infiniteLoop, false, EaseMode.none, AnimatorEndAct.holdFinalValue));
+        sprite.animator.RotateZTo(360, new ActionSetting(rotateDuration, -1, false, EaseMode.Linear, AnimatorEndAct.Nothing));
         if (increaseDegrees) degree = targetLine.FinishDegree - 3; else degree = targetLine.FinishDegree + 3;
         enabled = true;
     }

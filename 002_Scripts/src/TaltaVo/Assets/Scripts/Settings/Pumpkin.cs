@@ -15,15 +15,15 @@ public class Pumpkin : MonoBehaviour {
         duration = 0.5825243f;
         foreach (NSpriteBase l in lights) {
             l.SetAlpha(1);
-            l.animator.FadeTo(0, new ActionSetting(duration * n, LoopType.noLoop, false, EaseMode.none, AnimatorEndAct.holdFinalValue, BeatFinished));
+            l.animator.FadeTo(0, new ActionSetting(duration * n, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, BeatFinished));
         }
     }
 
     private void BeatFinished(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.AnimatoEndMyValue) {
+        if (ev == AnimatorEvent.Ended) {
             foreach (NSpriteBase l in lights) {
                 l.SetAlpha(1);
-                l.animator.FadeTo(0, new ActionSetting(duration * n, LoopType.noLoop, false, EaseMode.none, AnimatorEndAct.holdFinalValue, BeatFinished));
+                l.animator.FadeTo(0, new ActionSetting(duration * n, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, BeatFinished));
             }
         }
     }
@@ -38,10 +38,10 @@ public class Pumpkin : MonoBehaviour {
         if (lowAlpha) targetAlpha = UnityEngine.Random.Range(0.1f, 0.3f); else targetAlpha = UnityEngine.Random.Range(0.7f, 0.9f);
         lowAlpha = !lowAlpha;
         duration = UnityEngine.Random.Range(Settings.Main.PumpkinMinLightsTime, Settings.Main.PumpkinMaxLightsTime);
-        foreach (NSpriteBase l in lights) l.animator.FadeTo(targetAlpha, new ActionSetting(duration, LoopType.noLoop, false, EaseMode.none, AnimatorEndAct.holdFinalValue, NextLevel));
+        foreach (NSpriteBase l in lights) l.animator.FadeTo(targetAlpha, new ActionSetting(duration, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, NextLevel));
     }
 
     private void NextLevel(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.AnimatoEndMyValue) Nextshot();
+        if (ev == AnimatorEvent.Ended) Nextshot();
     }
 }

@@ -27,11 +27,11 @@ public class SimpleItemEffect : MonoBehaviour {
     }
 
     public void Die() {
-        sprite.animator.FadeTo(0f, new ActionSetting(Settings.Main.ItemEffectDieTime, LoopType.noLoop, false, EaseMode.none, AnimatorEndAct.holdFinalValue, Deactive));
+        sprite.animator.FadeTo(0f, new ActionSetting(Settings.Main.ItemEffectDieTime, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Deactive));
     }
 
     public void Deactive(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.AnimatoEndMyValue) {
+        if (ev == AnimatorEvent.Ended) {
             myTransform.position = defaultPos;
             isActive = false;
         }

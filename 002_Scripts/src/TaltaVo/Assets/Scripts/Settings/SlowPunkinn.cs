@@ -20,9 +20,9 @@ public class SingeItemEffect : MonoBehaviour {
             quarters[i].Size = Vector2.zero;
             quarters[i].SetAlpha(0.2f);
             quarters[i].SetColor(color);
-            quarters[i].animator.ScaleTo(new Vector2(110, 110), new ActionSetting(Settings.Main.ItemEffectEnlargementTime, LoopType.noLoop, false, EaseMode.easeIn, AnimatorEndAct.holdFinalValue, NextLevel));
+            quarters[i].animator.ScaleTo(new Vector2(110, 110), new ActionSetting(Settings.Main.ItemEffectEnlargementTime, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, NextLevel));
         }
-        if (isClockwise) animator.RotateZTo(-359, new ActionSetting(Settings.Main.ItemEffectFullAroundTime, LoopType.infiniteLoop, false, EaseMode.none, AnimatorEndAct.holdFinalValue)); else animator.RotateZTo(359, new ActionSetting(Settings.Main.ItemEffectFullAroundTime, LoopType.infiniteLoop, false, EaseMode.none, AnimatorEndAct.holdFinalValue));
+        if (isClockwise) animator.RotateZTo(-359, new ActionSetting(Settings.Main.ItemEffectFullAroundTime, -1, false, EaseMode.Linear, AnimatorEndAct.Nothing)); else animator.RotateZTo(359, new ActionSetting(Settings.Main.ItemEffectFullAroundTime, -1, false, EaseMode.Linear, AnimatorEndAct.Nothing));
         enlargement = false;
     }
 
@@ -30,7 +30,7 @@ public class SingeItemEffect : MonoBehaviour {
         for (int i = 0; i < 4; i++) {
             quarters[i].SetColor(color);
             quarters[i].SetAlpha(0.2f);
-            quarters[i].animator.ScaleTo(Settings.Main.LargeSizeOfItemEffect, new ActionSetting(Settings.Main.ItemEffectDieTime, LoopType.noLoop, false, EaseMode.easeIn, AnimatorEndAct.holdFinalValue, End));
+            quarters[i].animator.ScaleTo(Settings.Main.LargeSizeOfItemEffect, new ActionSetting(Settings.Main.ItemEffectDieTime, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, End));
         }
     }
 
@@ -44,7 +44,7 @@ public class SingeItemEffect : MonoBehaviour {
         if (!enlargement) {
             enlargement = true;
             for (int i = 0; i < 4; i++) {
-                quarters[i].animator.ScaleTo(originalSize, new ActionSetting(Settings.Main.ItemEffectEnlargementTime, LoopType.noLoop, false, EaseMode.easeIn, AnimatorEndAct.holdFinalValue));
+                quarters[i].animator.ScaleTo(originalSize, new ActionSetting(Settings.Main.ItemEffectEnlargementTime, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing));
             }
         }
     }

@@ -40,7 +40,7 @@ public class SoundBomb : MonoBehaviour {
     private void Touched(TouchColliderEvent ev, TouchData t) {
         if (!touchable || !IsVolenurable) return;
 
-        if (ev == TouchColliderEvent.BeginTocuh) {
+        if (ev == TouchColliderEvent.Touched) {
             touchable = false;
             Gameplay.Main.Flash();
             Gameplay.Main.Boom(myTransform.position);

@@ -31,7 +31,7 @@ public class SoundStar : MonoBehaviour {
     }
 
     private void Deactivate(object sender, AnimatorEvent ev) {
-        if (ev == AnimatorEvent.AnimatoEndMyValue) Deactivate();
+        if (ev == AnimatorEvent.Ended) Deactivate();
     }
 
     public void Deactivate() {
@@ -43,10 +43,10 @@ public class SoundStar : MonoBehaviour {
     private void Touched(TouchColliderEvent ev, TouchData t) {
         if (!touchable || !IsVolenurable || Gameplay.Main.ThingsTouched) return;
 
-        if (ev == TouchColliderEvent.BeginTocuh) {
+        if (ev == TouchColliderEvent.Touched) {
             Gameplay.Main.ItemTouched();
             touchable = false;
-            sprite.animator.ScaleTo(Vector2.zero, new ActionSetting(0.2f, LoopType.noLoop, false, EaseMode.easeIn, AnimatorEndAct.holdFinalValue, Deactivate));
+            sprite.animator.ScaleTo(Vector2.zero, new ActionSetting(0.2f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, Deactivate));
             --InSceneStars;
             if (speed > 0) Gameplay.Main.FlyScore(myTransform.position, SettingsPoints.Main.MelodyPoints);
             GameController.Main.minigames.starsMinigame.PlayNextMelody(melodyIndex);
@@ -118,6 +118,6 @@ public class SoundStar : MonoBehaviour {
 
     public void Die(float wait) {
         touchable = false;
-        sprite.animator.ScaleTo(Vector2.zero, wait, new ActionSetting(0.2f, LoopType.noLoop, false, EaseMode.easeIn, AnimatorEndAct.holdFinalValue, Deactivate));
+        sprite.animator.ScaleTo(Vector2.zero, wait, new ActionSetting(0.2f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, Deactivate));
     }
 }

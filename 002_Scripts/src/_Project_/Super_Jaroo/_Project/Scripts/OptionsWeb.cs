@@ -28,8 +28,8 @@ public class OptionsWeb : MonoBehaviour
 		inScenePos = new Vector3(310, myTransform.position.y, myTransform.position.z);
 		outScenePos = new Vector3(1300, myTransform.position.y, myTransform.position.z);
 
-		inSceneSetting = new ActionSetting(0.3f, 1, false, EaseMode.CircOut, AnimatorEndAct.DoNothing, InScene);
-		outSceneSetting = new ActionSetting(0.3f, 1, false, EaseMode.CircIn, AnimatorEndAct.DoNothing, OutScene);
+		inSceneSetting = new ActionSetting(0.3f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, InScene);
+		outSceneSetting = new ActionSetting(0.3f, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, OutScene);
 
 		enabled = moving = false;
 
@@ -57,7 +57,7 @@ public class OptionsWeb : MonoBehaviour
 		}
 
 		angles = time / Duration;
-		angles = GeneralOperations.Cubic(angles, EaseMode.CircOut);
+		angles = GeneralOperations.Cubic(angles, EaseMode.CubicOut);
 		myTransform.rotation = Quaternion.AngleAxis(angles * (AngleLimit * 2) - AngleLimit, Vector3.forward);
 	}
 
@@ -83,7 +83,7 @@ public class OptionsWeb : MonoBehaviour
 	{
 		switch (ev)
 		{
-			case AnimatorEvent.Animation:
+			case AnimatorEvent.Ended:
 				LayerManager.SetLayer(Layers.LevelSelect);
 				moving = false;
 				isIn = true;
@@ -107,7 +107,7 @@ public class OptionsWeb : MonoBehaviour
 	{
 		switch (ev)
 		{
-			case AnimatorEvent.Animation:
+			case AnimatorEvent.Ended:
 				if (loadDataAndComeBack)
 				{
 					_ComeIn();

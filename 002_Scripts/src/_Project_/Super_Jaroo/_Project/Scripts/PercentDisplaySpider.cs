@@ -54,7 +54,7 @@ public class PercentDisplaySpider : MonoBehaviour
 	{
 		text.text = Percent + "%";
 
-		var setting = new ActionSetting(Settings.Main.DisplaySpidersTime, 1, false, EaseMode.CircOut);
+		var setting = new ActionSetting(Settings.Main.DisplaySpidersTime, 1, false, EaseMode.CubicOut);
 
 		sprite.animator.MoveTo(new Vector3(myTransform.localPosition.x, -(everyMoveAmount * Dpercent) + defaultY, myTransform.localPosition.z), setting);
 

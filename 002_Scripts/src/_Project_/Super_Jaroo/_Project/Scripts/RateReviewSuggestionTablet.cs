@@ -51,7 +51,7 @@ public class RateReviewSuggestionTablet : Tablet
 
 	void no(TouchColliderEvent e, TouchData t)
 	{
-		if (e == TouchColliderEvent.Up)
+		if (e == TouchColliderEvent.Detouched)
 		{
 			SharedManager.SoundManager.PlaySFXSound(32);
 
@@ -63,7 +63,7 @@ public class RateReviewSuggestionTablet : Tablet
 
 	void buy(TouchColliderEvent e, TouchData t)
 	{
-		if (e == TouchColliderEvent.Up)
+		if (e == TouchColliderEvent.Detouched)
 		{
 			SharedManager.SoundManager.PlaySFXSound(32);
 

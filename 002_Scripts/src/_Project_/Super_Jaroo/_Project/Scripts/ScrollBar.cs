@@ -38,8 +38,8 @@ public class ScrollBar : MonoBehaviour
     {
         switch (e)
         {
-            case TouchColliderEvent.Up:
-            case TouchColliderEvent.Cancel:
+            case TouchColliderEvent.Detouched:
+            case TouchColliderEvent.Exited:
                 dragging = false;
                 break;
 
@@ -47,7 +47,7 @@ public class ScrollBar : MonoBehaviour
                 dragging = true;
                 break;
 
-            case TouchColliderEvent.TouchMoved:
+            case TouchColliderEvent.Moved:
                 if (dragging)
                 {
                     float x = Mathf.Clamp(t.TouchPos.x - parentTransform.position.x, -205f, 205f);

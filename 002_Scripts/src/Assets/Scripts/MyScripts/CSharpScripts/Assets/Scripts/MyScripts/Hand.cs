@@ -239,7 +239,7 @@ public class Hand : MonoBehaviour
                                     tapTime = 0;
                                     CurrentFrameIndex = 1;
                                     linestate = DrawLineState.Dragging;
-                                    tapSprite.animator.MovePosTo(p2, new ActionSetting(1.4f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.DoNothing, movingFinished));
+                                    tapSprite.animator.MovePosTo(p2, new ActionSetting(1.4f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, movingFinished));
                                 }
 
                                 break;
@@ -321,7 +321,7 @@ public class Hand : MonoBehaviour
                                         linestate = DrawLineState.Dragging;
                                         Vector3 destination = gotoP2 ? p2 : p1;
                                         gotoP2 = !gotoP2;
-                                        tapSprite.animator.MovePosTo(destination, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.DoNothing, this.movingFinished2));
+                                        tapSprite.animator.MovePosTo(destination, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.movingFinished2));
                                     }
                                 }
 
@@ -339,7 +339,7 @@ public class Hand : MonoBehaviour
 
     void movingFinished(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.FinishedAnimation)
+        if (ev == AnimatorEvent.Ended)
         {
             CurrentFrameIndex = 0;
             linestate = DrawLineState.Releasing;
@@ -349,7 +349,7 @@ public class Hand : MonoBehaviour
 
     void movingFinished2(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.FinishedAnimation)
+        if (ev == AnimatorEvent.Ended)
         {
             CurrentFrameIndex = 1;
             linestate = DrawLineState.Pointing;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.MyScripts;
-using Assets.Scripts.MyScripts.Gameplays;
 
 public class WaveDetailsTablet : UIEvent
 {
@@ -61,20 +60,20 @@ public class WaveDetailsTablet : UIEvent
     protected override void handleColliderTouched(TouchColliderEvent type, TouchData data)
     {
         GameController.Main.LevelSelectTouched();
-        if (type == TouchColliderEvent.Begin)
+        if (type == TouchColliderEvent.Touched)
         { 
             touchPos = data.TouchPos;
             touchTime = Time.time;
         }
 
-        if (type == TouchColliderEvent.End)
+        if (type == TouchColliderEvent.Detouched)
         {
             float s = (data.TouchPos - touchPos).magnitude;
             float t = Time.time - touchTime;
             if (s < 10 && t < 0.5f)
             {
                 if (!IsLocked)
-                    SharedManager.RecieveUIEvent(this);
+                    SharedManager.RecieveUIEvent(this, UIEventType.ButtonTapped);
                 else
                     Debug.Log("It is locked");
             }
@@ -120,7 +119,7 @@ public class WaveDetailsTablet : UIEvent
         if (haaleOriginalSize.x == 0)
             haaleOriginalSize = haale.Size;
 
-        haaleSettings = new ActionSetting(0.4f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.DoNothing, null);
+        haaleSettings = new ActionSetting(0.4f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
         pointing = true;
         haale.Size = haaleOriginalSize;
         haale.animator.ScaleTo(haaleOriginalSize * 0.75f, haaleSettings);

@@ -41,7 +41,7 @@ public class Window : MonoBehaviour
 
     void Start()
     {
-        fadeSetting = new ActionSetting(0.2f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.DoNothing, _ChangeLocation);
+        fadeSetting = new ActionSetting(0.2f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, _ChangeLocation);
         
         windowTransform = transform;
         baloon = GetComponent<NSprite>();
@@ -136,7 +136,7 @@ public class Window : MonoBehaviour
 
     void SetPointerPosition()
     {
-        if (pointerSide == Sides.Top || pointerSide == Sides.Down)
+        if (pointerSide == Sides.Top || pointerSide == Sides.Bottom)
             pointerPos = Mathf.Clamp(pointerPos, 80, size.x - 80);
         else
             pointerPos = Mathf.Clamp(pointerPos, 80, size.y - 80);
@@ -277,7 +277,7 @@ public class Window : MonoBehaviour
     //reaches 0 value
     void _ChangeLocation(object sender, AnimatorEvent ev)
     {
-        if (ev == AnimatorEvent.FinishedAnimation)
+        if (ev == AnimatorEvent.Ended)
             windowTransform.position = new Vector3(1500, 0, windowTransform.position.z);
     }
 

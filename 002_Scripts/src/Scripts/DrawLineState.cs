@@ -1,8 +1,0 @@
-using UnityEngine;
-
-public enum DrawLineState
-{
-    Pointing,
-    Dragging,
-    Releasing
-}

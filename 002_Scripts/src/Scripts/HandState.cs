@@ -1,8 +1,0 @@
-using UnityEngine;
-
-public enum HandState
-{
-    FollowAndOrTap,
-    DrawLine,
-    Point2Points
-}

@@ -1,9 +1,0 @@
-using UnityEngine;
-
-public enum IntroduceType
-{
-    Spider,
-    Item,
-    Minigame,
-    Info
-}
