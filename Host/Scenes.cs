@@ -7,20 +7,22 @@ namespace SpiderWayHost
 {
     public static partial class Scenes
     {
-        public const int SFXCount = 91, MusicCount = 10;
+        public const int SFXCount = 91, MusicCount = 12;
 
         /// <summary>Application.LoadLevel* lands here.</summary>
         public static void Load(string name, bool additive)
         {
             switch (name)
             {
-                case "loading": Framework(); break;
+                case "loading": Loading(); break;
+                case "main": MainScene(); break;
+                case "story": StoryScene(); break;
                 default: Debug.LogError("Scene '" + name + "' is not in the build."); break;
             }
         }
 
         /// <summary>The studio framework's objects the game stands on: the 2D camera and SharedManager with its managers.</summary>
-        public static SharedManager Framework()
+        public static SharedManager Framework(int touchLayers = -1)
         {
             Engine.BeginLoad();
             var cam = new GameObject("Main Camera", typeof(Camera), typeof(Camera2D)) { tag = "MainCamera" };
@@ -32,7 +34,7 @@ namespace SpiderWayHost
             sound.SFXSounds = Clips("sfx", SFXCount, 1f);
             sound.MusicSounds = Clips("music", MusicCount, 120f);
             sound.defaultFadeDuration = 1f;
-            go.GetComponent<FingerManager>().Culling = -1;
+            go.GetComponent<FingerManager>().Culling = touchLayers;
             Engine.EndLoad();
             return shared;
         }

@@ -29,6 +29,8 @@ namespace UnityEngine
         public static readonly List<Exception> Exceptions = new List<Exception>();
         /// <summary>Loads a scene by name (the host builds it); the bool says additive.</summary>
         public static Action<string, bool> SceneLoader;
+        /// <summary>The project's Script Execution Order: scripts of a lower number get each message first (default 0).</summary>
+        public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
         /// <summary>Where printed lines go; standard output unless the host says otherwise.</summary>
         public static Action<string> Output = Console.WriteLine;
 
@@ -37,7 +39,8 @@ namespace UnityEngine
         /// <summary>Forgets every object and all engine state: a fresh start of the player.</summary>
         public static void Reset()
         {
-            objects.Clear(); coroutines.Clear(); toDestroy.Clear(); loadQueue.Clear(); invocations.Clear(); touching.Clear();
+            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
+            objects.Clear(); coroutines.Clear(); ExecutionOrder.Clear(); toDestroy.Clear(); loadQueue.Clear(); invocations.Clear(); touching.Clear();
             Log.Clear(); Exceptions.Clear(); loading = 0; buildingPrefab = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Screen.Reset(); AudioListener.volume = 1f;
             Application.Reset(); GUI.Reset(); Random.seed = 0;
@@ -48,7 +51,7 @@ namespace UnityEngine
         public static void EndLoad()
         {
             if (--loading > 0) return;
-            var queue = loadQueue.ToArray();
+            var queue = loadQueue.OrderBy(Order).ToArray();
             loadQueue.Clear();
             foreach (var c in queue) Wake(c);
         }
@@ -179,7 +182,8 @@ namespace UnityEngine
             for (int n = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime)); n > 0; n--) Step();
         }
 
-        static MonoBehaviour[] Behaviours() { return Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray(); }
+        static MonoBehaviour[] Behaviours() { return Live().SelectMany(g => g.components).OfType<MonoBehaviour>().OrderBy(Order).ToArray(); }
+        static int Order(Component c) { return ExecutionOrder.TryGetValue(c.GetType(), out int n) ? n : 0; }
         static bool Runs(MonoBehaviour m) { return m.awoken && m.enabledSelf && m.go.activeSelf && !m.destroyed; }
 
         /// <summary>Sends a message to every live behaviour (e.g. OnApplicationPause from the host).</summary>

@@ -80,6 +80,7 @@ public class Level : UIEvent
 
 	public override void OnTouched(TouchData d)
 	{
+		GameController.Main.LevelSelectTouched();
 	}
 
 	public void Blink()
