@@ -90,10 +90,10 @@ namespace SpiderWayHost
                         f.SetValue(owner, arr);
                     }
                     for (int i = 0; i < arr.Length; i++)
-                        if (!(arr.GetValue(i) is Object o && o)) arr.SetValue(Leaf(owner, f.Name + i, t.GetElementType(), false), i);
+                        if (!(arr.GetValue(i) is Object o && o)) arr.SetValue(Leaf(owner, f.Name + i, t.GetElementType()), i);
                 }
                 else if (typeof(Object).IsAssignableFrom(t) && !(f.GetValue(owner) is Object o && o))
-                    f.SetValue(owner, Leaf(owner, f.Name, t, true));
+                    f.SetValue(owner, Leaf(owner, f.Name, t));
             }
         }
 
@@ -102,7 +102,7 @@ namespace SpiderWayHost
             { typeof(NSpriteBase), typeof(NSprite) }, { typeof(Renderer), typeof(MeshRenderer) }, { typeof(Collider), typeof(BoxCollider) },
         };
 
-        static Object Leaf(Component owner, string name, Type t, bool single)
+        static Object Leaf(Component owner, string name, Type t)
         {
             bool mine = name.StartsWith("my", StringComparison.OrdinalIgnoreCase);
             if (t == typeof(GameObject)) return mine ? owner.gameObject : Child(owner, name).gameObject;
@@ -111,7 +111,8 @@ namespace SpiderWayHost
             {
                 var one = shared.Where(p => t.IsAssignableFrom(p.Key)).Select(p => p.Value).FirstOrDefault();
                 if (one != null) return one;
-                if (single && owner.GetComponent(t) is Component own && own != owner) return own;
+                bool besideIt = Beside(owner.GetType()).Any(b => t.IsAssignableFrom(b));
+                if ((mine || besideIt) && owner.GetComponent(t) is Component own && own != owner) return own;
                 Type make = concrete.TryGetValue(t, out var c) ? c : t;
                 if (make.IsAbstract) throw new InvalidOperationException("The scene has no " + t.Name + " for " + owner.GetType().Name + "." + name);
                 var go = Child(owner, name).gameObject;

@@ -175,7 +175,7 @@ namespace SpiderWayHost
             Engine.ExecutionOrder[typeof(Lock)] = -1;
             foreach (var t in new[] { typeof(HUD), typeof(BuyBanner), typeof(SingeItemEffect) }) beside[t] = new[] { typeof(GOAnimator) };
             foreach (var t in new[] { typeof(global::Tablet), typeof(Credits), typeof(Lock), typeof(MinigameWrongSign), typeof(MinigamesTablet), typeof(OptionsWeb),
-                typeof(PercentDisplaySpider), typeof(WebDisplaySpider), typeof(Witch), typeof(WrongActionSign), typeof(BlackScreen), typeof(EndWaveTablet) }) beside[t] = new[] { typeof(NSprite) };
+                typeof(PercentDisplaySpider), typeof(WebDisplaySpider), typeof(Witch), typeof(WrongActionSign), typeof(BlackScreen), typeof(EndWaveTablet), typeof(global::Store) }) beside[t] = new[] { typeof(NSprite) };
             beside[typeof(Level)] = new[] { typeof(NSprite), typeof(BoxCollider) };
             beside[typeof(UIEvent)] = new[] { typeof(BoxCollider) };
             beside[typeof(TwoStateButton)] = new[] { typeof(FSprite), typeof(BoxCollider) };
@@ -318,7 +318,7 @@ namespace SpiderWayHost
 
         static void Store()
         {
-            var store = One<global::Store>("Store", 0, 0, Layers.Credits);
+            var store = One<global::Store>("Store", 80, -1000, Layers.Credits);
             store.neonCollider = Button("Store", 905, 400, 200, Layers.Credits).collider as BoxCollider;
             store.iconColliders = new[] { "StoreIce", "StoreBomb", "StoreWind", "StoreColor", "StoreHeart", "StoreMoreCoins", "StoreClose" }
                 .Select((n, i) => Box(n, -300 + i * 100, 200, Layers.Credits, store.transform)).ToArray();
