@@ -123,7 +123,7 @@ namespace SpiderWayHost
             Set(One<WindAnimation>("WindAnimation"), "speed=200 distanceGrow=10 advancedOneDistance=30");
             One<God>("God", 0, 0, Layers.GodHeart);
             One<GodHeart>("GodHeart", 0, 0, Layers.GodHeart);
-            One<AchievmentTablet>("AchievmentTablet", 0, 500);
+            One<AchievmentTablet>("AchievmentTablet", 0, Camera.main.transform.position.y - 600, Layers.None, Camera.main.transform);
             One<Acheivements>("Acheivements");
             Set(One<Witch>("Witch", 200, 200, Layers.MenuAndOptions), "hidingTime=5 flyingtime=6 waveDuration=1 waveHeight=20 waveMode=CubicInOut points=-600,200|600,250|600,150|-600,100");
             Button("Witch", 904, 200, 200, Layers.MenuAndOptions, shared[typeof(Witch)].gameObject);
@@ -154,6 +154,7 @@ namespace SpiderWayHost
             var rate = Tablet<RateReviewSuggestionTablet>("RateSuggestionTablet");
             rate.buyBurronCollider = Box("RateYes", -150, 1000, Layers.Credits, rate.transform);
             rate.noButtonCollider = Box("RateNo", 150, 1000, Layers.Credits, rate.transform);
+            gc.rateReviewSuggestionTablet = rate;
             var lite = Tablet<EndOfLiteVersionTablet>("EndOfLiteVersionTablet");
             lite.buyButtonCollider = Box("BuyFullVersion", -150, 1000, Layers.Credits, lite.transform);
             lite.noButtonCollider = Box("NotNow", 150, 1000, Layers.Credits, lite.transform);
@@ -185,6 +186,7 @@ namespace SpiderWayHost
             beside[typeof(WaveSpider)] = new[] { typeof(BoxCollider), typeof(MenuSpider) };
             beside[typeof(Window)] = new[] { typeof(NSprite), typeof(BoxCollider) };
             beside[typeof(Hand)] = new[] { typeof(FSprite) };
+            beside[typeof(AchievmentTablet)] = new[] { typeof(NSprite) };
             beside[typeof(LogoTypeSpiderEyes)] = new[] { typeof(FSprite) };
             beside[typeof(GoodSpider)] = new[] { typeof(GoodSpiderAnim), typeof(Rigidbody) };
             beside[typeof(BadBigSpider)] = new[] { typeof(SpiderAnim), typeof(Rigidbody) };
@@ -297,6 +299,7 @@ namespace SpiderWayHost
                 Set(Add<StarItem>("GoldenStar", 0, 0, Layers.Gameplay), "type=Golden"), Set(Add<StarItem>("SilverStar", 0, 0, Layers.Gameplay), "type=Silver"), Set(Add<StarItem>("BronzeStar", 0, 0, Layers.Gameplay), "type=Bronze") };
             gameplay.wrongSigns = Enumerable.Range(0, 3).Select(i => Add<WrongActionSign>("WrongSign" + i, 0, 0)).ToArray();
             gameplay.minigameWrongSigns = Enumerable.Range(0, 3).Select(i => Set(Add<MinigameWrongSign>("MinigameWrongSign" + i, 0, 0), "index=" + i)).ToArray();
+            foreach (var sign in gameplay.minigameWrongSigns) { sign.underSprite = Add<NSprite>("MinigameWrongSignUnder" + sign.index, 0, 0); sign.underTransform = sign.underSprite.transform; sign.transform.parent = sign.underTransform; }
             gameplay.backJarooCollider = Box("BroomStick", 400, -220, Layers.Gameplay, gameplay.transform);
         }
 
@@ -364,10 +367,10 @@ namespace SpiderWayHost
             admob.AdBanners = new[] { "iPhone", "iPad", "DroidBig", "DroidSmall" }.Select(n => new AdmobBanner(n, "ca-app-pub-spiderway-" + n, AdmobBannerSize.Banner, BannerPositionMagnet.TopCenter)).ToArray();
             Set(One<FacebookAgent>("FacebookAgent"), "AndroidFacebookAppID=spiderway Permissions=publish_stream");
             Set(One<_SafeFacebook>("SafeFacebook"), "FacebookPostPictureURL=http://www.studio.example/spiderway.png FacebookPostTitle=SpiderWay");
-            One<SwarmAgent>("SwarmAgent");
+            Set(One<SwarmAgent>("SwarmAgent"), "SwarmAppID=1 SwarmAppAuth=spiderway-swarm-auth");
             One<LeaderboardManager>("LeaderboardManager");
             One<_News>("News");
-            One<AppBladeAgent>("AppBladeAgent");
+            Set(One<AppBladeAgent>("AppBladeAgent"), "ProjectID=spiderway Token=spiderway-token Secret=spiderway-secret ProjectTimeStamp=2013-01-01 CheckApprovalOnStart=true");
         }
 
         static SimpleButton Button(string name, int id, float x, float y, Layers layer, GameObject on = null, Transform parent = null)
