@@ -24,6 +24,7 @@ public class URLConnection : MonoBehaviour {
 	
 	static void __getAsynchData(string url, int handle_id)
 	{
+		refrence.bridge.Call("getAsynchData", url, handle_id);
 	}
 	
 	

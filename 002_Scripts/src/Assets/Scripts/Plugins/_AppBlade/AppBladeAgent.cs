@@ -17,15 +17,19 @@ public class AppBladeAgent : MonoBehaviour {
 
 	private void __initAppBlade(string projectid, string token, string secret, string timestamp)
 	{
+		blade.CallStatic("initAppBlade", projectid, token, secret, timestamp);
 	}
 	private void __catchAndReportCrashes()
 	{
+		blade.CallStatic("CatchAndReportCrashes");
 	}
 	private void __checkApproval()
 	{
+		blade.CallStatic("CheckApproval");
 	}
 	private void __allowFeedbackReporting()
 	{
+		blade.CallStatic("AllowFeedbackReporting");
 	}
 
 	void Awake()
