@@ -237,7 +237,7 @@ public class AdmobAgent : GalvelioPlugin {
 	}
 	static void __refreshAllActiveBanners()
 	{
-		_reference.admob.Call("SetBannerPosition");
+		_reference.admob.Call("RefreshAllActiveBanners");
 	}
 	static bool __isVisible(string name)
 	{
