@@ -265,7 +265,7 @@ public class SharedManager : MonoBehaviour {
 			return "http://itunes.apple.com/app/id" + id;
 		else
 			if(Application.platform == RuntimePlatform.Android)
-			return "market://details?id=/store/search?q=pub:SoldeRex" + id;
+			return "market://details?id=" + id;
 		
 		return "UNKNOWN";
 	}
