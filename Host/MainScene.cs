@@ -123,7 +123,7 @@ namespace SpiderWayHost
             Set(One<WindAnimation>("WindAnimation"), "speed=200 distanceGrow=10 advancedOneDistance=30");
             One<God>("God", 0, 0, Layers.GodHeart);
             One<GodHeart>("GodHeart", 0, 0, Layers.GodHeart);
-            One<AchievmentTablet>("AchievmentTablet", 0, Camera.main.transform.position.y - 600, Layers.None, Camera.main.transform);
+            One<AchievmentTablet>("AchievmentTablet", 0, 500);
             One<Acheivements>("Acheivements");
             Set(One<Witch>("Witch", 200, 200, Layers.MenuAndOptions), "hidingTime=5 flyingtime=6 waveDuration=1 waveHeight=20 waveMode=CubicInOut points=-600,200|600,250|600,150|-600,100");
             Button("Witch", 904, 200, 200, Layers.MenuAndOptions, shared[typeof(Witch)].gameObject);
@@ -155,6 +155,9 @@ namespace SpiderWayHost
             rate.buyBurronCollider = Box("RateYes", -150, 1000, Layers.Credits, rate.transform);
             rate.noButtonCollider = Box("RateNo", 150, 1000, Layers.Credits, rate.transform);
             gc.rateReviewSuggestionTablet = rate;
+            gc.statisticsTablet = stats;
+            // the achievement popup hangs from the camera: it comes down into whatever screen the camera shows
+            shared[typeof(AchievmentTablet)].transform.parent = Camera.main.transform;
             var lite = Tablet<EndOfLiteVersionTablet>("EndOfLiteVersionTablet");
             lite.buyButtonCollider = Box("BuyFullVersion", -150, 1000, Layers.Credits, lite.transform);
             lite.noButtonCollider = Box("NotNow", 150, 1000, Layers.Credits, lite.transform);
@@ -367,7 +370,7 @@ namespace SpiderWayHost
             admob.AdBanners = new[] { "iPhone", "iPad", "DroidBig", "DroidSmall" }.Select(n => new AdmobBanner(n, "ca-app-pub-spiderway-" + n, AdmobBannerSize.Banner, BannerPositionMagnet.TopCenter)).ToArray();
             Set(One<FacebookAgent>("FacebookAgent"), "AndroidFacebookAppID=spiderway Permissions=publish_stream");
             Set(One<_SafeFacebook>("SafeFacebook"), "FacebookPostPictureURL=http://www.studio.example/spiderway.png FacebookPostTitle=SpiderWay");
-            Set(One<SwarmAgent>("SwarmAgent"), "SwarmAppID=1 SwarmAppAuth=spiderway-swarm-auth");
+            One<SwarmAgent>("SwarmAgent");
             One<LeaderboardManager>("LeaderboardManager");
             One<_News>("News");
             Set(One<AppBladeAgent>("AppBladeAgent"), "ProjectID=spiderway Token=spiderway-token Secret=spiderway-secret ProjectTimeStamp=2013-01-01 CheckApprovalOnStart=true");
