@@ -154,6 +154,10 @@ namespace SpiderWayHost
             var rate = Tablet<RateReviewSuggestionTablet>("RateSuggestionTablet");
             rate.buyBurronCollider = Box("RateYes", -150, 1000, Layers.Credits, rate.transform);
             rate.noButtonCollider = Box("RateNo", 150, 1000, Layers.Credits, rate.transform);
+            gc.rateReviewSuggestionTablet = rate;
+            gc.statisticsTablet = stats;
+            // the achievement popup hangs from the camera: it comes down into whatever screen the camera shows
+            shared[typeof(AchievmentTablet)].transform.parent = Camera.main.transform;
             var lite = Tablet<EndOfLiteVersionTablet>("EndOfLiteVersionTablet");
             lite.buyButtonCollider = Box("BuyFullVersion", -150, 1000, Layers.Credits, lite.transform);
             lite.noButtonCollider = Box("NotNow", 150, 1000, Layers.Credits, lite.transform);
@@ -185,6 +189,7 @@ namespace SpiderWayHost
             beside[typeof(WaveSpider)] = new[] { typeof(BoxCollider), typeof(MenuSpider) };
             beside[typeof(Window)] = new[] { typeof(NSprite), typeof(BoxCollider) };
             beside[typeof(Hand)] = new[] { typeof(FSprite) };
+            beside[typeof(AchievmentTablet)] = new[] { typeof(NSprite) };
             beside[typeof(LogoTypeSpiderEyes)] = new[] { typeof(FSprite) };
             beside[typeof(GoodSpider)] = new[] { typeof(GoodSpiderAnim), typeof(Rigidbody) };
             beside[typeof(BadBigSpider)] = new[] { typeof(SpiderAnim), typeof(Rigidbody) };
@@ -297,6 +302,7 @@ namespace SpiderWayHost
                 Set(Add<StarItem>("GoldenStar", 0, 0, Layers.Gameplay), "type=Golden"), Set(Add<StarItem>("SilverStar", 0, 0, Layers.Gameplay), "type=Silver"), Set(Add<StarItem>("BronzeStar", 0, 0, Layers.Gameplay), "type=Bronze") };
             gameplay.wrongSigns = Enumerable.Range(0, 3).Select(i => Add<WrongActionSign>("WrongSign" + i, 0, 0)).ToArray();
             gameplay.minigameWrongSigns = Enumerable.Range(0, 3).Select(i => Set(Add<MinigameWrongSign>("MinigameWrongSign" + i, 0, 0), "index=" + i)).ToArray();
+            foreach (var sign in gameplay.minigameWrongSigns) { sign.underSprite = Add<NSprite>("MinigameWrongSignUnder" + sign.index, 0, 0); sign.underTransform = sign.underSprite.transform; sign.transform.parent = sign.underTransform; }
             gameplay.backJarooCollider = Box("BroomStick", 400, -220, Layers.Gameplay, gameplay.transform);
         }
 
@@ -367,7 +373,7 @@ namespace SpiderWayHost
             One<SwarmAgent>("SwarmAgent");
             One<LeaderboardManager>("LeaderboardManager");
             One<_News>("News");
-            One<AppBladeAgent>("AppBladeAgent");
+            Set(One<AppBladeAgent>("AppBladeAgent"), "ProjectID=spiderway Token=spiderway-token Secret=spiderway-secret ProjectTimeStamp=2013-01-01 CheckApprovalOnStart=true");
         }
 
         static SimpleButton Button(string name, int id, float x, float y, Layers layer, GameObject on = null, Transform parent = null)
