@@ -59,6 +59,17 @@ namespace SpiderWayHost
                         return "";
                     }
                     return "drag X1 Y1 X2 Y2 (screen pixels)";
+                case "hold":
+                    if (p.Length >= 3 && Number(p[p.Length - 1], out float held))
+                    {
+                        if (p.Length == 4 && Number(p[1], out float hx) && Number(p[2], out float hy)) { Hold(new Vector2(hx, hy), held); return ""; }
+                        string holdName = rest.Substring(0, rest.LastIndexOf(' ')).Trim();
+                        var holdTarget = Find(holdName);
+                        if (holdTarget == null) return "Nothing named '" + holdName + "' can be touched now.";
+                        Hold(ScreenPoint(holdTarget), held);
+                        return "";
+                    }
+                    return "hold NAME SECONDS | hold X Y SECONDS";
                 case "wait":
                     if (p.Length == 2 && Number(p[1], out float s)) { Wait(s); return ""; }
                     return "wait SECONDS";
@@ -100,6 +111,15 @@ namespace SpiderWayHost
             Tap(target);
         }
 
+        /// <summary>Press at a screen point, keep the finger there for that many seconds, release.</summary>
+        public void Hold(Vector2 screen, float seconds)
+        {
+            Input.SetMouse(screen, true);
+            Engine.Run(seconds);
+            Input.SetMouse(screen, false);
+            Engine.Step();
+        }
+
         /// <summary>Press at a, move there to b over some frames, release at b.</summary>
         public void Drag(Vector2 a, Vector2 b, int frames = 12)
         {
@@ -121,7 +141,8 @@ namespace SpiderWayHost
         public static GameObject Find(string name)
         {
             var all = Touchables().Where(g => g.name == name).ToList();
-            return all.FirstOrDefault(OnTouchLayer) ?? all.FirstOrDefault();
+            Rect view = View();
+            return all.FirstOrDefault(g => OnTouchLayer(g) && InView(view, g.collider.bounds.center, 0)) ?? all.FirstOrDefault(OnTouchLayer) ?? all.FirstOrDefault();
         }
 
         static IEnumerable<GameObject> Touchables()

@@ -9,7 +9,7 @@ namespace SpiderWayHost
         {
             var game = new Game(args.Length > 0 ? args[0] : "spiderway.prefs");
             game.Start();
-            Console.WriteLine("Ready. Commands: tap NAME | tap X Y | drag X1 Y1 X2 Y2 | wait SECONDS | type TEXT | look | pause | resume | quit");
+            Console.WriteLine("Ready. Commands: tap NAME | tap X Y | drag X1 Y1 X2 Y2 | hold NAME SECONDS | hold X Y SECONDS | wait SECONDS | type TEXT | look | pause | resume | quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {
