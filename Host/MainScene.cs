@@ -74,6 +74,7 @@ namespace SpiderWayHost
 
             var gc = One<GameController>("GameController");
             Set(gc, "WavesPerLevel=9 musicDuration=60 minigameCameraMoveDuration=2 WebAcceleration=0.95");
+            gc.EMailContent = new TextAsset { name = "EMailContent", text = "Try SpiderWay: lead the spiders home! market://details?id=com.solderex.spiderway" };
             gc.cameraPosForStory = new GameObject("StoryPlace").transform;
             gc.cameraPosForStory.position = new Vector3(0, -5000, -10);
             var gameplay = One<Gameplay>("Gameplay", 0, 0, Layers.Gameplay);
@@ -95,6 +96,12 @@ namespace SpiderWayHost
 
             // menus and the objects the game controller drives
             foreach (var b in menuButtons) Button(b.name, b.id, b.x, b.y, b.layer);
+            // the options rope: dragging it scrolls the web of spiders beside the options (they wrap round a 2870 high loop)
+            gc.optionsRopeCollider = Box("OptionsRope", 1400, 0, Layers.MenuAndOptions);
+            gc.optionsRopeCollider.size = new Vector3(60, 600, 20);
+            gc.proxyTransform = new GameObject("OptionsWebProxy").transform;
+            gc.proxyTransform.position = new Vector3(1400, 0, 0);
+            gc.optionsSpidersTransform = Enumerable.Range(0, 7).Select(i => Add<NSprite>("OptionsSpider" + i, 1400, 550 - 410 * i, Layers.None, gc.proxyTransform).transform).ToArray();
             var minigamesManager = One<MinigamesManager>("MinigamesManager", 0, -1500, Layers.MenuAndOptions);
             minigamesManager.minigameColliders = Enumerable.Range(0, 5).Select(i => Button(minigameButtons[i], i == 4 ? 1005 : 1001 + i, -400 + i * 200, -1400, Layers.MenuAndOptions).collider as BoxCollider).ToArray();
             minigamesManager.playButtonGameObject = GameObject.Find("PlayMinigame");
@@ -125,7 +132,10 @@ namespace SpiderWayHost
             One<GodHeart>("GodHeart", 0, 0, Layers.GodHeart);
             One<AchievmentTablet>("AchievmentTablet", 0, 500);
             One<Acheivements>("Acheivements");
-            Set(One<Witch>("Witch", 200, 200, Layers.MenuAndOptions), "hidingTime=5 flyingtime=6 waveDuration=1 waveHeight=20 waveMode=CubicInOut points=-600,200|600,250|600,150|-600,100");
+            var witchFlight = Add<GOAnimator>("WitchFlight", -600, 200);
+            var witch = Set(One<Witch>("Witch", -600, 200, Layers.MenuAndOptions, witchFlight.transform), "hidingTime=5 flyingtime=6 waveDuration=1 waveHeight=20 waveMode=CubicInOut points=-600,200|600,250|600,120|-600,260");
+            witch.parentTransform = witchFlight.transform;
+            witch.parentAnimator = witchFlight;
             Button("Witch", 904, 200, 200, Layers.MenuAndOptions, shared[typeof(Witch)].gameObject);
             Set(One<BuyBanner>("BuyBanner", -380, 200, Layers.MenuAndOptions), "degree=5 duration=1 ease=CubicInOut");
             gc.pumpkins = Enumerable.Range(0, 3).Select(i => Set(Add<Pumpkin>("Pumpkin" + i, -300 + i * 300, -300), "n=1")).ToArray();
@@ -148,8 +158,11 @@ namespace SpiderWayHost
             stats.prevButtonCollider = Box("PreviousPage", -300, 1000, Layers.Credits, stats.transform);
             stats.nextButtonCollider = Box("NextPage", 300, 1000, Layers.Credits, stats.transform);
             stats.facebookCollider = Box("ShareStatistics", 0, 880, Layers.Credits, stats.transform);
+            stats.prevButton = stats.prevButtonCollider.gameObject;
+            stats.nextButton = stats.nextButtonCollider.gameObject;
+            gc.statisticsTablet = stats;
             stats.pages = Enumerable.Range(0, 5).Select(i => new GameObject("StatisticsPage" + i)).ToArray();
-            foreach (var page in stats.pages) page.transform.parent = stats.transform;
+            foreach (var page in stats.pages) { page.transform.parent = stats.transform; page.transform.localPosition = Vector3.zero; }
             stats.texts = Enumerable.Range(0, 25).Select(i => Text("StatisticsText" + i, stats.pages[i / 5].transform)).ToArray();
             var rate = Tablet<RateReviewSuggestionTablet>("RateSuggestionTablet");
             rate.buyBurronCollider = Box("RateYes", -150, 1000, Layers.Credits, rate.transform);
@@ -173,6 +186,7 @@ namespace SpiderWayHost
         {
             beside.Clear(); sizes.Clear(); leave.Clear();
             Engine.ExecutionOrder[typeof(Lock)] = -1;
+            Engine.ExecutionOrder[typeof(MiniGames)] = 1;
             foreach (var t in new[] { typeof(HUD), typeof(BuyBanner), typeof(SingeItemEffect) }) beside[t] = new[] { typeof(GOAnimator) };
             foreach (var t in new[] { typeof(global::Tablet), typeof(Credits), typeof(Lock), typeof(MinigameWrongSign), typeof(MinigamesTablet), typeof(OptionsWeb),
                 typeof(PercentDisplaySpider), typeof(WebDisplaySpider), typeof(Witch), typeof(WrongActionSign), typeof(BlackScreen), typeof(EndWaveTablet), typeof(global::Store) }) beside[t] = new[] { typeof(NSprite) };
@@ -364,7 +378,7 @@ namespace SpiderWayHost
             admob.AdBanners = new[] { "iPhone", "iPad", "DroidBig", "DroidSmall" }.Select(n => new AdmobBanner(n, "ca-app-pub-spiderway-" + n, AdmobBannerSize.Banner, BannerPositionMagnet.TopCenter)).ToArray();
             Set(One<FacebookAgent>("FacebookAgent"), "AndroidFacebookAppID=spiderway Permissions=publish_stream");
             Set(One<_SafeFacebook>("SafeFacebook"), "FacebookPostPictureURL=http://www.studio.example/spiderway.png FacebookPostTitle=SpiderWay");
-            One<SwarmAgent>("SwarmAgent");
+            Set(One<SwarmAgent>("SwarmAgent"), "SwarmAppID=2194 SwarmAppAuth=spiderway-swarm-key");
             One<LeaderboardManager>("LeaderboardManager");
             One<_News>("News");
             One<AppBladeAgent>("AppBladeAgent");
