@@ -1561,6 +1561,7 @@ public class GameController : MonoBehaviour
         hud.inventory.SetRemainingItem( InventoryItem.Color, 0);
         hud.inventory.SetRemainingItem(InventoryItem.Ice, 0);
         hud.inventory.SetRemainingItem(InventoryItem.Wind, 0);
+        hud.inventory.SaveLevelHUD();
         hud.inventory.ItemsHitted = 0;
 
         SetCash( 0 );
@@ -1647,6 +1648,7 @@ public class GameController : MonoBehaviour
         hud.inventory[InventoryItem.Ice] = Mathf.Max( hud.inventory[InventoryItem.Ice], 3 );
         hud.inventory[InventoryItem.Wind] = Mathf.Max(hud.inventory[InventoryItem.Wind], 3);
         hud.inventory[InventoryItem.Color] = Mathf.Max(hud.inventory[InventoryItem.Color], 3);
+        hud.inventory.SaveLevelHUD();
 
         Level.FirstOpenWave = 48;
     }
@@ -2274,7 +2276,7 @@ public class GameController : MonoBehaviour
     private void ResetScore()
     {
 
-        lastRestart = timePlayed;
+        lastRestart = TimePlayed;
         itemsPurchased = sickBadSurvived = sickBadKilled = fastBadKilled = fastBadSurvived = NormalBadKilled = normalBadSurvived = bigBadKilled = bigBadSurvived =
             goodSadSpiders = GoodHappySpiders = candyEaten = candyEscaped = giftsWrong = giftsDelivered = giftEscaped = giftEaten = champagnesWrong = champagnesDelivered =
             champagneEscaped = champagneEaten = websUsed = websReachedToMaxCombo = uselessWebs = colorSpiders = windSpiders = bombSpiders = iceSpiders =
@@ -2719,6 +2721,7 @@ public class GameController : MonoBehaviour
                 break;
             case TouchColliderEvent.Touched:
                 SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WebDown);
+                dragging = false;
                 draggingPos = touch.TouchPos;
                 totalOptionsMove = 0f;
                 break;
@@ -2780,6 +2783,7 @@ public class GameController : MonoBehaviour
             case TouchColliderEvent.Touched:
                 SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WebDown);
                 waveDetailsAccelerating = false;
+                dragging = false;
                 draggingPos = touch.TouchPos;
                 totalOptionsMove = 0f;
                 break;
