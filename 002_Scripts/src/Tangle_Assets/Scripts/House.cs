@@ -20,7 +20,7 @@ public class House : MonoBehaviour {
         {
             lampIndex[0]++;
 
-            lamps[0].Visible = !lamps[0].enabled;
+            lamps[0].Visible = !lamps[0].Visible;
         
         }
 
