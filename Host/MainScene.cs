@@ -168,7 +168,6 @@ namespace SpiderWayHost
             rate.buyBurronCollider = Box("RateYes", -150, 1000, Layers.Credits, rate.transform);
             rate.noButtonCollider = Box("RateNo", 150, 1000, Layers.Credits, rate.transform);
             gc.rateReviewSuggestionTablet = rate;
-            gc.statisticsTablet = stats;
             // the achievement popup hangs from the camera: it comes down into whatever screen the camera shows
             shared[typeof(AchievmentTablet)].transform.parent = Camera.main.transform;
             var lite = Tablet<EndOfLiteVersionTablet>("EndOfLiteVersionTablet");

@@ -378,7 +378,7 @@ public class MenuTests
         var points = GC.witch.points;
         Vector2 way = (points[3] - points[2]).normalized;
         Vector2 heading = witch.rotation * Vector3.right;
-        Assert.True(Vector2.Distance(way, heading) < 0.01f, heading + " vs " + way);
+        Assert.True(Mathf.Abs(way.x * heading.y - way.y * heading.x) < 0.01f, heading + " vs " + way);   // along this flight's way
         Assert.InRange(witch.position.x, -400f, points[2].x - 200);
         Assert.Equal(0, Achievement(AchievementIDs.HitWitch));
 

@@ -58,7 +58,7 @@ public class Witch : MonoBehaviour {
 
                 if (!goingToRight)
                 {
-                    myTransform.rotation = Quaternion.AngleAxis(MathHelper.AngleBetween(points[index * 2], points[index * 2 + 1], true), Vector3.forward) * Quaternion.AngleAxis(180, Vector3.up);
+                    myTransform.rotation = Quaternion.AngleAxis(MathHelper.AngleBetween(points[index * 2 + 1], points[index * 2], true), Vector3.forward) * Quaternion.AngleAxis(180, Vector3.up);
                 }
                 else
                 {
