@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly List<Component> loadQueue = new List<Component>();
         static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly HashSet<long> touching = new HashSet<long>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int loading;
         internal static bool buildingPrefab;
 
@@ -122,7 +122,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int args)
         {
-            string key = type.FullName + "." + name + "/" + args;
+            var key = (type, name, args);
             if (methods.TryGetValue(key, out var found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
@@ -161,15 +161,16 @@ namespace UnityEngine
             Time.Advance(FrameTime);
             Input.BeginFrame();
             foreach (var m in Behaviours()) if (!m.started && Runs(m)) { m.started = true; Message(m, "Start"); }
-            foreach (var m in Behaviours()) if (Runs(m)) Message(m, "FixedUpdate");
+            var all = Behaviours();
+            foreach (var m in all) if (Runs(m)) Message(m, "FixedUpdate");
             RunCoroutines(typeof(WaitForFixedUpdate));
             Triggers();
-            foreach (var m in Behaviours()) if (Runs(m) && m.started) Message(m, "Update");
+            foreach (var m in all) if (Runs(m) && m.started) Message(m, "Update");
             RunInvocations();
             RunCoroutines(null);
-            foreach (var m in Behaviours()) if (Runs(m) && m.started) Message(m, "LateUpdate");
+            foreach (var m in all) if (Runs(m) && m.started) Message(m, "LateUpdate");
             GUI.BeginFrame();
-            foreach (var m in Behaviours()) if (Runs(m) && m.started) Message(m, "OnGUI");
+            foreach (var m in all) if (Runs(m) && m.started) Message(m, "OnGUI");
             GUI.EndFrame();
             foreach (var a in Live().SelectMany(g => g.components).OfType<AudioSource>().ToArray()) a.Advance(FrameTime);
             RunCoroutines(typeof(WaitForEndOfFrame));
@@ -274,12 +275,13 @@ namespace UnityEngine
         static void Triggers()
         {
             var boxes = Live().Where(g => g.activeSelf).SelectMany(g => g.components).OfType<BoxCollider>().Where(b => b.enabled).ToArray();
+            var moving = boxes.Where(b => b.attachedRigidbody != null).ToArray();
             var now = new HashSet<long>();
-            for (int i = 0; i < boxes.Length; i++)
-                for (int j = i + 1; j < boxes.Length; j++)
+            foreach (var r in moving)
+                foreach (var o in boxes)
                 {
-                    BoxCollider a = boxes[i], b = boxes[j];
-                    if (!(a.isTrigger || b.isTrigger) || (a.attachedRigidbody == null && b.attachedRigidbody == null) || a.go == b.go) continue;
+                    if (o.go == r.go || !(r.isTrigger || o.isTrigger) || (o.attachedRigidbody != null && o.GetInstanceID() < r.GetInstanceID())) continue;
+                    BoxCollider a = r.GetInstanceID() < o.GetInstanceID() ? r : o, b = a == r ? o : r;
                     if (!a.Overlaps(b)) continue;
                     long key = ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID();
                     now.Add(key);
