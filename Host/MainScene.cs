@@ -127,7 +127,10 @@ namespace SpiderWayHost
             One<Acheivements>("Acheivements");
             Set(One<Witch>("Witch", 200, 200, Layers.MenuAndOptions), "hidingTime=5 flyingtime=6 waveDuration=1 waveHeight=20 waveMode=CubicInOut points=-600,200|600,250|600,150|-600,100");
             Button("Witch", 904, 200, 200, Layers.MenuAndOptions, shared[typeof(Witch)].gameObject);
-            Set(One<BuyBanner>("BuyBanner", -380, 200, Layers.MenuAndOptions), "degree=5 duration=1 ease=CubicInOut");
+            var buyBanner = Set(One<BuyBanner>("BuyBanner", -380, 200, Layers.MenuAndOptions), "degree=5 duration=1 ease=CubicInOut");
+            buyBanner.buttonCollider = Box("BuyBannerButton", -380, 140, Layers.MenuAndOptions, buyBanner.transform);
+            buyBanner.button = (NSpriteBase)Made(buyBanner.buttonCollider.gameObject.AddComponent<NSprite>());
+            buyBanner.buttonTransform = buyBanner.buttonCollider.transform;
             gc.pumpkins = Enumerable.Range(0, 3).Select(i => Set(Add<Pumpkin>("Pumpkin" + i, -300 + i * 300, -300), "n=1")).ToArray();
             gc.creditsPage = Add<Credits>("CreditsPage", 0, 1000, Layers.Credits);
             Button("CreditsBack", 601, 0, 1000, Layers.Credits, null, gc.creditsPage.transform);
@@ -157,6 +160,8 @@ namespace SpiderWayHost
             var lite = Tablet<EndOfLiteVersionTablet>("EndOfLiteVersionTablet");
             lite.buyButtonCollider = Box("BuyFullVersion", -150, 1000, Layers.Credits, lite.transform);
             lite.noButtonCollider = Box("NotNow", 150, 1000, Layers.Credits, lite.transform);
+            gc.endofliteversiontablet = lite;
+            gc.rateReviewSuggestionTablet = rate;
             gc.endWaveTablet = EndTablet<EndWaveTablet>("EndWaveTablet", new[] { ("Next", 701), ("Restart", 702), ("LevelSelect", 703), ("SkipCounting", 704) });
             gc.endminigameTablet = EndTablet<EndMinigameTablet>("EndMinigameTablet", new[] { ("MinigameNext", 705), ("MinigameRestart", 706), ("MinigameLevelSelect", 707), ("MinigameSkipCounting", 708) });
             Store();
@@ -316,16 +321,49 @@ namespace SpiderWayHost
             return prefab;
         }
 
+        // The store waits below the screen, peeks up to y -600 beside the end tablet and comes in to y -260 (x ±80): its
+        // pages sit above its centre (off the screen while it peeks), each page's buttons and texts under the page object
+        // the store turns on and off (items, coin packs, free coins).
         static void Store()
         {
             var store = One<global::Store>("Store", 80, -1000, Layers.Credits);
             store.neonCollider = Button("Store", 905, 400, 200, Layers.Credits).collider as BoxCollider;
-            store.iconColliders = new[] { "StoreIce", "StoreBomb", "StoreWind", "StoreColor", "StoreHeart", "StoreMoreCoins", "StoreClose" }
-                .Select((n, i) => Box(n, -300 + i * 100, 200, Layers.Credits, store.transform)).ToArray();
-            store.dollarsColliders = Enumerable.Range(0, 4).Select(i => Box("CoinPack" + (i + 1), -150 + i * 100, 50, Layers.Credits, store.transform)).ToArray();
-            store.freeIconsColliders = new[] { Box("StoreFacebook", -100, -100, Layers.Credits, store.transform), Box("StoreRate", 100, -100, Layers.Credits, store.transform) };
-            store.backCollider = Box("StoreBack", -300, -200, Layers.Credits, store.transform);
-            store.freeCoinsCollider = Box("StoreFreeCoins", 300, -200, Layers.Credits, store.transform);
+            Transform Page(string name, Transform parent) { var t = new GameObject(name) { layer = Layer(Layers.Credits) }.transform; t.parent = parent; t.localPosition = Vector3.zero; return t; }
+            BoxCollider At(string name, float x, float y, Transform parent) { return Box(name, 80 + x, -1000 + y, Layers.Credits, parent); }
+            var items = Page("StoreItems", store.transform);
+            var more = Page("StoreMoreCoinsButton", store.transform);
+            store.allIconsGameObject = items.gameObject;
+            store.buyMoreCoins = more.gameObject;
+            store.iconColliders = new[] { "StoreIce", "StoreBomb", "StoreWind", "StoreColor", "StoreHeart" }.Select((n, i) => At(n, -340 + i * 120, 120, items))
+                .Concat(new[] { At("StoreMoreCoins", 300, 120, more), At("StoreClose", 300, 250, store.transform) }).ToArray();
+            store.firstlines = store.iconColliders.Take(5).Select(c => Text(c.name + "Line1", c.transform)).ToArray();
+            store.secondlines = store.iconColliders.Take(5).Select(c => Text(c.name + "Line2", c.transform)).ToArray();
+            store.prices = store.iconColliders.Take(5).Select(c => Text(c.name + "Price", c.transform)).ToArray();
+            var packs = Page("StoreCoinPacks", store.transform);
+            store.allDollarsGameObject = packs.gameObject;
+            store.dollarsColliders = Enumerable.Range(0, 4).Select(i => At("CoinPack" + (i + 1), -340 + i * 150, 120, packs)).ToArray();
+            store.dollarsPrices = store.dollarsColliders.Select(c => Text(c.name + "Price", c.transform)).Concat(store.dollarsColliders.Select(c => Text(c.name + "Coins", c.transform))).ToArray();
+            var back = Page("StoreBackButton", store.transform);
+            store.backbutton = back.gameObject;
+            store.backCollider = At("StoreBack", -340, 250, back);
+            store.freeCoinsTabletSprite = Add<NSprite>("FreeCoinsTablet", 80 + 300, -1000, Layers.Credits, store.transform);
+            store.freeCoinsCollider = At("StoreFreeCoins", 300, 0, store.freeCoinsTabletSprite.transform);
+            var free = Page("StoreFreeCoinsPage", store.transform);
+            store.allFreeCoins = free.gameObject;
+            store.freeIconsColliders = new[] { At("StoreFacebook", -100, 120, free), At("StoreRate", 100, 120, free) };
+            // its sprites: the icons are the buttons it scales, the flying copies and coin signs sit on them
+            NSpriteBase Sprite(string name, Transform parent) { return Add<NSprite>(name, parent.position.x, parent.position.y, Layers.Credits, parent); }
+            store.icons = store.iconColliders.Take(5).Select(c => (NSpriteBase)Made(c.gameObject.AddComponent<NSprite>())).ToArray();
+            store.extraIcons = store.iconColliders.Take(5).Select(c => Sprite(c.name + "Flying", c.transform)).ToArray();
+            store.coinsForPrice = store.iconColliders.Take(5).Select(c => Sprite(c.name + "Coin", c.transform)).ToArray();
+            store.badgeNumbers = Enumerable.Range(0, 5).Select(i => Sprite("StoreBadge" + (i + 1), store.transform)).ToArray();
+            store.tabletSprite = Sprite("StoreTablet", store.transform);
+            store.neonSprite = Sprite("StoreNeon", store.transform);
+            store.coinSprite = Sprite("StoreCoinSign", store.transform);
+            store.facebookLogo = Sprite("FacebookLogo", store.freeIconsColliders[0].transform);
+            store.rateLogo = Sprite("RateLogo", store.freeIconsColliders[1].transform);
+            store.facebookText = new[] { Text("FacebookLine1", store.freeIconsColliders[0].transform), Text("FacebookLine2", store.freeIconsColliders[0].transform) };
+            store.rateText = new[] { Text("RateLine1", store.freeIconsColliders[1].transform), Text("RateLine2", store.freeIconsColliders[1].transform) };
             store.purchasingDurations = new[] { 1f, 1f, 1f, 1f };
             store.PurchaseCoins = new[] { 5000, 15000, 75000, 200000 };
         }
