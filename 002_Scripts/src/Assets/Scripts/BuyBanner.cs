@@ -119,7 +119,7 @@ public class BuyBanner : MonoBehaviour {
 	void FallingFinished(System.Object sender, AnimatorEvent ev) {
 		if (ev == AnimatorEvent.Ended) {
 			GameController.Main.BuyFullVersionTapped();
-			shouldCome = true;
+			shouldCome = !SharedManager.main.isFullVersion;
 			animating = false;
 			comeIntoScene();
 		}

@@ -195,7 +195,6 @@ public class Store : MonoBehaviour {
         IABAndroidManager.purchaseRefundedEvent += (arg1, arg2) =>
         {
             Debug.Log("purchaseRefundedEvent: " + arg1 + " : " + arg2);
-            _payment_completed(arg1);
         };
 
         IABAndroid.init(DroidPublicKey);
@@ -585,7 +584,6 @@ public class Store : MonoBehaviour {
     {
         if (e == TouchColliderEvent.Detouched)
         {
-            SharedManager.main.OpenAppRatePage();
             GameController.Main.RateTouched();
         }
     }
