@@ -321,13 +321,16 @@ namespace SpiderWayHost
             return prefab;
         }
 
-        // The store waits below the screen, peeks up to y -600 beside the end tablet and comes in to y -260 (x ±80): its
-        // pages sit above its centre (off the screen while it peeks), each page's buttons and texts under the page object
-        // the store turns on and off (items, coin packs, free coins).
+        // The store waits below the screen, peeks up to y -600 beside the end tablet with its neon sign (the 905 button)
+        // showing, and comes in to y -260 (x ±80): its pages sit above its centre (off the screen while it peeks), each
+        // page's buttons and texts under the page object the store turns on and off (items, coin packs, free coins).
         static void Store()
         {
             var store = One<global::Store>("Store", 80, -1000, Layers.Credits);
-            store.neonCollider = Button("Store", 905, 400, 200, Layers.Credits).collider as BoxCollider;
+            var neon = Button("Store", 905, 0, -660, Layers.Credits, null, store.transform);
+            store.neonCollider = neon.collider as BoxCollider;
+            store.neonSprite = (NSpriteBase)Made(neon.gameObject.AddComponent<NSprite>());
+            store.neonTransform = neon.transform;
             Transform Page(string name, Transform parent) { var t = new GameObject(name) { layer = Layer(Layers.Credits) }.transform; t.parent = parent; t.localPosition = Vector3.zero; return t; }
             BoxCollider At(string name, float x, float y, Transform parent) { return Box(name, 80 + x, -1000 + y, Layers.Credits, parent); }
             var items = Page("StoreItems", store.transform);
@@ -358,7 +361,6 @@ namespace SpiderWayHost
             store.coinsForPrice = store.iconColliders.Take(5).Select(c => Sprite(c.name + "Coin", c.transform)).ToArray();
             store.badgeNumbers = Enumerable.Range(0, 5).Select(i => Sprite("StoreBadge" + (i + 1), store.transform)).ToArray();
             store.tabletSprite = Sprite("StoreTablet", store.transform);
-            store.neonSprite = Sprite("StoreNeon", store.transform);
             store.coinSprite = Sprite("StoreCoinSign", store.transform);
             store.facebookLogo = Sprite("FacebookLogo", store.freeIconsColliders[0].transform);
             store.rateLogo = Sprite("RateLogo", store.freeIconsColliders[1].transform);
