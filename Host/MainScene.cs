@@ -177,7 +177,6 @@ namespace SpiderWayHost
             lite.buyButtonCollider = Box("BuyFullVersion", -150, 1000, Layers.Credits, lite.transform);
             lite.noButtonCollider = Box("NotNow", 150, 1000, Layers.Credits, lite.transform);
             gc.endofliteversiontablet = lite;
-            gc.rateReviewSuggestionTablet = rate;
             gc.endWaveTablet = EndTablet<EndWaveTablet>("EndWaveTablet", new[] { ("Next", 701), ("Restart", 702), ("LevelSelect", 703), ("SkipCounting", 704) });
             gc.endminigameTablet = EndTablet<EndMinigameTablet>("EndMinigameTablet", new[] { ("MinigameNext", 705), ("MinigameRestart", 706), ("MinigameLevelSelect", 707), ("MinigameSkipCounting", 708) });
             Store();
