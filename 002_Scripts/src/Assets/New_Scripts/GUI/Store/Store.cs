@@ -242,7 +242,7 @@ public class Store : MonoBehaviour {
     {
         facebookAndRate = new BitwiseFlag();
         facebookAndRate.FromInt(PlayerPrefs.GetInt("FbAndRate"));
-        DisableFb(true);
+        DisableFb(facebookAndRate[0]);
         if (facebookAndRate[1])
         {
             DisableRate(true);
