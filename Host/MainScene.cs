@@ -80,7 +80,7 @@ namespace SpiderWayHost
             Set(gameplay, "ThicknessOfTemporaryWeb=6 shakeDurations=0.3|0.3|0.3");
             Set(One<GameplayFlow>("GameplayFlow"), "DifferenceSpeedInEachLevel=4");
             Instantiator(gameplay);
-            Set(One<CameraMover>("CameraMover"), "iPhoneLevelSelectWidth=4800 iPadLevelSelectWidth=4800 iPhoneMove=960 iPadMove=960 Duration=1.5"
+            Set(One<CameraMover>("CameraMover"), "iPhoneLevelSelectWidth=2000 iPadLevelSelectWidth=2000 iPhoneMove=960 iPadMove=960 Duration=1.5"
                 + " minigameDepth=-1500 cameraEffectZoomAmount=20 cameraEffectDuration=4 gettingDarkStartAt=0.5");
             var mover = (CameraMover)shared[typeof(CameraMover)];
             mover.cameraTransform = Camera.main.transform;
@@ -117,9 +117,30 @@ namespace SpiderWayHost
             Set(One<Lights>("Lights"), "speed=1 degreeLimit=5");
             Set(One<BackMenuPage>("BackMenuPage"), "TargetAlpha=0.6");
             Set(One<OptionsWeb>("WaveTabletsWeb", 1300, 2000, Layers.LevelSelect), "Duration=1 AngleLimit=5");
-            gc.waveDetailsTablet = Enumerable.Range(0, 14).Select(i => Add<WaveDetailsTablet>("WaveTablet" + (i + 1), 1300 + (i % 2) * 200, 2200 - (i / 2) * 150, Layers.LevelSelect, shared[typeof(OptionsWeb)].transform)).ToArray();
+            // the wave tablets hang in one column (115 apart) on a list that the rope beside them scrolls up and down
+            gc.wavesProxyTransform = Add<Transform>("WaveTabletsList", 1300, 2000, Layers.LevelSelect, shared[typeof(OptionsWeb)].transform);
+            gc.waveDetailsTablet = Enumerable.Range(0, 14).Select(i => Add<WaveDetailsTablet>("WaveTablet" + (i + 1), 1300, 2550 - i * 115, Layers.LevelSelect, gc.wavesProxyTransform)).ToArray();
+            foreach (var tablet in gc.waveDetailsTablet)
+            {
+                tablet.GetComponent<BoxCollider>().size = new Vector3(200, 115, 20);
+                tablet.levelObject = new GameObject("Wave") { layer = tablet.gameObject.layer };
+                tablet.levelObject.transform.parent = tablet.transform;
+                tablet.levelObject.transform.localPosition = Vector3.zero;
+                tablet.points = Text("Points", tablet.levelObject.transform);
+                tablet.time = Text("Time", tablet.levelObject.transform);
+                tablet.textRenderers = new Renderer[] { tablet.points.gameObject.AddComponent<MeshRenderer>(), tablet.time.gameObject.AddComponent<MeshRenderer>() };
+                tablet.stars = Sprites("Star", 3, tablet.levelObject.transform, true);
+                tablet.underStars = Sprites("UnderStar", 3, tablet.levelObject.transform, true);
+                tablet.haale = Sprites("Pointer", 1, tablet.transform, false)[0];
+            }
+            gc.waveTabletsRopeCollider = Box("WaveTabletsRope", 1300, 1900, Layers.LevelSelect, shared[typeof(OptionsWeb)].transform);
+            gc.waveTabletsRopeCollider.size = new Vector3(200, 1500, 20);
             One<Arrows>("Arrows", 0, 2000, Layers.LevelSelect);
-            One<WaveSpider>("WaveSpider", 0, 400, Layers.WaveSpider);
+            var waveSpiderWeb = Add<NSprite>("WaveSpiderWeb", 0, 1500, Layers.WaveSpider);   // the thread the wave spider hangs from
+            var waveSpider = One<WaveSpider>("WaveSpider", 0, 1020, Layers.WaveSpider, waveSpiderWeb.transform);
+            waveSpider.WebTransform = waveSpiderWeb.transform;
+            waveSpider.WebSprite = waveSpiderWeb;
+            Set(waveSpider.GetComponent<MenuSpider>(), "MovingDuration=1 MoveAmount=10 minDotMove=2 maxDotMove=4");
             Set(One<WindAnimation>("WindAnimation"), "speed=200 distanceGrow=10 advancedOneDistance=30");
             One<God>("God", 0, 0, Layers.GodHeart);
             One<GodHeart>("GodHeart", 0, 0, Layers.GodHeart);
@@ -240,7 +261,7 @@ namespace SpiderWayHost
 
         static Level LevelOf(int i)
         {
-            var level = Add<Level>("Level" + (i + 1), -1920 + 960 * i, 2000, Layers.LevelSelect);
+            var level = Add<Level>("Level" + (i + 1), -850 + 230 * i, 2000, Layers.LevelSelect);
             level.ID = 301 + i;
             var collider = level.GetComponent<BoxCollider>();
             collider.size = new Vector3(200, 200, 20);
@@ -252,9 +273,17 @@ namespace SpiderWayHost
             var colours = new[] { SpiderColor.Red, SpiderColor.Blue, SpiderColor.Yellow };
             level.lines = Enumerable.Range(0, 3).Select(n => Set(Add<Line>("Line" + n, level.transform.position.x, level.transform.position.y, Layers.Gameplay, level.mainTextureTransform),
                 "radius=" + (130 + 90 * n) + " StartDegree=-20 FinishDegree=200 IsClockwise=false StartAcceptableSection=15 LineColor=" + colours[n])).ToArray();
+            level.emptyStars = Sprites("EmptyStar", 3, level.transform, false);
+            level.stars = Sprites("Star", 3, level.transform, false);
             if (i > 0) { level.loc = Add<Lock>("Lock" + (i + 1), level.transform.position.x, level.transform.position.y, Layers.LevelSelect, level.transform); Set(level.loc, "ThrowAmount=100"); }
             else level.loc = null;
             return level;
+        }
+
+        /// <summary>Sprites of their own on a parent (stars, pointers), shown or hidden as the editor left them.</summary>
+        static NSpriteBase[] Sprites(string name, int count, Transform parent, bool visible)
+        {
+            return Enumerable.Range(0, count).Select(i => (NSpriteBase)Set(Add<NSprite>(name + i, parent.position.x, parent.position.y, Layers.None, parent), "_visible=" + visible)).ToArray();
         }
 
         static T Tablet<T>(string name) where T : global::Tablet
