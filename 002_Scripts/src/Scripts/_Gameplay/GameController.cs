@@ -1383,6 +1383,7 @@ public class GameController : MonoBehaviour
 			blackScreen.SetColor(Color.black);
 
 			storyTelling = true;
+            justMinigame = false;
             Main.minigames.IsActive = false;
 
             GameplayFlow.Main.ChosenWave = false;
@@ -2550,6 +2551,7 @@ public class GameController : MonoBehaviour
         switch (e)
         {
             case TouchEvent.Detouched:
+                levelSelectTouched = false;
                 break;
             case TouchEvent.Moved:
                 OnMoved(t);
@@ -2780,6 +2782,7 @@ public class GameController : MonoBehaviour
             case TouchColliderEvent.Touched:
                 SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WebDown);
                 waveDetailsAccelerating = false;
+                dragging = false;
                 draggingPos = touch.TouchPos;
                 totalOptionsMove = 0f;
                 break;
