@@ -1,0 +1,92 @@
+// Jobs 13-15: choosing a level and its wave tablets, starting a wave / minigame slot / story / tutorials, the next level.
+using System.IO;
+using System.Linq;
+using SpiderWayHost;
+using UnityEngine;
+using Xunit;
+
+public class LevelSelectTests
+{
+    static GameController GC { get { return GameController.Main; } }
+
+    /// <summary>A fresh start with this saved progress (full version if asked), then Play: the camera at the level select.</summary>
+    static Game LevelSelect(bool fullVersion, params (string key, int value)[] saved)
+    {
+        var game = new Game();
+        foreach (var (key, value) in saved) PlayerPrefs.SetInt(key, value);
+        game.Start();
+        game.Wait(4);
+        if (fullVersion) Prime31.IABAndroidManager.RaisePaidPurchase(Store.DroidPurchaseIDs[4]);
+        game.Tap("Play");
+        game.Wait(3);
+        return game;
+    }
+
+    static Game LevelSelect(params (string key, int value)[] saved) { return LevelSelect(false, saved); }
+
+    /// <summary>Waits until the screen shows that text (or the time is up).</summary>
+    static string WaitFor(Game game, string text, float seconds)
+    {
+        for (float t = 0; t < seconds && !game.Look().Contains(text); t += 0.25f) game.Wait(0.25f);
+        return game.Look();
+    }
+
+    [Fact]
+    public void ALockedLevelOpensNothingAnOpenOneBringsItsWaveTabletsThatScrollAndEmptySpaceLeadsBackToTheMenu()
+    {
+        var game = LevelSelect(("FOW", 3));
+        game.Tap("Level2");
+        game.Wait(1);
+        Assert.Contains("Cant Wait?", Engine.Log);
+        Assert.DoesNotContain("WaveTablet", game.Look());
+
+        game.Tap("Level1");
+        game.Wait(1);
+        string look = game.Look();
+        Assert.Contains("WaveTablet12, WaveTabletsRope", look);
+        Assert.DoesNotContain("WaveTablet13", look);
+        Assert.Equal(new[] { 825, 826, 801, 802, 803, 804, 805, 806, 807, 808, 809, 1810 }, GC.waveDetailsTablet.Take(12).Select(t => t.ID));
+        Assert.Equal(new[] { "", "", "1", "2", "3", "4", "5", "6", "7", "8", "9", "?" }, GC.waveDetailsTablet.Take(12).Select(t => t.levelNumber.text));
+        Assert.Equal(new[] { false, false, false, false, true }, GC.waveDetailsTablet.Skip(2).Take(5).Select(t => t.IsLocked));   // waves 1-4 open
+        Assert.Contains("\"0 pts\", \"0:00\"", look);
+        Assert.True(GC.waveDetailsTablet[6].lockSprite.Visible && !GC.waveDetailsTablet[6].points.renderer.enabled);
+        Assert.True(GC.waveDetailsTablet[11].IsLocked);                                     // the minigame slot
+        Assert.True(GC.waveDetailsTablet[5].haale.Visible);                                 // the last open wave is pointed at
+
+        float top = GC.wavesProxyTransform.localPosition.y;
+        game.Drag(Game.ScreenPoint(GC.waveDetailsTablet[9].gameObject), Game.ScreenPoint(GC.waveDetailsTablet[6].gameObject));
+        float dragged = GC.wavesProxyTransform.localPosition.y;
+        Assert.True(dragged > top + 200);
+        game.Wait(1);
+        Assert.True(GC.wavesProxyTransform.localPosition.y > dragged);                       // it runs on by itself a little
+        Assert.Equal(Layers.LevelSelect, LayerManager.CurrnetLayer);
+
+        game.Tap(new Vector2(100, 600));
+        game.Wait(3);
+        Assert.Equal(Layers.MenuAndOptions, LayerManager.CurrnetLayer);
+        Assert.True(((Vector2)Camera.main.transform.position).magnitude < 1);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TabletsShowTheSavedBestsAndStarsOfAPassedLevelAndPointAtItsFirstWaveShortOfThreeStars()
+    {
+        var saved = Enumerable.Range(0, 9).Select(w => ("wts0" + w, (w == 4 ? 2 : 3) * 1000 + 65)).Concat(Enumerable.Range(0, 9).Select(w => ("wp0" + w, 100 + w)));
+        var game = LevelSelect(saved.Concat(new[] { ("l0", 2), ("l1", 1), ("FOW", 10) }).ToArray());
+        Assert.True(GC.levels[0].stars[1].Visible && !GC.levels[0].stars[2].Visible);    // the sign: two stars on average
+
+        game.Tap("Level1");
+        game.Wait(1);
+        Assert.Contains("\"105 pts\", \"1:05\"", game.Look());
+        Assert.Equal(new[] { "100 pts", "108 pts" }, new[] { 2, 10 }.Select(i => GC.waveDetailsTablet[i].points.text));
+        Assert.Equal(new[] { 3, 2 }, new[] { 5, 6 }.Select(i => GC.waveDetailsTablet[i].stars.Count(s => s.Visible)));
+        Assert.True(GC.waveDetailsTablet[6].haale.Visible);                                 // wave 5, the one with two stars
+        Assert.False(GC.waveDetailsTablet[11].IsLocked);                                    // the minigame of a passed level is open
+
+        game.Tap("Level2");
+        game.Wait(1);
+        Assert.Equal(new[] { false, true, true }, GC.waveDetailsTablet.Take(3).Select(t => t.IsLocked));
+        Assert.Equal(new[] { "11", "12", "13" }, GC.waveDetailsTablet.Take(3).Select(t => t.levelNumber.text));
+        Assert.Empty(Engine.Exceptions);
+    }
+}
