@@ -89,4 +89,63 @@ public class LevelSelectTests
         Assert.Equal(new[] { "11", "12", "13" }, GC.waveDetailsTablet.Take(3).Select(t => t.levelNumber.text));
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AWaveTabletStartsItsWaveTheWaveSpiderShowsItsNumberThenPlayGoesOn()
+    {
+        var game = LevelSelect(("FOW", 3));
+        game.Tap("Level1");
+        game.Wait(1);
+        game.Tap("WaveTablet4");
+        string look = WaitFor(game, "\"Level 2\"", 8);
+        Assert.Contains("touch layers: WaveSpider", look);
+        Assert.Equal(Vector2.zero, (Vector2)Camera.main.transform.position);
+        Assert.Equal(1, GameplayFlow.Main.Wave);
+
+        WaitFor(game, "touch layers: Gameplay", 5);
+        game.Wait(4);
+        Assert.Equal(GamePlayFlowState.Free, GameplayFlow.Main.State);
+        Assert.Contains(Gameplay.Main.GoodSpiders, s => s.IsActive);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Theory]
+    [InlineData(3, 1, "Oh, There is a party")]          // 825: the story (tutorials come after it)
+    [InlineData(3, 2, "\"Level 1\"")]                   // 826: the tutorials, wave 0
+    [InlineData(109, 12, "\"Collect all Stars\"")]      // 1810: the minigame slot of level 1, once reached
+    public void TheStoryTutorialsAndMinigameTabletsStartWhatTheyShow(int firstOpenWave, int tablet, string shown)
+    {
+        var game = LevelSelect(("FOW", firstOpenWave));
+        game.Tap("Level1");
+        game.Wait(1);
+        game.Drag(Game.ScreenPoint(GC.waveDetailsTablet[5].gameObject), Game.ScreenPoint(GC.waveDetailsTablet[10].gameObject));   // the list down to its top
+        game.Wait(1);
+        game.Tap("WaveTablet" + tablet);
+        Assert.Contains(shown, WaitFor(game, shown, 8));
+        Assert.Equal(tablet == 1, GC.StoryTelling);
+        Assert.Equal(tablet != 1, GC.minigames.IsActive);                                   // the story comes before any minigame
+        if (tablet != 1) Assert.Equal(tablet == 12 ? MiniGameType.AllStars : MiniGameType.InitTutorials, GC.minigames.CurrentMinigameType);
+        Assert.Equal(tablet == 12 ? 9 : 0, GameplayFlow.Main.Wave);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheVeryFirstPlayTellsTheStoryThenStartsTheTutorials()
+    {
+        var game = LevelSelect();
+        game.Tap("Level1");
+        string look = WaitFor(game, "Oh, There is a party", 6);
+        Assert.Contains("Oh, There is a party", look);
+        Assert.Equal(GC.cameraPosForStory.position.y, Camera.main.transform.position.y);
+        for (int i = 0; i < 8 && !look.Contains("\"Level 1\""); i++)
+        {
+            game.Tap(new Vector2(480, 320));                  // a tap shows the next frame of the story
+            look = WaitFor(game, "\"Level 1\"", 2);
+        }
+        Assert.Contains("\"Level 1\"", look);
+        Assert.Equal(Vector2.zero, (Vector2)Camera.main.transform.position);
+        Assert.Null(GameObject.Find("Story"));
+        Assert.True(GC.minigames.IsTutorials);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
