@@ -9,10 +9,10 @@ public class LevelSelectTests
 {
     static GameController GC { get { return GameController.Main; } }
 
-    /// <summary>A fresh start with this saved progress (full version if asked), then Play: the camera at the level select.</summary>
-    static Game LevelSelect(bool fullVersion, params (string key, int value)[] saved)
+    /// <summary>A fresh start (keeping PlayerPrefs in that file, if any) with this saved progress (full version if asked), then Play: the camera at the level select.</summary>
+    static Game LevelSelect(string prefsFile, bool fullVersion, params (string key, int value)[] saved)
     {
-        var game = new Game();
+        var game = new Game(prefsFile);
         foreach (var (key, value) in saved) PlayerPrefs.SetInt(key, value);
         game.Start();
         game.Wait(4);
@@ -22,13 +22,24 @@ public class LevelSelectTests
         return game;
     }
 
-    static Game LevelSelect(params (string key, int value)[] saved) { return LevelSelect(false, saved); }
+    static Game LevelSelect(params (string key, int value)[] saved) { return LevelSelect(null, false, saved); }
 
     /// <summary>Waits until the screen shows that text (or the time is up).</summary>
     static string WaitFor(Game game, string text, float seconds)
     {
         for (float t = 0; t < seconds && !game.Look().Contains(text); t += 0.25f) game.Wait(0.25f);
         return game.Look();
+    }
+
+    /// <summary>The player's finger on every evil spider that is on the screen and not dying yet.</summary>
+    static void SmashEvilSpiders(Game game)
+    {
+        var evil = Gameplay.Main.NormalBadSpiders.Concat(Gameplay.Main.BigBadSpiders).Cast<Spider>().Concat(Gameplay.Main.fastBadSpiders);
+        foreach (var spider in evil.Where(s => s.IsActive && !s.Dying).ToList())
+        {
+            Vector2 p = Game.ScreenPoint(spider.gameObject);
+            if (p.x > 0 && p.x < Screen.width && p.y > 0 && p.y < Screen.height) game.Tap(p);
+        }
     }
 
     [Fact]
@@ -146,6 +157,40 @@ public class LevelSelectTests
         Assert.Equal(Vector2.zero, (Vector2)Camera.main.transform.position);
         Assert.Null(GameObject.Find("Story"));
         Assert.True(GC.minigames.IsTutorials);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WinningALevelsLastMinigameBreaksTheNextLevelsLockPlayGoesOnAndTheProgressIsThereAtTheNextStart()
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "spiderway-levelselect-" + System.Guid.NewGuid() + ".prefs");
+        var game = LevelSelect(prefs, true, ("l0", 2), ("l1", 1), ("FOW", 19));
+        game.Tap("Level2");
+        game.Wait(1);
+        game.Tap("WaveTablet10");                                                           // 1810: the minigame that ends level 2
+        Assert.Contains("\"Smash all Evil Spiders\"", WaitFor(game, "Smash all Evil Spiders", 8));
+        for (int i = 0; i < 80 && !game.Look().Contains("touchable: MinigameNext"); i++)
+        {
+            game.Wait(0.5f);
+            SmashEvilSpiders(game);
+        }
+        game.Tap("MinigameNext");
+        if (game.Look().Contains("touchable: MinigameNext")) game.Tap("MinigameNext");   // the first tap may only end the counting
+
+        Assert.Contains("\"Level 21\"", WaitFor(game, "\"Level 21\"", 15));
+        Assert.Equal(new[] { LevelState.AllPassed, LevelState.AllPassed, LevelState.Unlocked, LevelState.Locked }, GC.levels.Take(4).Select(l => l.LevelState));
+        Assert.Equal(new[] { 2, 2, 1, 20 }, new[] { "l0", "l1", "l2", "FOW" }.Select(k => PlayerPrefs.GetInt(k)));
+        Assert.Equal(20, GameplayFlow.Main.Wave);
+        Assert.Empty(Engine.Exceptions);
+        game.Quit();
+
+        game = LevelSelect(prefs, false);
+        File.Delete(prefs);
+        Assert.Equal(new[] { LevelState.AllPassed, LevelState.AllPassed, LevelState.Unlocked, LevelState.Locked }, GC.levels.Take(4).Select(l => l.LevelState));
+        game.Tap("Level3");
+        game.Wait(1);
+        Assert.Equal(new[] { false, true }, GC.waveDetailsTablet.Take(2).Select(t => t.IsLocked));
+        Assert.Equal("21", GC.waveDetailsTablet[0].levelNumber.text);
         Assert.Empty(Engine.Exceptions);
     }
 }
