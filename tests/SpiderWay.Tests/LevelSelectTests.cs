@@ -107,11 +107,11 @@ public class LevelSelectTests
         var game = LevelSelect(("FOW", 3));
         game.Tap("Level1");
         game.Wait(1);
-        game.Tap("WaveTablet4");
-        string look = WaitFor(game, "\"Level 2\"", 8);
+        game.Tap("WaveTablet5");
+        string look = WaitFor(game, "\"Level 3\"", 8);
         Assert.Contains("touch layers: WaveSpider", look);
         Assert.Equal(Vector2.zero, (Vector2)Camera.main.transform.position);
-        Assert.Equal(1, GameplayFlow.Main.Wave);
+        Assert.Equal(2, GameplayFlow.Main.Wave);
 
         WaitFor(game, "touch layers: Gameplay", 5);
         game.Wait(4);
@@ -129,8 +129,9 @@ public class LevelSelectTests
         var game = LevelSelect(("FOW", firstOpenWave));
         game.Tap("Level1");
         game.Wait(1);
-        game.Drag(Game.ScreenPoint(GC.waveDetailsTablet[5].gameObject), Game.ScreenPoint(GC.waveDetailsTablet[10].gameObject));   // the list down to its top
+        game.Drag(Game.ScreenPoint(GC.waveDetailsTablet[5].gameObject), Game.ScreenPoint(GC.waveDetailsTablet[9].gameObject));    // the list down
         game.Wait(1);
+        Assert.InRange(Game.ScreenPoint(GC.waveDetailsTablet[tablet - 1].gameObject).y, 0, Screen.height);
         game.Tap("WaveTablet" + tablet);
         Assert.Contains(shown, WaitFor(game, shown, 8));
         Assert.Equal(tablet == 1, GC.StoryTelling);
