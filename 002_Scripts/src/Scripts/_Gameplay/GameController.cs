@@ -1383,6 +1383,7 @@ public class GameController : MonoBehaviour
 			blackScreen.SetColor(Color.black);
 
 			storyTelling = true;
+            justMinigame = false;
             Main.minigames.IsActive = false;
 
             GameplayFlow.Main.ChosenWave = false;
@@ -2552,6 +2553,7 @@ public class GameController : MonoBehaviour
         switch (e)
         {
             case TouchEvent.Detouched:
+                levelSelectTouched = false;
                 break;
             case TouchEvent.Moved:
                 OnMoved(t);
