@@ -173,6 +173,7 @@ namespace SpiderWayHost
         {
             beside.Clear(); sizes.Clear(); leave.Clear();
             Engine.ExecutionOrder[typeof(Lock)] = -1;
+            Engine.ExecutionOrder[typeof(MiniGames)] = 1; // the minigames build their waves in Start before MiniGames.Start disables them
             foreach (var t in new[] { typeof(HUD), typeof(BuyBanner), typeof(SingeItemEffect) }) beside[t] = new[] { typeof(GOAnimator) };
             foreach (var t in new[] { typeof(global::Tablet), typeof(Credits), typeof(Lock), typeof(MinigameWrongSign), typeof(MinigamesTablet), typeof(OptionsWeb),
                 typeof(PercentDisplaySpider), typeof(WebDisplaySpider), typeof(Witch), typeof(WrongActionSign), typeof(BlackScreen), typeof(EndWaveTablet), typeof(global::Store) }) beside[t] = new[] { typeof(NSprite) };
@@ -297,6 +298,8 @@ namespace SpiderWayHost
                 Set(Add<StarItem>("GoldenStar", 0, 0, Layers.Gameplay), "type=Golden"), Set(Add<StarItem>("SilverStar", 0, 0, Layers.Gameplay), "type=Silver"), Set(Add<StarItem>("BronzeStar", 0, 0, Layers.Gameplay), "type=Bronze") };
             gameplay.wrongSigns = Enumerable.Range(0, 3).Select(i => Add<WrongActionSign>("WrongSign" + i, 0, 0)).ToArray();
             gameplay.minigameWrongSigns = Enumerable.Range(0, 3).Select(i => Set(Add<MinigameWrongSign>("MinigameWrongSign" + i, 0, 0), "index=" + i)).ToArray();
+            foreach (var sign in gameplay.minigameWrongSigns)   // its HUD slot: a sprite of its own that the sign settles on (becomes its parent)
+                sign.underTransform = (sign.underSprite = Add<NSprite>(sign.name + "Slot", 0, 0)).transform;
             gameplay.backJarooCollider = Box("BroomStick", 400, -220, Layers.Gameplay, gameplay.transform);
         }
 
