@@ -108,7 +108,12 @@ namespace SpiderWayHost
             Set(One<ScoreTablet>("ScoreTablet", 0, 280, Layers.Gameplay), "step=1");
             Set(One<Counting>("Counting"), "eachNumberDuration=0.6 delay=0.2");
             One<Introducer>("Introducer").backColors = new[] { new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f) };
-            Set(One<HelpSpider>("HelpSpider", 0, 600, Layers.Baloon), "duration=1");
+            var helpSpider = Set(One<HelpSpider>("HelpSpider", 0, 600, Layers.Baloon), "duration=1");
+            helpSpider.spiderSprite = Add<NSprite>("HelpSpiderBody", 0, 555, Layers.Baloon, helpSpider.transform);   // the body hangs on the web; head moves with it
+            helpSpider.spiderTransform = helpSpider.spiderSprite.transform;
+            helpSpider.HeadTransform = new GameObject("HelpSpiderHead").transform;
+            helpSpider.HeadTransform.parent = helpSpider.spiderTransform;
+            helpSpider.HeadTransform.localPosition = new Vector3(0, 40, 0);
             Set(One<Window>("Window", 0, 150, Layers.Baloon), "MaxTextLines=4 characterSize=1").TextLinePrefab = Prefab<TextLine>("TextLine", "animatingTime=0.04");
             Set(One<Hand>("Hand", 0, 0), "frameTime=0.3 tapDuration=0.3");
             var blackScreen = One<BlackScreen>("BlackScreen", 0, 0);
@@ -349,6 +354,10 @@ namespace SpiderWayHost
                 Set(One<BroomStick>("BroomStickMinigame"), "Title=Forget_the_Broom_stick! musicIndex=5 minimumItem=12|16|20 DrawLinesAllowed=true BroomStickIsNecessary=false"),
             };
             foreach (var m in minigames.miniGames) m.Title = m.Title.Replace('_', ' ');
+            var stars = (AllStars)minigames.miniGames[0];   // the song title: one text that its animator slides through the screen
+            stars.songNameText = Add<TextMesh>("SongName", 0, 1000, Layers.None, stars.transform);
+            stars.songNameTextTransform = stars.songNameText.transform;
+            stars.songNameAnimator = stars.songNameText.gameObject.AddComponent<GOAnimator>();
         }
 
         static void Decor()
