@@ -1846,6 +1846,7 @@ namespace Assets.Scripts.MyScripts
                     }
                     bestStars = pointsStars;
                 }
+            }
                 if (points > bestPoints)
                 {
                     if (bestPoints > 0)
@@ -1854,7 +1855,6 @@ namespace Assets.Scripts.MyScripts
                     }
                     bestPoints = points;
                 }
-            }
 
 
 
