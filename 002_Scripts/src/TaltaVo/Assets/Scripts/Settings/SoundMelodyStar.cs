@@ -97,12 +97,14 @@ public class SoundStar : MonoBehaviour {
                 degree += change;
                 if (degree > GameController.Main.CurrentLevel.lines[lineIndex].StartDegree + 3) {
                     Deactivate();
+                    --InSceneStars;
                     GameController.Main.minigames.CurrentMiniGame.Fault(lineIndex, false);
                 }
             } else {
                 degree -= change;
                 if (degree < GameController.Main.CurrentLevel.lines[lineIndex].StartDegree - 3) {
                     Deactivate();
+                    --InSceneStars;
                     GameController.Main.minigames.CurrentMiniGame.Fault(lineIndex, false);
                 }
             }
