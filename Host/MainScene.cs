@@ -193,8 +193,8 @@ namespace SpiderWayHost
             beside[typeof(Hand)] = new[] { typeof(FSprite) };
             beside[typeof(LogoTypeSpiderEyes)] = new[] { typeof(FSprite) };
             beside[typeof(GoodSpider)] = new[] { typeof(GoodSpiderAnim), typeof(Rigidbody) };
-            beside[typeof(BadBigSpider)] = new[] { typeof(SpiderAnim), typeof(Rigidbody) };
-            beside[typeof(FastBadSpider)] = new[] { typeof(Rigidbody) };
+            beside[typeof(BadBigSpider)] = new[] { typeof(SpiderAnim), typeof(Rigidbody), typeof(GOAnimator) };
+            beside[typeof(FastBadSpider)] = new[] { typeof(Rigidbody), typeof(GOAnimator) };
             beside[typeof(WebParticles)] = new[] { typeof(ParticleEmitter) };
             foreach (var f in new[] { "Counting.numbers", "Counting.numbersTransform", "Inventory.iconTransforms", "Inventory.backIconTransforms", "Inventory.icons",
                 "Inventory.backIcons", "Inventory.texts", "Inventory.mainIcons", "Inventory.mainIconsTransforms", "Inventory.textsTransforms", "IceCube.piecesSprite", "IceCube.piecesTransform" })
