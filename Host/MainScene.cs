@@ -348,7 +348,7 @@ namespace SpiderWayHost
                 Set(One<AllStars>("AllStars"), "Title=Collect_all_Stars musicIndex=-1 StartSpeed=20 IncreaseSpeedPerCycleAmount=2 Delay=1 MinBombsPerCycle=1 MaxBombPerCycle=2" + common),
                 Set(One<AllEvils>("AllEvils"), "Title=Smash_all_Evil_Spiders musicIndex=2" + common),
                 Set(One<CandyMinigame>("CandyMinigame"), "Title=Candies_Matters_Now musicIndex=3" + common),
-                Set(One<SwitchLights>("SwitchLights"), "Title=Switch_Lights_positions musicIndex=4" + common),
+                Set(One<SwitchLights>("SwitchLights"), "Title=Switch_Lights_positions musicIndex=4" + common + " DrawLinesAllowed=false"),   // its taps switch the lights
                 Set(One<Final>("Final"), "Title=Final musicIndex=6 minimumItem=1 DrawLinesAllowed=true BroomStickIsNecessary=true"),
                 Set(One<Tutorials>("Tutorials", 0, 0, Layers.Gameplay), "Title=Tutorials musicIndex=-1" + common),
                 Set(One<BroomStick>("BroomStickMinigame"), "Title=Forget_the_Broom_stick! musicIndex=5 minimumItem=12|16|20 DrawLinesAllowed=true BroomStickIsNecessary=false"),
