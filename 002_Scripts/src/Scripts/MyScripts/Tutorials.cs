@@ -87,7 +87,7 @@ public class Tutorials : MiniGame {
 			case 3:
 				helpSpider.Silence ();
 				
-				LayerManager.SetLayer (Layers.Gameplay);
+				LayerManager.SetLayers (Layers.Gameplay, Layers.SkipTutorialsButton);
 				goalIsReachSpiders = true;
 				lockState = TutorialLockState.DrawAllowed;
 				forbiddenLineIndex = 2;
@@ -106,7 +106,7 @@ public class Tutorials : MiniGame {
 			case 6:
 				helpSpider.Silence ();			
 				
-				LayerManager.SetLayer (Layers.Gameplay);
+				LayerManager.SetLayers (Layers.Gameplay, Layers.SkipTutorialsButton);
 				hand.DrawLine (new Vector3(315,90,15), new Vector3(385,25,15), true);
 				lockState = TutorialLockState.DrawAllowed;
 				forbiddenLineIndex = 0;
@@ -125,7 +125,7 @@ public class Tutorials : MiniGame {
 				break;			
 			
 			case 11:
-				LayerManager.SetLayer (Layers.Gameplay);
+				LayerManager.SetLayers (Layers.Gameplay, Layers.SkipTutorialsButton);
 				helpSpider.Silence ();			
 				
 				desiredPoints = 300;
@@ -148,7 +148,7 @@ public class Tutorials : MiniGame {
 					"of the web threads you just drew.", "Only then you'll be able to draw", "new ones.");
 				break;	
 			case 18:
-				LayerManager.SetLayer (Layers.Gameplay);
+				LayerManager.SetLayers (Layers.Gameplay, Layers.SkipTutorialsButton);
 				helpSpider.Silence ();
 				
 				lockState = TutorialLockState.CleaningAllowed;
