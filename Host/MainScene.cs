@@ -231,6 +231,7 @@ namespace SpiderWayHost
             story.introGO = new GameObject("Intro");
             story.endGO = new GameObject("End");
             story.introGO.transform.parent = story.endGO.transform.parent = root.transform;
+            story.introGO.transform.localPosition = story.endGO.transform.localPosition = Vector3.zero;   // the credits scroll where the story is
             story.framesSprites = Enumerable.Range(0, 5).Select(i => (NSpriteBase)Add<NSprite>("Frame" + i, at.x + (i % 2 == 0 ? -200 : 200), at.y + (i < 2 ? 150 : -150), Layers.None, (i < 3 ? story.introGO : story.endGO).transform)).ToArray();
             story.framesTransforms = story.framesSprites.Select(f => f.transform).ToArray();
             story.textLines = Enumerable.Range(0, 5).Select(i => Set(Add<TextLine>("StoryText" + i, at.x, at.y - 200 - 30 * i, Layers.None, root.transform), "animatingTime=0.04")).ToArray();
@@ -283,6 +284,8 @@ namespace SpiderWayHost
         {
             var inst = One<global::Instantiator>("Instantiator");
             inst.gameplay = gameplay;
+            inst.ItemsPoolTransform = new GameObject("ItemsPool").transform;   // idle ice cubes, stars, bombs wait off the screen
+            inst.ItemsPoolTransform.position = new Vector3(3000, 0, 0);
             inst.goodSpiderPrefab = Prefab<GoodSpider>("GoodSpider", "type=Good");
             inst.BigBadSpiderPrefab = Prefab<BadBigSpider>("BigBadSpider", "type=Big IsBig=true");
             inst.NormalBadSpiderPrefab = Prefab<BadBigSpider>("NormalBadSpider", "type=Bad");
