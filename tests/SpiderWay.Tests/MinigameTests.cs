@@ -22,7 +22,9 @@ public class MinigameTests
     }
 
     /// <summary>Saved progress up to a wave of a level, then that level's wave list and a tap on one of its tablets.</summary>
-    static Game StoryWave(int level, int firstOpenWave, string tablet)
+    // (menuTime: the idle pooled candies run their clock from the app start and, 12 s in, report themselves gone to
+    // the current wave; on wave 50 there is none. A player never gets there that fast; the test waits as one would.)
+    static Game StoryWave(int level, int firstOpenWave, string tablet, float menuTime = 0)
     {
         var game = new Game();
         for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("l" + i, i < level ? 2 : i == level ? 1 : 0);
@@ -30,6 +32,7 @@ public class MinigameTests
         game.Start();
         game.Wait(4);
         Prime31.IABAndroidManager.RaisePaidPurchase(Store.DroidPurchaseIDs[4]);      // the full version: the lite one stops after wave 8
+        game.Wait(menuTime);
         game.Tap("Play");
         game.Wait(3);
         game.Tap("Level" + (level + 1));
@@ -119,6 +122,216 @@ public class MinigameTests
         game.Tap("MinigameNext");
         Assert.True(Until(game, () => PlayerPrefs.GetInt("l2") == 1, 15));
         Assert.Equal(2, PlayerPrefs.GetInt("l1"));                                  // level 2 all passed, level 3 open
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AllStarsWinsWhenEveryNoteStarIsTappedAndBombsAvoided()
+    {
+        var game = StoryWave(0, 9, "WaveTablet12");
+        Assert.True(Until(game, () => Minigames.CurrentMiniGame.enabled, 30, TapBalloon));     // first time: the help spider explains it
+        Assert.Equal(MiniGameType.AllStars, Minigames.CurrentMinigameType);
+        Assert.True(Until(game, () => EndTabletIn(game), 150, TapStars));
+
+        int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
+        Assert.Equal(0, Faults);
+        Assert.Contains("\"Collect all Stars\"", game.Look());
+        Assert.Equal(score, PlayerPrefs.GetInt("wp09"));
+        Assert.Contains("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.AllStarsID + ", " + score + ")", Engine.Log);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AllStarsCountsEscapedStarsOutAndATappedBombLosesAtOnce()
+    {
+        var game = MinigamesPage();
+        game.Tap("MinigameAllStars");
+        Assert.True(Until(game, () => Faults == 1, 40));                              // a star ran out untapped
+        Assert.Equal(Gameplay.Main.stars.Count(s => s.enabled), SoundStar.InSceneStars);
+
+        Assert.True(Until(game, () => Gameplay.Main.soundBomb.Any(b => b.enabled), 40));
+        game.Tap(Gameplay.Main.soundBomb.First(b => b.enabled).gameObject);
+        Assert.True(Until(game, () => EndTabletIn(game), 10));
+        Assert.Equal(3, Faults);
+        Assert.Contains("\"Game Over\"", game.Look());
+        Assert.Contains(Engine.Log, l => l.StartsWith("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.AllStarsID + ","));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Swaps the lights of two lines, tapping near their ends.</summary>
+    static void Swap(Game game, Line a, Line b)
+    {
+        game.Tap(Game.ScreenPoint((Vector3)a.GetPointOnCirlceArea(a.FinishDegree + 10)));
+        game.Wait(0.2f);
+        game.Tap(Game.ScreenPoint((Vector3)b.GetPointOnCirlceArea(b.FinishDegree + 10)));
+        game.Wait(0.2f);
+    }
+
+    /// <summary>Gives the front spiders the light of their colour, the first one first.</summary>
+    static void SwitchForSpiders(Game game)
+    {
+        if (GameController.Main.lightsManager.Moving) return;
+        var lines = GameController.Main.CurrentLevel.lines;
+        var taken = new System.Collections.Generic.HashSet<int>();
+        foreach (var s in Gameplay.Main.GoodSpiders.Cast<GoodSpider>().Where(s => s.IsActive && s.Degree < lines[s.lineIndex].FinishDegree - 8).OrderByDescending(s => s.Degree))
+        {
+            if (taken.Contains(s.lineIndex)) continue;
+            int other = Array.FindIndex(lines, l => l.LineColor == s.Color);
+            if (other != s.lineIndex && !taken.Contains(other)) { Swap(game, lines[s.lineIndex], lines[other]); return; }
+            taken.Add(s.lineIndex);
+        }
+    }
+
+    [Fact]
+    public void SwitchLightsSwapsLightColoursAndWinsWhenSpidersReachTheirColour()
+    {
+        var game = StoryWave(3, 39, "WaveTablet10");
+        Assert.True(Until(game, () => Minigames.CurrentMiniGame.enabled, 30, TapBalloon));
+        var lines = GameController.Main.CurrentLevel.lines;
+        var before = lines.Select(l => l.LineColor).ToArray();
+        Swap(game, lines[1], lines[2]);                                            // the hand shows the first swap; spiders wait for it
+        game.Wait(1);
+        Assert.Equal(new[] { before[0], before[2], before[1] }, lines.Select(l => l.LineColor).ToArray());
+
+        Assert.True(Until(game, () => EndTabletIn(game), 120, SwitchForSpiders));
+        int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
+        Assert.True(Faults < 3);
+        Assert.Contains("\"Switch Lights positions\"", game.Look());
+        Assert.Equal(score, PlayerPrefs.GetInt("wp39"));
+        Assert.Contains("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.SwitchLightsID + ", " + score + ")", Engine.Log);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void CandyLosesAtThreeEscapedCandiesOrWrongExits()
+    {
+        var game = MinigamesPage();
+        game.Tap("MinigameCandy");
+        Assert.True(Until(game, () => EndTabletIn(game), 120));
+        Assert.Equal(MiniGameType.Candy, Minigames.CurrentMinigameType);
+        Assert.Equal(3, Faults);
+        Assert.Contains("\"Game Over\"", game.Look());
+        Assert.DoesNotContain("MinigameNext", game.Look());                        // no next after a loss
+        Assert.Contains(Engine.Log, l => l.StartsWith("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.CandiesID + ","));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void BroomStickMinigameRefusesTheBroomAndLosesAtThreeFaults()
+    {
+        var game = MinigamesPage();
+        game.Tap("MinigameBroomStick");
+        Assert.True(Until(game, () => Minigames.CurrentMiniGame.enabled, 15));
+        Assert.Equal(MiniGameType.BroomStick, Minigames.CurrentMinigameType);
+
+        var lines = GameController.Main.CurrentLevel.lines;
+        game.Drag(Game.ScreenPoint((Vector3)lines[0].GetPointOnCirlceArea(90)), Game.ScreenPoint((Vector3)lines[1].GetPointOnCirlceArea(90)));
+        int webs = Gameplay.Main.allWebs.Count(w => w.IsActive);
+        Assert.Equal(1, webs);
+        game.Drag(Game.ScreenPoint(Game.Find("BroomStick")), Game.ScreenPoint((Vector3)lines[1].GetPointOnCirlceArea(90)));
+        Assert.Equal(webs, Gameplay.Main.allWebs.Count(w => w.IsActive));           // the broom stays put in this one
+
+        Assert.True(Until(game, () => EndTabletIn(game), 200));
+        Assert.Equal(3, Faults);
+        Assert.Contains(Engine.Log, l => l.StartsWith("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.BroomStickID + ","));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void MenuMinigameEndsOnlyByLosingAndItsBestScoreShowsOnThePageThenPlayReplaysIt()
+    {
+        var game = MinigamesPage();
+        game.Tap("MinigameAllEvils");
+        Assert.True(Until(game, () => Minigames.CurrentMiniGame.enabled, 15));
+        Assert.True(Until(game, () => GameController.Main.hud.scoreboard.CurrentLevelScore >= 50, 30, TapBadSpiders));
+        Assert.True(Until(game, () => EndTabletIn(game), 60));                      // the player stops: three spiders get through
+        int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
+        Assert.Contains("\"Game Over\"", game.Look());                              // from the menu there is no quota to win by
+        Assert.Equal(score, PlayerPrefs.GetInt("wp19"));
+
+        game.Tap("MinigameLevelSelect");                                            // 707: back where it was chosen
+        Assert.True(Until(game, () => LayerManager.CurrnetLayer == Layers.MenuAndOptions, 10));
+        game.Wait(1);
+        Assert.Equal(-1500, Camera.main.transform.position.y, 0);
+        Assert.Contains("\"highest score: " + score + "\"", game.Look());
+
+        game.Tap("PlayMinigame");                                                   // 1007: the same minigame again
+        Assert.True(Until(game, () => Minigames.CurrentMiniGame.enabled, 15));
+        Assert.Equal(MiniGameType.AllEvils, Minigames.CurrentMinigameType);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    // ---------------------------------------------------------------- jobs 25 and 26
+
+    static bool StoryShown { get { return UnityEngine.Object.FindObjectOfType(typeof(Story)) != null; } }
+
+    [Fact]
+    public void FirstPlayTellsTheStoryThenTheTutorialsWhichTheSkipButtonEnds()
+    {
+        var game = StartTests.Menu();
+        game.Tap("Play");
+        game.Wait(3);
+        game.Tap("Level1");                                                         // never played: story mode
+        Assert.True(Until(game, () => StoryShown, 10));
+        Assert.True(Until(game, () => game.Look().Contains("\"Oh, There is a party for spiders over there.\""), 10));
+
+        Assert.True(Until(game, () => !StoryShown, 40, g => g.Tap(new Vector2(480, 320))));
+        Assert.True(Until(game, () => Minigames.IsTutorials && game.Look().Contains("\"Hello, I am the Help Spider. But you\""), 15));
+        Assert.DoesNotContain("SkipTutorials", game.Look());
+
+        Assert.True(Until(game, () => Game.Find("SkipTutorials") != null && game.Look().Contains("SkipTutorials"), 40, TapBalloon));
+        Assert.Contains("touch layers: Gameplay, SkipTutorialsButton", game.Look());     // the first drawing lesson, with the skip button
+        game.Tap("SkipTutorials");                                                  // 602
+        game.Wait(1);
+        Assert.False(Minigames.IsActive);
+        Assert.True(Minigames.TutorialsFinished);
+        Assert.Equal(0, GameplayFlow.Main.Wave);
+        Assert.True(GameplayFlow.Main.isActive);                                     // the first wave goes on as a normal wave
+        Assert.Contains("touch layers: Gameplay", game.Look());
+        Assert.True(Until(game, () => Gameplay.Main.GoodSpiders.Any(s => s.IsActive), 15));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void StoryTabletLoadsTheStoryWhoseTapsAdvanceItsFramesBackToGameplay()
+    {
+        var game = StoryWave(0, 9, "WaveTablet1");                                   // 825
+        Assert.True(Until(game, () => StoryShown, 10));
+        Assert.Equal(GameController.Main.cameraPosForStory.position.y, Camera.main.transform.position.y, 0);
+        string[] frames = { "Oh, There is a party for spiders over there.", "Our spider friends want to join in.", "But some Evil spiders, block their ways." };
+        Action<Game> tap = g => { g.Wait(1); g.Tap(new Vector2(480, 320)); };      // the first tap shows a line whole, the next goes on
+        Assert.True(Until(game, () => game.Look().Contains("\"" + frames[0] + "\""), 10));
+        Assert.True(SharedManager.SoundManager.IsMusicPlaying(GameController.GetCurrentMusicIndex()));     // the intro music
+        foreach (string text in frames.Skip(1))
+            Assert.True(Until(game, () => game.Look().Contains("\"" + text + "\""), 10, tap));
+        Assert.True(Until(game, () => !StoryShown, 10, tap));
+        Assert.Equal(0, Camera.main.transform.position.y, 0);                       // back where the level plays
+        Assert.False(GameController.Main.StoryTelling);
+        Assert.True(Until(game, () => GameplayFlow.Main.isActive || Minigames.IsActive, 10));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void FinalOnWaveFiftyEndsInTheEndingStoryAndFunnyCreditsThenTheMenu()
+    {
+        var game = StoryWave(4, 50, "WaveTablet14", 10);                             // 1811: the last minigame slot
+        Assert.True(Until(game, () => Minigames.IsFinalMinigame && Minigames.CurrentMiniGame.enabled, 15));
+        Assert.Equal(50, GameplayFlow.Main.Wave);
+        Assert.True(Until(game, () => StoryShown, 60, TapBadSpiders));               // the swarm beaten back, the good spiders' party, darkness
+        Assert.Equal(2, PlayerPrefs.GetInt("l4"));                                  // the last level all passed
+        Assert.Contains(Engine.Log, l => l.StartsWith("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.GameFinishID + ","));
+
+        Assert.True(Until(game, () => game.Look().Contains("\"Our spiders have joined the party\""), 10));
+        game.Wait(3);
+        game.Tap(new Vector2(480, 320));
+        var credits = (FunnyCredits)UnityEngine.Object.FindObjectOfType(typeof(FunnyCredits));
+        Assert.True(Until(game, () => credits.enabled, 10));
+        Assert.True(Until(game, () => game.Look().Contains("\"Thanks for playing!\""), 10));
+        Assert.True(Until(game, () => !credits.enabled, 90));                        // scrolled to the end
+        game.Tap(new Vector2(480, 320));
+        Assert.Equal(100, PlayerPrefs.GetInt("Achievement" + (int)AchievementIDs.SpiderWayLegend));
+        Assert.True(Until(game, () => game.Look().Contains("touchable: Play, Options, About, Minigames"), 10));
+        Assert.False(StoryShown);
         Assert.Empty(Engine.Exceptions);
     }
 }
