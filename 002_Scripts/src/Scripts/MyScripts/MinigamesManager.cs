@@ -46,6 +46,7 @@ public class MinigamesManager : MonoBehaviour {
 		
 		minigameColliders[index].enabled = !locked;
 		if (!locked) {
+			minigameTitle[index].text = GameController.Main.minigames.miniGames[(int)minigame].Title;
 
 			highscore[index].text = "highest score: " + GameplayFlow.Main.GetMinigameHighScore(minigame);
 			
