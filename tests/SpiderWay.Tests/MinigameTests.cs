@@ -104,6 +104,30 @@ public class MinigameTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void LockedMinigamesAreNotOfferedAndOnceUnlockedShowTheirTitles()
+    {
+        var game = StartTests.Menu();
+        game.Tap("Minigames");
+        game.Wait(3);
+        Assert.Contains("touchable: MinigamesBack, PlayMinigame\n", game.Look());
+        Assert.Contains("\"Locked Minigame\"", game.Look());
+        game.Tap("MinigamesBack");
+        game.Wait(3);
+
+        foreach (var (key, times) in new[] { ("CheatA", 5), ("CheatB", 6), ("CheatC", 4) })        // A5B6C4
+            for (int i = 0; i < times; i++) game.Tap(key);
+        game.Wait(1);
+        game.Tap("Minigames");
+        game.Wait(3);
+        string page = game.Look();
+        Assert.Contains("MinigameAllStars, MinigameAllEvils, MinigameCandy, MinigameLights, MinigameBroomStick", page);
+        Assert.DoesNotContain("Locked Minigame", page);
+        Assert.Contains("\"Collect all Stars\"", page);
+        Assert.Contains("\"Forget the Broom stick!\"", page);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // ---------------------------------------------------------------- job 24
 
     [Fact]
