@@ -311,7 +311,7 @@ public class MinigameTests
         Assert.True(Minigames.TutorialsFinished);
         Assert.Equal(0, GameplayFlow.Main.Wave);
         Assert.True(GameplayFlow.Main.isActive);                                     // the first wave goes on as a normal wave
-        Assert.Contains("touch layers: Gameplay", game.Look());
+        Assert.Contains("touch layers: Gameplay\n", game.Look());                   // the skip button is gone
         Assert.True(Until(game, () => Gameplay.Main.GoodSpiders.Any(s => s.IsActive), 15));
         Assert.Empty(Engine.Exceptions);
     }

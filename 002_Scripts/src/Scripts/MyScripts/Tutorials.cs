@@ -52,6 +52,7 @@ public class Tutorials : MiniGame {
 		hand.Deactivate ();	
 		GameplayFlow.Main.DeactiveEveryThings ();		
 		GameController.Main.minigames.TutorialsPassed ();
+		LayerManager.SetLayer (Layers.Gameplay);
 		FinishMinigame ();
 	}
 		
