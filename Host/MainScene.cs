@@ -115,7 +115,12 @@ namespace SpiderWayHost
             Set(One<ScoreTablet>("ScoreTablet", 0, 280, Layers.Gameplay), "step=1");
             Set(One<Counting>("Counting"), "eachNumberDuration=0.6 delay=0.2");
             One<Introducer>("Introducer").backColors = new[] { new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f) };
-            Set(One<HelpSpider>("HelpSpider", 0, 600, Layers.Baloon), "duration=1");
+            var helpSpider = Set(One<HelpSpider>("HelpSpider", 0, 600, Layers.Baloon), "duration=1");
+            helpSpider.spiderSprite = Add<NSprite>("HelpSpiderBody", 0, 555, Layers.Baloon, helpSpider.transform);   // the body hangs on the web; head moves with it
+            helpSpider.spiderTransform = helpSpider.spiderSprite.transform;
+            helpSpider.HeadTransform = new GameObject("HelpSpiderHead").transform;
+            helpSpider.HeadTransform.parent = helpSpider.spiderTransform;
+            helpSpider.HeadTransform.localPosition = new Vector3(0, 40, 0);
             Set(One<Window>("Window", 0, 150, Layers.Baloon), "MaxTextLines=4 characterSize=1").TextLinePrefab = Prefab<TextLine>("TextLine", "animatingTime=0.04");
             Set(One<Hand>("Hand", 0, 0), "frameTime=0.3 tapDuration=0.3");
             var blackScreen = One<BlackScreen>("BlackScreen", 0, 0);
@@ -214,7 +219,7 @@ namespace SpiderWayHost
         {
             beside.Clear(); sizes.Clear(); leave.Clear();
             Engine.ExecutionOrder[typeof(Lock)] = -1;
-            Engine.ExecutionOrder[typeof(MiniGames)] = 1;
+            Engine.ExecutionOrder[typeof(MiniGames)] = 1; // the minigames build their waves in Start before MiniGames.Start disables them
             foreach (var t in new[] { typeof(HUD), typeof(BuyBanner), typeof(SingeItemEffect) }) beside[t] = new[] { typeof(GOAnimator) };
             foreach (var t in new[] { typeof(global::Tablet), typeof(Credits), typeof(Lock), typeof(MinigameWrongSign), typeof(MinigamesTablet), typeof(OptionsWeb),
                 typeof(PercentDisplaySpider), typeof(WebDisplaySpider), typeof(Witch), typeof(WrongActionSign), typeof(BlackScreen), typeof(EndWaveTablet), typeof(global::Store) }) beside[t] = new[] { typeof(NSprite) };
@@ -230,8 +235,8 @@ namespace SpiderWayHost
             beside[typeof(AchievmentTablet)] = new[] { typeof(NSprite) };
             beside[typeof(LogoTypeSpiderEyes)] = new[] { typeof(FSprite) };
             beside[typeof(GoodSpider)] = new[] { typeof(GoodSpiderAnim), typeof(Rigidbody) };
-            beside[typeof(BadBigSpider)] = new[] { typeof(SpiderAnim), typeof(Rigidbody) };
-            beside[typeof(FastBadSpider)] = new[] { typeof(Rigidbody) };
+            beside[typeof(BadBigSpider)] = new[] { typeof(SpiderAnim), typeof(Rigidbody), typeof(GOAnimator) };
+            beside[typeof(FastBadSpider)] = new[] { typeof(Rigidbody), typeof(GOAnimator) };
             beside[typeof(WebParticles)] = new[] { typeof(ParticleEmitter) };
             foreach (var f in new[] { "Counting.numbers", "Counting.numbersTransform", "Inventory.iconTransforms", "Inventory.backIconTransforms", "Inventory.icons",
                 "Inventory.backIcons", "Inventory.texts", "Inventory.mainIcons", "Inventory.mainIconsTransforms", "Inventory.textsTransforms", "IceCube.piecesSprite", "IceCube.piecesTransform" })
@@ -268,6 +273,7 @@ namespace SpiderWayHost
             story.introGO = new GameObject("Intro");
             story.endGO = new GameObject("End");
             story.introGO.transform.parent = story.endGO.transform.parent = root.transform;
+            story.introGO.transform.localPosition = story.endGO.transform.localPosition = Vector3.zero;   // the credits scroll where the story is
             story.framesSprites = Enumerable.Range(0, 5).Select(i => (NSpriteBase)Add<NSprite>("Frame" + i, at.x + (i % 2 == 0 ? -200 : 200), at.y + (i < 2 ? 150 : -150), Layers.None, (i < 3 ? story.introGO : story.endGO).transform)).ToArray();
             story.framesTransforms = story.framesSprites.Select(f => f.transform).ToArray();
             story.textLines = Enumerable.Range(0, 5).Select(i => Set(Add<TextLine>("StoryText" + i, at.x, at.y - 200 - 30 * i, Layers.None, root.transform), "animatingTime=0.04")).ToArray();
@@ -328,6 +334,8 @@ namespace SpiderWayHost
         {
             var inst = One<global::Instantiator>("Instantiator");
             inst.gameplay = gameplay;
+            inst.ItemsPoolTransform = new GameObject("ItemsPool").transform;   // idle ice cubes, stars, bombs wait off the screen
+            inst.ItemsPoolTransform.position = new Vector3(3000, 0, 0);
             inst.goodSpiderPrefab = Prefab<GoodSpider>("GoodSpider", "type=Good");
             inst.BigBadSpiderPrefab = Prefab<BadBigSpider>("BigBadSpider", "type=Big IsBig=true");
             inst.NormalBadSpiderPrefab = Prefab<BadBigSpider>("NormalBadSpider", "type=Bad");
@@ -348,7 +356,8 @@ namespace SpiderWayHost
                 Set(Add<StarItem>("GoldenStar", 0, 0, Layers.Gameplay), "type=Golden"), Set(Add<StarItem>("SilverStar", 0, 0, Layers.Gameplay), "type=Silver"), Set(Add<StarItem>("BronzeStar", 0, 0, Layers.Gameplay), "type=Bronze") };
             gameplay.wrongSigns = Enumerable.Range(0, 3).Select(i => Add<WrongActionSign>("WrongSign" + i, 0, 0)).ToArray();
             gameplay.minigameWrongSigns = Enumerable.Range(0, 3).Select(i => Set(Add<MinigameWrongSign>("MinigameWrongSign" + i, 0, 0), "index=" + i)).ToArray();
-            foreach (var sign in gameplay.minigameWrongSigns) { sign.underSprite = Add<NSprite>("MinigameWrongSignUnder" + sign.index, 0, 0); sign.underTransform = sign.underSprite.transform; sign.transform.parent = sign.underTransform; }
+            foreach (var sign in gameplay.minigameWrongSigns)   // its HUD slot: a sprite of its own that the sign settles on (becomes its parent)
+                sign.underTransform = (sign.underSprite = Add<NSprite>(sign.name + "Slot", 0, 0)).transform;
             gameplay.backJarooCollider = Box("BroomStick", 400, -220, Layers.Gameplay, gameplay.transform);
         }
 
@@ -427,12 +436,16 @@ namespace SpiderWayHost
                 Set(One<AllStars>("AllStars"), "Title=Collect_all_Stars musicIndex=-1 StartSpeed=20 IncreaseSpeedPerCycleAmount=2 Delay=1 MinBombsPerCycle=1 MaxBombPerCycle=2" + common),
                 Set(One<AllEvils>("AllEvils"), "Title=Smash_all_Evil_Spiders musicIndex=2" + common),
                 Set(One<CandyMinigame>("CandyMinigame"), "Title=Candies_Matters_Now musicIndex=3" + common),
-                Set(One<SwitchLights>("SwitchLights"), "Title=Switch_Lights_positions musicIndex=4" + common),
+                Set(One<SwitchLights>("SwitchLights"), "Title=Switch_Lights_positions musicIndex=4" + common + " DrawLinesAllowed=false"),   // its taps switch the lights
                 Set(One<Final>("Final"), "Title=Final musicIndex=6 minimumItem=1 DrawLinesAllowed=true BroomStickIsNecessary=true"),
                 Set(One<Tutorials>("Tutorials", 0, 0, Layers.Gameplay), "Title=Tutorials musicIndex=-1" + common),
                 Set(One<BroomStick>("BroomStickMinigame"), "Title=Forget_the_Broom_stick! musicIndex=5 minimumItem=12|16|20 DrawLinesAllowed=true BroomStickIsNecessary=false"),
             };
             foreach (var m in minigames.miniGames) m.Title = m.Title.Replace('_', ' ');
+            var stars = (AllStars)minigames.miniGames[0];   // the song title: one text that its animator slides through the screen
+            stars.songNameText = Add<TextMesh>("SongName", 0, 1000, Layers.None, stars.transform);
+            stars.songNameTextTransform = stars.songNameText.transform;
+            stars.songNameAnimator = stars.songNameText.gameObject.AddComponent<GOAnimator>();
         }
 
         static void Decor()
