@@ -1,0 +1,97 @@
+// Jobs 16-22b: a running wave, played through the Host with real touches.
+using System;
+using System.Linq;
+using SpiderWayHost;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+public class GameplayTests
+{
+    readonly ITestOutputHelper o;
+    public GameplayTests(ITestOutputHelper o) { this.o = o; }
+
+    /// <summary>Saved progress (first open wave), then Play, level 1 and a wave tablet (WaveTablet3 = wave 0 ... WaveTablet11 = wave 8), until the wave runs.</summary>
+    public static Game Wave(string tablet, int firstOpenWave = 8, Action prefs = null)
+    {
+        var game = new Game();
+        PlayerPrefs.SetInt("FOW", firstOpenWave);
+        if (prefs != null) prefs();
+        game.Start();
+        game.Wait(4);
+        game.Tap("Play"); game.Wait(3);
+        game.Tap("Level1"); game.Wait(3);
+        game.Tap(tablet); game.Wait(9);
+        return game;
+    }
+
+    /// <summary>Screen point on a line of the playfield at a degree.</summary>
+    static Vector2 On(int line, float degree) { return Game.ScreenPoint(GameController.Main.CurrentLevel.lines[line].GetPointOnCirlceArea(degree)); }
+
+    static int ActiveWebs { get { return Gameplay.Main.allWebs.Count(w => w.IsActive); } }
+
+    [Fact]
+    public void DrawingAWebFromOneLineToTheNextUsesOneWeb()
+    {
+        var game = Wave("WaveTablet5");
+        Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
+        Assert.Equal(8, GameController.Main.hud.WebsRemains);
+
+        game.Drag(On(0, 90), On(1, 90));
+        Assert.Equal(7, GameController.Main.hud.WebsRemains);
+        var web = Gameplay.Main.allWebs.Single(w => w.IsActive);
+        Assert.Equal(130, web.firstPoint.magnitude, 1);
+        Assert.Equal(220, web.secondPoint.magnitude, 1);
+        Assert.Contains("\"7\"", game.Look());
+
+        game.Drag(On(2, 195), On(1, 195));     // the end of the lines is forbidden
+        game.Drag(On(1, 60), On(1, 80));       // never reaching the next line
+        Assert.Equal(1, ActiveWebs);
+        for (int i = 0; i < 7; i++) game.Drag(On(2, 20 + 20 * i), On(1, 20 + 20 * i));
+        Assert.Equal(0, GameController.Main.hud.WebsRemains);
+        game.Drag(On(1, 170), On(0, 170));     // none left
+        Assert.Equal(8, ActiveWebs);
+        Assert.Equal(8, GameplayFlow.Main.CurrentWave.UsedWebs);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheBroomstickSweptOverAWebRemovesIt()
+    {
+        var game = Wave("WaveTablet5");
+        game.Drag(On(0, 90), On(1, 90));
+        game.Wait(1);
+        Assert.Equal(7, GameController.Main.hud.WebsRemains);
+        game.Do("drag 880 100 180 620");
+        Assert.Equal(0, ActiveWebs);
+        Assert.Equal(8, GameController.Main.hud.WebsRemains);
+        Assert.True(GameplayFlow.Main.CurrentWave.BroomStickUsed);
+        game.Wait(1);
+        game.Drag(On(0, 90), On(1, 90));        // drawing again after the broom went back
+        Assert.Equal(1, ActiveWebs);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void Probe()
+    {
+        var game = Wave("WaveTablet5");
+        o.WriteLine(game.Look());
+        o.WriteLine("state " + GameplayFlow.Main.State + " webs " + GameController.Main.hud.WebsRemains);
+        game.Drag(On(0, 90), On(1, 90));
+        o.WriteLine("webs " + GameController.Main.hud.WebsRemains + " active " + ActiveWebs);
+        o.WriteLine("jaroo " + Gameplay.Main.jarooTransform.position + " back " + Gameplay.Main.backJarooTransform.position + " col " + Gameplay.Main.backJarooCollider.transform.position);
+        var broom = Game.ScreenPoint(Gameplay.Main.backJarooCollider.gameObject);
+        var web = Gameplay.Main.allWebs.First(w => w.IsActive);
+        var fp = typeof(Web).GetField("firstPoint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var sp = typeof(Web).GetField("secondPoint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        o.WriteLine("web " + web.firstPoint + " " + web.secondPoint);
+        var gs = typeof(Gameplay).GetField("gState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Input.SetMouse(broom, true); Engine.Step(); o.WriteLine("gstate " + gs.GetValue(Gameplay.Main) + " broom " + broom);
+        for (int i = 1; i <= 12; i++) { Input.SetMouse(Vector2.Lerp(broom, new Vector2(80, 890), i / 12f), true); Engine.Step(); o.WriteLine("gstate " + gs.GetValue(Gameplay.Main) + " jaroo " + Gameplay.Main.jarooTransform.position); }
+        Input.SetMouse(new Vector2(80, 890), false); Engine.Step();
+        o.WriteLine("webs " + GameController.Main.hud.WebsRemains + " active " + ActiveWebs);
+        o.WriteLine(game.Look());
+        o.WriteLine(string.Join("\n", Engine.Exceptions.Select(e => e.ToString())));
+    }
+}
