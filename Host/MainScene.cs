@@ -64,8 +64,8 @@ namespace SpiderWayHost
             Set(One<SettingsHardness>("SettingsHardness"), "iPhoneGameMaxSpeed=24 iPhoneGameMinSpeed=10 iPadGameMaxSpeed=24 iPadGameMinSpeed=10");
             Set(One<SettingsLevels>("SettingsLevels"), "ComboIntroLevel=5 CandyIntroLevel=3 StarIntroLevel=4 GiftChampagneIntroLevel=6"
                 + " ItemIntroLevel=2|5|7|8 BadSpidersIntroLevel=1|11|21|31 RateSuggestFullVersionLevel=6|16 LiteVersionEndWave=8 RateSuggestFreeVersionLevel=6");
-            Set(One<SettingsPoints>("SettingsPoints"), "EachSpiderPoints=10 StarPoints=30|20|10 BadSpiderPositivePoints=10|20|30 BadSpiderNegativePoints=10|20|30"
-                + " GoodSpiderNegative=10 CandyPoints=20 GiftPoints=30 ChampagnePoints=30 MaxCombo=5 ComboUnit=5 MelodyPoints=5 HeartPoints=50");
+            Set(One<SettingsPoints>("SettingsPoints"), "EachSpiderPoints=10 StarPoints=30|20|10 BadSpiderPositivePoints=10|20|30 BadSpiderNegativePoints=-10|-20|-30"
+                + " GoodSpiderNegative=-10 CandyPoints=20 GiftPoints=30 ChampagnePoints=30 MaxCombo=5 ComboUnit=5 MelodyPoints=5 HeartPoints=50");
             Set(One<SettingsPrices>("SettingsPrices"), "CoinsPerPoints=1 HeartPrice=300 ColorPrice=200 WindPrice=200 IcePrice=150 BombPrice=250"
                 + " FacebookShareAward=500 RateAward=500 DollarCoins=5000|15000|75000|200000");
             One<Timer>("Timer");
@@ -293,8 +293,8 @@ namespace SpiderWayHost
             inst.ChampagnePrefab = Prefab<GiftChampagne>("Champagne", "isGift=false");
             inst.brushPrefab = Prefab<Brush>("Brush", "degree=20");
             inst.leafPrefab = Prefab<Leaf>("Leaf", "");
-            gameplay.Items = new Item[] { Add<Heart>("Heart", 0, 0, Layers.Gameplay), Add<TNT>("TNT", 0, 0, Layers.Gameplay), Add<Ice>("IceItem", 0, 0, Layers.Gameplay),
-                Set(Add<StarItem>("GoldenStar", 0, 0, Layers.Gameplay), "type=Golden"), Set(Add<StarItem>("SilverStar", 0, 0, Layers.Gameplay), "type=Silver"), Set(Add<StarItem>("BronzeStar", 0, 0, Layers.Gameplay), "type=Bronze") };
+            gameplay.Items = new Item[] { Add<Heart>("Heart", 0, -3000, Layers.Gameplay), Add<TNT>("TNT", 0, -3000, Layers.Gameplay), Add<Ice>("IceItem", 0, -3000, Layers.Gameplay),
+                Set(Add<StarItem>("GoldenStar", 0, -3000, Layers.Gameplay), "type=Golden"), Set(Add<StarItem>("SilverStar", 0, -3000, Layers.Gameplay), "type=Silver"), Set(Add<StarItem>("BronzeStar", 0, -3000, Layers.Gameplay), "type=Bronze") };
             gameplay.wrongSigns = Enumerable.Range(0, 3).Select(i => Add<WrongActionSign>("WrongSign" + i, 0, 0)).ToArray();
             gameplay.minigameWrongSigns = Enumerable.Range(0, 3).Select(i => Set(Add<MinigameWrongSign>("MinigameWrongSign" + i, 0, 0), "index=" + i)).ToArray();
             gameplay.backJarooCollider = Box("BroomStick", 400, -220, Layers.Gameplay, gameplay.transform);

@@ -72,6 +72,66 @@ public class GameplayTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    string Dump()
+    {
+        var sp = Gameplay.Main.GoodSpiders.Concat(Gameplay.Main.NormalBadSpiders).Concat(Gameplay.Main.BigBadSpiders).Concat(Gameplay.Main.fastBadSpiders).Where(x => x.IsActive);
+        return GameplayFlow.Main.State + " t" + GameplayFlow.Main.CurrentWave.itemIndex + " " + string.Join(" ", sp.Select(x => x.type + (x is GoodSpider g ? g.Color.ToString() : "") + ":" + x.lineIndex + "@" + (int)x.Degree + "/" + x.State))
+            + " | score " + GameController.Main.hud.scoreboard.CurrentScore + " hearts " + GameController.Main.hud.HeartsRemains + " webs " + ActiveWebs;
+    }
+
+    static void WaitUntil(Game game, Func<bool> condition, float seconds)
+    {
+        for (float t = 0; t < seconds && !condition(); t += 0.1f) game.Wait(0.1f);
+        Assert.True(condition(), "not reached in " + seconds + " s");
+    }
+
+    static Spider Active(Spider[] pool) { return pool.FirstOrDefault(s => s.IsActive); }
+
+    [Fact]
+    public void SpidersSpawnCrossWebsAndScoreOrCostAHeart()
+    {
+        var game = Wave("WaveTablet4", prefs: () => PlayerPrefs.SetInt("Hearts", 3));
+        Assert.Equal(3, GameController.Main.hud.HeartsRemains);
+        var red = (GoodSpider)Active(Gameplay.Main.GoodSpiders);     // wave 1 starts with a red spider on the red line
+        Assert.Equal(SpiderColor.Red, red.Color);
+        Assert.Equal(0, red.lineIndex);
+        game.Drag(On(2, 60), On(1, 60));         // the bad spider of line 2 sits on this one
+
+        WaitUntil(game, () => Active(Gameplay.Main.NormalBadSpiders) != null && Active(Gameplay.Main.NormalBadSpiders).State == SpiderState.OnWeb, 20);
+        var bad = Active(Gameplay.Main.NormalBadSpiders);
+        Assert.Equal(2, bad.lineIndex);
+        game.Tap(bad.collider.gameObject);
+        WaitUntil(game, () => !bad.IsActive, 3);
+        game.Wait(1);
+        Assert.Equal(20, GameController.Main.hud.scoreboard.CurrentScore);
+        Assert.Equal(1, GameController.Main.NormalBadKilled);
+        Assert.Equal(1, GameController.Main.BadSpidersKilled);
+
+        WaitUntil(game, () => !red.IsActive, 20);                   // home on its own colour
+        game.Wait(1);
+        Assert.Equal(30, GameController.Main.hud.scoreboard.CurrentScore);
+        Assert.Equal(1, GameController.Main.GoodHappySpiders);
+
+        game.Drag(On(0, 100), On(1, 100));       // red ones are led onto the blue line
+        WaitUntil(game, () => GameController.Main.hud.HeartsRemains == 2, 25);
+        Assert.Equal(1, GameController.Main.goodSadSpiders);
+        Assert.True(Gameplay.Main.wrongSigns[0].enabled);
+        Assert.True(GameplayFlow.Main.CurrentWave.AGoodSpiderGoesWrong);
+        Assert.Contains("\"2\"", game.Look());
+        WaitUntil(game, () => game.Look().Contains("\"-10\""), 2);    // and costs points
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void Probe2()
+    {
+        var game = Wave("WaveTablet4");
+        game.Drag(On(0, 100), On(1, 100));
+        game.Drag(On(2, 60), On(1, 60));
+        for (int i = 0; i < 30; i++) { game.Wait(0.5f); o.WriteLine(Dump()); }
+        o.WriteLine(string.Join("\n", Engine.Exceptions.Select(e => e.ToString())));
+    }
+
     [Fact]
     public void Probe()
     {

@@ -20,6 +20,7 @@ public class WrongActionSign : MonoBehaviour {
 	}
 
 	public void  Activate (Vector3 p1 , Vector3 p2){
+		enabled = true;
 		sprite.Size = Vector2.zero;
 
 		myTransform.position = new Vector3(p1.x, p1.y , myTransform.position.z);

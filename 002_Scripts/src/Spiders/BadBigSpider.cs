@@ -208,11 +208,6 @@ public class BadBigSpider : Spider {
 	private void Smashed(object sender, AnimatorEvent ev){
 		if(ev == AnimatorEvent.Ended){
 			// sound
-			GameController.Main.BadSpidersKilled++;
-			if(IsBig)
-				GameController.Main.bigBadKilled++;
-			else
-				GameController.Main.NormalBadKilled++;
 			if(!deathInSilence) {
 				if (type == SpiderType.Bad)
 					SharedManager.SoundManager.PlaySFXSound((int)GameSoundIndexes.WormKilled);
@@ -379,6 +374,7 @@ public class BadBigSpider : Spider {
 		if(ev == AnimatorEvent.Ended){
 			// this goes down and then meet its deactivator
 			falling = true;
+			GameController.Main.BadSpidersKilled++;
 			if(!IsBig)
 				GameController.Main.NormalBadKilled++;
 			else if(isSick)

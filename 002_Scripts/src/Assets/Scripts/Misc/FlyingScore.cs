@@ -87,6 +87,7 @@ public class FlyingScore : MonoBehaviour
                 time = 0;
                 waiting = scaling = false;
                 GameController.Main.hud.scoreboard.AddScore(score);
+                score = 0;
             }
             return;
         }

@@ -26,6 +26,7 @@ public class SpeedEffect : MonoBehaviour
     public void Activate(Vector3 position)
     {
         myTransform.position = new Vector3(position.x, position.y, myTransform.position.z);
+        isActive = true;
 
         sprite.PlayAnim(0);
 	}
