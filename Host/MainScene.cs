@@ -298,6 +298,16 @@ namespace SpiderWayHost
             gameplay.wrongSigns = Enumerable.Range(0, 3).Select(i => Add<WrongActionSign>("WrongSign" + i, 0, 0)).ToArray();
             gameplay.minigameWrongSigns = Enumerable.Range(0, 3).Select(i => Set(Add<MinigameWrongSign>("MinigameWrongSign" + i, 0, 0), "index=" + i)).ToArray();
             gameplay.backJarooCollider = Box("BroomStick", 400, -220, Layers.Gameplay, gameplay.transform);
+            gameplay.backJarooLight = Made(gameplay.backJarooCollider.gameObject.AddComponent<NSprite>()) as NSprite;
+            gameplay.backJarooTransform = gameplay.backJarooCollider.transform;
+            gameplay.jaroo = Add<NSprite>("Jaroo", -1000, 0, Layers.Gameplay, gameplay.transform);
+            gameplay.jarooTransform = gameplay.jaroo.transform;
+            gameplay.jarooCollider = Box("JarooCollider", -1000, 0, Layers.None, gameplay.jarooTransform);
+            gameplay.jarooCollider.isTrigger = true;
+            var pause = Add<GOAnimator>("PauseMenu", 0, 1000, Layers.PauseMenu, gameplay.transform);
+            gameplay.allPauseAnimator = pause;
+            gameplay.allPauseTransform = pause.transform;
+            foreach (var b in new[] { ("Resume", 401, -250), ("Retry", 402, 0), ("MainMenu", 404, 250) }) Button(b.Item1, b.Item2, b.Item3, 1000, Layers.PauseMenu, null, pause.transform);
         }
 
         /// <summary>A prefab (an asset: no messages until Instantiate copies it) with its references filled.</summary>

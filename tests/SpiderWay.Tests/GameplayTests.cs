@@ -11,11 +11,12 @@ public class GameplayTests
     readonly ITestOutputHelper o;
     public GameplayTests(ITestOutputHelper o) { this.o = o; }
 
-    /// <summary>Saved progress (first open wave), then Play, level 1 and a wave tablet (WaveTablet3 = wave 0 ... WaveTablet11 = wave 8), until the wave runs.</summary>
+    /// <summary>Saved progress (first open wave, power-ups known), then Play, level 1 and a wave tablet (WaveTablet3 = wave 0 ... WaveTablet11 = wave 8), until the wave runs.</summary>
     public static Game Wave(string tablet, int firstOpenWave = 8, Action prefs = null)
     {
         var game = new Game();
         PlayerPrefs.SetInt("FOW", firstOpenWave);
+        PlayerPrefs.SetInt("ItemsVisible", 15);      // the four power-ups introduced already
         if (prefs != null) prefs();
         game.Start();
         game.Wait(4);
@@ -119,6 +120,44 @@ public class GameplayTests
         Assert.True(GameplayFlow.Main.CurrentWave.AGoodSpiderGoesWrong);
         Assert.Contains("\"2\"", game.Look());
         WaitUntil(game, () => game.Look().Contains("\"-10\""), 2);    // and costs points
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void PauseStopsTheWaveAndResumeRetryOrMenuLeaveIt()
+    {
+        var game = Wave("WaveTablet5");
+        game.Drag(On(0, 90), On(1, 90));
+        game.Tap("Pause");
+        game.Wait(1);
+        Assert.Equal(Layers.PauseMenu, LayerManager.CurrnetLayer);
+        Assert.True(Gameplay.Main.Paused);
+        Assert.Contains("touchable: Resume, Retry, MainMenu", game.Look());
+        var spider = Active(Gameplay.Main.GoodSpiders);
+        float degree = spider.Degree;
+        game.Wait(2);
+        Assert.Equal(degree, spider.Degree);
+
+        game.Tap("Resume");
+        game.Wait(1);
+        Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
+        Assert.False(Gameplay.Main.Paused);
+        Assert.DoesNotContain("Resume", game.Look());
+        game.Wait(1);
+        Assert.NotEqual(degree, spider.Degree);
+
+        game.Tap("Pause"); game.Wait(1);
+        game.Tap("Retry"); game.Wait(9);
+        Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
+        Assert.Equal(2, GameplayFlow.Main.Wave);
+        Assert.Equal(0, ActiveWebs);
+        Assert.Equal(8, GameController.Main.hud.WebsRemains);
+        Assert.InRange(GameplayFlow.Main.CurrentWave.itemIndex, 1, 4);      // the wave starts over
+
+        game.Tap("Pause"); game.Wait(1);
+        game.Tap("MainMenu"); game.Wait(5);
+        Assert.Equal(Layers.MenuAndOptions, LayerManager.CurrnetLayer);
+        Assert.Contains("touchable: Play, Options, About, Minigames", game.Look());
         Assert.Empty(Engine.Exceptions);
     }
 
