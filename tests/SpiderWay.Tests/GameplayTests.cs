@@ -5,6 +5,7 @@ using SpiderWayHost;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using Assets.Scripts.MyScripts;
 
 public class GameplayTests
 {
@@ -82,9 +83,12 @@ public class GameplayTests
 
     static void WaitUntil(Game game, Func<bool> condition, float seconds)
     {
-        for (float t = 0; t < seconds && !condition(); t += 0.1f) game.Wait(0.1f);
+        for (float t = 0; t < seconds && !condition(); t += 0.25f) game.Wait(0.25f);
         Assert.True(condition(), "not reached in " + seconds + " s");
     }
+
+    /// <summary>The end-of-wave tablet is in and its buttons answer.</summary>
+    static bool Tablet(Game game) { return game.Look().Contains("touchable: Next, Restart") || game.Look().Contains("touchable: Restart"); }
 
     static Spider Active(Spider[] pool) { return pool.FirstOrDefault(s => s.IsActive); }
 
@@ -162,12 +166,66 @@ public class GameplayTests
     }
 
     [Fact]
-    public void Probe2()
+    public void TheDebugOverlaySkipsTheWaveToItsEndTablet()
+    {
+        var game = Wave("WaveTablet5");
+        game.Do("tap 160 620");                         // GUIHelper "Skip Level"
+        Assert.Equal(GamePlayFlowState.WaveChangingDelay, GameplayFlow.Main.State);
+        WaitUntil(game, () => Tablet(game), 40);   // the spiders in the scene go home first
+        Assert.Contains("\"Level 3 Completed\"", game.Look());
+        Assert.Contains("touchable: Next, Restart, LevelSelect, SkipCounting", game.Look());
+        game.Tap("SkipCounting");
+        int score = GameController.Main.hud.scoreboard.CurrentLevelScore;     // the skip's score, and the spiders that were still out
+        Assert.InRange(score, GameplayFlow.Main.CurrentWave.GetScoreOfPercent(WaveDetails.starsPercent[2]), 300);
+        Assert.Contains("\"" + score + " pts\"", game.Look());
+        Assert.Equal(3, GameController.Main.endWaveTablet.stars.Count(st => st.Visible));
+        Assert.Equal(score, PlayerPrefs.GetInt("wp02"));
+        Assert.Equal(3, PlayerPrefs.GetInt("wts02") / 1000);
+
+        game.Tap("Next");                               // 701: on to wave 3
+        game.Wait(9);
+        Assert.Equal(3, GameplayFlow.Main.Wave);
+        Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
+
+        game.Do("tap 160 620");
+        WaitUntil(game, () => Tablet(game), 40);
+        game.Tap("LevelSelect");                        // 703: tapped while counting, it skips the counting
+        game.Tap("LevelSelect");
+        game.Wait(5);
+        Assert.Equal(Layers.LevelSelect, LayerManager.CurrnetLayer);
+        Assert.Contains("WaveTablet1", game.Look());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void LosingTheLastHeartEndsInGameOverAndRestart()
     {
         var game = Wave("WaveTablet4");
-        game.Drag(On(0, 100), On(1, 100));
-        game.Drag(On(2, 60), On(1, 60));
-        for (int i = 0; i < 30; i++) { game.Wait(0.5f); o.WriteLine(Dump()); }
+        Assert.Equal(1, GameController.Main.hud.HeartsRemains);
+        game.Drag(On(0, 100), On(1, 100));              // every red spider goes onto the blue line
+        WaitUntil(game, () => Tablet(game), 60);
+        Assert.Equal(2, GameController.Main.goodSadSpiders);
+        Assert.False(GameController.Main.endWaveTablet.Win);
+        Assert.Contains("\"Game Over\"", game.Look());
+        Assert.DoesNotContain("Next", game.Look());
+        game.Tap("SkipCounting");                       // 704
+        game.Tap("Restart");                            // 702
+        game.Wait(9);
+        Assert.Equal(1, GameController.Main.RestartsForLoseCount);
+        Assert.Equal(1, GameplayFlow.Main.Wave);
+        Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
+        Assert.Equal(1, GameController.Main.hud.HeartsRemains);
+        Assert.Equal(0, ActiveWebs);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void Probe2()
+    {
+        var game = Wave("WaveTablet5", firstOpenWave: 2);
+        game.Do("tap 160 620");
+        for (int i = 0; i < 30; i++) { game.Wait(1); o.WriteLine(Dump() + " " + LayerManager.CurrnetLayer + " any " + GameplayFlow.Main.IsAnyCreatureInScene + " en " + GameplayFlow.Main.enabled + " tab " + GameController.Main.endWaveTablet.transform.position); }
+        o.WriteLine(game.Look());
         o.WriteLine(string.Join("\n", Engine.Exceptions.Select(e => e.ToString())));
     }
 
