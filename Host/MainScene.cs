@@ -102,8 +102,8 @@ namespace SpiderWayHost
             minigamesManager.eyesStayDurations = new[] { 2f, 3f };
 
             One<HUD>("HUD", 0, 0, Layers.Gameplay);
-            One<Inventory>("Inventory", 0, -250, Layers.Gameplay).colliders = new[] { "InventoryIce", "InventoryBomb", "InventoryWind", "InventoryColor" }
-                .Select((n, i) => Box(n, -180 + i * 120, -250, Layers.Gameplay)).ToArray();
+            One<Inventory>("Inventory", 0, 250, Layers.Gameplay).colliders = new[] { "InventoryIce", "InventoryBomb", "InventoryWind", "InventoryColor" }
+                .Select((n, i) => Box(n, -180 + i * 120, 250, Layers.Gameplay)).ToArray();
             Set(shared[typeof(Inventory)] as Inventory, "iconsMoveAmount=100 duration=0.3 animDuration=0.3");
             Set(One<ScoreTablet>("ScoreTablet", 0, 280, Layers.Gameplay), "step=1");
             Set(One<Counting>("Counting"), "eachNumberDuration=0.6 delay=0.2");
@@ -251,7 +251,7 @@ namespace SpiderWayHost
             level.mainTextureSprite = level.mainTextureTransform.gameObject.AddComponent<NSprite>();
             var colours = new[] { SpiderColor.Red, SpiderColor.Blue, SpiderColor.Yellow };
             level.lines = Enumerable.Range(0, 3).Select(n => Set(Add<Line>("Line" + n, level.transform.position.x, level.transform.position.y, Layers.Gameplay, level.mainTextureTransform),
-                "radius=" + (130 + 90 * n) + " StartDegree=-20 FinishDegree=200 IsClockwise=false StartAcceptableSection=15 LineColor=" + colours[n])).ToArray();
+                "radius=" + (130 + 90 * n) + " StartDegree=-170 FinishDegree=-10 IsClockwise=false StartAcceptableSection=15 LineColor=" + colours[n])).ToArray();
             if (i > 0) { level.loc = Add<Lock>("Lock" + (i + 1), level.transform.position.x, level.transform.position.y, Layers.LevelSelect, level.transform); Set(level.loc, "ThrowAmount=100"); }
             else level.loc = null;
             return level;

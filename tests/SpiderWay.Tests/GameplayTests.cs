@@ -39,19 +39,19 @@ public class GameplayTests
         Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
         Assert.Equal(8, GameController.Main.hud.WebsRemains);
 
-        game.Drag(On(0, 90), On(1, 90));
+        game.Drag(On(0, -90), On(1, -90));
         Assert.Equal(7, GameController.Main.hud.WebsRemains);
         var web = Gameplay.Main.allWebs.Single(w => w.IsActive);
         Assert.Equal(130, web.firstPoint.magnitude, 1);
         Assert.Equal(220, web.secondPoint.magnitude, 1);
         Assert.Contains("\"7\"", game.Look());
 
-        game.Drag(On(2, 195), On(1, 195));     // the end of the lines is forbidden
-        game.Drag(On(1, 60), On(1, 80));       // never reaching the next line
+        game.Drag(On(2, -15), On(1, -15));     // the end of the lines is forbidden
+        game.Drag(On(1, -120), On(1, -100));   // never reaching the next line
         Assert.Equal(1, ActiveWebs);
-        for (int i = 0; i < 7; i++) game.Drag(On(2, 20 + 20 * i), On(1, 20 + 20 * i));
+        for (int d = -150; d <= -30 && GameController.Main.hud.WebsRemains > 0; d += 10) game.Drag(On(2, d), On(1, d));   // (a press on a spider is no drawing)
         Assert.Equal(0, GameController.Main.hud.WebsRemains);
-        game.Drag(On(1, 170), On(0, 170));     // none left
+        game.Drag(On(1, -100), On(0, -100));   // none left
         Assert.Equal(8, ActiveWebs);
         Assert.Equal(8, GameplayFlow.Main.CurrentWave.UsedWebs);
         Assert.Empty(Engine.Exceptions);
@@ -61,15 +61,15 @@ public class GameplayTests
     public void TheBroomstickSweptOverAWebRemovesIt()
     {
         var game = Wave("WaveTablet5");
-        game.Drag(On(0, 90), On(1, 90));
+        game.Drag(On(0, -90), On(1, -90));
         game.Wait(1);
         Assert.Equal(7, GameController.Main.hud.WebsRemains);
-        game.Do("drag 880 100 180 620");
+        game.Do("drag 880 100 180 60");
         Assert.Equal(0, ActiveWebs);
         Assert.Equal(8, GameController.Main.hud.WebsRemains);
         Assert.True(GameplayFlow.Main.CurrentWave.BroomStickUsed);
         game.Wait(1);
-        game.Drag(On(0, 90), On(1, 90));        // drawing again after the broom went back
+        game.Drag(On(0, -90), On(1, -90));        // drawing again after the broom went back
         Assert.Equal(1, ActiveWebs);
         Assert.Empty(Engine.Exceptions);
     }
@@ -100,7 +100,7 @@ public class GameplayTests
         var red = (GoodSpider)Active(Gameplay.Main.GoodSpiders);     // wave 1 starts with a red spider on the red line
         Assert.Equal(SpiderColor.Red, red.Color);
         Assert.Equal(0, red.lineIndex);
-        game.Drag(On(2, 60), On(1, 60));         // the bad spider of line 2 sits on this one
+        game.Drag(On(2, -120), On(1, -120));     // the bad spider of line 2 sits on this one
 
         WaitUntil(game, () => Active(Gameplay.Main.NormalBadSpiders) != null && Active(Gameplay.Main.NormalBadSpiders).State == SpiderState.OnWeb, 20);
         var bad = Active(Gameplay.Main.NormalBadSpiders);
@@ -117,7 +117,7 @@ public class GameplayTests
         Assert.Equal(30, GameController.Main.hud.scoreboard.CurrentScore);
         Assert.Equal(1, GameController.Main.GoodHappySpiders);
 
-        game.Drag(On(0, 100), On(1, 100));       // red ones are led onto the blue line
+        game.Drag(On(0, -80), On(1, -80));       // red ones are led onto the blue line
         WaitUntil(game, () => GameController.Main.hud.HeartsRemains == 2, 25);
         Assert.Equal(1, GameController.Main.goodSadSpiders);
         Assert.True(Gameplay.Main.wrongSigns[0].enabled);
@@ -131,7 +131,7 @@ public class GameplayTests
     public void PauseStopsTheWaveAndResumeRetryOrMenuLeaveIt()
     {
         var game = Wave("WaveTablet5");
-        game.Drag(On(0, 90), On(1, 90));
+        game.Drag(On(0, -90), On(1, -90));
         game.Tap("Pause");
         game.Wait(1);
         Assert.Equal(Layers.PauseMenu, LayerManager.CurrnetLayer);
@@ -202,7 +202,7 @@ public class GameplayTests
     {
         var game = Wave("WaveTablet4");
         Assert.Equal(1, GameController.Main.hud.HeartsRemains);
-        game.Drag(On(0, 100), On(1, 100));              // every red spider goes onto the blue line
+        game.Drag(On(0, -80), On(1, -80));              // every red spider goes onto the blue line
         WaitUntil(game, () => Tablet(game), 60);
         Assert.Equal(2, GameController.Main.goodSadSpiders);
         Assert.False(GameController.Main.endWaveTablet.Win);
@@ -219,13 +219,56 @@ public class GameplayTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    static int[] Counts() { return Enumerable.Range(0, 4).Select(n => GameController.Main.hud.inventory[(InventoryItem)n]).ToArray(); }
+
+    [Fact]
+    public void PowerUpsFromTheInventoryBombFreezeBlowAndPaint()
+    {
+        var game = Wave("WaveTablet4", prefs: () => { for (int n = 1; n <= 4; n++) PlayerPrefs.SetInt("item" + n, 2); });
+        Assert.Contains("\"x2\", \"x2\", \"x2\", \"x2\"", game.Look());
+        WaitUntil(game, () => Active(Gameplay.Main.NormalBadSpiders) != null, 10);
+        var bad = (BadBigSpider)Active(Gameplay.Main.NormalBadSpiders);
+
+        game.Tap("InventoryBomb");
+        WaitUntil(game, () => bad.IsFalling, 2);
+        Assert.Equal(new[] { 2, 1, 2, 2 }, Counts());
+        game.Wait(0.5f);
+        Assert.False(Gameplay.Main.Paused);                  // the quake lasts as long as the bomb
+        Assert.Equal(1, GameController.Main.bombSpiders);
+        Assert.Equal(1, GameController.Main.bombsUsed);
+
+        var spider = Active(Gameplay.Main.GoodSpiders);
+        game.Tap("InventoryIce");
+        game.Wait(0.5f);
+        Assert.True(Gameplay.Main.Freezed);
+        Assert.True(spider.freezed);
+        float degree = spider.Degree;
+        game.Wait(1);
+        Assert.Equal(degree, spider.Degree);
+        WaitUntil(game, () => !Gameplay.Main.Freezed && !spider.freezed, 8);
+        game.Wait(1);
+        Assert.NotEqual(degree, spider.Degree);
+
+        game.Tap("InventoryWind");
+        WaitUntil(game, () => Gameplay.Main.ItIsWind, 3);
+        WaitUntil(game, () => !Gameplay.Main.ItIsWind, 6);
+
+        game.Tap("InventoryColor");
+        WaitUntil(game, () => Gameplay.Main.GoodSpiders.Any(g => g.IsActive && ((GoodSpider)g).IsInRainbowMode), 3);
+        Assert.Equal(new[] { 1, 1, 1, 1 }, Counts());
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { GameController.Main.iceUsed, GameController.Main.windUsed, GameController.Main.colorUsed });
+        Assert.Contains("\"x1\", \"x1\", \"x1\", \"x1\"", game.Look());
+
+        WaitUntil(game, () => GameController.Main.hud.inventory.Suggesting, 30);    // the pulse on a power-up that would help now
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void Probe2()
     {
-        var game = Wave("WaveTablet5", firstOpenWave: 2);
-        game.Do("tap 160 620");
-        for (int i = 0; i < 30; i++) { game.Wait(1); o.WriteLine(Dump() + " " + LayerManager.CurrnetLayer + " any " + GameplayFlow.Main.IsAnyCreatureInScene + " en " + GameplayFlow.Main.enabled + " tab " + GameController.Main.endWaveTablet.transform.position); }
-        o.WriteLine(game.Look());
+        var game = Wave("WaveTablet4");
+        for (int i = 0; i < 7; i++) { game.Drag(On(2, -150 + 20 * i), On(1, -150 + 20 * i)); o.WriteLine(i + " webs " + ActiveWebs + " " + string.Join(" ", Gameplay.Main.allWebs.Where(w => w.IsActive).Select(w => w.firstPoint + "-" + w.secondPoint))); }
+        for (int i = 0; i < 30; i++) { game.Wait(0.5f); o.WriteLine(Dump()); }
         o.WriteLine(string.Join("\n", Engine.Exceptions.Select(e => e.ToString())));
     }
 
@@ -235,7 +278,7 @@ public class GameplayTests
         var game = Wave("WaveTablet5");
         o.WriteLine(game.Look());
         o.WriteLine("state " + GameplayFlow.Main.State + " webs " + GameController.Main.hud.WebsRemains);
-        game.Drag(On(0, 90), On(1, 90));
+        game.Drag(On(0, -90), On(1, -90));
         o.WriteLine("webs " + GameController.Main.hud.WebsRemains + " active " + ActiveWebs);
         o.WriteLine("jaroo " + Gameplay.Main.jarooTransform.position + " back " + Gameplay.Main.backJarooTransform.position + " col " + Gameplay.Main.backJarooCollider.transform.position);
         var broom = Game.ScreenPoint(Gameplay.Main.backJarooCollider.gameObject);
