@@ -104,7 +104,16 @@ namespace SpiderWayHost
             One<HUD>("HUD", 0, 0, Layers.Gameplay);
             One<Inventory>("Inventory", 0, 250, Layers.Gameplay).colliders = new[] { "InventoryIce", "InventoryBomb", "InventoryWind", "InventoryColor" }
                 .Select((n, i) => Box(n, -180 + i * 120, 250, Layers.Gameplay)).ToArray();
-            Set(shared[typeof(Inventory)] as Inventory, "iconsMoveAmount=100 duration=0.3 animDuration=0.3");
+            var inventory = Set(shared[typeof(Inventory)] as Inventory, "iconsMoveAmount=100 duration=0.3 animDuration=0.3");
+            // each power-up button: the icon with its collider, the main icon, its back and its count, each sprite on its own transform
+            inventory.icons = inventory.colliders.Select(c => (NSpriteBase)Made(c.gameObject.AddComponent<NSprite>())).ToArray();
+            inventory.mainIcons = inventory.colliders.Select(c => (NSpriteBase)Add<NSprite>("MainIcon", c.transform.position.x, 250, Layers.Gameplay, c.transform)).ToArray();
+            inventory.backIcons = inventory.colliders.Select(c => (NSpriteBase)Add<NSprite>("BackIcon", c.transform.position.x, 250, Layers.Gameplay, c.transform)).ToArray();
+            inventory.texts = inventory.colliders.Select(c => Text("Count", c.transform)).ToArray();
+            inventory.iconTransforms = inventory.icons.Select(x => x.transform).ToArray();
+            inventory.mainIconsTransforms = inventory.mainIcons.Select(x => x.transform).ToArray();
+            inventory.backIconTransforms = inventory.backIcons.Select(x => x.transform).ToArray();
+            inventory.textsTransforms = inventory.texts.Select(x => x.transform).ToArray();
             Set(One<ScoreTablet>("ScoreTablet", 0, 280, Layers.Gameplay), "step=1");
             Set(One<Counting>("Counting"), "eachNumberDuration=0.6 delay=0.2");
             One<Introducer>("Introducer").backColors = new[] { new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f) };
@@ -121,8 +130,13 @@ namespace SpiderWayHost
             One<Arrows>("Arrows", 0, 2000, Layers.LevelSelect);
             One<WaveSpider>("WaveSpider", 0, 400, Layers.WaveSpider);
             Set(One<WindAnimation>("WindAnimation"), "speed=200 distanceGrow=10 advancedOneDistance=30");
-            One<God>("God", 0, 0, Layers.GodHeart);
-            One<GodHeart>("GodHeart", 0, 0, Layers.GodHeart);
+            var god = One<God>("God", 0, 3000, Layers.GodHeart);
+            god.targetCollider = Box("GodTarget", 0, 3000, Layers.GodHeart, god.transform);   // it follows the falling icon
+            god.targetColliderTransform = god.targetCollider.transform;
+            var godHeart = One<GodHeart>("GodHeart", 0, 3000, Layers.GodHeart);
+            godHeart.heart = Add<NSprite>("GodHeartHeart", 0, 3000, Layers.GodHeart, godHeart.transform);
+            godHeart.heartTransform = godHeart.heart.transform;
+            godHeart.heartCollider = (BoxCollider)Made(godHeart.heart.gameObject.AddComponent<BoxCollider>());
             One<AchievmentTablet>("AchievmentTablet", 0, 500);
             One<Acheivements>("Acheivements");
             Set(One<Witch>("Witch", 200, 200, Layers.MenuAndOptions), "hidingTime=5 flyingtime=6 waveDuration=1 waveHeight=20 waveMode=CubicInOut points=-600,200|600,250|600,150|-600,100");
@@ -277,6 +291,8 @@ namespace SpiderWayHost
         {
             var inst = One<global::Instantiator>("Instantiator");
             inst.gameplay = gameplay;
+            inst.CandiesPoolTransform = new GameObject("CandiesPool").transform;
+            inst.CandiesPoolTransform.position = new Vector3(3000, -3000, 0);   // away from the spiders' pool
             inst.goodSpiderPrefab = Prefab<GoodSpider>("GoodSpider", "type=Good");
             inst.BigBadSpiderPrefab = Prefab<BadBigSpider>("BigBadSpider", "type=Big IsBig=true");
             inst.NormalBadSpiderPrefab = Prefab<BadBigSpider>("NormalBadSpider", "type=Bad");
@@ -291,6 +307,14 @@ namespace SpiderWayHost
             inst.soundBombPrefab = Prefab<SoundBomb>("SoundBomb", "");
             inst.GiftPrefab = Prefab<GiftChampagne>("Gift", "isGift=true");
             inst.ChampagnePrefab = Prefab<GiftChampagne>("Champagne", "isGift=false");
+            foreach (var box in new[] { inst.CandyPrefab.GetComponent<Candy>().myCollider, inst.GiftPrefab.GetComponent<GiftChampagne>().myCollider, inst.ChampagnePrefab.GetComponent<GiftChampagne>().myCollider })
+            {
+                box.isTrigger = true;
+                box.size = new Vector3(80, 80, 400);     // deep enough for the spiders' z
+            }
+            inst.CandyPrefab.GetComponent<Candy>().myCollider.tag = "Candy";
+            inst.GiftPrefab.GetComponent<GiftChampagne>().myCollider.tag = "Gift";
+            inst.ChampagnePrefab.GetComponent<GiftChampagne>().myCollider.tag = "Champagne";
             inst.brushPrefab = Prefab<Brush>("Brush", "degree=20");
             inst.leafPrefab = Prefab<Leaf>("Leaf", "");
             gameplay.Items = new Item[] { Add<Heart>("Heart", 0, -3000, Layers.Gameplay), Add<TNT>("TNT", 0, -3000, Layers.Gameplay), Add<Ice>("IceItem", 0, -3000, Layers.Gameplay),
@@ -415,7 +439,7 @@ namespace SpiderWayHost
         }
 
         const string SettingsValues =
-            "WebPoolSize=12 DefaultWebs=8 WebMargin=4 GiveNewPowerTime=20 WebCurveDegree=10 RotateWebsDegree=5 SpiderPoolSize=12 ItemEffectPoolSize=6"
+            "WebPoolSize=12 DefaultWebs=8 WebMargin=4 GiveNewPowerTime=1 WebCurveDegree=10 RotateWebsDegree=5 SpiderPoolSize=12 ItemEffectPoolSize=6"
             + " SpeedEffectPoolSize=4 SoundBombsPoolSize=4 EachTypeOfBadSpidersPoolSize=4 BackButtonMove=100 LineTouchToleranceiPhone=40 LineTouchToleranceiPad=40"
             + " IceCubePoolSize=12 FlyingScoresPoolSize=10 DefaultLives=3 StarsPoolSize=4 CandiesPoolSize=4 BrushesPoolSize=6 LeavesPoolSize=8"
             + " LeafColor=0.4,0.8,0.2|0.8,0.6,0.2 MinSpiderSpeed=10 MaxSpiderSpeed=30 SpiderPreparingTime=0.2 SpiderJumpingTime=0.4 FrontSpiderExtraDegree=3"

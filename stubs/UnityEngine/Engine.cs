@@ -298,8 +298,16 @@ namespace UnityEngine
 
         static void SendTrigger(Collider a, Collider b, string msg)
         {
-            foreach (var m in a.go.components.OfType<MonoBehaviour>().ToArray()) if (Runs(m)) Message(m, msg, b);
-            foreach (var m in b.go.components.OfType<MonoBehaviour>().ToArray()) if (Runs(m)) Message(m, msg, a);
+            foreach (var m in Receivers(a)) if (Runs(m)) Message(m, msg, b);
+            foreach (var m in Receivers(b)) if (Runs(m)) Message(m, msg, a);
+        }
+
+        // Unity tells the collider's object and, for a child collider of a rigidbody, the rigidbody's object too.
+        static MonoBehaviour[] Receivers(Collider c)
+        {
+            var body = c.attachedRigidbody;
+            var gos = body != null && body.gameObject != c.gameObject ? new[] { c.gameObject, body.gameObject } : new[] { c.gameObject };
+            return gos.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
         }
 
         // ---------------------------------------------------------------- destruction

@@ -263,13 +263,51 @@ public class GameplayTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void Probe2()
+    /// <summary>The help spider's balloon: taps on it until the hand points at what to touch.</summary>
+    static void ReadTheHelpSpider(Game game)
     {
-        var game = Wave("WaveTablet4");
-        for (int i = 0; i < 7; i++) { game.Drag(On(2, -150 + 20 * i), On(1, -150 + 20 * i)); o.WriteLine(i + " webs " + ActiveWebs + " " + string.Join(" ", Gameplay.Main.allWebs.Where(w => w.IsActive).Select(w => w.firstPoint + "-" + w.secondPoint))); }
-        for (int i = 0; i < 30; i++) { game.Wait(0.5f); o.WriteLine(Dump()); }
-        o.WriteLine(string.Join("\n", Engine.Exceptions.Select(e => e.ToString())));
+        WaitUntil(game, () => Game.Find("Window") != null, 5);
+        for (int i = 0; i < 10 && GameController.Main.hand.FollowingTransform == null; i++) { game.Wait(1.5f); if (Game.Find("Window") != null) game.Tap("Window"); }
+        Assert.NotNull(GameController.Main.hand.FollowingTransform);
+    }
+
+    [Fact]
+    public void GodBringsANewPowerAndTheIntroducerShowsIt()
+    {
+        var game = Wave("WaveTablet5", prefs: () => PlayerPrefs.SetInt("ItemsVisible", 0));    // wave 3 brings the ice
+        WaitUntil(game, () => game.Look().Contains("touchable: GodTarget"), 12);
+        Assert.True(Gameplay.Main.Paused);
+        Assert.Equal(5, PlayerPrefs.GetInt("item1"));
+        game.Tap("GodTarget");
+        game.Wait(2);
+        Assert.True(GameController.Main.hud.inventory.GetItemVisible(InventoryItem.Ice));
+        Assert.Equal(1, PlayerPrefs.GetInt("ItemsVisible"));
+        Assert.Contains("touchable: BroomStick, Pause, InventoryIce, Window", game.Look());
+        Assert.True(GameController.Main.introducer.Introducing);
+
+        ReadTheHelpSpider(game);
+        Assert.Equal("InventoryIce", GameController.Main.hand.FollowingTransform.name);
+        game.Tap("InventoryIce");
+        WaitUntil(game, () => Gameplay.Main.Freezed, 2);
+        WaitUntil(game, () => !GameController.Main.introducer.Introducing && !Gameplay.Main.Paused, 5);
+        Assert.Equal(4, GameController.Main.hud.inventory[InventoryItem.Ice]);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheFirstBadSpiderIsIntroducedAndTappedAway()
+    {
+        var game = Wave("WaveTablet4", firstOpenWave: 1);       // the newest wave: its first bad spider is new
+        WaitUntil(game, () => GameController.Main.introducer.Introducing, 10);
+        var bad = Active(Gameplay.Main.NormalBadSpiders);
+        ReadTheHelpSpider(game);
+        Assert.Same(bad.myTransform, GameController.Main.hand.FollowingTransform);
+        Assert.True(Gameplay.Main.Paused);
+        game.Tap(bad.collider.gameObject);
+        WaitUntil(game, () => !bad.IsActive, 5);
+        WaitUntil(game, () => !GameController.Main.introducer.Introducing && !Gameplay.Main.Paused, 5);
+        Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
