@@ -102,13 +102,13 @@ namespace SpiderWayHost
             minigamesManager.eyesStayDurations = new[] { 2f, 3f };
 
             One<HUD>("HUD", 0, 0, Layers.Gameplay);
-            One<Inventory>("Inventory", 0, 250, Layers.Gameplay).colliders = new[] { "InventoryIce", "InventoryBomb", "InventoryWind", "InventoryColor" }
-                .Select((n, i) => Box(n, -180 + i * 120, 250, Layers.Gameplay)).ToArray();
+            One<Inventory>("Inventory", 0, 0, Layers.Gameplay).colliders = new[] { "InventoryIce", "InventoryBomb", "InventoryWind", "InventoryColor" }
+                .Select((n, i) => Box(n, -340, 230 - i * 90, Layers.Gameplay, shared[typeof(Inventory)].transform)).ToArray();   // a column at the side
             var inventory = Set(shared[typeof(Inventory)] as Inventory, "iconsMoveAmount=100 duration=0.3 animDuration=0.3");
             // each power-up button: the icon with its collider, the main icon, its back and its count, each sprite on its own transform
             inventory.icons = inventory.colliders.Select(c => (NSpriteBase)Made(c.gameObject.AddComponent<NSprite>())).ToArray();
-            inventory.mainIcons = inventory.colliders.Select(c => (NSpriteBase)Add<NSprite>("MainIcon", c.transform.position.x, 250, Layers.Gameplay, c.transform)).ToArray();
-            inventory.backIcons = inventory.colliders.Select(c => (NSpriteBase)Add<NSprite>("BackIcon", c.transform.position.x, 250, Layers.Gameplay, c.transform)).ToArray();
+            inventory.mainIcons = inventory.colliders.Select(c => (NSpriteBase)Add<NSprite>("MainIcon", c.transform.position.x, c.transform.position.y, Layers.Gameplay, c.transform)).ToArray();
+            inventory.backIcons = inventory.colliders.Select(c => (NSpriteBase)Add<NSprite>("BackIcon", c.transform.position.x, c.transform.position.y, Layers.Gameplay, c.transform)).ToArray();
             inventory.texts = inventory.colliders.Select(c => Text("Count", c.transform)).ToArray();
             inventory.iconTransforms = inventory.icons.Select(x => x.transform).ToArray();
             inventory.mainIconsTransforms = inventory.mainIcons.Select(x => x.transform).ToArray();

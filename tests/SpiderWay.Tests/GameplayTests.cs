@@ -224,14 +224,14 @@ public class GameplayTests
     [Fact]
     public void PowerUpsFromTheInventoryBombFreezeBlowAndPaint()
     {
-        var game = Wave("WaveTablet4", prefs: () => { for (int n = 1; n <= 4; n++) PlayerPrefs.SetInt("item" + n, 2); });
-        Assert.Contains("\"x2\", \"x2\", \"x2\", \"x2\"", game.Look());
+        var game = Wave("WaveTablet4", prefs: () => { for (int n = 1; n <= 4; n++) PlayerPrefs.SetInt("item" + n, n < 4 ? 2 : 1); });
+        Assert.Contains("\"x2\", \"x2\", \"x2\", \"x1\"", game.Look());
         WaitUntil(game, () => Active(Gameplay.Main.NormalBadSpiders) != null, 10);
         var bad = (BadBigSpider)Active(Gameplay.Main.NormalBadSpiders);
 
         game.Tap("InventoryBomb");
         WaitUntil(game, () => bad.IsFalling, 2);
-        Assert.Equal(new[] { 2, 1, 2, 2 }, Counts());
+        Assert.Equal(new[] { 2, 1, 2, 1 }, Counts());
         game.Wait(0.5f);
         Assert.False(Gameplay.Main.Paused);                  // the quake lasts as long as the bomb
         Assert.Equal(1, GameController.Main.bombSpiders);
@@ -255,9 +255,11 @@ public class GameplayTests
 
         game.Tap("InventoryColor");
         WaitUntil(game, () => Gameplay.Main.GoodSpiders.Any(g => g.IsActive && ((GoodSpider)g).IsInRainbowMode), 3);
-        Assert.Equal(new[] { 1, 1, 1, 1 }, Counts());
+        Assert.Equal(new[] { 1, 1, 1, 0 }, Counts());
+        Assert.Contains("\"x1\", \"x1\", \"x1\", \"x0\"", game.Look());
+        game.Tap("InventoryColor");                         // none left: nothing happens, nothing is counted
+        game.Wait(1);
         Assert.Equal(new[] { 1, 1, 1 }, new[] { GameController.Main.iceUsed, GameController.Main.windUsed, GameController.Main.colorUsed });
-        Assert.Contains("\"x1\", \"x1\", \"x1\", \"x1\"", game.Look());
 
         WaitUntil(game, () => GameController.Main.hud.inventory.Suggesting, 30);    // the pulse on a power-up that would help now
         Assert.Empty(Engine.Exceptions);

@@ -267,8 +267,6 @@ public class Inventory : MonoBehaviour {
         }
         else if (e == TouchColliderEvent.Detouched) {
             if (touchingItem == inventoryItem) {
-                Stats(inventoryItem);
-
                 var index = (int)inventoryItem;
                 if (lockButtons || remainingItems[index] == 0) {
                     if (remainingItems[index] == 0) {
@@ -276,6 +274,7 @@ public class Inventory : MonoBehaviour {
                     }
                     return;
                 }
+                Stats(inventoryItem);
 
                 if (inventoryItem != InventoryItem.Bomb) {
                     GameController.PauseMusic(0.5f);

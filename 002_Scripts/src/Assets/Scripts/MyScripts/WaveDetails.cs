@@ -224,7 +224,8 @@ namespace Assets.Scripts.MyScripts
         public bool NextItem()
         {
             if ((CurrentObject.type == GameplayObjectType.RandomGoodSpider || CurrentObject.type == GameplayObjectType.SideLeftSpider ||
-                    CurrentObject.type == GameplayObjectType.CenterGoodSpider || CurrentObject.type == GameplayObjectType.SideRightSpider))
+                    CurrentObject.type == GameplayObjectType.CenterGoodSpider || CurrentObject.type == GameplayObjectType.SideRightSpider ||
+                    CurrentObject.type == GameplayObjectType.SideGoodSpider))
             {
 
                 goodSpidersPassed++;
@@ -1709,7 +1710,7 @@ namespace Assets.Scripts.MyScripts
         public int HowManyStars(int earnedPoints)
         {
             int fullPointsToStars = 0;
-            if ((levelIndex + waveIndex) > SettingsLevels.Main.ComboIntroLevel)
+            if ((levelIndex * 10 + waveIndex) > SettingsLevels.Main.ComboIntroLevel)
             {
                 fullPointsToStars = (int)((float)maximumScore * starsPercent[2]);
             }
@@ -1748,7 +1749,7 @@ namespace Assets.Scripts.MyScripts
             switch (p)
             {
                 case 3:
-                    if ((levelIndex + waveIndex) > SettingsLevels.Main.ComboIntroLevel)
+                    if ((levelIndex * 10 + waveIndex) > SettingsLevels.Main.ComboIntroLevel)
                     {
                         return (int)((float)maximumScore * starsPercent[2]);
                     }
@@ -1775,7 +1776,7 @@ namespace Assets.Scripts.MyScripts
                 case GameplayObjectType.RandomGoodSpider:
                 case GameplayObjectType.SideGoodSpider:
                     maximumScore += SettingsPoints.Main.EachSpiderPoints;
-                    if ((levelIndex + waveIndex) > SettingsLevels.Main.ComboIntroLevel)
+                    if ((levelIndex * 10 + waveIndex) > SettingsLevels.Main.ComboIntroLevel)
                     {
                         maximumScore += SettingsPoints.Main.ComboUnit * SettingsPoints.Main.MaxCombo;
                     }
