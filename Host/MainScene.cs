@@ -310,7 +310,7 @@ namespace SpiderWayHost
             foreach (var box in new[] { inst.CandyPrefab.GetComponent<Candy>().myCollider, inst.GiftPrefab.GetComponent<GiftChampagne>().myCollider, inst.ChampagnePrefab.GetComponent<GiftChampagne>().myCollider })
             {
                 box.isTrigger = true;
-                box.size = new Vector3(80, 80, 400);     // deep enough for the spiders' z
+                box.size = new Vector3(40, 40, 400);     // deep enough for the spiders' z, short of the next line
             }
             inst.CandyPrefab.GetComponent<Candy>().myCollider.tag = "Candy";
             inst.GiftPrefab.GetComponent<GiftChampagne>().myCollider.tag = "Gift";

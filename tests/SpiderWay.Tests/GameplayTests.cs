@@ -313,6 +313,66 @@ public class GameplayTests
     }
 
     [Fact]
+    public void LineItemsCandyAndGiftAreCarriedByTheSpiders()
+    {
+        var game = Wave("WaveTablet6");                 // wave 3 starts with a blue candy on the blue line
+        WaitUntil(game, () => GameController.Main.CandiesEated == 1, 10);
+        Assert.Equal(20, GameController.Main.hud.scoreboard.CurrentScore);
+
+        game = Wave("WaveTablet9");                     // wave 6 starts with a gift on the blue line, for a yellow spider
+        WaitUntil(game, () => Active(Gameplay.Main.GoodSpiders) != null, 5);
+        var yellow = (GoodSpider)Active(Gameplay.Main.GoodSpiders);
+        Assert.Equal(SpiderColor.Yellow, yellow.Color);
+        WaitUntil(game, () => yellow.gift.Visible, 10);
+        game.Drag(On(1, -60), On(2, -60));              // led home to the yellow line
+        WaitUntil(game, () => GameController.Main.giftsDelivered == 1, 20);
+        game.Wait(1);
+        Assert.Equal(10 + 30, GameController.Main.hud.scoreboard.CurrentScore);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void LineItemsStarsHeartTntAndTheExtraLife()
+    {
+        var game = Wave("WaveTablet7", prefs: () => PlayerPrefs.SetInt("Hearts", 20));    // wave 4 sends a golden star
+        WaitUntil(game, () => Gameplay.Main.Items[(int)Items.GoldenStar].IsActive, 15);
+        int score = GameController.Main.hud.scoreboard.CurrentScore;
+        game.Tap("GoldenStar");
+        WaitUntil(game, () => GameController.Main.collectedGoldenStar == 1, 2);
+        Assert.Equal(score + 30, GameController.Main.hud.scoreboard.CurrentScore);
+
+        int hearts = GameController.Main.hud.HeartsRemains;
+        Gameplay.Main.Items[(int)Items.Heart].SetNewRandomSettings(1);    // no wave sends these two: put on a line as GameplayFlow.SendItem would
+        game.Tap("Heart");
+        WaitUntil(game, () => GameController.Main.hud.HeartsRemains == hearts + 1, 5);
+        Assert.Equal(hearts + 1, PlayerPrefs.GetInt("Hearts"));
+        Gameplay.Main.Items[(int)Items.TNT].SetNewRandomSettings(1);
+        game.Tap("TNT");
+        Assert.True(Gameplay.Main.Paused);
+        WaitUntil(game, () => !Gameplay.Main.Paused, 3);
+
+        typeof(GameController).GetField("restartsForLoseCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(GameController.Main, 3);                               // lost three times in a row
+        WaitUntil(game, () => LayerManager.CurrnetLayer == Layers.GodHeart, 90);    // past 60 % of the wave the extra life falls
+        Assert.True(GameplayFlow.Main.CurrentWave.Progress >= 60);
+        hearts = GameController.Main.hud.HeartsRemains;
+        game.Wait(2);
+        game.Tap("GodHeartHeart");
+        WaitUntil(game, () => GameController.Main.hud.HeartsRemains == hearts + 1, 5);
+        WaitUntil(game, () => !Gameplay.Main.Paused, 3);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void Probe2()
+    {
+        var game = Wave("WaveTablet7");
+        typeof(GameController).GetField("restartsForLoseCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameController.Main, 3);
+        for (int i = 0; i < 20; i++) { game.Wait(5f); o.WriteLine(i + " " + Dump() + " prog " + GameplayFlow.Main.CurrentWave.Progress + " " + LayerManager.CurrnetLayer + " paused " + Gameplay.Main.Paused + " gh " + Gameplay.Main.godHeart.enabled + Gameplay.Main.godHeart.transform.position); }
+        o.WriteLine(string.Join("\n", Engine.Exceptions.Select(e => e.ToString())));
+    }
+
+    [Fact]
     public void Probe()
     {
         var game = Wave("WaveTablet5");
