@@ -328,6 +328,7 @@ namespace SpiderWayHost
             gameplay.jarooTransform = gameplay.jaroo.transform;
             gameplay.jarooCollider = Box("JarooCollider", -1000, 0, Layers.None, gameplay.jarooTransform);
             gameplay.jarooCollider.isTrigger = true;
+            gameplay.jarooCollider.size = new Vector3(80, 80, 400);    // deep enough for the spiders' z
             var pause = Add<GOAnimator>("PauseMenu", 0, 1000, Layers.PauseMenu, gameplay.transform);
             gameplay.allPauseAnimator = pause;
             gameplay.allPauseTransform = pause.transform;

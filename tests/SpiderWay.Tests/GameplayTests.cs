@@ -364,6 +364,61 @@ public class GameplayTests
     }
 
     [Fact]
+    public void TheDebugOverlayGivesItemsGodModeAchievementsAndMinigameTablets()
+    {
+        var game = Wave("WaveTablet4", prefs: () => PlayerPrefs.SetInt("Hearts", 3));
+        game.Do("tap 412 620");                          // "Items": five of each
+        Assert.Equal(new[] { 5, 5, 5, 5 }, Counts());
+        game.Do("tap 235 615");                          // "God": wrong spiders cost nothing
+        Assert.True(GUIHelper.GODMode);
+        game.Drag(On(0, -80), On(1, -80));
+        WaitUntil(game, () => GameController.Main.goodSadSpiders == 1, 30);
+        Assert.Equal(3, GameController.Main.hud.HeartsRemains);
+        Assert.False(GameplayFlow.Main.CurrentWave.AGoodSpiderGoesWrong);
+
+        Assert.True(GameController.Main.IsAchivementLocked(AchievementIDs.GodOfSpiders));
+        game.Do("type 3");
+        game.Do("tap 315 620");                          // "Do": unlock achievement number 3
+        Assert.False(GameController.Main.IsAchivementLocked(AchievementIDs.GodOfSpiders));
+        game.Do("tap 360 620");                          // "Reset": the first wave tablets show the minigames
+        Assert.Contains("Activated", Engine.Log);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>The finger pressed at the first point, moved through the others, released at the last.</summary>
+    static void Sweep(params Vector2[] points)
+    {
+        Input.SetMouse(points[0], true); Engine.Step();
+        for (int p = 1; p < points.Length; p++)
+            for (int i = 1; i <= 12; i++) { Input.SetMouse(Vector2.Lerp(points[p - 1], points[p], i / 12f), true); Engine.Step(); }
+        Input.SetMouse(points[points.Length - 1], false); Engine.Step();
+    }
+
+    [Fact]
+    public void TheBroomstickSparesAWebWithAGoodSpiderAndSmashesBadOnes()
+    {
+        var game = Wave("WaveTablet4", prefs: () => PlayerPrefs.SetInt("Hearts", 5));
+        var red = (GoodSpider)Active(Gameplay.Main.GoodSpiders);
+        game.Drag(On(0, -100), On(1, -100));
+        game.Drag(On(2, -150), On(1, -150));
+        WaitUntil(game, () => red.State == SpiderState.OnWeb, 15);
+        var web = red.web;
+        Vector2 c = Game.ScreenPoint(web.CenterPoint);
+        Sweep(Game.ScreenPoint(Gameplay.Main.backJarooCollider.gameObject), c + new Vector2(120, -80), c + new Vector2(-120, -80));
+        Assert.True(web.IsActive);                                  // a good spider is on it
+        Assert.Equal(6, GameController.Main.hud.WebsRemains);
+
+        WaitUntil(game, () => Active(Gameplay.Main.NormalBadSpiders) != null && Active(Gameplay.Main.NormalBadSpiders).State == SpiderState.OnWeb, 20);
+        game.Wait(1.5f);                                             // the broom is back in its place
+        var bad = Active(Gameplay.Main.NormalBadSpiders);
+        Vector2 b = Game.ScreenPoint(bad.myTransform.position) - new Vector2(60, 160);   // the broom head is above the finger
+        Sweep(Game.ScreenPoint(Gameplay.Main.backJarooCollider.gameObject), b, b, b);   // held on it until the broom is free
+        WaitUntil(game, () => !bad.IsActive, 5);
+        Assert.Equal(1, GameController.Main.NormalBadKilled);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void Probe2()
     {
         var game = Wave("WaveTablet7");
