@@ -130,13 +130,8 @@ namespace SpiderWayHost
             One<Arrows>("Arrows", 0, 2000, Layers.LevelSelect);
             One<WaveSpider>("WaveSpider", 0, 400, Layers.WaveSpider);
             Set(One<WindAnimation>("WindAnimation"), "speed=200 distanceGrow=10 advancedOneDistance=30");
-            var god = One<God>("God", 0, 3000, Layers.GodHeart);
-            god.targetCollider = Box("GodTarget", 0, 3000, Layers.GodHeart, god.transform);   // it follows the falling icon
-            god.targetColliderTransform = god.targetCollider.transform;
-            var godHeart = One<GodHeart>("GodHeart", 0, 3000, Layers.GodHeart);
-            godHeart.heart = Add<NSprite>("GodHeartHeart", 0, 3000, Layers.GodHeart, godHeart.transform);
-            godHeart.heartTransform = godHeart.heart.transform;
-            godHeart.heartCollider = (BoxCollider)Made(godHeart.heart.gameObject.AddComponent<BoxCollider>());
+            One<God>("God", 0, 0, Layers.GodHeart);
+            One<GodHeart>("GodHeart", 0, 0, Layers.GodHeart);
             One<AchievmentTablet>("AchievmentTablet", 0, 500);
             One<Acheivements>("Acheivements");
             Set(One<Witch>("Witch", 200, 200, Layers.MenuAndOptions), "hidingTime=5 flyingtime=6 waveDuration=1 waveHeight=20 waveMode=CubicInOut points=-600,200|600,250|600,150|-600,100");
@@ -177,6 +172,7 @@ namespace SpiderWayHost
             MiniGamesOf(gc);
             Decor();
             Plugins();
+            Heavens();
 
             FillAll();
             Engine.EndLoad();
@@ -391,6 +387,20 @@ namespace SpiderWayHost
             var houseLamps = Set(Add<HouseLamps>("HouseLamps", 300, 100, Layers.MenuAndOptions), "Duration=5 DurationUntilNextLamp=2 FadeSoundDuration=1");
             houseLamps.colliders = new[] { Box("House", 300, 100, Layers.MenuAndOptions, houseLamps.transform) };
             Set(Add<Stars>("Stars", 0, 280), "duration=1");
+        }
+
+        /// <summary>The new power and the extra life that fall from above the screen: the target follows the falling icon, the heart is one sprite.</summary>
+        static void Heavens()
+        {
+            var god = (God)shared[typeof(God)];
+            god.transform.position = new Vector3(0, 3000, 0);
+            god.targetCollider = Box("GodTarget", 0, 3000, Layers.GodHeart, god.transform);
+            god.targetColliderTransform = god.targetCollider.transform;
+            var godHeart = (GodHeart)shared[typeof(GodHeart)];
+            godHeart.transform.position = new Vector3(0, 3000, 0);
+            godHeart.heart = Add<NSprite>("GodHeartHeart", 0, 3000, Layers.GodHeart, godHeart.transform);
+            godHeart.heartTransform = godHeart.heart.transform;
+            godHeart.heartCollider = (BoxCollider)Made(godHeart.heart.gameObject.AddComponent<BoxCollider>());
         }
 
         static void Plugins()

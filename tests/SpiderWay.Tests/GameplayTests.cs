@@ -4,14 +4,10 @@ using System.Linq;
 using SpiderWayHost;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using Assets.Scripts.MyScripts;
 
 public class GameplayTests
 {
-    readonly ITestOutputHelper o;
-    public GameplayTests(ITestOutputHelper o) { this.o = o; }
-
     /// <summary>Saved progress (first open wave, power-ups known), then Play, level 1 and a wave tablet (WaveTablet3 = wave 0 ... WaveTablet11 = wave 8), until the wave runs.</summary>
     public static Game Wave(string tablet, int firstOpenWave = 8, Action prefs = null)
     {
@@ -72,13 +68,6 @@ public class GameplayTests
         game.Drag(On(0, -90), On(1, -90));        // drawing again after the broom went back
         Assert.Equal(1, ActiveWebs);
         Assert.Empty(Engine.Exceptions);
-    }
-
-    string Dump()
-    {
-        var sp = Gameplay.Main.GoodSpiders.Concat(Gameplay.Main.NormalBadSpiders).Concat(Gameplay.Main.BigBadSpiders).Concat(Gameplay.Main.fastBadSpiders).Where(x => x.IsActive);
-        return GameplayFlow.Main.State + " t" + GameplayFlow.Main.CurrentWave.itemIndex + " " + string.Join(" ", sp.Select(x => x.type + (x is GoodSpider g ? g.Color.ToString() : "") + ":" + x.lineIndex + "@" + (int)x.Degree + "/" + x.State))
-            + " | score " + GameController.Main.hud.scoreboard.CurrentScore + " hearts " + GameController.Main.hud.HeartsRemains + " webs " + ActiveWebs;
     }
 
     static void WaitUntil(Game game, Func<bool> condition, float seconds)
@@ -166,7 +155,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void TheDebugOverlaySkipsTheWaveToItsEndTablet()
+    public void ASkippedWaveEndsOnTheTabletThatCountsShowsStarsSavesBestsAndLeadsOn()
     {
         var game = Wave("WaveTablet5");
         game.Do("tap 160 620");                         // GUIHelper "Skip Level"
@@ -419,34 +408,14 @@ public class GameplayTests
     }
 
     [Fact]
-    public void Probe2()
+    public void FromWaveSixACrossingRaisesTheWebsCombo()
     {
-        var game = Wave("WaveTablet7");
-        typeof(GameController).GetField("restartsForLoseCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameController.Main, 3);
-        for (int i = 0; i < 20; i++) { game.Wait(5f); o.WriteLine(i + " " + Dump() + " prog " + GameplayFlow.Main.CurrentWave.Progress + " " + LayerManager.CurrnetLayer + " paused " + Gameplay.Main.Paused + " gh " + Gameplay.Main.godHeart.enabled + Gameplay.Main.godHeart.transform.position); }
-        o.WriteLine(string.Join("\n", Engine.Exceptions.Select(e => e.ToString())));
-    }
-
-    [Fact]
-    public void Probe()
-    {
-        var game = Wave("WaveTablet5");
-        o.WriteLine(game.Look());
-        o.WriteLine("state " + GameplayFlow.Main.State + " webs " + GameController.Main.hud.WebsRemains);
-        game.Drag(On(0, -90), On(1, -90));
-        o.WriteLine("webs " + GameController.Main.hud.WebsRemains + " active " + ActiveWebs);
-        o.WriteLine("jaroo " + Gameplay.Main.jarooTransform.position + " back " + Gameplay.Main.backJarooTransform.position + " col " + Gameplay.Main.backJarooCollider.transform.position);
-        var broom = Game.ScreenPoint(Gameplay.Main.backJarooCollider.gameObject);
-        var web = Gameplay.Main.allWebs.First(w => w.IsActive);
-        var fp = typeof(Web).GetField("firstPoint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        var sp = typeof(Web).GetField("secondPoint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        o.WriteLine("web " + web.firstPoint + " " + web.secondPoint);
-        var gs = typeof(Gameplay).GetField("gState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        Input.SetMouse(broom, true); Engine.Step(); o.WriteLine("gstate " + gs.GetValue(Gameplay.Main) + " broom " + broom);
-        for (int i = 1; i <= 12; i++) { Input.SetMouse(Vector2.Lerp(broom, new Vector2(80, 890), i / 12f), true); Engine.Step(); o.WriteLine("gstate " + gs.GetValue(Gameplay.Main) + " jaroo " + Gameplay.Main.jarooTransform.position); }
-        Input.SetMouse(new Vector2(80, 890), false); Engine.Step();
-        o.WriteLine("webs " + GameController.Main.hud.WebsRemains + " active " + ActiveWebs);
-        o.WriteLine(game.Look());
-        o.WriteLine(string.Join("\n", Engine.Exceptions.Select(e => e.ToString())));
+        var game = Wave("WaveTablet8", prefs: () => PlayerPrefs.SetInt("Hearts", 9));     // wave 5 (from ComboIntroLevel on)
+        game.Drag(On(1, -100), On(2, -100));
+        var web = Gameplay.Main.allWebs.Single(w => w.IsActive);
+        WaitUntil(game, () => web.LevelOfCombo == 1, 15);
+        WaitUntil(game, () => game.Look().Contains("\"+5\"") || web.LevelOfCombo != 1, 15);    // the next one over it scores the combo
+        Assert.Contains("\"+5\"", game.Look());
+        Assert.Empty(Engine.Exceptions);
     }
 }
