@@ -64,8 +64,8 @@ namespace SpiderWayHost
             Set(One<SettingsHardness>("SettingsHardness"), "iPhoneGameMaxSpeed=24 iPhoneGameMinSpeed=10 iPadGameMaxSpeed=24 iPadGameMinSpeed=10");
             Set(One<SettingsLevels>("SettingsLevels"), "ComboIntroLevel=5 CandyIntroLevel=3 StarIntroLevel=4 GiftChampagneIntroLevel=6"
                 + " ItemIntroLevel=2|5|7|8 BadSpidersIntroLevel=1|11|21|31 RateSuggestFullVersionLevel=6|16 LiteVersionEndWave=8 RateSuggestFreeVersionLevel=6");
-            Set(One<SettingsPoints>("SettingsPoints"), "EachSpiderPoints=10 StarPoints=30|20|10 BadSpiderPositivePoints=10|20|30 BadSpiderNegativePoints=10|20|30"
-                + " GoodSpiderNegative=10 CandyPoints=20 GiftPoints=30 ChampagnePoints=30 MaxCombo=5 ComboUnit=5 MelodyPoints=5 HeartPoints=50");
+            Set(One<SettingsPoints>("SettingsPoints"), "EachSpiderPoints=10 StarPoints=30|20|10 BadSpiderPositivePoints=10|20|30 BadSpiderNegativePoints=-10|-20|-30"
+                + " GoodSpiderNegative=-10 CandyPoints=20 GiftPoints=30 ChampagnePoints=30 MaxCombo=5 ComboUnit=5 MelodyPoints=5 HeartPoints=50");
             Set(One<SettingsPrices>("SettingsPrices"), "CoinsPerPoints=1 HeartPrice=300 ColorPrice=200 WindPrice=200 IcePrice=150 BombPrice=250"
                 + " FacebookShareAward=500 RateAward=500 DollarCoins=5000|15000|75000|200000");
             One<Timer>("Timer");
@@ -109,9 +109,18 @@ namespace SpiderWayHost
             minigamesManager.eyesStayDurations = new[] { 2f, 3f };
 
             One<HUD>("HUD", 0, 0, Layers.Gameplay);
-            One<Inventory>("Inventory", 0, -250, Layers.Gameplay).colliders = new[] { "InventoryIce", "InventoryBomb", "InventoryWind", "InventoryColor" }
-                .Select((n, i) => Box(n, -180 + i * 120, -250, Layers.Gameplay)).ToArray();
-            Set(shared[typeof(Inventory)] as Inventory, "iconsMoveAmount=100 duration=0.3 animDuration=0.3");
+            One<Inventory>("Inventory", 0, 0, Layers.Gameplay).colliders = new[] { "InventoryIce", "InventoryBomb", "InventoryWind", "InventoryColor" }
+                .Select((n, i) => Box(n, -340, 230 - i * 90, Layers.Gameplay, shared[typeof(Inventory)].transform)).ToArray();   // a column at the side
+            var inventory = Set(shared[typeof(Inventory)] as Inventory, "iconsMoveAmount=100 duration=0.3 animDuration=0.3");
+            // each power-up button: the icon with its collider, the main icon, its back and its count, each sprite on its own transform
+            inventory.icons = inventory.colliders.Select(c => (NSpriteBase)Made(c.gameObject.AddComponent<NSprite>())).ToArray();
+            inventory.mainIcons = inventory.colliders.Select(c => (NSpriteBase)Add<NSprite>("MainIcon", c.transform.position.x, c.transform.position.y, Layers.Gameplay, c.transform)).ToArray();
+            inventory.backIcons = inventory.colliders.Select(c => (NSpriteBase)Add<NSprite>("BackIcon", c.transform.position.x, c.transform.position.y, Layers.Gameplay, c.transform)).ToArray();
+            inventory.texts = inventory.colliders.Select(c => Text("Count", c.transform)).ToArray();
+            inventory.iconTransforms = inventory.icons.Select(x => x.transform).ToArray();
+            inventory.mainIconsTransforms = inventory.mainIcons.Select(x => x.transform).ToArray();
+            inventory.backIconTransforms = inventory.backIcons.Select(x => x.transform).ToArray();
+            inventory.textsTransforms = inventory.texts.Select(x => x.transform).ToArray();
             Set(One<ScoreTablet>("ScoreTablet", 0, 280, Layers.Gameplay), "step=1");
             Set(One<Counting>("Counting"), "eachNumberDuration=0.6 delay=0.2");
             One<Introducer>("Introducer").backColors = new[] { new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f), new Color(0, 0, 0, 0.6f) };
@@ -209,6 +218,7 @@ namespace SpiderWayHost
             MiniGamesOf(gc);
             Decor();
             Plugins();
+            Heavens();
 
             FillAll();
             Engine.EndLoad();
@@ -300,7 +310,7 @@ namespace SpiderWayHost
             level.mainTextureSprite = level.mainTextureTransform.gameObject.AddComponent<NSprite>();
             var colours = new[] { SpiderColor.Red, SpiderColor.Blue, SpiderColor.Yellow };
             level.lines = Enumerable.Range(0, 3).Select(n => Set(Add<Line>("Line" + n, level.transform.position.x, level.transform.position.y, Layers.Gameplay, level.mainTextureTransform),
-                "radius=" + (130 + 90 * n) + " StartDegree=-20 FinishDegree=200 IsClockwise=false StartAcceptableSection=15 LineColor=" + colours[n])).ToArray();
+                "radius=" + (130 + 90 * n) + " StartDegree=-170 FinishDegree=-10 IsClockwise=false StartAcceptableSection=15 LineColor=" + colours[n])).ToArray();
             level.emptyStars = Sprites("EmptyStar", 3, level.transform, false);
             level.stars = Sprites("Star", 3, level.transform, false);
             if (i > 0) { level.loc = Add<Lock>("Lock" + (i + 1), level.transform.position.x, level.transform.position.y, Layers.LevelSelect, level.transform); Set(level.loc, "ThrowAmount=100"); }
@@ -336,6 +346,8 @@ namespace SpiderWayHost
             inst.gameplay = gameplay;
             inst.ItemsPoolTransform = new GameObject("ItemsPool").transform;   // idle ice cubes, stars, bombs wait off the screen
             inst.ItemsPoolTransform.position = new Vector3(3000, 0, 0);
+            inst.CandiesPoolTransform = new GameObject("CandiesPool").transform;
+            inst.CandiesPoolTransform.position = new Vector3(3000, -3000, 0);   // away from the spiders' pool
             inst.goodSpiderPrefab = Prefab<GoodSpider>("GoodSpider", "type=Good");
             inst.BigBadSpiderPrefab = Prefab<BadBigSpider>("BigBadSpider", "type=Big IsBig=true");
             inst.NormalBadSpiderPrefab = Prefab<BadBigSpider>("NormalBadSpider", "type=Bad");
@@ -350,15 +362,34 @@ namespace SpiderWayHost
             inst.soundBombPrefab = Prefab<SoundBomb>("SoundBomb", "");
             inst.GiftPrefab = Prefab<GiftChampagne>("Gift", "isGift=true");
             inst.ChampagnePrefab = Prefab<GiftChampagne>("Champagne", "isGift=false");
+            foreach (var box in new[] { inst.CandyPrefab.GetComponent<Candy>().myCollider, inst.GiftPrefab.GetComponent<GiftChampagne>().myCollider, inst.ChampagnePrefab.GetComponent<GiftChampagne>().myCollider })
+            {
+                box.isTrigger = true;
+                box.size = new Vector3(40, 40, 400);     // deep enough for the spiders' z, short of the next line
+            }
+            inst.CandyPrefab.GetComponent<Candy>().myCollider.tag = "Candy";
+            inst.GiftPrefab.GetComponent<GiftChampagne>().myCollider.tag = "Gift";
+            inst.ChampagnePrefab.GetComponent<GiftChampagne>().myCollider.tag = "Champagne";
             inst.brushPrefab = Prefab<Brush>("Brush", "degree=20");
             inst.leafPrefab = Prefab<Leaf>("Leaf", "");
-            gameplay.Items = new Item[] { Add<Heart>("Heart", 0, 0, Layers.Gameplay), Add<TNT>("TNT", 0, 0, Layers.Gameplay), Add<Ice>("IceItem", 0, 0, Layers.Gameplay),
-                Set(Add<StarItem>("GoldenStar", 0, 0, Layers.Gameplay), "type=Golden"), Set(Add<StarItem>("SilverStar", 0, 0, Layers.Gameplay), "type=Silver"), Set(Add<StarItem>("BronzeStar", 0, 0, Layers.Gameplay), "type=Bronze") };
+            gameplay.Items = new Item[] { Add<Heart>("Heart", 0, -3000, Layers.Gameplay), Add<TNT>("TNT", 0, -3000, Layers.Gameplay), Add<Ice>("IceItem", 0, -3000, Layers.Gameplay),
+                Set(Add<StarItem>("GoldenStar", 0, -3000, Layers.Gameplay), "type=Golden"), Set(Add<StarItem>("SilverStar", 0, -3000, Layers.Gameplay), "type=Silver"), Set(Add<StarItem>("BronzeStar", 0, -3000, Layers.Gameplay), "type=Bronze") };
             gameplay.wrongSigns = Enumerable.Range(0, 3).Select(i => Add<WrongActionSign>("WrongSign" + i, 0, 0)).ToArray();
             gameplay.minigameWrongSigns = Enumerable.Range(0, 3).Select(i => Set(Add<MinigameWrongSign>("MinigameWrongSign" + i, 0, 0), "index=" + i)).ToArray();
             foreach (var sign in gameplay.minigameWrongSigns)   // its HUD slot: a sprite of its own that the sign settles on (becomes its parent)
                 sign.underTransform = (sign.underSprite = Add<NSprite>(sign.name + "Slot", 0, 0)).transform;
             gameplay.backJarooCollider = Box("BroomStick", 400, -220, Layers.Gameplay, gameplay.transform);
+            gameplay.backJarooLight = Made(gameplay.backJarooCollider.gameObject.AddComponent<NSprite>()) as NSprite;
+            gameplay.backJarooTransform = gameplay.backJarooCollider.transform;
+            gameplay.jaroo = Add<NSprite>("Jaroo", -1000, 0, Layers.Gameplay, gameplay.transform);
+            gameplay.jarooTransform = gameplay.jaroo.transform;
+            gameplay.jarooCollider = Box("JarooCollider", -1000, 0, Layers.None, gameplay.jarooTransform);
+            gameplay.jarooCollider.isTrigger = true;
+            gameplay.jarooCollider.size = new Vector3(80, 80, 400);    // deep enough for the spiders' z
+            var pause = Add<GOAnimator>("PauseMenu", 0, 1000, Layers.PauseMenu, gameplay.transform);
+            gameplay.allPauseAnimator = pause;
+            gameplay.allPauseTransform = pause.transform;
+            foreach (var b in new[] { ("Resume", 401, -250), ("Retry", 402, 0), ("MainMenu", 404, 250) }) Button(b.Item1, b.Item2, b.Item3, 1000, Layers.PauseMenu, null, pause.transform);
         }
 
         /// <summary>A prefab (an asset: no messages until Instantiate copies it) with its references filled.</summary>
@@ -458,6 +489,20 @@ namespace SpiderWayHost
             Set(Add<Stars>("Stars", 0, 280), "duration=1");
         }
 
+        /// <summary>The new power and the extra life that fall from above the screen: the target follows the falling icon, the heart is one sprite.</summary>
+        static void Heavens()
+        {
+            var god = (God)shared[typeof(God)];
+            god.transform.position = new Vector3(0, 3000, 0);
+            god.targetCollider = Box("GodTarget", 0, 3000, Layers.GodHeart, god.transform);
+            god.targetColliderTransform = god.targetCollider.transform;
+            var godHeart = (GodHeart)shared[typeof(GodHeart)];
+            godHeart.transform.position = new Vector3(0, 3000, 0);
+            godHeart.heart = Add<NSprite>("GodHeartHeart", 0, 3000, Layers.GodHeart, godHeart.transform);
+            godHeart.heartTransform = godHeart.heart.transform;
+            godHeart.heartCollider = (BoxCollider)Made(godHeart.heart.gameObject.AddComponent<BoxCollider>());
+        }
+
         static void Plugins()
         {
             var admob = One<AdmobAgent>("AdmobAgent");
@@ -505,7 +550,7 @@ namespace SpiderWayHost
         }
 
         const string SettingsValues =
-            "WebPoolSize=12 DefaultWebs=8 WebMargin=4 GiveNewPowerTime=20 WebCurveDegree=10 RotateWebsDegree=5 SpiderPoolSize=12 ItemEffectPoolSize=6"
+            "WebPoolSize=12 DefaultWebs=8 WebMargin=4 GiveNewPowerTime=1 WebCurveDegree=10 RotateWebsDegree=5 SpiderPoolSize=12 ItemEffectPoolSize=6"
             + " SpeedEffectPoolSize=4 SoundBombsPoolSize=4 EachTypeOfBadSpidersPoolSize=4 BackButtonMove=100 LineTouchToleranceiPhone=40 LineTouchToleranceiPad=40"
             + " IceCubePoolSize=12 FlyingScoresPoolSize=10 DefaultLives=3 StarsPoolSize=4 CandiesPoolSize=4 BrushesPoolSize=6 LeavesPoolSize=8"
             + " LeafColor=0.4,0.8,0.2|0.8,0.6,0.2 MinSpiderSpeed=10 MaxSpiderSpeed=30 SpiderPreparingTime=0.2 SpiderJumpingTime=0.4 FrontSpiderExtraDegree=3"

@@ -66,10 +66,27 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() { return objects.Where(g => !g.isPrefab && !g.destroyed); }
 
+        // What lives changes only when objects or components come and go: the lists are kept until then.
+        internal static int version;
+        static int cachedVersion = -1;
+        static MonoBehaviour[] behaviours;
+        static AudioSource[] audioSources;
+        static BoxCollider[] boxes;
+        static void Refresh()
+        {
+            if (cachedVersion == version) return;
+            var live = Live().SelectMany(g => g.components).ToArray();
+            behaviours = live.OfType<MonoBehaviour>().OrderBy(Order).ToArray();
+            audioSources = live.OfType<AudioSource>().ToArray();
+            boxes = live.OfType<BoxCollider>().ToArray();
+            cachedVersion = version;
+        }
+
         internal static void Attach(GameObject go, Component c)
         {
             c.go = go;
             go.components.Add(c);
+            version++;
         }
 
         internal static Component Add(GameObject go, Type type)
@@ -172,7 +189,8 @@ namespace UnityEngine
             GUI.BeginFrame();
             foreach (var m in all) if (Runs(m) && m.started) Message(m, "OnGUI");
             GUI.EndFrame();
-            foreach (var a in Live().SelectMany(g => g.components).OfType<AudioSource>().ToArray()) a.Advance(FrameTime);
+            Refresh();
+            foreach (var a in audioSources) a.Advance(FrameTime);
             RunCoroutines(typeof(WaitForEndOfFrame));
             DestroyDue();
         }
@@ -183,7 +201,7 @@ namespace UnityEngine
             for (int n = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime)); n > 0; n--) Step();
         }
 
-        static MonoBehaviour[] Behaviours() { return Live().SelectMany(g => g.components).OfType<MonoBehaviour>().OrderBy(Order).ToArray(); }
+        static MonoBehaviour[] Behaviours() { Refresh(); return behaviours; }
         static int Order(Component c) { return ExecutionOrder.TryGetValue(c.GetType(), out int n) ? n : 0; }
         static bool Runs(MonoBehaviour m) { return m.awoken && m.enabledSelf && m.go.activeSelf && !m.destroyed; }
 
@@ -274,15 +292,17 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            var boxes = Live().Where(g => g.activeSelf).SelectMany(g => g.components).OfType<BoxCollider>().Where(b => b.enabled).ToArray();
-            var moving = boxes.Where(b => b.attachedRigidbody != null).ToArray();
+            Refresh();
+            var live = boxes.Where(b => b.enabled && b.go.activeSelf && !b.destroyed).ToArray();
+            var moving = live.Where(b => b.attachedRigidbody != null).ToArray();
+            var corners = new Dictionary<BoxCollider, Vector3[]>();
             var now = new HashSet<long>();
             foreach (var r in moving)
-                foreach (var o in boxes)
+                foreach (var o in live)
                 {
                     if (o.go == r.go || !(r.isTrigger || o.isTrigger) || (o.attachedRigidbody != null && o.GetInstanceID() < r.GetInstanceID())) continue;
                     BoxCollider a = r.GetInstanceID() < o.GetInstanceID() ? r : o, b = a == r ? o : r;
-                    if (!a.Overlaps(b)) continue;
+                    if (!BoxCollider.Overlap(Corners(a, corners), Corners(b, corners), a, b)) continue;
                     long key = ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID();
                     now.Add(key);
                     string msg = touching.Contains(key) ? "OnTriggerStay" : "OnTriggerEnter";
@@ -290,18 +310,32 @@ namespace UnityEngine
                 }
             foreach (long key in touching.Where(k => !now.Contains(k)).ToArray())
             {
-                var a = boxes.FirstOrDefault(x => x.GetInstanceID() == (int)(key >> 32));
-                var b = boxes.FirstOrDefault(x => x.GetInstanceID() == (int)(uint)key);
+                var a = live.FirstOrDefault(x => x.GetInstanceID() == (int)(key >> 32));
+                var b = live.FirstOrDefault(x => x.GetInstanceID() == (int)(uint)key);
                 if (a != null && b != null) SendTrigger(a, b, "OnTriggerExit");
             }
             touching.Clear();
             touching.UnionWith(now);
         }
 
+        static Vector3[] Corners(BoxCollider b, Dictionary<BoxCollider, Vector3[]> known)
+        {
+            if (!known.TryGetValue(b, out var c)) known[b] = c = b.Corners();
+            return c;
+        }
+
         static void SendTrigger(Collider a, Collider b, string msg)
         {
-            foreach (var m in a.go.components.OfType<MonoBehaviour>().ToArray()) if (Runs(m)) Message(m, msg, b);
-            foreach (var m in b.go.components.OfType<MonoBehaviour>().ToArray()) if (Runs(m)) Message(m, msg, a);
+            foreach (var m in Receivers(a)) if (Runs(m)) Message(m, msg, b);
+            foreach (var m in Receivers(b)) if (Runs(m)) Message(m, msg, a);
+        }
+
+        // Unity tells the collider's object and, for a child collider of a rigidbody, the rigidbody's object too.
+        static MonoBehaviour[] Receivers(Collider c)
+        {
+            var body = c.attachedRigidbody;
+            var gos = body != null && body.gameObject != c.gameObject ? new[] { c.gameObject, body.gameObject } : new[] { c.gameObject };
+            return gos.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
         }
 
         // ---------------------------------------------------------------- destruction
@@ -323,9 +357,10 @@ namespace UnityEngine
                 go.transform.SetParentRaw(null);
                 go.destroyed = true;
                 objects.Remove(go);
+                version++;
             }
             else if (obj is Transform t) DestroyNow(t.gameObject);
-            else if (obj is Component c) { DestroyComponent(c); c.go.components.Remove(c); }
+            else if (obj is Component c) { DestroyComponent(c); c.go.components.Remove(c); version++; }
             else obj.destroyed = true;
         }
 

@@ -63,6 +63,7 @@ namespace UnityEngine
             this.name = name;
             isPrefab = Engine.buildingPrefab;
             Engine.objects.Add(this);
+            Engine.version++;
             Engine.Attach(this, new Transform());
             foreach (Type t in components) AddComponent(t);
         }

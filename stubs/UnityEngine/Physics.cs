@@ -61,13 +61,12 @@ namespace UnityEngine
             return b;
         }
 
-        // Separating axes in the XY plane (the game's boxes turn about Z only), plus the Z ranges.
-        internal bool Overlaps(BoxCollider other)
+        // Separating axes in the XY plane (the game's boxes turn about Z only), plus the Z ranges, on both boxes' corners.
+        internal static bool Overlap(Vector3[] a, Vector3[] b, BoxCollider boxA, BoxCollider boxB)
         {
-            Vector3[] a = Corners(), b = other.Corners();
             if (a.Max(p => p.z) < b.Min(p => p.z) || b.Max(p => p.z) < a.Min(p => p.z)) return false;
             var axes = new List<Vector2>();
-            foreach (var box in new[] { this, other })
+            foreach (var box in new[] { boxA, boxB })
             {
                 axes.Add(box.transform.TransformDirection(Vector3.right));
                 axes.Add(box.transform.TransformDirection(Vector3.up));

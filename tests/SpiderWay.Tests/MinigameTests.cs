@@ -173,7 +173,7 @@ public class MinigameTests
         Assert.True(Until(game, () => Faults == 1, 40));                              // a star ran out untapped
         Assert.Equal(Gameplay.Main.stars.Count(s => s.enabled), SoundStar.InSceneStars);
 
-        Assert.True(Until(game, () => Gameplay.Main.soundBomb.Any(b => b.enabled), 40));
+        Assert.True(Until(game, () => Gameplay.Main.soundBomb.Any(b => b.enabled), 60, TapStars));   // notes tapped until a bomb comes
         game.Tap(Gameplay.Main.soundBomb.First(b => b.enabled).gameObject);
         Assert.True(Until(game, () => EndTabletIn(game), 10));
         Assert.Equal(3, Faults);
@@ -249,10 +249,10 @@ public class MinigameTests
         Assert.Equal(MiniGameType.BroomStick, Minigames.CurrentMinigameType);
 
         var lines = GameController.Main.CurrentLevel.lines;
-        game.Drag(Game.ScreenPoint((Vector3)lines[0].GetPointOnCirlceArea(90)), Game.ScreenPoint((Vector3)lines[1].GetPointOnCirlceArea(90)));
+        game.Drag(Game.ScreenPoint((Vector3)lines[0].GetPointOnCirlceArea(-90)), Game.ScreenPoint((Vector3)lines[1].GetPointOnCirlceArea(-90)));
         int webs = Gameplay.Main.allWebs.Count(w => w.IsActive);
         Assert.Equal(1, webs);
-        game.Drag(Game.ScreenPoint(Game.Find("BroomStick")), Game.ScreenPoint((Vector3)lines[1].GetPointOnCirlceArea(90)));
+        game.Drag(Game.ScreenPoint(Game.Find("BroomStick")), Game.ScreenPoint((Vector3)lines[1].GetPointOnCirlceArea(-90)));
         Assert.Equal(webs, Gameplay.Main.allWebs.Count(w => w.IsActive));           // the broom stays put in this one
 
         Assert.True(Until(game, () => EndTabletIn(game), 200));
