@@ -1,5 +1,6 @@
 // Jobs 23-26: the minigames (menu page and story slots), the first-play tutorials, the final wave and the story.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using SpiderWayHost;
 using UnityEngine;
@@ -196,7 +197,7 @@ public class MinigameTests
     {
         if (GameController.Main.lightsManager.Moving) return;
         var lines = GameController.Main.CurrentLevel.lines;
-        var taken = new System.Collections.Generic.HashSet<int>();
+        var taken = new HashSet<int>();
         foreach (var s in Gameplay.Main.GoodSpiders.Cast<GoodSpider>().Where(s => s.IsActive && s.Degree < lines[s.lineIndex].FinishDegree - 8).OrderByDescending(s => s.Degree))
         {
             if (taken.Contains(s.lineIndex)) continue;
@@ -223,6 +224,134 @@ public class MinigameTests
         Assert.Contains("\"Switch Lights positions\"", game.Look());
         Assert.Equal(score, PlayerPrefs.GetInt("wp39"));
         Assert.Contains("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.SwitchLightsID + ", " + score + ")", Engine.Log);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>A player who leads one good spider at a time along webs: in Candy first to the nearest candy of its colour
+    /// and from there home, otherwise home past the webs already there; taps it to full speed and the bad ones away, and
+    /// sweeps a spider's webs off once it is gone, where the broom may be used.</summary>
+    class Guide
+    {
+        readonly Dictionary<GoodSpider, List<Web>> led = new Dictionary<GoodSpider, List<Web>>();
+        readonly HashSet<GoodSpider> seen = new HashSet<GoodSpider>();
+        readonly HashSet<Candy> claimed = new HashSet<Candy>();
+        float tapped;
+
+        static Line[] Lines { get { return GameController.Main.CurrentLevel.lines; } }
+
+        static Spider[] Spiders { get { return Gameplay.Main.GoodSpiders.Concat(Gameplay.Main.BigBadSpiders).Concat(Gameplay.Main.NormalBadSpiders).Concat(Gameplay.Main.fastBadSpiders).Where(x => x.IsActive).ToArray(); } }
+
+        /// <summary>A web from line a to line b at that degree, drawn from whichever end is free of spiders.</summary>
+        static Web Hop(Game game, int a, int b, float degree)
+        {
+            foreach (var ends in new[] { new[] { a, b }, new[] { b, a } })
+            {
+                Vector2 start = Lines[ends[0]].GetPointOnCirlceArea(degree);
+                if (Spiders.Any(x => ((Vector2)x.transform.position - start).magnitude < 60)) continue;
+                var before = Gameplay.Main.allWebs.Where(w => w.IsActive).ToList();
+                game.Drag(Game.ScreenPoint((Vector3)start), Game.ScreenPoint((Vector3)Lines[ends[1]].GetPointOnCirlceArea(degree)));
+                var made = Gameplay.Main.allWebs.FirstOrDefault(w => w.IsActive && !before.Contains(w));
+                if (made != null) return made;
+            }
+            return null;
+        }
+
+        /// <summary>Where a spider walking from that line and degree leaves the webs, and the degree it last landed at.</summary>
+        static int Exit(int line, ref float degree)
+        {
+            var used = new HashSet<Web>();
+            while (true)
+            {
+                int on = line; float from = degree;
+                var next = Gameplay.Main.allWebs.Where(w => w.IsActive && !used.Contains(w) && w.IsInLine(on) && w.DegreeOnLine(on) > from).OrderBy(w => w.DegreeOnLine(on)).FirstOrDefault();
+                if (next == null) return line;
+                used.Add(next);
+                degree = next.GetLandingPoint(line);
+                line = next.firstLineIndex == line ? next.secondLineIndex : next.firstLineIndex;
+            }
+        }
+
+        static float DegreeOf(Candy c)
+        {
+            Vector2 d = c.position - Lines[c.LineIndex].transform.position;
+            return Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg;
+        }
+
+        /// <summary>The broom held at its place until it is free, then pulled across each web.</summary>
+        static void Sweep(List<Web> webs)
+        {
+            Vector2 finger = Game.ScreenPoint(Gameplay.Main.backJarooCollider.gameObject);
+            Input.SetMouse(finger, true); Engine.Step();
+            foreach (var w in webs)
+            {
+                Vector2 c = Game.ScreenPoint((Vector3)w.CenterPoint);
+                Vector2 along = (Game.ScreenPoint((Vector3)Lines[w.secondLineIndex].GetPointOnCirlceArea(w.secondDegree)) - Game.ScreenPoint((Vector3)Lines[w.firstLineIndex].GetPointOnCirlceArea(w.firstDegree))).normalized;
+                Vector2 across = new Vector2(-along.y, along.x) * 40, from = c - across - new Vector2(60, 160);     // the broom head is above the finger
+                for (int i = 1; i <= 8; i++) { Input.SetMouse(Vector2.Lerp(finger, from, i / 8f), true); Engine.Step(); }
+                for (int i = 0; i < 60 && Gameplay.Main.jaroo.animator.isMoving(); i++) Engine.Step();
+                Input.SetMouse(finger = c + across, true); Engine.Step();
+            }
+            Input.SetMouse(finger, false); Engine.Step();
+        }
+
+        public void Play(Game game)
+        {
+            TapBalloon(game);
+            if (!Minigames.IsActive || !Minigames.CurrentMiniGame.enabled) return;
+            foreach (var bad in Spiders.Where(x => !(x is GoodSpider))) game.Tap(bad.gameObject);
+            foreach (var gone in led.Keys.Where(x => !x.IsActive).ToList())
+            {
+                if (Minigames.CurrentMiniGame.BroomStickIsNecessary) Sweep(led[gone].Where(w => w != null && w.IsActive).ToList());
+                led.Remove(gone);
+            }
+            seen.RemoveWhere(x => !x.IsActive);
+            claimed.RemoveWhere(c => !c.enabled || c.Eaten);
+            foreach (var slow in led.Keys.Where(x => x.speed < Settings.Main.SpiderMaxSpeed && x.State == SpiderState.Walking && Time.time - tapped > 1).ToList())
+            {
+                var near = Spiders.Where(x => x != slow).OrderBy(x => (x.transform.position - slow.transform.position).magnitude).FirstOrDefault();
+                Vector2 at = slow.transform.position;
+                if (near != null) at += (at - (Vector2)near.transform.position).normalized * 36;     // on its far side from the next one
+                game.Tap(Game.ScreenPoint((Vector3)at));
+                tapped = Time.time;
+            }
+            var s = Gameplay.Main.GoodSpiders.Cast<GoodSpider>().Where(x => x.IsActive && x.State == SpiderState.Walking && !seen.Contains(x)).OrderByDescending(x => x.Degree).FirstOrDefault();
+            if (led.Count > 0 || s == null) return;
+            seen.Add(s);
+            var webs = led[s] = new List<Web>();
+            int home = Array.FindIndex(Lines, l => l.LineColor == s.Color);
+            var candy = Gameplay.Main.candies.Where(c => c.enabled && !c.Eaten && c.CandyColor == s.Color && !claimed.Contains(c)).OrderBy(DegreeOf).FirstOrDefault();
+            int target = candy != null ? candy.LineIndex : home;
+            for (int tries = 0; tries < 3; tries++)
+            {
+                float landed = s.Degree - 6;
+                int exit = Exit(s.lineIndex, ref landed);
+                if (exit == target) break;
+                webs.Add(Hop(game, exit, exit + Math.Sign(target - exit), Mathf.Max(landed + 10, -130)));
+            }
+            if (candy == null) return;
+            claimed.Add(candy);
+            float cd = DegreeOf(candy);                                             // from the candy home, in the room left before the end
+            if (Math.Abs(home - target) == 1) webs.Add(Hop(game, target, home, cd + 2.5f));
+            else if (home != target)
+            {
+                var first = Hop(game, target, 1, cd - 7);                          // eaten a little before it is reached
+                webs.Add(first);
+                if (first != null) webs.Add(Hop(game, 1, home, first.DegreeOnLine(1) + 10));
+            }
+        }
+    }
+
+    [Fact]
+    public void CandyWinsWhenSpidersLedToTheirCandiesEatItsQuota()
+    {
+        var game = StoryWave(2, 29, "WaveTablet10");
+        Assert.True(Until(game, () => EndTabletIn(game), 150, new Guide().Play));
+        int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
+        Assert.True(Faults < 3);
+        Assert.True(GameController.Main.CandiesEated >= 12);                        // the quota is eaten candies
+        Assert.Contains("\"Candies Matters Now\"", game.Look());
+        Assert.Equal(score, PlayerPrefs.GetInt("wp29"));
+        Assert.Contains("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.CandiesID + ", " + score + ")", Engine.Log);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -258,6 +387,18 @@ public class MinigameTests
         Assert.True(Until(game, () => EndTabletIn(game), 200));
         Assert.Equal(3, Faults);
         Assert.Contains(Engine.Log, l => l.StartsWith("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.BroomStickID + ","));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void BroomStickWinsWhenItsQuotaIsSentAndTheSpidersAreHome()
+    {
+        var game = StoryWave(4, 49, "WaveTablet10");
+        Assert.True(Until(game, () => EndTabletIn(game), 200, new Guide().Play));
+        int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
+        Assert.True(Faults < 3);
+        Assert.Contains("\"Forget the Broom stick!\"", game.Look());
+        Assert.Contains("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.BroomStickID + ", " + score + ")", Engine.Log);
         Assert.Empty(Engine.Exceptions);
     }
 
