@@ -278,7 +278,7 @@ public class MinigameTests
         }
 
         /// <summary>The broom held at its place until it is free, then pulled across each web.</summary>
-        static void Sweep(List<Web> webs)
+        public static void Sweep(List<Web> webs)
         {
             Vector2 finger = Game.ScreenPoint(Gameplay.Main.backJarooCollider.gameObject);
             Input.SetMouse(finger, true); Engine.Step();
@@ -454,6 +454,39 @@ public class MinigameTests
         Assert.True(GameplayFlow.Main.isActive);                                     // the first wave goes on as a normal wave
         Assert.Contains("touch layers: Gameplay\n", game.Look());                   // the skip button is gone
         Assert.True(Until(game, () => Gameplay.Main.GoodSpiders.Any(s => s.IsActive), 15));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheTutorialsPlayedThroughTeachWebsSpeedAndTheBroomThenTheFirstWaveGoesOn()
+    {
+        var game = StoryWave(0, 3, "WaveTablet2");                                   // 826: the tutorials
+        Assert.True(Until(game, () => Minigames.IsTutorials, 15));
+        bool lastWords = false;
+        Transform tapped = null;
+        Assert.True(Until(game, () => !Minigames.IsTutorials, 200, g =>
+        {
+            TapBalloon(g);
+            lastWords |= g.Look().Contains("\"Now Go have some fun!\"");
+            var lesson = Minigames.tutorials;
+            int webs = Gameplay.Main.allWebs.Count(w => w.IsActive);
+            if (lesson.LockState == TutorialLockState.DrawAllowed && lesson.ForbiddenLineIndex == 2 && webs == 0)
+                g.Drag(GameplayTests.On(1, -48), GameplayTests.On(0, -48));          // the red spider down to the red line
+            if (lesson.LockState == TutorialLockState.DrawAllowed && lesson.ForbiddenLineIndex == 0 && webs == 1)
+                g.Drag(GameplayTests.On(2, -24), GameplayTests.On(1, -24));          // the yellow one on, past the first web, to the yellow line
+            var shown = GameController.Main.hand.FollowingTransform;                 // the spider the hand taps on
+            if (lesson.LockState == TutorialLockState.SpeedEffectAllowed && shown != null && shown != tapped) g.Tap((tapped = shown).gameObject);
+            if (lesson.LockState == TutorialLockState.CleaningAllowed && webs > 0)
+                Guide.Sweep(Gameplay.Main.allWebs.Where(w => w.IsActive).ToList());
+        }));
+        Assert.True(lastWords);
+        Assert.True(Minigames.TutorialsFinished);
+        Assert.Equal(300, GameController.Main.hud.scoreboard.CurrentLevelScore);    // three spiders home
+        Assert.Equal(8, GameController.Main.hud.WebsRemains);                       // both webs swept back
+        game.Wait(1);
+        Assert.False(Minigames.IsActive);
+        Assert.Equal(0, GameplayFlow.Main.Wave);
+        Assert.Contains("touch layers: Gameplay\n", game.Look());
         Assert.Empty(Engine.Exceptions);
     }
 
