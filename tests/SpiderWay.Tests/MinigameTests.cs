@@ -298,7 +298,7 @@ public class MinigameTests
         {
             TapBalloon(game);
             if (!Minigames.IsActive || !Minigames.CurrentMiniGame.enabled) return;
-            foreach (var bad in Spiders.Where(x => !(x is GoodSpider))) game.Tap(bad.gameObject);
+            TapBadSpiders(game);
             foreach (var gone in led.Keys.Where(x => !x.IsActive).ToList())
             {
                 if (Minigames.CurrentMiniGame.BroomStickIsNecessary) Sweep(led[gone].Where(w => w != null && w.IsActive).ToList());
