@@ -183,7 +183,7 @@ namespace SpiderWayHost
             var touchable = Touchables().Where(g => OnTouchLayer(g) && InView(view, g.collider.bounds.center, 0)).Select(g => g.name).Distinct();
             sb.AppendLine("touchable: " + string.Join(", ", touchable));
             var texts = UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>()
-                .Where(t => t.gameObject.active && !string.IsNullOrEmpty(t.text) && (t.renderer == null || t.renderer.enabled) && InView(view, t.transform.position, 0))
+                .Where(t => t.gameObject.active && !string.IsNullOrEmpty(t.text) && (t.renderer == null || t.renderer.enabled) && t.transform.lossyScale.x != 0 && InView(view, t.transform.position, 0))
                 .Select(t => "\"" + t.text.Replace("\n", " ") + "\"");
             sb.Append("texts: " + string.Join(", ", texts));
             return sb.ToString();

@@ -96,6 +96,7 @@ namespace SpiderWayHost
 
             // menus and the objects the game controller drives
             foreach (var b in menuButtons) Button(b.name, b.id, b.x, b.y, b.layer);
+            gc.minigameTabletTransform = GameObject.Find("Minigames").transform;   // the sign that holds the Minigames button
             // the options rope: dragging it scrolls the web of spiders beside the options (they wrap round a 2870 high loop)
             gc.optionsRopeCollider = Box("OptionsRope", 1400, 0, Layers.MenuAndOptions);
             gc.optionsRopeCollider.size = new Vector3(60, 600, 20);
@@ -337,6 +338,8 @@ namespace SpiderWayHost
             for (int i = 0; i < buttons.Length; i++)
                 Button(buttons[i].name, buttons[i].id, i == 3 ? 0 : -300 + 300 * i, i == 3 ? 1150 : 850, Layers.GameOverMenu, null, tablet.transform);
             tablet.nextButton = tablet.transform.Find(buttons[0].name).gameObject;
+            tablet.stars = Sprites("Star", 3, tablet.transform, false);
+            tablet.underStars = Sprites("UnderStar", 3, tablet.transform, false);
             return tablet;
         }
 

@@ -29,6 +29,8 @@ namespace UnityEngine
         internal override bool Raycast(Vector3 origin, Vector3 dir, out float distance)
         {
             distance = 0;
+            Vector3 extent = Vector3.Scale(size, transform.lossyScale);
+            if (extent.x == 0 || extent.y == 0 || extent.z == 0) return false;   // a box with no size is not hit
             Vector3 o = transform.InverseTransformPoint(origin) - center, far = transform.InverseTransformPoint(origin + dir) - center;
             Vector3 d = far - o;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;

@@ -1,7 +1,8 @@
 // Stand-in for the Unity 3.x engine (UnityEngine): time, input (set by the host each frame), screen,
 // application (platform Android; URLs and scene loads go to the log and the host), device info,
 // PlayerPrefs (in memory, the host may load/save a file), Debug, the Android Java bridge (every
-// call is logged and answers a default value: the Java side is a device that is not here), GUI
+// call is logged and answers a default value: the Java side is a device that is not here, but for the
+// sign-in stand-ins of Swarm and Facebook below), GUI
 // (buttons answer a click in their rect) and the attributes.
 using System;
 using System.Collections.Generic;
@@ -234,8 +235,8 @@ namespace UnityEngine
         {
             Debug.Log("[Java] " + call + "(" + string.Join(", ", (args ?? new object[0]).Select(a => a is string ? "\"" + a + "\"" : Convert.ToString(a, CultureInfo.InvariantCulture))) + ")");
         }
-        public void Call(string method, params object[] args) { Record(className + "." + method, args); }
-        public T Call<T>(string method, params object[] args) { Record(className + "." + method, args); return default(T); }
+        public void Call(string method, params object[] args) { Record(className + "." + method, args); SignIn(method, args); }
+        public T Call<T>(string method, params object[] args) { Record(className + "." + method, args); return SignIn(method, args) is T answer ? answer : default(T); }
         public void CallStatic(string method, params object[] args) { Record(className + "." + method, args); }
         public T CallStatic<T>(string method, params object[] args) { Record(className + "." + method, args); return default(T); }
         public T Get<T>(string field) { return default(T); }
@@ -243,6 +244,31 @@ namespace UnityEngine
         public T GetStatic<T>(string field) { return default(T); }
         public void SetStatic<T>(string field, T value) { }
         public void Dispose() { }
+
+        // The Java side of the two Galvelio sign-in agents, a stand-in (Swarm and Facebook are not here): Swarm is enabled
+        // once initSwarm was called and logged in once its dashboard was shown; Facebook answers OpenSession with
+        // SessionOpened and ShareStory with Succeeded through the agent's own Droid_FacebookAgentEvent message to the
+        // object named in initFacebookAgent, and its session is open after that. Every other call answers nothing.
+        readonly HashSet<string> called = new HashSet<string>();
+        string receiver;
+        object SignIn(string method, object[] args)
+        {
+            switch (className + "." + method)
+            {
+                case "com.galvelio.SwarmAgent.isEnabled": return called.Contains("initSwarm");
+                case "com.galvelio.SwarmAgent.isLoggedIn": return called.Contains("ShowDashboard");
+                case "com.galvelio.FacebookAgent.isSessionOpen": return called.Contains("OpenSession");
+                case "com.galvelio.FacebookAgent.initFacebookAgent": receiver = (string)args[1]; break;
+                case "com.galvelio.FacebookAgent.OpenSession": called.Add(method); Answer(args[0], 1); break;
+                case "com.galvelio.FacebookAgent.ShareStory": Answer(args[0], 4); break;
+            }
+            called.Add(method);
+            return null;
+        }
+        void Answer(object handle, int eventId)
+        {
+            GameObject.Find(receiver).SendMessage("Droid_FacebookAgentEvent", "{\"ID\":" + eventId + ",\"HandleID\":" + handle + "}");
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
