@@ -58,7 +58,6 @@ public class Candy : MonoBehaviour {
 
         bool state = false;
         particles.emit = state;
-        state = !state;
         sprite.animator.enabled = state;
         enabled = state;
 
