@@ -27,7 +27,7 @@ namespace SpiderWayHost
             ("Sound", 211, 1140, 0, Layers.MenuAndOptions), ("Statistics", 212, 1300, 0, Layers.MenuAndOptions),
             ("OptionsBack", 220, 960, -250, Layers.MenuAndOptions),
             ("MinigamesBack", 105, 0, -1800, Layers.MenuAndOptions), ("PlayMinigame", 1007, 300, -1800, Layers.MenuAndOptions),
-            ("Pause", 410, 420, 280, Layers.Gameplay), ("SkipTutorials", 602, 400, -280, Layers.SkipTutorialsButton),
+            ("Pause", 410, 420, 280, Layers.Gameplay), ("SkipTutorials", 602, 400, -3000, Layers.SkipTutorialsButton),
         };
 
         static readonly string[] minigameButtons = { "MinigameAllStars", "MinigameAllEvils", "MinigameCandy", "MinigameLights", "MinigameBroomStick" };
@@ -472,7 +472,7 @@ namespace SpiderWayHost
                 Set(One<CandyMinigame>("CandyMinigame"), "Title=Candies_Matters_Now musicIndex=3" + common),
                 Set(One<SwitchLights>("SwitchLights"), "Title=Switch_Lights_positions musicIndex=4" + common + " DrawLinesAllowed=false"),   // its taps switch the lights
                 Set(One<Final>("Final"), "Title=Final musicIndex=6 minimumItem=1 DrawLinesAllowed=true BroomStickIsNecessary=true"),
-                Set(One<Tutorials>("Tutorials", 0, 0, Layers.Gameplay), "Title=Tutorials musicIndex=-1" + common),
+                Set(One<InitTutorials>("Tutorials", 0, 0, Layers.Gameplay), "Title=Tutorials musicIndex=-1" + common),
                 Set(One<BroomStick>("BroomStickMinigame"), "Title=Forget_the_Broom_stick! musicIndex=5 minimumItem=12|16|20 DrawLinesAllowed=true BroomStickIsNecessary=false"),
             };
             foreach (var m in minigames.miniGames) m.Title = m.Title.Replace('_', ' ');
@@ -480,6 +480,9 @@ namespace SpiderWayHost
             stars.songNameText = Add<TextMesh>("SongName", 0, 1000, Layers.None, stars.transform);
             stars.songNameTextTransform = stars.songNameText.transform;
             stars.songNameAnimator = stars.songNameText.gameObject.AddComponent<GOAnimator>();
+            var tutorials = (InitTutorials)minigames.miniGames[5];   // its skip button is the 602 button
+            tutorials.skipButtonTransform = GameObject.Find("SkipTutorials").transform;
+            tutorials.skipButtonSprite = (NSpriteBase)Made(tutorials.skipButtonTransform.gameObject.AddComponent<NSprite>());
         }
 
         static void Decor()

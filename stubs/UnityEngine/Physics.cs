@@ -29,8 +29,10 @@ namespace UnityEngine
         internal override bool Raycast(Vector3 origin, Vector3 dir, out float distance)
         {
             distance = 0;
-            Vector3 extent = Vector3.Scale(size, transform.lossyScale);
-            if (extent.x == 0 || extent.y == 0 || extent.z == 0) return false;   // a box with no size is not hit
+            // a box with no area facing the ray (no size or scale across it) is not hit; a flat one is, across its plane
+            Vector3 extent = Vector3.Scale(size, transform.lossyScale), along = Quaternion.Inverse(transform.rotation) * dir;
+            for (int i = 0; i < 3; i++)
+                if (extent[i] == 0 && (Mathf.Abs(along[i]) < 1e-6f || extent[(i + 1) % 3] == 0 || extent[(i + 2) % 3] == 0)) return false;
             Vector3 o = transform.InverseTransformPoint(origin) - center, far = transform.InverseTransformPoint(origin + dir) - center;
             Vector3 d = far - o;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;

@@ -149,12 +149,6 @@ namespace UnityEngine
         internal static void SetLoadedLevel(string name) { loadedLevelName = name; }
     }
 
-    public class WWW
-    {
-        /// <summary>Escapes a text for a URL query as Unity does (a space becomes '+').</summary>
-        public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
-    }
-
     public static class SystemInfo
     {
         public static string deviceModel { get { return "SpiderWay Host"; } }

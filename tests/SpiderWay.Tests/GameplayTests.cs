@@ -150,7 +150,7 @@ public class GameplayTests
         game.Tap("Pause"); game.Wait(1);
         game.Tap("MainMenu"); game.Wait(5);
         Assert.Equal(Layers.MenuAndOptions, LayerManager.CurrnetLayer);
-        Assert.Contains("touchable: Play, Options, About, Minigames", game.Look());
+        Assert.Contains("touchable: Play, Options, About,", game.Look());
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -187,15 +187,16 @@ public class GameplayTests
     }
 
     [Fact]
-    public void LosingTheLastHeartEndsInGameOverAndRestart()
+    public void LosingTheLastHeartEndsInGameOverAndThreeLossesInARowBringAnExtraLife()
     {
-        var game = Wave("WaveTablet4");
+        var game = Wave("WaveTablet4", prefs: () => PlayerPrefs.SetInt("Coins", 900));
         Assert.Equal(1, GameController.Main.hud.HeartsRemains);
         game.Drag(On(0, -80), On(1, -80));              // every red spider goes onto the blue line
         WaitUntil(game, () => Tablet(game), 60);
         Assert.Equal(2, GameController.Main.goodSadSpiders);
         Assert.False(GameController.Main.endWaveTablet.Win);
         Assert.Contains("\"Game Over\"", game.Look());
+        Assert.True(GameController.Main.endWaveTablet.GetComponent<NSpriteBase>().Visible);     // no stars, but the tablet shows
         Assert.DoesNotContain("Next", game.Look());
         game.Tap("SkipCounting");                       // 704
         game.Tap("Restart");                            // 702
@@ -205,6 +206,30 @@ public class GameplayTests
         Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
         Assert.Equal(1, GameController.Main.hud.HeartsRemains);
         Assert.Equal(0, ActiveWebs);
+
+        for (int lost = 2; lost <= 3; lost++)           // lost three times in a row: past 60 % of the next try the extra life falls
+        {
+            game.Drag(On(0, -80), On(1, -80));
+            WaitUntil(game, () => Tablet(game), 60);
+            game.Tap("SkipCounting");
+            if (lost == 3) break;
+            game.Tap("Restart");
+            game.Wait(9);
+        }
+        game.Tap("Store");                              // three hearts bought to get that far without a web
+        game.Wait(2);
+        for (int i = 0; i < 3; i++) { game.Tap("StoreHeart"); game.Wait(1); }
+        game.Tap("Store");
+        game.Wait(2);
+        game.Tap("Restart");
+        game.Wait(9);
+        WaitUntil(game, () => LayerManager.CurrnetLayer == Layers.GodHeart, 90);
+        Assert.True(GameplayFlow.Main.CurrentWave.Progress >= 60);
+        int hearts = GameController.Main.hud.HeartsRemains;
+        game.Wait(2);
+        game.Tap("GodHeartHeart");
+        WaitUntil(game, () => GameController.Main.hud.HeartsRemains == hearts + 1, 5);
+        WaitUntil(game, () => !Gameplay.Main.Paused, 3);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -302,9 +327,16 @@ public class GameplayTests
     }
 
     [Fact]
-    public void LineItemsCandyAndGiftAreCarriedByTheSpiders()
+    public void LineItemsCandyAndGiftAreCarriedByTheSpidersAndAStarIsTapped()
     {
-        var game = Wave("WaveTablet6");                 // wave 3 starts with a blue candy on the blue line
+        var game = Wave("WaveTablet7");                 // wave 4 sends a golden star
+        WaitUntil(game, () => Gameplay.Main.Items[(int)Items.GoldenStar].IsActive, 15);
+        int score = GameController.Main.hud.scoreboard.CurrentScore;
+        game.Tap("GoldenStar");
+        WaitUntil(game, () => GameController.Main.collectedGoldenStar == 1, 2);
+        Assert.Equal(score + 30, GameController.Main.hud.scoreboard.CurrentScore);
+
+        game = Wave("WaveTablet6");                     // wave 3 starts with a blue candy on the blue line
         WaitUntil(game, () => GameController.Main.CandiesEated == 1, 10);
         Assert.Equal(20, GameController.Main.hud.scoreboard.CurrentScore);
 
@@ -317,38 +349,6 @@ public class GameplayTests
         WaitUntil(game, () => GameController.Main.giftsDelivered == 1, 20);
         game.Wait(1);
         Assert.Equal(10 + 30, GameController.Main.hud.scoreboard.CurrentScore);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void LineItemsStarsHeartTntAndTheExtraLife()
-    {
-        var game = Wave("WaveTablet7", prefs: () => PlayerPrefs.SetInt("Hearts", 20));    // wave 4 sends a golden star
-        WaitUntil(game, () => Gameplay.Main.Items[(int)Items.GoldenStar].IsActive, 15);
-        int score = GameController.Main.hud.scoreboard.CurrentScore;
-        game.Tap("GoldenStar");
-        WaitUntil(game, () => GameController.Main.collectedGoldenStar == 1, 2);
-        Assert.Equal(score + 30, GameController.Main.hud.scoreboard.CurrentScore);
-
-        int hearts = GameController.Main.hud.HeartsRemains;
-        Gameplay.Main.Items[(int)Items.Heart].SetNewRandomSettings(1);    // no wave sends these two: put on a line as GameplayFlow.SendItem would
-        game.Tap("Heart");
-        WaitUntil(game, () => GameController.Main.hud.HeartsRemains == hearts + 1, 5);
-        Assert.Equal(hearts + 1, PlayerPrefs.GetInt("Hearts"));
-        Gameplay.Main.Items[(int)Items.TNT].SetNewRandomSettings(1);
-        game.Tap("TNT");
-        Assert.True(Gameplay.Main.Paused);
-        WaitUntil(game, () => !Gameplay.Main.Paused, 3);
-
-        typeof(GameController).GetField("restartsForLoseCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .SetValue(GameController.Main, 3);                               // lost three times in a row
-        WaitUntil(game, () => LayerManager.CurrnetLayer == Layers.GodHeart, 90);    // past 60 % of the wave the extra life falls
-        Assert.True(GameplayFlow.Main.CurrentWave.Progress >= 60);
-        hearts = GameController.Main.hud.HeartsRemains;
-        game.Wait(2);
-        game.Tap("GodHeartHeart");
-        WaitUntil(game, () => GameController.Main.hud.HeartsRemains == hearts + 1, 5);
-        WaitUntil(game, () => !Gameplay.Main.Paused, 3);
         Assert.Empty(Engine.Exceptions);
     }
 

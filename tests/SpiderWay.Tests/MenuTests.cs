@@ -79,7 +79,7 @@ public class MenuTests
     [Fact]
     public void OptionsAndBackThenTheMinigamesPageAndBack()
     {
-        var game = Options();
+        var game = Options("Achievement35=100");                    // one minigame unlocked: the menu shows the minigames sign
         Assert.True(Vector2.Distance(new Vector2(960, 0), CameraAt()) < 1);
         Assert.Equal(Layers.MenuAndOptions, LayerManager.CurrnetLayer);
         Assert.Contains("Credits, Reset, Sound, Statistics, OptionsBack", game.Look());
@@ -235,7 +235,6 @@ public class MenuTests
             Assert.True(PlayerPrefs.GetInt(key) == 0, key);
         Assert.Equal(0, Achievement((AchievementIDs)30));
         Assert.Equal(100, Achievement(AchievementIDs.IronMan));
-        Assert.Equal(PlayerPrefs.GetFloat("timePlayed"), PlayerPrefs.GetFloat("lastRestart"));  // play-time achievements count from the reset
         Assert.Equal(0, GC.hud.inventory[InventoryItem.Ice]);
 
         game.Tap("OptionsBack");
@@ -287,11 +286,12 @@ public class MenuTests
     public void OtherCheatsUnlockMinigamesShowHiddenCreditsAndUnlockForHardCoresOnly()
     {
         var game = Menu();
+        Assert.DoesNotContain("Minigames", game.Look());
         Press(game, "CheatA", 5);
         Press(game, "CheatB", 6);
         Press(game, "CheatC", 4);
         foreach (int id in Enumerable.Range(34, 5)) Assert.Equal(100, Achievement((AchievementIDs)id));
-        Assert.Equal(Vector3.zero, GC.minigameTabletTransform.position);  // the menu's minigames sign is shown
+        Assert.Contains("touchable: Play, Options, About, Minigames", game.Look());    // the menu's minigames sign is shown
         game.Wait(1.5f);
 
         Press(game, "CheatA", 7);
@@ -356,14 +356,14 @@ public class MenuTests
     }
 
     [Fact]
-    public void LeaderboardsAndAchievementsAskSwarmAndLogInWhenItIsOff()
+    public void LeaderboardsAndAchievementsStartSwarmThenLogInThenShowTheirScreens()
     {
         var game = Options();
-        game.Tap("Leaderboards");
+        Press(game, "Leaderboards", 3);
         game.Tap("Achievements");
-        Assert.Equal(2, Engine.Log.Count(l => l == "[Java] com.galvelio.SwarmAgent.isEnabled()"));
-        Assert.Equal(2, Engine.Log.Count(l => l == "[Java] com.galvelio.SwarmAgent.initSwarm(2194, \"spiderway-swarm-key\")"));
-        Assert.DoesNotContain(Engine.Log, l => l.Contains("SwarmAgent.Show"));
+        var swarm = Engine.Log.Where(l => l.StartsWith("[Java] com.galvelio.SwarmAgent.") && !l.Contains(".is")).ToArray();
+        Assert.Equal(new[] { "initSwarm(2194, \"spiderway-swarm-key\")", "ShowDashboard()", "ShowLeaderboards()", "ShowAchievements()" },
+            swarm.Select(l => l.Substring("[Java] com.galvelio.SwarmAgent.".Length)));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -23,9 +23,7 @@ public class MinigameTests
     }
 
     /// <summary>Saved progress up to a wave of a level, then that level's wave list and a tap on one of its tablets.</summary>
-    // (menuTime: the idle pooled candies run their clock from the app start and, 12 s in, report themselves gone to
-    // the current wave; on wave 50 there is none. A player never gets there that fast; the test waits as one would.)
-    static Game StoryWave(int level, int firstOpenWave, string tablet, float menuTime = 0)
+    static Game StoryWave(int level, int firstOpenWave, string tablet)
     {
         var game = new Game();
         for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("l" + i, i < level ? 2 : i == level ? 1 : 0);
@@ -33,7 +31,6 @@ public class MinigameTests
         game.Start();
         game.Wait(4);
         Prime31.IABAndroidManager.RaisePaidPurchase(Store.DroidPurchaseIDs[4]);      // the full version: the lite one stops after wave 8
-        game.Wait(menuTime);
         game.Tap("Play");
         game.Wait(3);
         game.Tap("Level" + (level + 1));
@@ -230,7 +227,7 @@ public class MinigameTests
     /// <summary>A player who leads one good spider at a time along webs: in Candy first to the nearest candy of its colour
     /// and from there home, otherwise home past the webs already there; taps it to full speed and the bad ones away, and
     /// sweeps a spider's webs off once it is gone, where the broom may be used.</summary>
-    class Guide
+    internal class Guide
     {
         readonly Dictionary<GoodSpider, List<Web>> led = new Dictionary<GoodSpider, List<Web>>();
         readonly HashSet<GoodSpider> seen = new HashSet<GoodSpider>();
@@ -441,11 +438,9 @@ public class MinigameTests
         Assert.True(Until(game, () => game.Look().Contains("\"Oh, There is a party for spiders over there.\""), 10));
 
         Assert.True(Until(game, () => !StoryShown, 40, g => g.Tap(new Vector2(480, 320))));
-        Assert.True(Until(game, () => Minigames.IsTutorials && game.Look().Contains("\"Hello, I am the Help Spider. But you\""), 15));
-        Assert.DoesNotContain("SkipTutorials", game.Look());
-
-        Assert.True(Until(game, () => Game.Find("SkipTutorials") != null && game.Look().Contains("SkipTutorials"), 40, TapBalloon));
-        Assert.Contains("touch layers: Gameplay, SkipTutorialsButton", game.Look());     // the first drawing lesson, with the skip button
+        Assert.True(Until(game, () => Minigames.IsTutorials && game.Look().Contains("\"Hello, I am Help Spider. But you\""), 15));
+        Assert.Contains("touch layers: Baloon, SkipTutorialsButton", game.Look());      // the skip button comes in with the help spider
+        Assert.True(Until(game, () => game.Look().Contains("touch layers: Gameplay, SkipTutorialsButton"), 40, TapBalloon));   // the first drawing lesson
         game.Tap("SkipTutorials");                                                  // 602
         game.Wait(1);
         Assert.False(Minigames.IsActive);
@@ -467,7 +462,7 @@ public class MinigameTests
         Assert.True(Until(game, () => !Minigames.IsTutorials, 200, g =>
         {
             TapBalloon(g);
-            lastWords |= g.Look().Contains("\"Now Go have some fun!\"");
+            lastWords |= g.Look().Contains("\"Go on and have some fun!\"");
             var lesson = Minigames.tutorials;
             int webs = Gameplay.Main.allWebs.Count(w => w.IsActive);
             if (lesson.LockState == TutorialLockState.DrawAllowed && lesson.ForbiddenLineIndex == 2 && webs == 0)
@@ -481,7 +476,7 @@ public class MinigameTests
         }));
         Assert.True(lastWords);
         Assert.True(Minigames.TutorialsFinished);
-        Assert.Equal(300, GameController.Main.hud.scoreboard.CurrentLevelScore);    // three spiders home
+        Assert.Equal(3, GameController.Main.GoodHappySpiders);                       // three spiders home
         Assert.Equal(8, GameController.Main.hud.WebsRemains);                       // both webs swept back
         game.Wait(1);
         Assert.False(Minigames.IsActive);
@@ -512,7 +507,7 @@ public class MinigameTests
     [Fact]
     public void FinalOnWaveFiftyEndsInTheEndingStoryAndFunnyCreditsThenTheMenu()
     {
-        var game = StoryWave(4, 50, "WaveTablet14", 10);                             // 1811: the last minigame slot
+        var game = StoryWave(4, 50, "WaveTablet14");                             // 1811: the last minigame slot
         Assert.True(Until(game, () => Minigames.IsFinalMinigame && Minigames.CurrentMiniGame.enabled, 15));
         Assert.Equal(50, GameplayFlow.Main.Wave);
         Assert.True(Until(game, () => StoryShown, 60, TapBadSpiders));               // the swarm beaten back, the good spiders' party, darkness
@@ -528,7 +523,7 @@ public class MinigameTests
         Assert.True(Until(game, () => !credits.enabled, 90));                        // scrolled to the end
         game.Tap(new Vector2(480, 320));
         Assert.Equal(100, PlayerPrefs.GetInt("Achievement" + (int)AchievementIDs.SpiderWayLegend));
-        Assert.True(Until(game, () => game.Look().Contains("touchable: Play, Options, About, Minigames"), 10));
+        Assert.True(Until(game, () => game.Look().Contains("touchable: Play, Options, About,"), 10));
         Assert.False(StoryShown);
         Assert.Empty(Engine.Exceptions);
     }

@@ -127,24 +127,22 @@ public class ServicesTests
         var game = StartWith(4);
         Run(game, "tap Options|wait 3|tap Statistics|wait 2|tap ShareStatistics|wait 1");
         Assert.Contains("[Java] com.galvelio.FacebookAgent.OpenSession(1, \"[\"publish_stream\"]\")", Engine.Log);
-
-        var facebook = GameObject.Find("FacebookAgent");
-        facebook.SendMessage("Droid_FacebookAgentEvent", "{\"ID\":" + (int)FacebookAgentEvent.SessionOpened + ",\"HandleID\":1}");
-        game.Wait(2);
+        Assert.Contains("Android Facebook Event: {\"ID\":" + (int)FacebookAgentEvent.SessionOpened + ",\"HandleID\":1}", Engine.Log);
         string share = Engine.Log.Single(l => l.StartsWith("[Java] com.galvelio.FacebookAgent.ShareStory(2, "));
         Assert.Contains("\"caption\":\"My SpiderWay Statistics!\"", share);
+        Assert.Contains("\"description\":\"I have played SpiderWay for ", share);
         Assert.Contains("\"link\":\"market://details?id=", share);
         Assert.Contains("[Java] com.galvelio.FacebookAgent.GrabUserInfo(3)", Engine.Log);
 
         // the user's data goes to the lite version's ads, and the banners are refreshed
+        var facebook = GameObject.Find("FacebookAgent");
         facebook.SendMessage("Droid_FacebookAgentEvent", "{\"ID\":3,\"HandleID\":3,\"Data\":\"{\\\"name\\\":\\\"Ann\\\",\\\"birthday\\\":\\\"01/02/1990\\\",\\\"gender\\\":\\\"female\\\"}\"}");
         Assert.Equal("Ann", FacebookAgent.instance.Name);
         Assert.Contains("[Java] com.galvelio.AdmobAgent.SetGender(20)", Engine.Log);
         Assert.Contains("[Java] com.galvelio.AdmobAgent.RefreshAllActiveBanners()", Engine.Log);
 
-        // the share's answer is handled once
-        facebook.SendMessage("Droid_FacebookAgentEvent", "{\"ID\":" + (int)FacebookAgentEvent.Succeeded + ",\"HandleID\":2}");
-        Assert.DoesNotContain("Facebook Handle with ID: 2 could not be found!", Engine.Log);
+        // the share's answer came and was handled once
+        Assert.Contains("Android Facebook Event: {\"ID\":" + (int)FacebookAgentEvent.Succeeded + ",\"HandleID\":2}", Engine.Log);
         facebook.SendMessage("Droid_FacebookAgentEvent", "{\"ID\":" + (int)FacebookAgentEvent.Succeeded + ",\"HandleID\":2}");
         Assert.Contains("Facebook Handle with ID: 2 could not be found!", Engine.Log);
         Assert.Empty(Engine.Exceptions);

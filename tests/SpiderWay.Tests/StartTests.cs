@@ -21,7 +21,7 @@ public class StartTests
         var game = Menu();
         Assert.Equal(Layers.MenuAndOptions, LayerManager.CurrnetLayer);
         Assert.True(((Vector2)Camera.main.transform.position).magnitude < 1);
-        Assert.Contains("touchable: Play, Options, About, Minigames", game.Look());
+        Assert.Contains("touchable: Play, Options, About, CheatA", game.Look());         // no minigame unlocked: its sign is away
         Assert.True(SharedManager.SoundManager.IsMusicPlaying((int)BackGroundMusic.Menu));
         Assert.All(GameController.Main.pumpkins, p => Assert.True(p.lights[0].animator.isFading()));
         Assert.Equal(1, PlayerPrefs.GetInt("RunCount"));

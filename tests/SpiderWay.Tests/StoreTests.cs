@@ -51,6 +51,8 @@ public class StoreTests
     public void StoreFromTheEndTabletSellsItemsForCoinsAndCloses()
     {
         var game = StoreOpen(400);
+        Assert.Equal(0, PlayerPrefs.GetInt("Hearts"));              // opening it buys nothing
+        Assert.Equal(400, PlayerPrefs.GetInt("Coins"));
         Assert.Equal(Layers.Credits, LayerManager.CurrnetLayer);
         Assert.Contains("StoreIce", Touchable(game));
         Assert.DoesNotContain("Restart", Touchable(game));
@@ -105,35 +107,21 @@ public class StoreTests
     }
 
     [Fact]
-    public void RatingAndAFacebookShareGiveFreeCoinsOnceEach()
+    public void RatingGivesFreeCoinsOnceAndTheFacebookOfferIsNotAvailable()
     {
         var game = StoreOpen(100);
         game.Tap("StoreMoreCoins");
         game.Wait(2);
         game.Tap("StoreFreeCoins");
         game.Wait(2);
-        Assert.Contains("\"Share us on facebook\", \"and earn 500 coins.\", \"Rate SpiderWay\", \"and earn 500 coins.\"", game.Look());
-
-        // the share goes to Facebook's Java side; its answers come back as that side sends them
-        game.Tap("StoreFacebook");
-        game.Wait(1);
-        var facebook = GameObject.Find("FacebookAgent");
-        int session = int.Parse(Engine.Log.Last(l => l.StartsWith("[Java] com.galvelio.FacebookAgent.OpenSession(")).Split('(', ',')[1]);
-        facebook.SendMessage("Droid_FacebookAgentEvent", "{\"ID\":" + (int)FacebookAgentEvent.SessionOpened + ",\"HandleID\":" + session + "}");
-        game.Wait(1);
-        Assert.Equal(100, PlayerPrefs.GetInt("Coins"));
-        int share = int.Parse(Engine.Log.Last(l => l.StartsWith("[Java] com.galvelio.FacebookAgent.ShareStory(")).Split('(', ',')[1]);
-        facebook.SendMessage("Droid_FacebookAgentEvent", "{\"ID\":" + (int)FacebookAgentEvent.Succeeded + ",\"HandleID\":" + share + "}");
-        game.Wait(3);
-        Assert.Equal(600, PlayerPrefs.GetInt("Coins"));
-        Assert.Equal(1, PlayerPrefs.GetInt("FbAndRate"));
+        Assert.Contains("\"Facebook sharing is\", \"not available.\", \"Rate SpiderWay\", \"and earn 500 coins.\"", game.Look());
         Assert.DoesNotContain("StoreFacebook", Touchable(game));
 
         game.Tap("StoreRate");
         game.Wait(3);
         Assert.Single(Engine.Log, "[OpenURL] market://details?id=com.solderex.spiderway");
-        Assert.Equal(1100, PlayerPrefs.GetInt("Coins"));
-        Assert.Equal(3, PlayerPrefs.GetInt("FbAndRate"));
+        Assert.Equal(600, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(2, PlayerPrefs.GetInt("FbAndRate"));
         Assert.Contains("\"You have already rated\", \"SpiderWay.\"", game.Look());
         Assert.DoesNotContain("StoreRate", Touchable(game));
         Assert.Empty(Engine.Exceptions);

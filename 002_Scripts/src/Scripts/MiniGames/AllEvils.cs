@@ -86,10 +86,10 @@ public class AllEvils : MiniGame
 
     void SendBadSpider(BadSpiderType type, int lineIndex, bool isSick)
     {
+        ItemSended++;
         Spider spider = FirstAvailableBadSpider(type);
         if (spider != null)
         {
-            ItemSended++;
             if (type == BadSpiderType.Fast)
             {
                 float speed = UnityEngine.Random.Range(minSpiderSpeed + 4, maxSpiderSpeed + 4);

@@ -52,7 +52,6 @@ public class Tutorials : MiniGame {
 		hand.Deactivate ();	
 		GameplayFlow.Main.DeactiveEveryThings ();		
 		GameController.Main.minigames.TutorialsPassed ();
-		LayerManager.SetLayer (Layers.Gameplay);
 		FinishMinigame ();
 	}
 		
@@ -88,7 +87,7 @@ public class Tutorials : MiniGame {
 			case 3:
 				helpSpider.Silence ();
 				
-				LayerManager.SetLayers (Layers.Gameplay, Layers.SkipTutorialsButton);
+				LayerManager.SetLayer (Layers.Gameplay);
 				goalIsReachSpiders = true;
 				lockState = TutorialLockState.DrawAllowed;
 				forbiddenLineIndex = 2;
@@ -107,7 +106,7 @@ public class Tutorials : MiniGame {
 			case 6:
 				helpSpider.Silence ();			
 				
-				LayerManager.SetLayers (Layers.Gameplay, Layers.SkipTutorialsButton);
+				LayerManager.SetLayer (Layers.Gameplay);
 				hand.DrawLine (new Vector3(315,90,15), new Vector3(385,25,15), true);
 				lockState = TutorialLockState.DrawAllowed;
 				forbiddenLineIndex = 0;
@@ -126,7 +125,7 @@ public class Tutorials : MiniGame {
 				break;			
 			
 			case 11:
-				LayerManager.SetLayers (Layers.Gameplay, Layers.SkipTutorialsButton);
+				LayerManager.SetLayer (Layers.Gameplay);
 				helpSpider.Silence ();			
 				
 				desiredPoints = 300;
@@ -149,7 +148,7 @@ public class Tutorials : MiniGame {
 					"of the web threads you just drew.", "Only then you'll be able to draw", "new ones.");
 				break;	
 			case 18:
-				LayerManager.SetLayers (Layers.Gameplay, Layers.SkipTutorialsButton);
+				LayerManager.SetLayer (Layers.Gameplay);
 				helpSpider.Silence ();
 				
 				lockState = TutorialLockState.CleaningAllowed;

@@ -2277,7 +2277,7 @@ public class GameController : MonoBehaviour
     private void ResetScore()
     {
 
-        lastRestart = TimePlayed;
+        lastRestart = timePlayed;
         itemsPurchased = sickBadSurvived = sickBadKilled = fastBadKilled = fastBadSurvived = NormalBadKilled = normalBadSurvived = bigBadKilled = bigBadSurvived =
             goodSadSpiders = GoodHappySpiders = candyEaten = candyEscaped = giftsWrong = giftsDelivered = giftEscaped = giftEaten = champagnesWrong = champagnesDelivered =
             champagneEscaped = champagneEaten = websUsed = websReachedToMaxCombo = uselessWebs = colorSpiders = windSpiders = bombSpiders = iceSpiders =

@@ -108,28 +108,32 @@ public class GoodSpider : Spider
         if (cl != this.inProgressCollider && cl.tag == "Candy")
         {
             this.inProgressCollider = cl;
-            foreach (Candy current in Gameplay.Main.candies)
+            using (IEnumerator<Candy> enumerator = ((IEnumerable<Candy>)Gameplay.Main.candies).GetEnumerator())
             {
-                if (current.enabled && !(current.myCollider != cl))
+                while (enumerator.MoveNext())
                 {
-                    if ((current.CandyColor == this.color || this.IsInRainbowMode) && !current.Eaten)
+                    Candy current = enumerator.Current;
+                    if (current.enabled && !(current.myCollider != cl))
                     {
-                        if (current.FirstSample == 1)
+                        if ((current.CandyColor == this.color || this.IsInRainbowMode) && !current.Eaten)
                         {
-                            return;
+                            if (current.FirstSample == 1)
+                            {
+                                return;
+                            }
+                            SharedManager.SoundManager.PlaySFXSound(34 + GoodSpider.CandySoundIndex);
+                            current.Eated();
+                            if (!GameController.Main.minigames.IsActive)
+                            {
+                                Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
+                            }
+                            else
+                            {
+                                Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
+                                GameController.Main.minigames.candyMinigame.CandyTaken(current.CandyColor);
+                            }
+                            break;
                         }
-                        SharedManager.SoundManager.PlaySFXSound(34 + GoodSpider.CandySoundIndex);
-                        current.Eated();
-                        if (!GameController.Main.minigames.IsActive)
-                        {
-                            Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
-                        }
-                        else
-                        {
-                            Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
-                            GameController.Main.minigames.candyMinigame.CandyTaken(current.CandyColor);
-                        }
-                        break;
                     }
                 }
             }
@@ -137,28 +141,36 @@ public class GoodSpider : Spider
         if (!this.gift.Visible && cl != this.inProgressCollider && cl.tag == "Gift")
         {
             this.inProgressCollider = cl;
-            foreach (GiftChampagne giftChampagne in Gameplay.Main.gifts)
+            using (IEnumerator<GiftChampagne> enumerator1 = ((IEnumerable<GiftChampagne>)Gameplay.Main.gifts).GetEnumerator())
             {
-                if (giftChampagne.enabled && !(giftChampagne.myCollider != cl) && !giftChampagne.Eaten)
+                while (enumerator1.MoveNext())
                 {
-                    SharedManager.SoundManager.PlaySFXSound(76);
-                    giftChampagne.Eated();
-                    this.gift.Visible = true;
-                    break;
+                    GiftChampagne giftChampagne = enumerator1.Current;
+                    if (giftChampagne.enabled && !(giftChampagne.myCollider != cl) && !giftChampagne.Eaten)
+                    {
+                        SharedManager.SoundManager.PlaySFXSound(76);
+                        giftChampagne.Eated();
+                        this.gift.Visible = true;
+                        break;
+                    }
                 }
             }
         }
         if (!this.champagne.Visible && cl != this.inProgressCollider && cl.tag == "Champagne")
         {
             this.inProgressCollider = cl;
-            foreach (GiftChampagne giftChampagne1 in Gameplay.Main.champagnes)
+            using (IEnumerator<GiftChampagne> enumerator2 = ((IEnumerable<GiftChampagne>)Gameplay.Main.champagnes).GetEnumerator())
             {
-                if (giftChampagne1.enabled && !(giftChampagne1.myCollider != cl) && !giftChampagne1.Eaten)
+                while (enumerator2.MoveNext())
                 {
-                    SharedManager.SoundManager.PlaySFXSound(77);
-                    giftChampagne1.Eated();
-                    this.champagne.Visible = true;
-                    break;
+                    GiftChampagne giftChampagne1 = enumerator2.Current;
+                    if (giftChampagne1.enabled && !(giftChampagne1.myCollider != cl) && !giftChampagne1.Eaten)
+                    {
+                        SharedManager.SoundManager.PlaySFXSound(77);
+                        giftChampagne1.Eated();
+                        this.champagne.Visible = true;
+                        break;
+                    }
                 }
             }
         }
@@ -207,15 +219,19 @@ public class GoodSpider : Spider
             bool flag = false;
             if (this.State == SpiderState.Walking)
             {
-                foreach (Candy current in Gameplay.Main.candies)
+                using (IEnumerator<Candy> enumerator = ((IEnumerable<Candy>)Gameplay.Main.candies).GetEnumerator())
                 {
-                    if (current.enabled && (current.enabled && !current.IsDeactiving) && (current.LineIndex == this.lineIndex && (this.IsInRainbowMode || current.CandyColor == this.Color)))
+                    while (enumerator.MoveNext())
                     {
-                        float distance = this.GetDistance(current.position, this.MyTransform.position);
-                        if (distance <= (float)120 || current.FirstSample > 0 && distance <= (float)150)
+                        Candy current = enumerator.Current;
+                        if (current.enabled && (current.enabled && !current.IsDeactiving) && (current.LineIndex == this.lineIndex && (this.IsInRainbowMode || current.CandyColor == this.Color)))
                         {
-                            flag = true;
-                            break;
+                            float distance = this.GetDistance(current.position, this.MyTransform.position);
+                            if (distance <= (float)120 || current.FirstSample > 0 && distance <= (float)150)
+                            {
+                                flag = true;
+                                break;
+                            }
                         }
                     }
                 }
@@ -723,7 +739,7 @@ public class GoodSpider : Spider
                 {
                     Gameplay.Main.ShowCorrectSign(this.lineIndex);
                 }
-                GameController.Main.hud.scoreboard.AddScore(100);
+                GameController.Main.hud.scoreboard.AddScore(10);
                 return;
             }
             if (GameController.Main.minigames.IsActive && GameController.Main.minigames.CurrentMinigameType == MiniGameType.Candy)

@@ -28,7 +28,7 @@ public class _News : MonoBehaviour {
 	{
 		string LastNews =  PlayerPrefs.GetString(PPPLastNews,"2010-01-01 12:12:21");;
 		URLConnection.main.RequestASyncData( "http://news.example/online_data/news.php?job=any&appid=" 
-		                                   + SharedManager.main.AppStoreID + "&news=" + WWW.EscapeURL(LastNews) + "&uid=" 
+		                                   + SharedManager.main.AppStoreID + "&news=" + LastNews + "&uid=" 
 		                                   + SystemInfo.deviceUniqueIdentifier ,
 		                                   (ev, data) => 
 		                                     {

@@ -44,6 +44,7 @@ public class InitTutorials : MiniGame
 	public void TakeOutSkipButton()
 	{
 		takeout=true;
+		LayerManager.SetLayer(Layers.Gameplay);
 		skipButtonSprite.animator.FadeTo(0,act);
 	}
 	

@@ -19,7 +19,7 @@ public  class MiniGames : MonoBehaviour
 	
 	private bool tutorialsFinished;
 	
-	public Tutorials tutorials;
+	public InitTutorials tutorials;
 	
 	public CandyMinigame candyMinigame;
 	

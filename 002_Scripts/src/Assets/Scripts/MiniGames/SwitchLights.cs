@@ -195,9 +195,9 @@ private void SendSpider (int lineIndex)
 {
 	if(!ContinueMinigame)
 		return;
+	ItemSended++;
 	GoodSpider spider = FirstAvailableBadSpider;
 	if (spider != null) {
-		ItemSended++;
 		float speed = UnityEngine.Random.Range (minSpiderSpeed, maxSpiderSpeed);
 	
 		spider.SetRandomColor ();

@@ -409,12 +409,13 @@ public class AllStars : MiniGame
 
     void SendStar()
     {
+        ItemSended++;
+
         StarType starType = (StarType)Random.Range(0, 3);
 
         SoundStar tempStar = FirstAvailableStar(starType);
         if (tempStar != null)
         {
-            ItemSended++;
             starCount++;
 
             /* Find the line of star */

@@ -242,7 +242,7 @@ public class Store : MonoBehaviour {
     {
         facebookAndRate = new BitwiseFlag();
         facebookAndRate.FromInt(PlayerPrefs.GetInt("FbAndRate"));
-        DisableFb(facebookAndRate[0]);
+        DisableFb(true);
         if (facebookAndRate[1])
         {
             DisableRate(true);

@@ -28,7 +28,6 @@ public class Heart : Item {
 
     void Beat3(object sender, AnimatorEvent ev) {
         if (ev == AnimatorEvent.Ended) {
-            GameController.Main.hud.AddOneHeart();
             Sprite.Size = originalSize;
             Sprite.animator.ScaleTo(originalSize * Settings.Main.HeartLargeK,
                 new ActionSetting(Settings.Main.HeartBeatingTime, 6, true, EaseMode.CubicOut, AnimatorEndAct.Nothing, ResetAndDeactive));
