@@ -369,8 +369,8 @@ public class GameplayTests
         game.Do("type 3");
         game.Do("tap 315 620");                          // "Do": unlock achievement number 3
         Assert.False(GameController.Main.IsAchivementLocked(AchievementIDs.GodOfSpiders));
-        game.Do("tap 360 620");                          // "Reset": the first wave tablets show the minigames
-        Assert.Contains("Activated", Engine.Log);
+        game.Do("tap 360 620");                          // "Reset": the first five wave tablets show the minigames
+        Assert.All(GameController.Main.waveDetailsTablet.Take(5), t => Assert.True(t.minigameObject.active));
         Assert.Empty(Engine.Exceptions);
     }
 

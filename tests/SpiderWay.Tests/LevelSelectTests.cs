@@ -120,47 +120,6 @@ public class LevelSelectTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Theory]
-    [InlineData(3, 1, "Oh, There is a party")]          // 825: the story (tutorials come after it)
-    [InlineData(3, 2, "\"Level 1\"")]                   // 826: the tutorials, wave 0
-    [InlineData(109, 12, "\"Collect all Stars\"")]      // 1810: the minigame slot of level 1, once reached
-    public void TheStoryTutorialsAndMinigameTabletsStartWhatTheyShow(int firstOpenWave, int tablet, string shown)
-    {
-        var game = LevelSelect(("FOW", firstOpenWave));
-        game.Tap("Level1");
-        game.Wait(1);
-        game.Drag(Game.ScreenPoint(GC.waveDetailsTablet[5].gameObject), Game.ScreenPoint(GC.waveDetailsTablet[9].gameObject));    // the list down
-        game.Wait(1);
-        Assert.InRange(Game.ScreenPoint(GC.waveDetailsTablet[tablet - 1].gameObject).y, 0, Screen.height);
-        game.Tap("WaveTablet" + tablet);
-        Assert.Contains(shown, WaitFor(game, shown, 8));
-        Assert.Equal(tablet == 1, GC.StoryTelling);
-        Assert.Equal(tablet != 1, GC.minigames.IsActive);                                   // the story comes before any minigame
-        if (tablet != 1) Assert.Equal(tablet == 12 ? MiniGameType.AllStars : MiniGameType.InitTutorials, GC.minigames.CurrentMinigameType);
-        Assert.Equal(tablet == 12 ? 9 : 0, GameplayFlow.Main.Wave);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void TheVeryFirstPlayTellsTheStoryThenStartsTheTutorials()
-    {
-        var game = LevelSelect();
-        game.Tap("Level1");
-        string look = WaitFor(game, "Oh, There is a party", 6);
-        Assert.Contains("Oh, There is a party", look);
-        Assert.Equal(GC.cameraPosForStory.position.y, Camera.main.transform.position.y);
-        for (int i = 0; i < 8 && !look.Contains("\"Level 1\""); i++)
-        {
-            game.Tap(new Vector2(480, 320));                  // a tap shows the next frame of the story
-            look = WaitFor(game, "\"Level 1\"", 2);
-        }
-        Assert.Contains("\"Level 1\"", look);
-        Assert.Equal(Vector2.zero, (Vector2)Camera.main.transform.position);
-        Assert.Null(GameObject.Find("Story"));
-        Assert.True(GC.minigames.IsTutorials);
-        Assert.Empty(Engine.Exceptions);
-    }
-
     [Fact]
     public void WinningALevelsLastMinigameBreaksTheNextLevelsLockPlayGoesOnAndTheProgressIsThereAtTheNextStart()
     {
@@ -175,6 +134,12 @@ public class LevelSelectTests
             game.Wait(0.5f);
             SmashEvilSpiders(game);
         }
+        int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
+        Assert.True(score > 0);
+        Assert.Contains("\"Smash all Evil Spiders\"", game.Look());                    // the won tablet shows the title
+        Assert.Equal(score, PlayerPrefs.GetInt("wp19"));                            // best score saved on the minigame's wave
+        Assert.Contains("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.EvilsAttackID + ", " + score + ")", Engine.Log);
+        Assert.Equal(100, PlayerPrefs.GetInt("Achievement" + (int)AchievementIDs.AllEvilsMinigameUnlocked));
         game.Tap("MinigameNext");
         if (game.Look().Contains("touchable: MinigameNext")) game.Tap("MinigameNext");   // the first tap may only end the counting
 

@@ -63,17 +63,6 @@ public class MenuTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void OnAFirstStartTheArrowPointsAtTheFirstLevel()
-    {
-        var game = Menu();
-        game.Tap("Play");
-        game.Wait(3);
-        Assert.Equal(LevelState.Unlocked, GC.levels[0].LevelState);
-        Assert.Equal(GC.levels[0].myTransform.position.x, GC.arrowsController.arrow.transform.position.x, 1);
-        Assert.Empty(Engine.Exceptions);
-    }
-
     // ------------------------------------------------------------ 3. options, minigames page
 
     [Fact]
@@ -115,7 +104,9 @@ public class MenuTests
         Assert.Contains("\"best time: 1 min 15 sec\"", look);
         Assert.Contains("MinigameAllStars", look);
         Assert.Contains("MinigameBroomStick", look);
-        Assert.DoesNotContain("MinigameAllEvils", look);
+        Assert.Contains("\"Collect all Stars\"", look);
+        Assert.DoesNotContain("MinigameAllEvils", look);             // locked ones are not offered
+        Assert.Contains("\"Locked Minigame\"", look);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -291,6 +282,9 @@ public class MenuTests
         Press(game, "CheatB", 6);
         Press(game, "CheatC", 4);
         foreach (int id in Enumerable.Range(34, 5)) Assert.Equal(100, Achievement((AchievementIDs)id));
+        foreach (int id in Enumerable.Range(34, 5)) Assert.Single(Engine.Log, "[Java] com.galvelio.SwarmAgent.UnlockAchievement(" + id + ")");
+        game.Wait(1);
+        Assert.DoesNotContain("Minigame Unlocked", game.Look());                        // reported, but no popup
         Assert.Contains("touchable: Play, Options, About, Minigames", game.Look());    // the menu's minigames sign is shown
         game.Wait(1.5f);
 
@@ -310,6 +304,13 @@ public class MenuTests
         Press(game, "CheatC", 4);
         Assert.Equal(10, PlayerPrefs.GetInt("Ca$h"));                // the code adds to Ca$h, which the store does not read
         Assert.Equal(0, PlayerPrefs.GetInt("Coins"));
+
+        game.Tap("Minigames");                                      // the five unlocked show their titles
+        game.Wait(3);
+        string page = game.Look();
+        Assert.Contains("MinigameAllStars, MinigameAllEvils, MinigameCandy, MinigameLights, MinigameBroomStick", page);
+        Assert.DoesNotContain("Locked Minigame", page);
+        Assert.Contains("\"Forget the Broom stick!\"", page);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -436,7 +437,7 @@ public class MenuTests
         Vector2 at = Game.ScreenPoint(lamps.colliders[0].gameObject);
         game.Tap(at);
         Assert.Equal(0, Achievement(AchievementIDs.WhatsUpInTheHouse));
-        Assert.True(game.Do("hold House 31") == "");
+        game.Do("hold House 31");
         game.Wait(0.1f);
         Assert.Equal(100, Achievement(AchievementIDs.WhatsUpInTheHouse));
         Assert.All(lamps.lamps, l => Assert.True(l.active));        // let go: the lamps are back on

@@ -74,7 +74,8 @@ public class MinigameTests
         }
     }
 
-    static int Faults { get { return (int)typeof(MiniGame).GetField("faults", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Minigames.CurrentMiniGame); } }
+    /// <summary>The faults the HUD shows: its wrong signs in sight.</summary>
+    static int Faults { get { return Gameplay.Main.minigameWrongSigns.Count(s => s.GetComponent<NSpriteBase>().Visible); } }
 
     /// <summary>The end tablet is in and has counted the score up.</summary>
     static bool EndTabletIn(Game game) { return game.Look().Contains("touch layers: GameOverMenu") && !GameController.Main.endminigameTablet.enabled; }
@@ -102,50 +103,7 @@ public class MinigameTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void LockedMinigamesAreNotOfferedAndOnceUnlockedShowTheirTitles()
-    {
-        var game = StartTests.Menu();
-        game.Tap("Minigames");
-        game.Wait(3);
-        Assert.Contains("touchable: MinigamesBack, PlayMinigame\n", game.Look());
-        Assert.Contains("\"Locked Minigame\"", game.Look());
-        game.Tap("MinigamesBack");
-        game.Wait(3);
-
-        foreach (var (key, times) in new[] { ("CheatA", 5), ("CheatB", 6), ("CheatC", 4) })        // A5B6C4
-            for (int i = 0; i < times; i++) game.Tap(key);
-        game.Wait(1);
-        game.Tap("Minigames");
-        game.Wait(3);
-        string page = game.Look();
-        Assert.Contains("MinigameAllStars, MinigameAllEvils, MinigameCandy, MinigameLights, MinigameBroomStick", page);
-        Assert.DoesNotContain("Locked Minigame", page);
-        Assert.Contains("\"Collect all Stars\"", page);
-        Assert.Contains("\"Forget the Broom stick!\"", page);
-        Assert.Empty(Engine.Exceptions);
-    }
-
     // ---------------------------------------------------------------- job 24
-
-    [Fact]
-    public void AllEvilsWinsAtItsQuotaSavesItsBestAndReportsItThenNextOpensTheNextLevel()
-    {
-        var game = StoryWave(1, 19, "WaveTablet10");
-        Assert.True(Until(game, () => EndTabletIn(game), 60, TapBadSpiders));
-
-        int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
-        Assert.True(score > 0);
-        Assert.Contains("\"Smash all Evil Spiders\"", game.Look());                    // the won tablet shows the title
-        Assert.Equal(score, PlayerPrefs.GetInt("wp19"));                            // best score saved on the minigame's wave
-        Assert.Contains("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.EvilsAttackID + ", " + score + ")", Engine.Log);
-        Assert.Equal(100, PlayerPrefs.GetInt("Achievement" + (int)AchievementIDs.AllEvilsMinigameUnlocked));
-
-        game.Tap("MinigameNext");
-        Assert.True(Until(game, () => PlayerPrefs.GetInt("l2") == 1, 15));
-        Assert.Equal(2, PlayerPrefs.GetInt("l1"));                                  // level 2 all passed, level 3 open
-        Assert.Empty(Engine.Exceptions);
-    }
 
     [Fact]
     public void AllStarsWinsWhenEveryNoteStarIsTappedAndBombsAvoided()

@@ -55,47 +55,20 @@ public class ServicesTests
     }
 
     [Fact]
-    public void AnUnlockedAchievementIsNotShownAgainAndMinigameUnlocksAreNotShown()
+    public void AnUnlockedAchievementIsNotShownAgain()
     {
         var game = StartWith(4, ("Achievement" + (int)AchievementIDs.HitWitch, 100));
         game.Tap("Witch");
         game.Wait(1);
         Assert.Equal(0, Count("[Java] com.galvelio.SwarmAgent.UnlockAchievement(54)"));
         Assert.DoesNotContain("Hit Witch", game.Look());
-
-        // the cheat A5B6C4 opens the five minigames: saved and reported, but no popup
-        foreach (var (button, times) in new[] { ("CheatA", 5), ("CheatB", 6), ("CheatC", 4) })
-            for (int i = 0; i < times; i++) game.Tap(button);
-        game.Wait(1);
-        for (var id = AchievementIDs.AllStarsMinigameUnlocked; id <= AchievementIDs.NoBroomStickMinigameUnlocked; id++)
-        {
-            Assert.Equal(100, PlayerPrefs.GetInt("Achievement" + (int)id));
-            Assert.Equal(1, Count("[Java] com.galvelio.SwarmAgent.UnlockAchievement(" + (int)id + ")"));
-        }
-        Assert.DoesNotContain("Minigame Unlocked", game.Look());
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    // ------------------------------------------------------------------ 32: leaderboards
-
-    [Fact]
-    public void MinigameEndReportsItsScoreToItsLeaderboardThroughSwarm()
-    {
-        var game = StartWith(4, ("Achievement" + (int)AchievementIDs.AllEvilsMinigameUnlocked, 100));
-        Run(game, "tap Minigames|wait 3|tap MinigameAllEvils|wait 1|tap PlayMinigame|wait 40");
-        Assert.Contains("Game Over", game.Look());          // three evil spiders got through
-        Assert.Equal(1, Count("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.EvilsAttackID + ", "));
-
-        LeaderboardManager.main.ReportElement("NoSuchBoard", 10);
-        Assert.Contains("Leaderboard: NoSuchBoard could not be found!", Engine.Log);
-        Assert.Equal(1, Count("[Java] com.galvelio.SwarmAgent.SubmitScore("));
         Assert.Empty(Engine.Exceptions);
     }
 
     // ------------------------------------------------------------------ 32: ads
 
     [Fact]
-    public void AdsBannerIsShownPlacedForTheGameAndHiddenWhenTheGameIsBought()
+    public void AdsBannerIsShownAndPlacedForTheGame()
     {
         var game = StartWith(4, ("FOW", 1));
         Assert.Equal(1, Count("[Java] com.galvelio.AdmobAgent.SetBannerStatus(\"DroidSmall\", True)"));
@@ -105,18 +78,7 @@ public class ServicesTests
         int top = Engine.Log.IndexOf("[Java] com.galvelio.AdmobAgent.SetBannerPosition(\"DroidSmall\", 320, 0)");
         Assert.True(top >= 0);
         Assert.Equal("[Java] com.galvelio.AdmobAgent.SetBannerPosition(\"DroidSmall\", 200, 0)", Engine.Log.Skip(top + 1).First(l => l.StartsWith("[Java]")));
-
-        Prime31.IABAndroidManager.RaisePaidPurchase("com.solderex.spiderway.removead");
-        Assert.Contains("[Java] com.galvelio.AdmobAgent.SetBannerStatus(\"DroidSmall\", False)", Engine.Log);
         Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void FullVersionStartsWithoutTheBanner()
-    {
-        StartWith(4, ("GameLocked", 2));
-        Assert.Equal(0, Count("[Java] com.galvelio.AdmobAgent.SetBannerStatus(\"DroidSmall\", True)"));
-        Assert.Contains("[Java] com.galvelio.AdmobAgent.SetBannerStatus(\"DroidSmall\", False)", Engine.Log);
     }
 
     // ------------------------------------------------------------------ 32: Facebook

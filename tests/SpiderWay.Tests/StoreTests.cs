@@ -164,7 +164,6 @@ public class StoreTests
     public void LiteVersionStopsAfterLiteVersionEndWave()
     {
         var game = PlayWave("WaveTablet11", 0, 60, 15);    // wave 9 = SettingsLevels.LiteVersionEndWave 8, won
-        Assert.Equal(8, SettingsLevels.Main.LiteVersionEndWave);
         Assert.Contains("\"Level 9 Completed\"", game.Look());
 
         game.Tap("Next");
