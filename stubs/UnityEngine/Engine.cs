@@ -273,12 +273,6 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- Invoke
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invocations.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method) { invocations.RemoveAll(i => i.owner == owner && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return invocations.Any(i => i.owner == owner && i.method == method); }
         static void RunInvocations()
         {
             foreach (var i in invocations.Where(i => Time.time >= i.at).ToArray())
@@ -458,11 +452,6 @@ namespace UnityEngine
                 return copy;
             }
             return v;
-        }
-
-        internal static Type FindType(string name)
-        {
-            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
         }
     }
 
