@@ -10,7 +10,6 @@ namespace UnityEngine
         internal bool enabledSelf = true;
         public bool enabled { get { return enabledSelf; } set { enabledSelf = value; } }
         public bool isTrigger;
-        public Material material;
         public Rigidbody attachedRigidbody
         {
             get { for (Transform t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; }
@@ -84,22 +83,8 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-    }
-
-    public class MeshCollider : Collider { public Mesh sharedMesh; }
-
     public class Rigidbody : Component
     {
-        public bool isKinematic;
-        public bool useGravity = true;
-        public Vector3 velocity;
-        public float mass = 1;
-        public void Sleep() { }
-        public void WakeUp() { }
     }
 
     public struct RaycastHit
@@ -107,21 +92,12 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float d) { return origin + direction * d; }
     }
 
     public struct Bounds
     {
         public Vector3 center, extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
-        public Vector3 size { get { return extents * 2; } set { extents = value / 2; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
         public void Encapsulate(Vector3 p)
@@ -129,13 +105,10 @@ namespace UnityEngine
             Vector3 lo = Vector3.Min(min, p), hi = Vector3.Max(max, p);
             center = (lo + hi) / 2; extents = (hi - lo) / 2;
         }
-        public bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
     }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
         {
             var hits = new List<RaycastHit>();
@@ -144,16 +117,6 @@ namespace UnityEngine
                     hits.Add(new RaycastHit { collider = c, point = origin + direction.normalized * d, distance = d });
             return hits.ToArray();
         }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RaycastAll(origin, direction, distance, DefaultRaycastLayers); }
-        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return RaycastAll(ray.origin, ray.direction, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
-        {
-            var all = RaycastAll(origin, direction, distance, layerMask).OrderBy(h => h.distance).ToArray();
-            hit = all.FirstOrDefault();
-            return all.Length > 0;
-        }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hit, distance, layerMask); }
-        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray.origin, ray.direction, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
     }
 
     public struct LayerMask
