@@ -18,9 +18,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1f; }
@@ -40,14 +37,11 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
-    public enum KeyCode { None, Escape, Menu, Return, Space }
 
     public static class Input
     {
@@ -58,15 +52,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
-        public static Touch GetTouch(int i) { return touches[i]; }
-        public static bool multiTouchEnabled { get; set; }
         public static Vector3 acceleration { get; set; } = new Vector3(0, 0, -1);
         public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
         public static float GetAxis(string axis) { return 0f; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
         public static string inputString { get; internal set; } = "";
 
         /// <summary>The host's mouse for the next frame: where it is and whether the button is held.</summary>
@@ -85,13 +73,11 @@ namespace UnityEngine
     {
         public static int width { get; set; }
         public static int height { get; set; }
-        public static float dpi { get { return 160f; } }
         public static ScreenOrientation orientation { get; set; }
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; }
         public static bool autorotateToLandscapeRight { get; set; }
-        public static int sleepTimeout { get; set; }
         internal static void Reset() { width = 960; height = 640; orientation = ScreenOrientation.LandscapeLeft; }
         static Screen() { Reset(); }
     }
@@ -102,9 +88,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Application
@@ -115,14 +98,9 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string loadedLevelName { get; private set; } = "";
-        public static int loadedLevel { get; private set; }
         public static bool isLoadingLevel { get; private set; }
-        public static string persistentDataPath { get { return Directory.GetCurrentDirectory(); } }
-        public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
-        public static string unityVersion { get { return "3.5.7f6"; } }
 
         public static void OpenURL(string url) { Debug.Log("[OpenURL] " + url); }
-        public static void Quit() { Debug.Log("[Quit]"); }
 
         public static void LoadLevel(string name)
         {
@@ -146,7 +124,6 @@ namespace UnityEngine
             isLoadingLevel = false;
         }
         internal static void Reset() { loadedLevelName = ""; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
-        internal static void SetLoadedLevel(string name) { loadedLevelName = name; }
     }
 
     public class WWW
@@ -158,10 +135,7 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel { get { return "SpiderWay Host"; } }
-        public static string deviceName { get { return "host"; } }
         public static string deviceUniqueIdentifier { get { return "0000-host"; } }
-        public static string operatingSystem { get { return "Android OS (host stand-in)"; } }
-        public static int systemMemorySize { get { return 1024; } }
     }
 
     public static class PlayerPrefs
@@ -173,7 +147,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetFloat(string key, float value) { values[key] = value; }
@@ -206,17 +179,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Print(message); }
-        public static void Log(object message, Object context) { Print(message); }
         public static void LogWarning(object message) { Print(message); }
         public static void LogWarning(object message, Object context) { Print(message); }
         public static void LogError(object message) { Print(message); }
         public static void LogError(object message, Object context) { Print(message); }
-        public static void LogException(Exception e) { Engine.Report(e); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void Break() { }
         static void Print(object message)
         {
             string line = message == null ? "Null" : message.ToString();
@@ -238,11 +205,6 @@ namespace UnityEngine
         public void Call(string method, params object[] args) { Record(className + "." + method, args); SignIn(method, args); }
         public T Call<T>(string method, params object[] args) { Record(className + "." + method, args); return SignIn(method, args) is T answer ? answer : default(T); }
         public void CallStatic(string method, params object[] args) { Record(className + "." + method, args); }
-        public T CallStatic<T>(string method, params object[] args) { Record(className + "." + method, args); return default(T); }
-        public T Get<T>(string field) { return default(T); }
-        public void Set<T>(string field, T value) { }
-        public T GetStatic<T>(string field) { return default(T); }
-        public void SetStatic<T>(string field, T value) { }
         public void Dispose() { }
 
         // The Java side of the two Galvelio sign-in agents, a stand-in (Swarm and Facebook are not here): Swarm is enabled
@@ -276,23 +238,12 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
     }
 
-    public class GUIContent
-    {
-        public string text;
-        public Texture image;
-        public GUIContent(string text) { this.text = text; }
-    }
-
-    public class GUIStyle { public int fontSize; public Color normalTextColor; }
-
     public static class GUI
     {
         static bool click;
         static Vector2 guiMouse;
         static string typed = "";
-        public static Color color = Color.white;
         public static bool enabled = true;
-        public static int depth;
 
         /// <summary>Keyboard text the host typed; the next GUI.TextField takes it.</summary>
         public static void Type(string text) { typed += text; }
@@ -306,7 +257,6 @@ namespace UnityEngine
         static bool Clicked(Rect r) { return enabled && click && r.Contains(guiMouse); }
 
         public static bool Button(Rect position, string text) { return Clicked(position); }
-        public static bool Button(Rect position, GUIContent content) { return Clicked(position); }
         public static bool Toggle(Rect position, bool value, string text) { return Clicked(position) ? !value : value; }
         public static string TextField(Rect position, string text)
         {
@@ -314,16 +264,12 @@ namespace UnityEngine
             typed = "";
             return s;
         }
-        public static string TextField(Rect position, string text, int maxLength) { string s = TextField(position, text); return s.Length > maxLength ? s.Substring(0, maxLength) : s; }
-        public static void Label(Rect position, string text) { }
-        public static void Box(Rect position, string text) { }
     }
 
     // ---------------------------------------------------------------- attributes
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
@@ -332,7 +278,5 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 }
