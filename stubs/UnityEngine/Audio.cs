@@ -15,17 +15,13 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f, time;
-        public bool loop, mute, playOnAwake = true, ignoreListenerVolume;
-        public float minVolume, maxVolume = 1f, rolloffFactor = 1f;
+        public bool loop, playOnAwake = true;
         bool playing;
 
         public bool isPlaying { get { return playing; } }
         public void Play() { if (clip == null) return; playing = true; time = 0; }
-        public void Play(ulong delay) { Play(); }
         public void Stop() { playing = false; time = 0; }
-        public void Pause() { playing = false; }
         public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
 
         internal void Advance(float dt)
         {
@@ -39,6 +35,5 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 }
