@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         internal bool enabledSelf = true;
         public bool enabled { get { return enabledSelf; } set { enabledSelf = value; } }
@@ -16,7 +16,7 @@ namespace UnityEngine
         }
         internal virtual bool Raycast(Vector3 origin, Vector3 dir, out float distance) { distance = 0; return false; }
         public Bounds bounds { get { return WorldBounds(); } }
-        internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
+        internal abstract Bounds WorldBounds();
     }
 
     public class BoxCollider : Collider
