@@ -1,7 +1,7 @@
 // Stand-in for Prime31's Android in-app billing plugin (IABAndroid / IABAndroidManager, not in the repo).
 // Google Play is not here, so it answers as an unpaid store would: billing is supported, every purchase
 // comes back not paid (cancelled), a restore finds nothing. Only a test's own call (internal, seen by the
-// test assembly alone) may raise a paid purchase.
+// test assembly alone) may raise a paid purchase or a refund.
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -15,13 +15,13 @@ namespace Prime31
         public static void init(string publicKey)
         {
             Debug.Log("[Billing] init");
-            IABAndroidManager.Raise(IABAndroidManager.billingSupportedEvent, true);
+            IABAndroidManager.RaiseBillingSupported();
         }
 
         public static void purchaseProduct(string productId)
         {
             Debug.Log("[Billing] purchaseProduct " + productId + ": not paid");
-            IABAndroidManager.Raise(IABAndroidManager.purchaseCancelledEvent, productId, "");
+            IABAndroidManager.RaiseNotPaid(productId);
         }
 
         public static void restoreTransactions()
@@ -32,14 +32,18 @@ namespace Prime31
 
     public static class IABAndroidManager
     {
-        public static Action<bool> billingSupportedEvent;
-        public static Action<string, string> purchaseSucceededEvent;
-        public static Action<string, string> purchaseCancelledEvent;
-        public static Action<string, string> purchaseFailedEvent;
-        public static Action<string, string> purchaseRefundedEvent;
+        public static event Action<bool> billingSupportedEvent;
+        public static event Action<string, string> purchaseSucceededEvent;
+        public static event Action<string, string> purchaseCancelledEvent;
+        public static event Action<string, string> purchaseFailedEvent;
+        public static event Action<string, string> purchaseRefundedEvent;
 
-        internal static void Raise(Action<bool> e, bool value) { if (e != null) e(value); }
-        internal static void Raise(Action<string, string> e, string productId, string payload) { if (e != null) e(productId, payload); }
+        static void Raise(Action<bool> e, bool value) { if (e != null) e(value); }
+        static void Raise(Action<string, string> e, string productId, string payload) { if (e != null) e(productId, payload); }
+
+        /// <summary>The store's answers to IABAndroid's calls: billing is supported; a purchase is not paid.</summary>
+        internal static void RaiseBillingSupported() { Raise(billingSupportedEvent, true); }
+        internal static void RaiseNotPaid(string productId) { Raise(purchaseCancelledEvent, productId, ""); }
 
         /// <summary>A paid answer from the store: only tests may raise it.</summary>
         internal static void RaisePaidPurchase(string productId)
@@ -47,5 +51,8 @@ namespace Prime31
             Debug.Log("[Billing] purchase " + productId + ": paid (raised by a test)");
             Raise(purchaseSucceededEvent, productId, "");
         }
+
+        /// <summary>A refund answer from the store: only tests may raise it.</summary>
+        internal static void RaiseRefund(string productId) { Raise(purchaseRefundedEvent, productId, ""); }
     }
 }

@@ -92,7 +92,7 @@ public class StoreTests
         Assert.Contains("[Billing] purchaseProduct " + Pack2 + ": not paid", Engine.Log);
         Assert.Equal(0, PlayerPrefs.GetInt("Coins"));
 
-        IABAndroidManager.Raise(IABAndroidManager.purchaseRefundedEvent, Pack2, "");
+        IABAndroidManager.RaiseRefund(Pack2);
         game.Wait(2);
         Assert.Equal(0, PlayerPrefs.GetInt("Coins"));
 
@@ -150,7 +150,7 @@ public class StoreTests
             game.Tap("BuyBannerButton");
             game.Wait(3);
             Assert.Contains("[Billing] purchaseProduct " + RemoveAd + ": not paid", Engine.Log);
-            IABAndroidManager.Raise(IABAndroidManager.purchaseRefundedEvent, RemoveAd, "");
+            IABAndroidManager.RaiseRefund(RemoveAd);
             game.Wait(1);
             Assert.NotEqual(2, PlayerPrefs.GetInt("GameLocked"));
             Assert.Contains("BuyBannerButton", Touchable(game));
