@@ -107,18 +107,6 @@ public class GOAnimator : MonoBehaviour
 	}
 	
 	
-	IEnumerator _MoveTo(Vector3 pos,float wait)
-	{
-		yield return new WaitForSeconds(wait);
-		MoveTo(pos,Move);
-	}
-	
-	public void MoveTo(Vector3 pos, float wait,ActionSetting setting)
-	{
-		Move = setting;
-		StartCoroutine(_MoveTo(pos,wait));
-	}
-	
 	public void MoveTo(Vector3 pos,ActionSetting setting)
 	{
 		if(!enabled)
@@ -163,18 +151,6 @@ public class GOAnimator : MonoBehaviour
 	}
 	
 	
-	IEnumerator _RotateZTo(float z, float wait)
-	{
-		yield return new WaitForSeconds(wait);
-		RotateZTo(z,Rotate);
-	}
-	
-	public void RotateZTo(float z, float wait,ActionSetting setting)
-	{
-		Rotate = setting;
-		StartCoroutine(_RotateZTo(z,wait));
-	}
-	
 	public void RotateZTo(float z,ActionSetting setting)
 	{
 		if(!enabled)
@@ -190,23 +166,6 @@ public class GOAnimator : MonoBehaviour
 		target_z = z - start_z.eulerAngles.z;
 	}
 	
-	
-	public bool isMoving()
-	{
-		return Move.playing || MoveP.playing;
-	}
-	
-	public bool isRotating()
-	{
-		return Rotate.playing;
-	}
-	
-	public void StopMove()
-	{
-		Move.playing = false;
-		MoveP.playing = false;
-		StopCoroutine("_MoveTo");
-	}
 	
 	public void StopRotate()
 	{
