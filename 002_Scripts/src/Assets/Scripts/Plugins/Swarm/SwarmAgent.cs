@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Galvelio agent for the Swarm Android SDK: login, dashboard, leaderboards and achievements screens, score and unlock submits.
-public class SwarmAgent : GalvelioPlugin {
+public class SwarmAgent : MonoBehaviour {
 
 	private static SwarmAgent _reference;
 	public static SwarmAgent main
@@ -93,30 +93,5 @@ public class SwarmAgent : GalvelioPlugin {
 	public void UnlockAchievement(int achievementid)
 	{
 		__unlockAchievement(achievementid);
-	}
-
-
-	public override string Version {
-		get {
-			return "1.0";
-		}
-	}
-	
-	public override string DeveloperName {
-		get {
-			return "Jordan Sample";
-		}
-	}
-	
-	public override string Description {
-		get {
-			return "Swarm Leaderboards and Achievements.";
-		}
-	}
-	
-	public override string PluginName {
-		get {
-			return "Swarm";
-		}
 	}
 }
