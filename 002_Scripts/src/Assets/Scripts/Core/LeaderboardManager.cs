@@ -16,10 +16,6 @@ public class LeaderboardManager : MonoBehaviour {
 	public void ReportElement(string leaderboardName, int score)
 	{
 		string id = IDOf(leaderboardName);
-		if(id == null){
-			Debug.LogWarning("Leaderboard: " + leaderboardName + " could not be found!");
-			return;
-		}
 		SwarmAgent.main.SubmitScore(int.Parse(id), score);
 	}
 
