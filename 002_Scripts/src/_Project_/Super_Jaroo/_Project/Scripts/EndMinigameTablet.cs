@@ -1,6 +1,6 @@
-// The end-of-minigame tablet: the end-of-wave tablet for minigames (title, score and time, no stars); next goes on by MiniGameFinished.
 using UnityEngine;
 
+// The end-of-minigame tablet: the end-of-wave tablet for minigames (title, score and time, no stars); next goes on by MiniGameFinished.
 public class EndMinigameTablet : EndWaveTablet
 {
 	public void ComeIn(int time, int score)

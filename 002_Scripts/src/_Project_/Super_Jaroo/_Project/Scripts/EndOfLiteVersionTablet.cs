@@ -1,6 +1,6 @@
-// The lite version's wall: instead of the wave after SettingsLevels.LiteVersionEndWave it offers the full version.
 using UnityEngine;
 
+// The lite version's wall: instead of the wave after SettingsLevels.LiteVersionEndWave it offers the full version.
 public class EndOfLiteVersionTablet : Tablet
 {
 	public BoxCollider buyButtonCollider;

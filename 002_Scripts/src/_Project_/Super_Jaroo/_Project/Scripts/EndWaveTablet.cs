@@ -1,6 +1,6 @@
-// The end-of-wave tablet: drops in, counts the wave's score and time up, shows its stars or the loss, and leads on.
 using UnityEngine;
 
+// The end-of-wave tablet: drops in, counts the wave's score and time up, shows its stars or the loss, and leads on.
 public class EndWaveTablet : MonoBehaviour
 {
 	public TextMesh titleText;
