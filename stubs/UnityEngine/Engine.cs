@@ -15,7 +15,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
         static readonly List<Component> loadQueue = new List<Component>();
-        static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly HashSet<long> touching = new HashSet<long>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int loading;
@@ -34,13 +33,11 @@ namespace UnityEngine
         /// <summary>Where printed lines go; standard output unless the host says otherwise.</summary>
         public static Action<string> Output = Console.WriteLine;
 
-        class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
-
         /// <summary>Forgets every object and all engine state: a fresh start of the player.</summary>
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            objects.Clear(); coroutines.Clear(); ExecutionOrder.Clear(); toDestroy.Clear(); loadQueue.Clear(); invocations.Clear(); touching.Clear();
+            objects.Clear(); coroutines.Clear(); ExecutionOrder.Clear(); toDestroy.Clear(); loadQueue.Clear(); touching.Clear();
             Log.Clear(); Exceptions.Clear(); loading = 0; buildingPrefab = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Screen.Reset(); AudioListener.volume = 1f;
             Application.Reset(); GUI.Reset(); Random.seed = 0;
@@ -183,7 +180,6 @@ namespace UnityEngine
             RunCoroutines(typeof(WaitForFixedUpdate));
             Triggers();
             foreach (var m in all) if (Runs(m) && m.started) Message(m, "Update");
-            RunInvocations();
             RunCoroutines(null);
             foreach (var m in all) if (Runs(m) && m.started) Message(m, "LateUpdate");
             GUI.BeginFrame();
@@ -271,17 +267,6 @@ namespace UnityEngine
             co.done = true;
         }
 
-        // ---------------------------------------------------------------- Invoke
-
-        static void RunInvocations()
-        {
-            foreach (var i in invocations.Where(i => Time.time >= i.at).ToArray())
-            {
-                if (i.repeat > 0) i.at += i.repeat; else invocations.Remove(i);
-                if (!i.owner.destroyed && i.owner.go.activeSelf) Message(i.owner, i.method);
-            }
-        }
-
         // ---------------------------------------------------------------- triggers
 
         static void Triggers()
@@ -365,7 +350,6 @@ namespace UnityEngine
                 if (m.enabledSelf && m.go.activeSelf) Message(m, "OnDisable");
                 Message(m, "OnDestroy");
                 coroutines.RemoveAll(r => r.owner == m);
-                invocations.RemoveAll(i => i.owner == m);
             }
             c.destroyed = true;
         }
