@@ -137,12 +137,12 @@ namespace SpiderWayHost
         public static Vector2 ScreenPoint(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
         public static Vector2 ScreenPoint(GameObject go) { return ScreenPoint(go.collider != null ? go.collider.bounds.center : go.transform.position); }
 
-        /// <summary>The touchable object of that name: active, with an enabled collider, on a touch layer that is on if there is one.</summary>
+        /// <summary>The touchable object of that name on the screen: active, with an enabled collider, on a touch layer that is on if there is one.</summary>
         public static GameObject Find(string name)
         {
-            var all = Touchables().Where(g => g.name == name).ToList();
             Rect view = View();
-            return all.FirstOrDefault(g => OnTouchLayer(g) && InView(view, g.collider.bounds.center, 0)) ?? all.FirstOrDefault(OnTouchLayer) ?? all.FirstOrDefault();
+            var all = Touchables().Where(g => g.name == name && InView(view, g.collider.bounds.center, 0)).ToList();
+            return all.FirstOrDefault(OnTouchLayer) ?? all.FirstOrDefault();
         }
 
         static IEnumerable<GameObject> Touchables()

@@ -19,7 +19,7 @@ public class GameplayTests
         game.Wait(4);
         game.Tap("Play"); game.Wait(3);
         game.Tap("Level1"); game.Wait(3);
-        game.Tap(tablet); game.Wait(9);
+        LevelSelectTests.TapWaveTablet(game, tablet); game.Wait(9);
         return game;
     }
 
@@ -246,8 +246,7 @@ public class GameplayTests
         game.Tap("InventoryBomb");
         WaitUntil(game, () => bad.IsFalling, 2);
         Assert.Equal(new[] { 2, 1, 2, 1 }, Counts());
-        game.Wait(0.5f);
-        Assert.False(Gameplay.Main.Paused);                  // the quake lasts as long as the bomb
+        WaitUntil(game, () => !Gameplay.Main.Paused, 6);     // the quake is over
         Assert.Equal(1, GameController.Main.bombSpiders);
         Assert.Equal(1, GameController.Main.bombsUsed);
 

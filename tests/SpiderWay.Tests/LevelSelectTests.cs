@@ -24,6 +24,19 @@ public class LevelSelectTests
 
     static Game LevelSelect(params (string key, int value)[] saved) { return LevelSelect(null, false, saved); }
 
+    /// <summary>The player drags the wave list by a tablet on the screen until that tablet is there too, then taps it.</summary>
+    public static void TapWaveTablet(Game game, string tablet)
+    {
+        var target = GameController.Main.waveDetailsTablet.First(t => t.name == tablet).gameObject;
+        for (int i = 0; i < 20 && Game.Find(tablet) == null; i++)
+        {
+            Vector2 from = Game.ScreenPoint(GameController.Main.waveDetailsTablet.Select(t => Game.Find(t.name)).First(t => t != null));
+            game.Drag(from, from + new Vector2(0, Mathf.Clamp(from.y - Game.ScreenPoint(target).y, -100, 100)));
+            game.Wait(1);
+        }
+        game.Tap(tablet);
+    }
+
     /// <summary>Waits until the screen shows that text (or the time is up).</summary>
     static string WaitFor(Game game, string text, float seconds)
     {
@@ -107,7 +120,7 @@ public class LevelSelectTests
         var game = LevelSelect(("FOW", 3));
         game.Tap("Level1");
         game.Wait(1);
-        game.Tap("WaveTablet5");
+        TapWaveTablet(game, "WaveTablet5");
         string look = WaitFor(game, "\"Level 3\"", 8);
         Assert.Contains("touch layers: WaveSpider", look);
         Assert.Equal(Vector2.zero, (Vector2)Camera.main.transform.position);
@@ -127,7 +140,7 @@ public class LevelSelectTests
         var game = LevelSelect(prefs, true, ("l0", 2), ("l1", 1), ("FOW", 19));
         game.Tap("Level2");
         game.Wait(1);
-        game.Tap("WaveTablet10");                                                           // 1810: the minigame that ends level 2
+        TapWaveTablet(game, "WaveTablet10");                                                // 1810: the minigame that ends level 2
         Assert.Contains("\"Smash all Evil Spiders\"", WaitFor(game, "Smash all Evil Spiders", 8));
         for (int i = 0; i < 80 && !game.Look().Contains("touchable: MinigameNext"); i++)
         {

@@ -455,7 +455,7 @@ public class MenuTests
         game.Wait(3);
         game.Tap("Level1");
         game.Wait(2);
-        game.Tap("WaveTablet4");
+        LevelSelectTests.TapWaveTablet(game, "WaveTablet4");
         for (int i = 0; i < 40 && LayerManager.CurrnetLayer != Layers.Gameplay; i++) game.Wait(0.5f);
         Assert.Equal(Layers.Gameplay, LayerManager.CurrnetLayer);
         return game;

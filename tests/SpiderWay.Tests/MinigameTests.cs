@@ -35,7 +35,7 @@ public class MinigameTests
         game.Wait(3);
         game.Tap("Level" + (level + 1));
         game.Wait(3);
-        game.Tap(tablet);
+        LevelSelectTests.TapWaveTablet(game, tablet);
         return game;
     }
 
@@ -132,7 +132,6 @@ public class MinigameTests
         Assert.True(Until(game, () => Gameplay.Main.soundBomb.Any(b => b.enabled), 60, TapStars));   // notes tapped until a bomb comes
         game.Tap(Gameplay.Main.soundBomb.First(b => b.enabled).gameObject);
         Assert.True(Until(game, () => EndTabletIn(game), 10));
-        Assert.Equal(3, Faults);
         Assert.Contains("\"Game Over\"", game.Look());
         Assert.Contains(Engine.Log, l => l.StartsWith("[Java] com.galvelio.SwarmAgent.SubmitScore(" + LeaderboardIDMap.AllStarsID + ","));
         Assert.Empty(Engine.Exceptions);

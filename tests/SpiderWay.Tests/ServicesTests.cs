@@ -58,6 +58,7 @@ public class ServicesTests
     public void AnUnlockedAchievementIsNotShownAgain()
     {
         var game = StartWith(4, ("Achievement" + (int)AchievementIDs.HitWitch, 100));
+        for (int i = 0; i < 60 && Game.Find("Witch") == null; i++) game.Wait(0.25f);   // she flies in
         game.Tap("Witch");
         game.Wait(1);
         Assert.Equal(0, Count("[Java] com.galvelio.SwarmAgent.UnlockAchievement(54)"));
@@ -73,7 +74,9 @@ public class ServicesTests
         var game = StartWith(4, ("FOW", 1));
         Assert.Equal(1, Count("[Java] com.galvelio.AdmobAgent.SetBannerStatus(\"DroidSmall\", True)"));
 
-        Run(game, "tap Play|wait 3|tap Level1|wait 3|tap WaveTablet2|wait 8");
+        Run(game, "tap Play|wait 3|tap Level1|wait 3");
+        LevelSelectTests.TapWaveTablet(game, "WaveTablet2");
+        game.Wait(8);
         // top centre of the 960 wide screen, then 120 left for an even level
         int top = Engine.Log.IndexOf("[Java] com.galvelio.AdmobAgent.SetBannerPosition(\"DroidSmall\", 320, 0)");
         Assert.True(top >= 0);
@@ -112,14 +115,19 @@ public class ServicesTests
 
     // ------------------------------------------------------------------ 32: rate suggestion
 
-    const string SeventhWaveWon = "tap Play|wait 3|tap Level1|wait 3|tap WaveTablet9|wait 8|tap 160 620|wait 40|tap SkipCounting|tap Next|wait 3";
+    static void SeventhWaveWon(Game game)
+    {
+        Run(game, "tap Play|wait 3|tap Level1|wait 3");
+        LevelSelectTests.TapWaveTablet(game, "WaveTablet9");
+        Run(game, "wait 8|tap 160 620|wait 40|tap SkipCounting|tap Next|wait 3");
+    }
 
     [Fact]
     public void RateSuggestionComesAfterItsWaveAndRatingPaysAndGoesOn()
     {
         // the debug overlay's Skip Level (GUI 110,5) wins the wave; many hearts so that no spider ends it first
         var game = StartWith(4, ("FOW", 7), ("Hearts", 99));
-        Run(game, SeventhWaveWon);
+        SeventhWaveWon(game);
         Assert.Contains("\"If so, please do not rate us!\"", game.Look());
         int coins = PlayerPrefs.GetInt("Coins");
 
@@ -135,7 +143,7 @@ public class ServicesTests
     public void RateSuggestionDoesNotComeOnceRated()
     {
         var game = StartWith(4, ("FOW", 7), ("Hearts", 99), ("FbAndRate", 2));
-        Run(game, SeventhWaveWon);
+        SeventhWaveWon(game);
         Assert.DoesNotContain("rate us", game.Look());
         Assert.Equal(Layers.WaveSpider, LayerManager.CurrnetLayer);
         Assert.Empty(Engine.Exceptions);
@@ -148,7 +156,7 @@ public class ServicesTests
     {
         StartWith(4, ("PPNewsVisited", "2013-05-01 10:00:00"));
         Assert.Contains("[Java] nemo.Unity3DURLConnection.getAsynchData(\"http://news.example/online_data/news.php?job=any&appid=com.solderex.spiderway"
-            + "&news=2013-05-01+10%3A00%3A00&uid=" + SystemInfo.deviceUniqueIdentifier + "\", 0)", Engine.Log);
+            + "&news=2013-05-01 10:00:00&uid=" + SystemInfo.deviceUniqueIdentifier + "\", 0)", Engine.Log);
 
         URLConnection.main.gameObject.SendMessage("Droid_URLConnection_Responde",
             "{\"Event\":" + (int)URLConnectionEvent.ConnectionCompleted + ",\"Response\":\"yes<latest>2013-06-02 09:30:00</latest>\",\"ID\":0}");

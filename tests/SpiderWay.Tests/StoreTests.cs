@@ -25,7 +25,7 @@ public class StoreTests
         game.Wait(3);
         game.Tap("Level1");
         game.Wait(2);
-        game.Tap(waveTablet);
+        LevelSelectTests.TapWaveTablet(game, waveTablet);
         for (int i = 0; i < 150 && !Touchable(game).Contains("SkipCounting"); i++) game.Wait(1);
         Assert.Contains("SkipCounting", Touchable(game));
         game.Wait(2);                                       // the tablet counts the score up

@@ -170,7 +170,6 @@ public class GOAnimator : MonoBehaviour
 	public void StopRotate()
 	{
 		Rotate.playing = false;
-		StopCoroutine("_RotateZTo");
 	}
 	
 	public void StopAll()
