@@ -25,7 +25,7 @@ public class LevelSelectTests
     static Game LevelSelect(params (string key, int value)[] saved) { return LevelSelect(null, false, saved); }
 
     /// <summary>The player drags the wave list by a tablet on the screen until that tablet is there too, then taps it.</summary>
-    public static void TapWaveTablet(Game game, string tablet)
+    internal static void TapWaveTablet(Game game, string tablet)
     {
         var target = GameController.Main.waveDetailsTablet.First(t => t.name == tablet).gameObject;
         for (int i = 0; i < 20 && Game.Find(tablet) == null; i++)
