@@ -2,6 +2,7 @@
 // of the app (engine and static state reset, PlayerPrefs read from the prefs file); the scenes the game
 // loads are built by Scenes.cs; frames run on request; the player's typed commands become mouse input.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -205,6 +206,7 @@ namespace SpiderWayHost
             foreach (var pair in statics) pair.Key.SetValue(null, Copy(pair.Value));
         }
 
-        static object Copy(object v) { return v is Array a ? a.Clone() : v; }
+        // Arrays, lists and dictionaries are copied, so that what a run adds to them does not reach the next start.
+        static object Copy(object v) { return v is Array a ? a.Clone() : v is IList || v is IDictionary ? Activator.CreateInstance(v.GetType(), v) : v; }
     }
 }
