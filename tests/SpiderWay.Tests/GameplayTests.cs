@@ -262,9 +262,12 @@ public class GameplayTests
         game.Wait(1);
         Assert.NotEqual(degree, spider.Degree);
 
+        var leavesWaiting = Gameplay.Main.leaves.Select(l => l.transform.localPosition).ToArray();
         game.Tap("InventoryWind");
         WaitUntil(game, () => Gameplay.Main.ItIsWind, 3);
         WaitUntil(game, () => !Gameplay.Main.ItIsWind, 6);
+        WaitUntil(game, () => Gameplay.Main.leaves.All(l => !l.IsActive), 10);
+        Assert.Equal(leavesWaiting, Gameplay.Main.leaves.Select(l => l.transform.localPosition));    // blown off the lines, back where they wait
 
         game.Tap("InventoryColor");
         WaitUntil(game, () => Gameplay.Main.GoodSpiders.Any(g => g.IsActive && ((GoodSpider)g).IsInRainbowMode), 3);

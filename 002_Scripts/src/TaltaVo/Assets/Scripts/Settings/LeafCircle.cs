@@ -81,10 +81,10 @@ public class Leaf : MonoBehaviour {
         }
         if (increaseDegrees) {
             degree += Time.deltaTime * speed;
-            if (degree >= targetLine.StartDegree + 10) Deactivate();
+            if (degree >= targetLine.StartDegree + 10) { Deactivate(); return; }
         } else {
             degree -= Time.deltaTime * speed;
-            if (degree <= targetLine.StartDegree - 10) Deactivate();
+            if (degree <= targetLine.StartDegree - 10) { Deactivate(); return; }
         }
         distance += distanceGrow;
         Vector2 p = targetLine.GetPoint(degree, distance, state);
