@@ -125,9 +125,11 @@ public class MinigameTests
     public void AllStarsCountsEscapedStarsOutAndATappedBombLosesAtOnce()
     {
         var game = MinigamesPage();
+        var starsWaiting = Gameplay.Main.stars.Select(s => s.transform.position).ToArray();
         game.Tap("MinigameAllStars");
         Assert.True(Until(game, () => Faults == 1, 40));                              // a star ran out untapped
         Assert.Equal(Gameplay.Main.stars.Count(s => s.enabled), SoundStar.InSceneStars);
+        Assert.Empty(Gameplay.Main.stars.Where((s, i) => !s.enabled && s.transform.position != starsWaiting[i]));     // gone back where they wait
 
         Assert.True(Until(game, () => Gameplay.Main.soundBomb.Any(b => b.enabled), 60, TapStars));   // notes tapped until a bomb comes
         game.Tap(Gameplay.Main.soundBomb.First(b => b.enabled).gameObject);

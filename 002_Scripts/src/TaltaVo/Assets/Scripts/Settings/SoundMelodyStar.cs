@@ -36,7 +36,7 @@ public class SoundStar : MonoBehaviour {
 
     public void Deactivate() {
         myTransform.position = defaultPos;
-        enabled = false;
+        enabled = touchable = false;
     }
 
     private bool touchable = true;
@@ -99,6 +99,7 @@ public class SoundStar : MonoBehaviour {
                     Deactivate();
                     --InSceneStars;
                     GameController.Main.minigames.CurrentMiniGame.Fault(lineIndex, false);
+                    return;
                 }
             } else {
                 degree -= change;
@@ -106,6 +107,7 @@ public class SoundStar : MonoBehaviour {
                     Deactivate();
                     --InSceneStars;
                     GameController.Main.minigames.CurrentMiniGame.Fault(lineIndex, false);
+                    return;
                 }
             }
 
