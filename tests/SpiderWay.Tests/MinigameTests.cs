@@ -109,9 +109,12 @@ public class MinigameTests
     public void AllStarsWinsWhenEveryNoteStarIsTappedAndBombsAvoided()
     {
         var game = StoryWave(0, 9, "WaveTablet12");
+        var bombsWaiting = Gameplay.Main.soundBomb.Select(b => b.transform.position).ToArray();
         Assert.True(Until(game, () => Minigames.CurrentMiniGame.enabled, 30, TapBalloon));     // first time: the help spider explains it
         Assert.Equal(MiniGameType.AllStars, Minigames.CurrentMinigameType);
-        Assert.True(Until(game, () => EndTabletIn(game), 150, TapStars));
+        bool bombLeftOnLine = false;
+        Assert.True(Until(game, () => EndTabletIn(game), 150, g => { TapStars(g); bombLeftOnLine |= Gameplay.Main.soundBomb.Where((b, i) => !b.enabled && b.transform.position != bombsWaiting[i]).Any(); }));
+        Assert.False(bombLeftOnLine);                                                // an avoided bomb goes back where it waits
 
         int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
         Assert.Equal(0, Faults);

@@ -33,7 +33,7 @@ public class SoundBomb : MonoBehaviour {
 
     public void Deactivate() {
         myTransform.position = defaultPos;
-        enabled = particles.emit = false;
+        enabled = touchable = particles.emit = false;
     }
 
     private bool touchable = true;
@@ -92,11 +92,13 @@ public class SoundBomb : MonoBehaviour {
                 degree += change;
                 if (degree > GameController.Main.CurrentLevel.lines[lineIndex].StartDegree + 3) {
                     Deactivate();
+                    return;
                 }
             } else {
                 degree -= change;
                 if (degree < GameController.Main.CurrentLevel.lines[lineIndex].StartDegree - 3) {
                     Deactivate();
+                    return;
                 }
             }
 
