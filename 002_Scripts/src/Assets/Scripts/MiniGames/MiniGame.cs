@@ -123,7 +123,7 @@ public abstract class MiniGame : MonoBehaviour
 	public void Fault(int lineIndex,bool finish)
 	{
 		if(GameController.Main.minigames.CurrentMinigameType==MiniGameType.InitTutorials)
-			GameController.Main.minigames.tutorials.FalseSpiders(FaultHappednedFromFinish(lineIndex));
+			GameController.Main.minigames.tutorials.FalseSpiders(finish ? FaultHappednedFromFinish(lineIndex) : FaultHappednedFromStart(lineIndex));
 		else
 		{
 			if(GameController.Main.minigames.CurrentMinigameType==MiniGameType.AllStars)
