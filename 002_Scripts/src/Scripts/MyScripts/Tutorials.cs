@@ -141,7 +141,6 @@ public class Tutorials : MiniGame {
 			case 16:				
 				helpSpider.Speak (tutorialsTextFinished, "But don't worry, You can always",
 					"clean and reuse them using the", "broomstick.");
-				flow++;					
 				break;	
 			case 17:				
 				helpSpider.Speak (tutorialsTextFinished, "Use the broomstick to remove some",
