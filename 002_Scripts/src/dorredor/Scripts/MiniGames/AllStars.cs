@@ -497,6 +497,7 @@ public class AllStars : MiniGame
         int count = Random.Range(MinBombsPerCycle, MaxBombPerCycle + 1);
 
         bombsPlace = new int[count];
+        lastBombSentIndex = -1;
 
         for (int i = 0; i < count; i++)
         {
