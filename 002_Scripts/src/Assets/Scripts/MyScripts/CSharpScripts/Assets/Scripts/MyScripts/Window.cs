@@ -172,7 +172,7 @@ public class Window : MonoBehaviour
     public void SetLocalPosition(Vector3 pos)
     {
         baloon.SetAlpha(1);
-        windowTransform.localPosition = new Vector3(pos.x, pos.y - 30, windowTransform.position.z);
+        windowTransform.localPosition = new Vector3(pos.x, pos.y - 30, windowTransform.localPosition.z);
     }
 
     #endregion
@@ -236,7 +236,7 @@ public class Window : MonoBehaviour
     {
         lineIndex++;
 
-        if (lineIndex < textlines.Length)
+        if (lineIndex < lines.Length)
             textlines[lineIndex].StartAnimate();
         else
         {
