@@ -69,7 +69,8 @@ public class SceneController : MonoBehaviour
 						DestroyImmediate(DestroyList[i], true);
 
 					LoadingTxt.animator.FadeTo(0, ActionSetting.PlayAndDie(0.15f));
-					Loading.animator.FadeTo(0, ActionSetting.PlayAndDie(0.15f));
+					if(Loading)
+						Loading.animator.FadeTo(0, ActionSetting.PlayAndDie(0.15f));
 				}
 			}
 		}
