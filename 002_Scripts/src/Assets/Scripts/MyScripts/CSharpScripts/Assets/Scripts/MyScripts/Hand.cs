@@ -139,15 +139,15 @@ public class Hand : MonoBehaviour
 
     public void PointTwoPoints(Vector3 p1, Vector3 p2)
     {
+        SetZ(Mathf.Min(p1.z, p2.z) - 0.1f);
         this.p1 = new Vector3(p1.x, p1.y, myTransform.position.z);
         this.p2 = new Vector3(p2.x, p2.y, myTransform.position.z);
 
-        SetZ(Mathf.Min(p1.z, p2.z) - 0.1f);
         tapTime = 0;
         state = HandState.Point2Points;
         linestate = DrawLineState.Releasing;
 
-        myTransform.position = p1;
+        myTransform.position = this.p1;
         CurrentFrameIndex = 0;
 
         followingTransform = null;
