@@ -109,9 +109,12 @@ public class MinigameTests
     public void AllStarsWinsWhenEveryNoteStarIsTappedAndBombsAvoided()
     {
         var game = StoryWave(0, 9, "WaveTablet12");
+        var bombsWaiting = Gameplay.Main.soundBomb.Select(b => b.transform.position).ToArray();
         Assert.True(Until(game, () => Minigames.CurrentMiniGame.enabled, 30, TapBalloon));     // first time: the help spider explains it
         Assert.Equal(MiniGameType.AllStars, Minigames.CurrentMinigameType);
-        Assert.True(Until(game, () => EndTabletIn(game), 150, TapStars));
+        bool bombLeftOnLine = false;
+        Assert.True(Until(game, () => EndTabletIn(game), 150, g => { TapStars(g); bombLeftOnLine |= Gameplay.Main.soundBomb.Where((b, i) => !b.enabled && b.transform.position != bombsWaiting[i]).Any(); }));
+        Assert.False(bombLeftOnLine);                                                // an avoided bomb goes back where it waits
 
         int score = GameController.Main.hud.scoreboard.CurrentLevelScore;
         Assert.Equal(0, Faults);
@@ -125,9 +128,11 @@ public class MinigameTests
     public void AllStarsCountsEscapedStarsOutAndATappedBombLosesAtOnce()
     {
         var game = MinigamesPage();
+        var starsWaiting = Gameplay.Main.stars.Select(s => s.transform.position).ToArray();
         game.Tap("MinigameAllStars");
         Assert.True(Until(game, () => Faults == 1, 40));                              // a star ran out untapped
         Assert.Equal(Gameplay.Main.stars.Count(s => s.enabled), SoundStar.InSceneStars);
+        Assert.Empty(Gameplay.Main.stars.Where((s, i) => !s.enabled && s.transform.position != starsWaiting[i]));     // gone back where they wait
 
         Assert.True(Until(game, () => Gameplay.Main.soundBomb.Any(b => b.enabled), 60, TapStars));   // notes tapped until a bomb comes
         game.Tap(Gameplay.Main.soundBomb.First(b => b.enabled).gameObject);
