@@ -120,14 +120,22 @@ public class LevelSelectTests
         var game = LevelSelect(("FOW", 3));
         game.Tap("Level1");
         game.Wait(1);
+        game.Wait(5);                                                                       // then the spider comes while it looks at the player
         TapWaveTablet(game, "WaveTablet5");
         string look = WaitFor(game, "\"Level 3\"", 8);
         Assert.Contains("touch layers: WaveSpider", look);
         Assert.Equal(Vector2.zero, (Vector2)Camera.main.transform.position);
         Assert.Equal(2, GameplayFlow.Main.Wave);
 
+        game.Wait(0.5f);                                                                    // it hangs there; pulled down it closes its eyes, let go it opens them
+        var spider = Object.FindObjectOfType(typeof(MenuSpider)) as MenuSpider;
+        Vector2 at = Game.ScreenPoint(Game.Find("WaveSpider"));
+        game.Drag(at, at - new Vector2(0, 60));
+        Assert.True(!spider.sprites[2].Visible && (spider.sprites[0].Visible || spider.sprites[1].Visible));
+
         WaitFor(game, "touch layers: Gameplay", 5);
         game.Wait(4);
+        Assert.Equal(100, PlayerPrefs.GetInt("Achievement" + (int)AchievementIDs.HurryTrophy));
         Assert.Equal(GamePlayFlowState.Free, GameplayFlow.Main.State);
         Assert.Contains(Gameplay.Main.GoodSpiders, s => s.IsActive);
         Assert.Empty(Engine.Exceptions);

@@ -281,6 +281,8 @@ public class MenuSpider : MonoBehaviour
     public void OpenEyes()
     {
         enabled = true;
+        for (int i = 0; i < 3; i++)
+            sprites[i].Visible = i == frameIndex;
         rightDotSprite.Visible = leftDotSprite.Visible = true;
     }
 }
