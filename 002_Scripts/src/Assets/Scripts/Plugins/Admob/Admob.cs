@@ -77,7 +77,7 @@ public class AdmobBanner{
 		}
 
 
-		if( SmartBannerSize == Vector2.zero )SmartBannerSize = new Vector2(AndroidDisplay.WidthPixels, AndroidDisplay.HeightPixels);
+		if( SmartBannerSize == Vector2.zero )SmartBannerSize = new Vector2(AndroidDisplay.WidthPixels, Size == AdmobBannerSize.SmartLandscape ? 32.0f : 50.0f);
 		Vector2 bannerSize = (Size == AdmobBannerSize.SmartLandscape || Size == AdmobBannerSize.SmartPortrait ) ? SmartBannerSize :   BannerSize(ls,Size);
 		
 		
@@ -172,7 +172,8 @@ public class AdmobAgent : GalvelioPlugin {
 			_reference = this;
 		}else{
 			Debug.LogWarning("Singleton classes can only have 1 instances.", this);
-			DestroyObject(this);
+			DestroyObject(gameObject);
+			return;
 		}
 
 		admob = new AndroidJavaObject("com.galvelio.AdmobAgent");
@@ -403,10 +404,10 @@ public class AdmobAgent : GalvelioPlugin {
 	}
 	private static void iOS_AdmobBannerError(string banner, string error)
 	{
-		if(_reference.onAdmobBannerEvent != null){
-			AdmobBanner bnr = _reference.findBanner(banner);
-			if(bnr != null){
-				bnr.LastErrorMessage = error;
+		AdmobBanner bnr = _reference.findBanner(banner);
+		if(bnr != null){
+			bnr.LastErrorMessage = error;
+			if(_reference.onAdmobBannerEvent != null){
 				_reference.onAdmobBannerEvent(bnr, AdmobBannerEvent.FaildReceiveAd);
 			}
 		}
@@ -426,8 +427,8 @@ public class AdmobAgent : GalvelioPlugin {
 				Debug.Log("Event: " + (AdmobBannerEvent)evt + " for banner: " + banner);
 				if(evt == 1){
 					string error 	= hash.Contains("Error")     ? hash["Error"].ToString(): "UNKNOWN";
-					iOS_AdmobBannerError (banner,error);
 					StartCoroutine(waitAndRequestForNewAdvertise(banner, 20.0f));
+					iOS_AdmobBannerError (banner,error);
 				}else{
 					if(evt == 2)
 					{
