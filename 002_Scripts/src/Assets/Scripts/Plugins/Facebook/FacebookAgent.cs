@@ -28,17 +28,18 @@ public class FacebookAgent : MonoBehaviour {
 
 	void Awake()
 	{
-		facebook = new AndroidJavaObject("com.galvelio.FacebookAgent");
-		facebook.Call("initFacebookAgent",AndroidFacebookAppID, gameObject.name);
-
 		if(_reference == null) 
 		{
 			DontDestroyOnLoad(gameObject);
 			_reference = this;
 		}else{
 			Debug.LogWarning("Singleton classes can only have 1 instances.", this);
-			DestroyObject(this);
+			DestroyObject(gameObject);
+			return;
 		}
+
+		facebook = new AndroidJavaObject("com.galvelio.FacebookAgent");
+		facebook.Call("initFacebookAgent",AndroidFacebookAppID, gameObject.name);
 	}
 	
 	static void __openSession(int hid, string jsonpermissions)
@@ -47,7 +48,7 @@ public class FacebookAgent : MonoBehaviour {
 	}
 	static void __closeSession(int hid)
 	{
-		_reference.facebook.Call("CloseSession");
+		_reference.facebook.Call("CloseSession", hid);
 	}
 	static void __grabUserInfo(int hid)
 	{
