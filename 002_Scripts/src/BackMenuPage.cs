@@ -17,9 +17,9 @@ public class BackMenuPage : MonoBehaviour {
 	// set color and alpha to the sprite and make it visible
 	public void TurnOn(Color c){
 		// if backmenu is already on (means its visibility is on and target alpha is equal to
-		// alpha then we shouldnt bother and just return
+		// alpha and it is not fading out) then we shouldnt bother and just return
 		if(sprite.Visible){
-			if(sprite.VertexColor.a == TargetAlpha){
+			if(sprite.VertexColor.a == TargetAlpha && !setvisibleoff){
 				return;	
 			}
 		}
