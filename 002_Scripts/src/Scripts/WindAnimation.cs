@@ -212,7 +212,7 @@ public class WindAnimation : MonoBehaviour {
 		myTransform[1].rotation = Quaternion.AngleAxis(degree + 90  , Vector3.forward) * q;
 
 		pos = targetLine.GetPoint(degree, 0 , CirclePointState.Outside);
-		myTransform[2].position = new Vector3(pos.x , pos.y , myTransform[1].position.z);
+		myTransform[2].position = new Vector3(pos.x , pos.y , myTransform[2].position.z);
 		myTransform[2].rotation = Quaternion.AngleAxis(degree + 90  , Vector3.forward) * q;
 		
 		distance += distanceGrow;
