@@ -154,7 +154,7 @@ public class SpiderAnim : MonoBehaviour {
 
 	void Start(){
 		change_sleep = Random.Range(BlinkMaxSleep/2,BlinkMaxSleep);
-		if(DotPivotTrns)
+		if(!DotPivotTrns && DotPivot)
 			DotPivotTrns = DotPivot.transform;
 
 		eye_closed = false;
@@ -217,8 +217,8 @@ public class SpiderAnim : MonoBehaviour {
 							if(!lookat){
 								if(Time.time - last_play > pause_time){
 									last_play = Time.time;
-									float random = Random.Range(1,2);
-									pause_time = Random.Range(1,2) + random;
+									float random = Random.Range(1f,2f);
+									pause_time = Random.Range(1f,2f) + random;
 									
 									Vector2 random_point = new Vector2(Random.Range(-FreeLookBounds.x, FreeLookBounds.x),  Random.Range(-FreeLookBounds.y, FreeLookBounds.y));
                                     DotPivot.MoveTo(new Vector3(random_point.x, random_point.y), new ActionSetting(random, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
