@@ -6,7 +6,7 @@ public class Cloud : MonoBehaviour {
     float currentSpeed;
     CloudState state = CloudState.IncreasingSpeed;
     Transform myTransform;
-    float delayTime;
+    float delayTime = 2;
     float totalMove;
     public bool goesLeft = true;
     public int amountOfMoveAllowed = 200;
