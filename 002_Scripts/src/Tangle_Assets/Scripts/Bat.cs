@@ -98,6 +98,7 @@ public class Bat : MonoBehaviour
             {
                 case BatState.Hiding:
                     state = BatState.Hide;
+                    time = 0;
                     break;
 
                 case BatState.Flying:
