@@ -29,9 +29,9 @@ public class TwoStateButton : UIEvent
             Sprite = GetComponent<FSprite>();
 
         if (!SharedManager.SoundManager.Mute)
-            Sprite.CurrentFrame = 1;
+            Sprite.CurrentFrame = headSprite.CurrentFrame = 1;
         else
-            Sprite.CurrentFrame = 0;
+            Sprite.CurrentFrame = headSprite.CurrentFrame = 0;
 
         currentFrame = SharedManager.SoundManager.Mute ? 0 : 1;
 
