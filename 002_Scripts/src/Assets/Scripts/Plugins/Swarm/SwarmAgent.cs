@@ -22,7 +22,8 @@ public class SwarmAgent : MonoBehaviour {
 			_reference = this;
 		}else{
 			Debug.LogWarning("Singleton classes can only have 1 instances.", this);
-			DestroyObject(this);
+			DestroyObject(gameObject);
+			return;
 		}
 
 		swarm = new AndroidJavaObject("com.galvelio.SwarmAgent");
