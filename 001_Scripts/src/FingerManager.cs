@@ -116,15 +116,17 @@ public class FingerManager : MonoBehaviour {
         if ((Application.platform == RuntimePlatform.IPhonePlayer && !Application.isEditor) || UnityRemote || !ForceMouseTouch) {
             Touch[] touches = Input.touches;
 
-            for (int i = 0; i < Mathf.Min(touches.Length, MaxMultitouchFingers); i++) {
+            for (int i = 0; i < touches.Length; i++) {
+                int f = touches[i].fingerId;   //a finger keeps its slot while others lift
+                if (f >= fingers.Length) continue;
                 switch (touches[i].phase) {
                     case TouchPhase.Began:
 
-                        fingers[i] = Finger.resetFinger(touches[i].fingerId, Camera.main.ScreenToWorldPoint(touches[i].position));
+                        fingers[f] = Finger.resetFinger(touches[i].fingerId, Camera.main.ScreenToWorldPoint(touches[i].position));
 
-                        hit = Physics.RaycastAll(vector3(fingers[i].world2DPos, -1000), Vector3.forward, 2000, Culling);
+                        hit = Physics.RaycastAll(vector3(fingers[f].world2DPos, -1000), Vector3.forward, 2000, Culling);
 
-                        data = fingers[i].doTouchingColliders(this, hit);
+                        data = fingers[f].doTouchingColliders(this, hit);
 
                         if (OnScreenTouchEvent != null)
                             OnScreenTouchEvent(TouchEvent.Touched, data);
@@ -133,11 +135,11 @@ public class FingerManager : MonoBehaviour {
 
                     case TouchPhase.Ended:
                     case TouchPhase.Canceled:
-                        fingers[i].world2DPos = Camera.main.ScreenToWorldPoint(touches[i].position);
+                        fingers[f].world2DPos = Camera.main.ScreenToWorldPoint(touches[i].position);
 
-                        hit = Physics.RaycastAll(vector3(fingers[i].world2DPos, -1000), Vector3.forward, 2000, Culling);
+                        hit = Physics.RaycastAll(vector3(fingers[f].world2DPos, -1000), Vector3.forward, 2000, Culling);
 
-                        data = fingers[i].doDetouchingColliders(this, hit);
+                        data = fingers[f].doDetouchingColliders(this, hit);
 
                         if (OnScreenTouchEvent != null)
                             OnScreenTouchEvent(TouchEvent.Detouched, data);
@@ -146,20 +148,20 @@ public class FingerManager : MonoBehaviour {
 
                     case TouchPhase.Moved:
 
-                        if (fingers[i] != null) {
-                            fingers[i].world2DPos = Camera.main.ScreenToWorldPoint(touches[i].position);
+                        if (fingers[f] != null) {
+                            fingers[f].world2DPos = Camera.main.ScreenToWorldPoint(touches[i].position);
 
                             //We need to find the new hit
-                            hit = Physics.RaycastAll(vector3(fingers[i].world2DPos, -1000), Vector3.forward, 2000, Culling);
+                            hit = Physics.RaycastAll(vector3(fingers[f].world2DPos, -1000), Vector3.forward, 2000, Culling);
 
                             //And then call the move function on those colliders
-                            data = fingers[i].doMoveColliders(this, hit);
+                            data = fingers[f].doMoveColliders(this, hit);
 
                             if (OnScreenTouchEvent != null)
                                 OnScreenTouchEvent(TouchEvent.Moved, data);
 
                         } else {
-                            Debug.LogWarning("Finger " + i + " is null!");
+                            Debug.LogWarning("Finger " + f + " is null!");
                         }
 
                         break;
