@@ -127,6 +127,14 @@ public class FrameworkTests
         Assert.Equal(new[] { 0f, 0.25f, 0.5f, 0.75f }, frames.Distinct());
         Assert.True(ended);
         Assert.False(go.active);
+
+        var sheet = new GameObject("Flag").AddComponent<CSprite>();   // three frames on a 2x2 sheet: its last row is half full
+        sheet.TextureSize = new Vector2(20, 20);
+        sheet.Clips = new[] { new AnimClip { Frames = 3, Rows = 2, Columns = 2, CellWidth = 10, CellHeight = 10, FPS = 10, PlayCount = 1 } };
+        sheet.PlayAnim(0);
+        var cells = new List<Vector2>();
+        for (int i = 0; i < 30 && sheet.isAnimPlaying(); i++) { Engine.Step(); cells.Add(new Vector2(sheet.ManualCoord.x, sheet.ManualCoord.y)); }
+        Assert.Equal(new[] { new Vector2(0, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0, 0) }, cells.Distinct());
     }
 
     [Fact]

@@ -54,7 +54,7 @@ public class CSprite : AnimBase {
         int cur = 0;
 
         for( int j = _clip.Rows-1; j >= 0; --j ) {
-            for( int i = 0; i < _clip.Columns; ++i, ++cur) {
+            for( int i = 0; i < _clip.Columns && cur < _clip.Frames; ++i, ++cur) {
                 _frames[cur].x = ( _clip.x + i * _clip.CellWidth ) / TextureSize.x;
                 _frames[cur].y = ( _clip.y + j * _clip.CellHeight ) / TextureSize.y;
 
