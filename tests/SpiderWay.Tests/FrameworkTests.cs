@@ -35,6 +35,17 @@ public class FrameworkTests
 
         game.Tap(go);
         Assert.Equal(new[] { 101 }, ids);
+
+        var framed = new GameObject("Next", typeof(BoxCollider), typeof(FSprite), typeof(FramedButton));   // its sound left off (-1)
+        framed.GetComponent<BoxCollider>().size = new Vector3(100, 50, 10);
+        framed.transform.position = new Vector3(0, 200, 0);
+        framed.GetComponent<FramedButton>().ID = 102;
+        framed.GetComponent<FSprite>().framesGUID = new string[1];
+        framed.GetComponent<FSprite>().FrameRects = new Rect[1];
+        Engine.Step();
+        game.Tap(framed);
+        Assert.Equal(new[] { 101, 102 }, ids);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -25,7 +25,9 @@ public class FramedButton : UIEvent {
         TargetSpr.CurrentFrame = DefaultFrame;
 
         SharedManager.RecieveUIEvent(this, UIEventType.ButtonTapped);
-        SharedManager.SoundManager.PlaySFXSound(SoundSFX);
+        if(SoundSFX >= 0) {
+            SharedManager.SoundManager.PlaySFXSound(SoundSFX);
+        }
     }
 
     public override void OnTouchExit (TouchData d) {
