@@ -114,6 +114,13 @@ public class FrameworkTests
         game.Do("resume");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal((1, 1), (paused, resumed));
+
+        shared.SetPause(true);                              // paused in the game, then the app leaves and comes back
+        game.Do("pause");
+        game.Do("resume");
+        Assert.True(shared.isGamePaused());
+        shared.SetPause(false);
+        Assert.Equal(1f, Time.timeScale);
         game.Quit();
 
         new Game(prefs);

@@ -140,10 +140,13 @@ public class SharedManager : MonoBehaviour {
 	{
 		if(state == true)
 		{ 
-			//app is paused
-			_waspaused = true;
-			if(PauseOnFocuseLost == true)
-				SetPause(true);
+			//app is paused (a game paused already stays as it is)
+			if(_paused == false)
+			{
+				_waspaused = true;
+				if(PauseOnFocuseLost == true)
+					SetPause(true);
+			}
 		}
 		else
 		{
