@@ -90,6 +90,13 @@ public class FrameworkTests
         Assert.Equal(new[] { AnimatorEvent.Started, AnimatorEvent.Ended }, events);
         Assert.False(sprite.animator.enabled);
 
+        sprite.animator.FadeTo(1f, 0.5f, new ActionSetting(0.2f));   // a delayed fade, stopped while it waits
+        sprite.animator.StopFade();
+        Engine.Run(1f);
+        Assert.Equal(0f, sprite.GetColor().a, 3);
+
+        sprite.CustomPivot = Vector2.zero;                            // the sprite's bottom left stands at its origin
+        sprite.Anchor = AnchorPoint.CustomPivot;
         sprite.animator.ScaleTo(new Vector2(10, 10), ActionSetting.PlayAndDie(0.2f));
         Engine.Run(0.3f);
         Assert.Equal(new Vector2(10, 10), sprite.Size);

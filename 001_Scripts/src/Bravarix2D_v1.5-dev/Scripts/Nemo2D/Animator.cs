@@ -37,6 +37,7 @@ public partial class Animator : UnityEngine.MonoBehaviour
 	
 	float flow_synch;
 	bool	startAfterWait;
+	bool	fadeAfterWait, moveAfterWait, movePAfterWait, rotateAfterWait, colorAfterWait;
 	
 
 	
@@ -254,20 +255,20 @@ public partial class Animator : UnityEngine.MonoBehaviour
 	
 	public void StopColoring()
 	{
-		VertexColor.playing = false;
+		VertexColor.playing = colorAfterWait = false;
 		StopCoroutine("_VertexColorTo");
 	}
 
 	public void StopFade()
 	{
-		Fade.playing = false;
+		Fade.playing = fadeAfterWait = false;
 		StopCoroutine("_FadeTo");
 	}
 
 	public void StopMove()
 	{
-		Move.playing = false;
-		MoveP.playing = false;
+		Move.playing = moveAfterWait = false;
+		MoveP.playing = movePAfterWait = false;
 		StopCoroutine("_MoveTo");
 	}
 	
@@ -281,8 +282,8 @@ public partial class Animator : UnityEngine.MonoBehaviour
 
 	public void StopRotate()
 	{
-		Rotate.playing = false;
-		StopCoroutine("_RotateTo");
+		Rotate.playing = rotateAfterWait = false;
+		StopCoroutine("_RotateZTo");
 	}
 	
 	

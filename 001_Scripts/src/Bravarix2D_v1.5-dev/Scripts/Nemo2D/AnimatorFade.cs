@@ -8,8 +8,10 @@ public partial class Animator
 {
 	IEnumerator _FadeTo(float alpha, float wait)
 	{
+		fadeAfterWait = true;
 		yield return new UnityEngine.WaitForSeconds(wait);
-		FadeTo(alpha,Fade);
+		if(fadeAfterWait) //still the same?
+			FadeTo(alpha,Fade);
 	}
 	
 	public void FadeTo(float alpha, float wait,ActionSetting setting)

@@ -9,8 +9,10 @@ public partial class Animator
 	
 	IEnumerator _MoveTo(UnityEngine.Vector3 pos,float wait)
 	{
+		moveAfterWait = true;
 		yield return new UnityEngine.WaitForSeconds(wait);
-		MoveTo(pos,Move);
+		if(moveAfterWait) //still the same?
+			MoveTo(pos,Move);
 	}
 
 	public void MoveTo(UnityEngine.Vector3 pos, float wait,ActionSetting setting)
@@ -38,8 +40,10 @@ public partial class Animator
 	
 	IEnumerator _MovePosTo(UnityEngine.Vector3 pos,float wait)
 	{
+		movePAfterWait = true;
 		yield return new UnityEngine.WaitForSeconds(wait);
-		MovePosTo(pos,MoveP);
+		if(movePAfterWait) //still the same?
+			MovePosTo(pos,MoveP);
 	}
 	
 	

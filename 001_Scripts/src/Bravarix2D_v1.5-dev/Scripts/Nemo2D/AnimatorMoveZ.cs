@@ -10,8 +10,10 @@ public partial class Animator
 	
 	IEnumerator _RotateZTo(float z, float wait)
 	{
+		rotateAfterWait = true;
 		yield return new UnityEngine.WaitForSeconds(wait);
-		RotateZTo(z,Rotate);
+		if(rotateAfterWait) //still the same?
+			RotateZTo(z,Rotate);
 	}
 
 	public void RotateZTo(float z, float wait,ActionSetting setting)

@@ -9,8 +9,10 @@ public partial class Animator
 	
 	IEnumerator _VertexColorTo(UnityEngine.Color c,float wait)
 	{
+		colorAfterWait = true;
 		yield return new UnityEngine.WaitForSeconds(wait);
-		VertexColorTo(c,VertexColor);
+		if(colorAfterWait) //still the same?
+			VertexColorTo(c,VertexColor);
 	}
 
 	public void VertexColorTo(UnityEngine.Color c, float wait,ActionSetting setting)

@@ -17,6 +17,7 @@ public class HoleAnimator : UnityEngine.MonoBehaviour
 	
 	ActionSetting center = new ActionSetting();
 	ActionSetting size = new ActionSetting();
+	bool resizeAfterWait, centerAfterWait;
 	
 	
 	void Awake()
@@ -125,13 +126,13 @@ public class HoleAnimator : UnityEngine.MonoBehaviour
 	
 	public void StopResize()
 	{
-		size.playing = false;
+		size.playing = resizeAfterWait = false;
 		StopCoroutine("_ResizeTo");
 	}
 
 	public void StopMoveCenter()
 	{
-		center.playing = false;
+		center.playing = centerAfterWait = false;
 		StopCoroutine("_MoveCenterTo");
 	}
 
@@ -146,8 +147,10 @@ public class HoleAnimator : UnityEngine.MonoBehaviour
 
 	IEnumerator _ResizeTo(UnityEngine.Vector2 vsize, float wait)
 	{
+		resizeAfterWait = true;
 		yield return new UnityEngine.WaitForSeconds(wait);
-		ResizeTo(vsize,size);
+		if(resizeAfterWait) //still the same?
+			ResizeTo(vsize,size);
 	}
 
 	public void ResizeTo(UnityEngine.Vector2 vsize, float wait,ActionSetting setting)
@@ -173,8 +176,10 @@ public class HoleAnimator : UnityEngine.MonoBehaviour
 	
 	IEnumerator _MoveCenterTo(UnityEngine.Vector2 vcenter, float wait)
 	{
+		centerAfterWait = true;
 		yield return new UnityEngine.WaitForSeconds(wait);
-		MoveCenterTo(vcenter,center);
+		if(centerAfterWait) //still the same?
+			MoveCenterTo(vcenter,center);
 	}
 
 	public void MoveCenterTo(UnityEngine.Vector2 vcenter, float wait,ActionSetting setting)
