@@ -100,7 +100,15 @@ public class FrameworkTests
         sprite.animator.ScaleTo(new Vector2(10, 10), ActionSetting.PlayAndDie(0.2f));
         Engine.Run(0.3f);
         Assert.Equal(new Vector2(10, 10), sprite.Size);
+        var bounds = sprite.GetComponent<MeshFilter>().mesh.bounds;
+        Assert.Equal((new Vector3(0, 0, 0), new Vector3(10, 10, 0)), (bounds.min, bounds.max));
         Assert.False(sprite.gameObject.active);
+
+        var hole = new GameObject("Hole", typeof(HSprite)).GetComponent<HSprite>();   // hole tweens with no event handler
+        hole.animator_Hole.ResizeTo(new Vector2(40, 40), new ActionSetting(0.2f));
+        hole.animator_Hole.MoveCenterTo(new Vector2(5, 5), new ActionSetting(0.2f));
+        Engine.Run(0.3f);
+        Assert.Equal((new Vector2(40, 40), new Vector2(5, 5)), (hole.HoleSize, hole.HoleCenter));
     }
 
     [Fact]

@@ -117,7 +117,11 @@ public class NSprite : NSpriteBase {
 
     protected override void _implUpdateVertices() {
         if(null != _meshref) {
-            _meshref.SetAnchor((int)_anchor, _size, Clockwise);
+            if( _anchor != AnchorPoint.CustomPivot) {
+                _meshref.SetAnchor((int)_anchor, _size, Clockwise);
+            } else {
+                _meshref.SetAnchor(CustomPivot, _size, Clockwise);
+            }
         }
     }
 

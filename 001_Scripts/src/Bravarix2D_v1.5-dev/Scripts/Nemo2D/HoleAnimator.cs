@@ -167,7 +167,8 @@ public class HoleAnimator : UnityEngine.MonoBehaviour
 		
 		size = setting;
 		size.playing = true; //start playing!
-		size.hanleEvent(this,AnimatorEvent.Started);
+		if(size.hanleEvent != null)
+			size.hanleEvent(this,AnimatorEvent.Started);
 		
 		startsize 	= TargetSprite.HoleSize;
 		targetsize 	= vsize - startsize;
@@ -198,7 +199,8 @@ public class HoleAnimator : UnityEngine.MonoBehaviour
 		center = setting;
 		center.playing = true; //start playing!
 		
-		center.hanleEvent(this,AnimatorEvent.Started);
+		if(center.hanleEvent != null)
+			center.hanleEvent(this,AnimatorEvent.Started);
 		
 		startcenter = TargetSprite.HoleCenter;
 		
