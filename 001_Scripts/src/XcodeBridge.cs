@@ -249,7 +249,11 @@ public class XcodeBridge : MonoBehaviour {
     }
 
     public void ShowOptionsMenu() {
-        __showOptionsMenu();
+        try {
+            __showOptionsMenu();
+        } catch (Exception ex) {
+            Debug.LogWarning(ex.Message);
+        }
     }
         
     public bool isAnyMessageOpen() {
@@ -284,8 +288,10 @@ public class XcodeBridge : MonoBehaviour {
         refrence = this;
         result_array = new ArrayList();
         
-        bridge = new AndroidJavaObject("galvelio.DroidBridge");
-        bridge.Call("SetListenerName", this.name);
+        if (Application.platform == RuntimePlatform.Android) {
+            bridge = new AndroidJavaObject("galvelio.DroidBridge");
+            bridge.Call("SetListenerName", this.name);
+        }
     }
     #endregion
 
