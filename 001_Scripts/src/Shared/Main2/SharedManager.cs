@@ -304,10 +304,10 @@ public class SharedManager : MonoBehaviour {
 	public void SearchAppStore(string search)
 	{
 		if(Application.platform == RuntimePlatform.IPhonePlayer)
-			Application.OpenURL("itms-apps://ax.search.itunes.apple.com/WebObjects/MZSearch.woa/wa/search?media=software&term=" + search);
+			Application.OpenURL("itms-apps://ax.search.itunes.apple.com/WebObjects/MZSearch.woa/wa/search?media=software&term=" + System.Uri.EscapeDataString(search));
 		else
 			if(Application.platform == RuntimePlatform.Android)
-			Application.OpenURL("market://search?q=" + search);
+			Application.OpenURL("market://search?q=" + System.Uri.EscapeDataString(search));
 	}
 	
 	
