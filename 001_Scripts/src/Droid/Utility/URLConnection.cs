@@ -51,6 +51,9 @@ public class URLConnection : MonoBehaviour {
 		catch(System.Exception e)
 		{
 			Debug.LogWarning(e.Message);
+			handles.Remove(request_handle);
+			if(handle != null)
+				handle(URLConnectionEvent.ConnectionFailed, e.Message);
 		}	
 	}
 	
@@ -58,6 +61,8 @@ public class URLConnection : MonoBehaviour {
 	static void iOS_URLConnection_Responde(int event_id, string data, int handle_id)
 	{		
 		HandleASyncDataEvent passto = refrence.handles[handle_id] as HandleASyncDataEvent;
+		if(event_id == (int)URLConnectionEvent.ConnectionCompleted || event_id == (int)URLConnectionEvent.ConnectionFailed)
+			refrence.handles.Remove(handle_id);
 		
 		if(passto != null)
 		{
