@@ -249,7 +249,7 @@ public partial class Animator : UnityEngine.MonoBehaviour
 	
 	public bool isPlaying()
 	{
-		return isRotating() || isScaling() || isMoving() || isFading() || isColoring();
+		return isRotating() || isScaling() || isMoving() || MoveP.playing || isFading() || isColoring();
 	}
 	
 	
