@@ -141,6 +141,9 @@ public class SoundManager : MonoBehaviour {
 	}
 	
 	public void FadePlayMusic(int index, float duration) {
+		if (IsMusicPlaying(index))
+			return;
+		
 		foreach (FadeMusic fm in fademusics) {
 			if (fm.MusicIndex == index && !fm.isPlay) {
 				fademusics.Remove(fm);
