@@ -6,9 +6,6 @@ using UnityEngine;
  ***/
 
 
-[AddComponentMenu("Nemo 2D/Framed NSprite")]
-
-
 public class FClassDef {
     private int CurrentFrame;
     private bool AutoResize;
@@ -22,6 +19,7 @@ public class FClassDef {
     }
 }
 
+[AddComponentMenu("Nemo 2D/Framed NSprite")]
 public class FSprite : NSprite {
     public string[] framesGUID;
     public string[] framesPath;
