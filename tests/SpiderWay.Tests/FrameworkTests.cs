@@ -35,6 +35,17 @@ public class FrameworkTests
 
         game.Tap(go);
         Assert.Equal(new[] { 101 }, ids);
+
+        var framed = new GameObject("Next", typeof(BoxCollider), typeof(FSprite), typeof(FramedButton));   // its sound left off (-1)
+        framed.GetComponent<BoxCollider>().size = new Vector3(100, 50, 10);
+        framed.transform.position = new Vector3(0, 200, 0);
+        framed.GetComponent<FramedButton>().ID = 102;
+        framed.GetComponent<FSprite>().framesGUID = new string[1];
+        framed.GetComponent<FSprite>().FrameRects = new Rect[1];
+        Engine.Step();
+        game.Tap(framed);
+        Assert.Equal(new[] { 101, 102 }, ids);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -79,10 +90,25 @@ public class FrameworkTests
         Assert.Equal(new[] { AnimatorEvent.Started, AnimatorEvent.Ended }, events);
         Assert.False(sprite.animator.enabled);
 
+        sprite.animator.FadeTo(1f, 0.5f, new ActionSetting(0.2f));   // a delayed fade, stopped while it waits
+        sprite.animator.StopFade();
+        Engine.Run(1f);
+        Assert.Equal(0f, sprite.GetColor().a, 3);
+
+        sprite.CustomPivot = Vector2.zero;                            // the sprite's bottom left stands at its origin
+        sprite.Anchor = AnchorPoint.CustomPivot;
         sprite.animator.ScaleTo(new Vector2(10, 10), ActionSetting.PlayAndDie(0.2f));
         Engine.Run(0.3f);
         Assert.Equal(new Vector2(10, 10), sprite.Size);
+        var bounds = sprite.GetComponent<MeshFilter>().mesh.bounds;
+        Assert.Equal((new Vector3(0, 0, 0), new Vector3(10, 10, 0)), (bounds.min, bounds.max));
         Assert.False(sprite.gameObject.active);
+
+        var hole = new GameObject("Hole", typeof(HSprite)).GetComponent<HSprite>();   // hole tweens with no event handler
+        hole.animator_Hole.ResizeTo(new Vector2(40, 40), new ActionSetting(0.2f));
+        hole.animator_Hole.MoveCenterTo(new Vector2(5, 5), new ActionSetting(0.2f));
+        Engine.Run(0.3f);
+        Assert.Equal((new Vector2(40, 40), new Vector2(5, 5)), (hole.HoleSize, hole.HoleCenter));
     }
 
     [Fact]
@@ -103,6 +129,13 @@ public class FrameworkTests
         game.Do("resume");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal((1, 1), (paused, resumed));
+
+        shared.SetPause(true);                              // paused in the game, then the app leaves and comes back
+        game.Do("pause");
+        game.Do("resume");
+        Assert.True(shared.isGamePaused());
+        shared.SetPause(false);
+        Assert.Equal(1f, Time.timeScale);
         game.Quit();
 
         new Game(prefs);
@@ -127,6 +160,14 @@ public class FrameworkTests
         Assert.Equal(new[] { 0f, 0.25f, 0.5f, 0.75f }, frames.Distinct());
         Assert.True(ended);
         Assert.False(go.active);
+
+        var sheet = new GameObject("Flag").AddComponent<CSprite>();   // three frames on a 2x2 sheet: its last row is half full
+        sheet.TextureSize = new Vector2(20, 20);
+        sheet.Clips = new[] { new AnimClip { Frames = 3, Rows = 2, Columns = 2, CellWidth = 10, CellHeight = 10, FPS = 10, PlayCount = 1 } };
+        sheet.PlayAnim(0);
+        var cells = new List<Vector2>();
+        for (int i = 0; i < 30 && sheet.isAnimPlaying(); i++) { Engine.Step(); cells.Add(new Vector2(sheet.ManualCoord.x, sheet.ManualCoord.y)); }
+        Assert.Equal(new[] { new Vector2(0, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0, 0) }, cells.Distinct());
     }
 
     [Fact]
