@@ -773,6 +773,7 @@ public class Store : MonoBehaviour {
                     if (flow >= 1)
                     {
                         coins -= moneyAmount;
+                        moneyAmount = 0;
                         coinsNumber.text = "x " + coins;
                         GameController.Main.SetCoins(coins);
                         SetBadges();
