@@ -1032,6 +1032,8 @@ public class GameController : MonoBehaviour
 		case 304:
 		case 305:
 		case 306:
+            if (ev.ID - 301 >= levels.Length)
+                break;
             levelSelectTouched = true;
             levelIndex = ev.ID - 301;
             switch (CurrentLevel.LevelState)
