@@ -35,7 +35,11 @@ public class Timer : MonoBehaviour
 		for (int i=0; i<timelimits.Length; i++)
 		{
 			if (timelimits[i].mindPause && GameController.Main.PausedByUser)
+			{
+				if (timelimits[i].time > 0)
+					hasTime = true;
 				continue;
+			}
 			
 			if (timelimits[i].time > 0)
 			{
