@@ -306,6 +306,8 @@ public class GameplayTests
         WaitUntil(game, () => Gameplay.Main.Freezed, 2);
         WaitUntil(game, () => !GameController.Main.introducer.Introducing && !Gameplay.Main.Paused, 5);
         Assert.Equal(4, GameController.Main.hud.inventory[InventoryItem.Ice]);
+        game.Do("tap 160 620");                         // "Skip Level": the wave's full points, the ice's four good and two bad spiders among them
+        Assert.Contains("\"290\"", game.Look());
         Assert.Empty(Engine.Exceptions);
     }
 

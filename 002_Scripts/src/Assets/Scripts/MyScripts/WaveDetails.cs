@@ -390,6 +390,8 @@ namespace Assets.Scripts.MyScripts
             go.speed = speed;
 
             gameplayObjects.Insert(placeIndex, go);
+
+            AnalyseType(type);
         }
 
         public void InsertItem(int placeIndex, GameplayObjectType type, float time, int lineIndex)
@@ -423,6 +425,8 @@ namespace Assets.Scripts.MyScripts
             go.speed = speed;
 
             gameplayObjects.Insert(placeIndex, go);
+
+            AnalyseType(type);
         }
 
         private bool IsGoodSpiderOrCandy(GameplayObjectType type)
