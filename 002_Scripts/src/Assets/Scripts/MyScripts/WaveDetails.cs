@@ -385,7 +385,7 @@ namespace Assets.Scripts.MyScripts
             }
             if (placeIndex > gameplayObjects.Count)
             {
-                placeIndex = gameplayObjects.Count - 1;
+                placeIndex = gameplayObjects.Count;
             }
             go.speed = speed;
 
