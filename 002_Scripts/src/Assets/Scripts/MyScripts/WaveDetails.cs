@@ -375,7 +375,7 @@ namespace Assets.Scripts.MyScripts
             go.timeFromLastObject = time;
             go.line = line;
 
-            if (placeIndex < gameplayObjects.Count - 1)
+            if (placeIndex < gameplayObjects.Count)
             {
                 gameplayObjects[placeIndex].timeFromLastObject -= time;
                 if (gameplayObjects[placeIndex].timeFromLastObject < 0)
