@@ -179,7 +179,7 @@ public class WaveDetailsTablet : UIEvent
 
         lockSprite.Visible = locked;
 
-        waveIndex = -1;
+        this.waveIndex = -1;
         levelText.text = string.Empty;
         levelNumber.text = locked ? "?" : string.Empty;
     }
