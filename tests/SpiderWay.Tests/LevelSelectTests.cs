@@ -171,5 +171,19 @@ public class LevelSelectTests
         Assert.Equal(new[] { false, true }, GC.waveDetailsTablet.Take(2).Select(t => t.IsLocked));
         Assert.Equal("21", GC.waveDetailsTablet[0].levelNumber.text);
         Assert.Empty(Engine.Exceptions);
+
+        game = LevelSelect(null, true, ("l0", 2), ("l1", 2), ("l2", 1), ("FOW", 25));     // played again later, with waves 21-26 open
+        game.Tap("Level2");
+        game.Wait(1);
+        TapWaveTablet(game, "WaveTablet10");
+        for (int i = 0; i < 80 && !game.Look().Contains("touchable: MinigameNext"); i++) { game.Wait(0.5f); SmashEvilSpiders(game); }
+        game.Tap("MinigameNext");
+        if (game.Look().Contains("touchable: MinigameNext")) game.Tap("MinigameNext");
+        game.Wait(8);                                                                       // back at the level select
+        game.Tap("Level3");
+        game.Wait(1);
+        Assert.Equal(new[] { false, false, true }, new[] { 0, 5, 6 }.Select(i => GC.waveDetailsTablet[i].IsLocked));
+        Assert.Equal(25, PlayerPrefs.GetInt("FOW"));
+        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -2962,7 +2962,8 @@ public class GameController : MonoBehaviour
 
         CurrentLevel.ChangeStateTo(LevelState.AllPassed);
         levelIndex++;
-        Level.FirstOpenWave = levelIndex * 10;
+        if (Level.FirstOpenWave < levelIndex * 10)
+            Level.FirstOpenWave = levelIndex * 10;
         GameplayFlow.Main.SetWaveIndex(0);
 
         cameraMover.Original();
