@@ -94,14 +94,14 @@ public class Line : MonoBehaviour
 		targetLine.l2Transform = transform;
 	}
 
-	private void SwapNSprite(NSpriteBase n1, NSpriteBase n2)
+	private void SwapNSprite(ref NSpriteBase n1, ref NSpriteBase n2)
 	{
 		NSpriteBase nSpriteBase = n1;
 		n1 = n2;
 		n2 = nSpriteBase;
 	}
 
-	public static void Swap<T>(T a, T b)
+	public static void Swap<T>(ref T a, ref T b)
 	{
 		T t = a;
 		a = b;
