@@ -389,7 +389,7 @@ public class CameraMover : MonoBehaviour {
 		earthquake = left = true;
 		earthquakeTime = time;
 		et = etCount = 0;
-		earthQuakePieceDuration = earthquakeTime / 4.0f;
+		earthQuakePieceDuration = earthquakeTime / 17.0f;
 		cameraTransform.position = posBeforeEarthQuake + Vector3.right * 10;
 	}
 
