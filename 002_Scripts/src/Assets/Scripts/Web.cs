@@ -476,7 +476,7 @@ public class Web : MonoBehaviour {
                     Shaking = false;
                 }
                 try {
-                    shakingDuration = Gameplay.Main.shakeDurations[state - 1];
+                    shakingDuration = Gameplay.Main.shakeDurations[state];
                 }
                 catch (IndexOutOfRangeException) {
                     shakingDuration = 0.1f;
