@@ -270,6 +270,8 @@ public class Web : MonoBehaviour {
             durations = new float[] { 0.2f, 0.15f };
 
         state = 0;
+        time = 0;
+        Shaking = false;
         DegreeAnimation = true;
     }
 
