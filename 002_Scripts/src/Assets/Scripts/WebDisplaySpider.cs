@@ -53,6 +53,7 @@ public class WebDisplaySpider : MonoBehaviour {
     }
 
     public void Minus() {
-        RemainsItem--;
+        if (RemainsItem > 0)
+            RemainsItem--;
     }
 }
