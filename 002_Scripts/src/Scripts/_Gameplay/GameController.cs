@@ -2279,7 +2279,7 @@ public class GameController : MonoBehaviour
     private void ResetScore()
     {
 
-        lastRestart = timePlayed;
+        lastRestart = TimePlayed;
         itemsPurchased = sickBadSurvived = sickBadKilled = fastBadKilled = fastBadSurvived = NormalBadKilled = normalBadSurvived = bigBadKilled = bigBadSurvived =
             goodSadSpiders = GoodHappySpiders = candyEaten = candyEscaped = giftsWrong = giftsDelivered = giftEscaped = giftEaten = champagnesWrong = champagnesDelivered =
             champagneEscaped = champagneEaten = websUsed = websReachedToMaxCombo = uselessWebs = colorSpiders = windSpiders = bombSpiders = iceSpiders =
