@@ -570,9 +570,6 @@ public abstract class Spider : MonoBehaviour {
                     //w is the current web for that spider
                     dist = d;
                     this.web = w;
-                    //now it is crossed
-                    //Because of setting this spider otherwise it would be always null and we wouldnt know its a web or not
-                    w.LastSpider = this;
                     founded = true;
                 }
             }
@@ -581,6 +578,10 @@ public abstract class Spider : MonoBehaviour {
 
         if (founded)
         {
+            //the nearest one is crossed, unless the caller turns it down as conquered or crossed before
+            //Because of setting this spider otherwise it would be always null and we wouldnt know its a web or not
+            if (!Gameplay.Main.IsThisWebConquerred(this.web) && !webIDs.Contains(this.web.WebID))
+                this.web.LastSpider = this;
             return true;
         }
 
