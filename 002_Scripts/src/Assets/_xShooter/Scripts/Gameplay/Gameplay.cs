@@ -1096,8 +1096,8 @@ public class Gameplay : MonoBehaviour
 					if (firstAvailableIceCube != null)
 					{
 						spider.Freez(firstAvailableIceCube);
+						GameController.Main.iceSpiders++;
 					}
-					GameController.Main.iceSpiders++;
 				}
 				else
 				{
@@ -1115,8 +1115,8 @@ public class Gameplay : MonoBehaviour
 					if (firstAvailableIceCube2 != null)
 					{
 						badBigSpider.Freez(firstAvailableIceCube2);
+						GameController.Main.iceSpiders++;
 					}
-					GameController.Main.iceSpiders++;
 				}
 				else
 				{
@@ -1134,8 +1134,8 @@ public class Gameplay : MonoBehaviour
 					if (firstAvailableIceCube3 != null)
 					{
 						badBigSpider2.Freez(firstAvailableIceCube3);
+						GameController.Main.iceSpiders++;
 					}
-					GameController.Main.iceSpiders++;
 				}
 				else
 				{
@@ -1153,8 +1153,8 @@ public class Gameplay : MonoBehaviour
 					if (firstAvailableIceCube4 != null)
 					{
 						fastBadSpider.Freez(firstAvailableIceCube4);
+						GameController.Main.iceSpiders++;
 					}
-					GameController.Main.iceSpiders++;
 				}
 				else
 				{
