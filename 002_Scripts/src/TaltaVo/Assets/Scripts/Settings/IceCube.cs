@@ -60,6 +60,7 @@ public class IceCube : MonoBehaviour {
         Gameplay.Main.IceCubeTouched();
         spider.Unfreezed();
         sprite.Visible = false;
+        sprite.animator.StopFade();
         breaking = true;
         iceBreaking.Play();
         for (int i = 0; i < 4; i++) {
