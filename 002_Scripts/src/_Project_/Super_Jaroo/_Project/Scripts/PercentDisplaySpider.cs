@@ -73,11 +73,11 @@ public class PercentDisplaySpider : MonoBehaviour
 
 	public void Add(int perc)
 	{
-		Percent += perc;
+		Percent = percent + perc;
 	}
 
 	public void Minus(int perc)
 	{
-		Percent -= perc;
+		Percent = percent - perc;
 	}
 }
