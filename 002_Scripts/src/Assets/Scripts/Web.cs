@@ -270,6 +270,8 @@ public class Web : MonoBehaviour {
             durations = new float[] { 0.2f, 0.15f };
 
         state = 0;
+        time = 0;
+        Shaking = false;
         DegreeAnimation = true;
     }
 
@@ -476,7 +478,7 @@ public class Web : MonoBehaviour {
                     Shaking = false;
                 }
                 try {
-                    shakingDuration = Gameplay.Main.shakeDurations[state - 1];
+                    shakingDuration = Gameplay.Main.shakeDurations[state];
                 }
                 catch (IndexOutOfRangeException) {
                     shakingDuration = 0.1f;

@@ -1032,6 +1032,8 @@ public class GameController : MonoBehaviour
 		case 304:
 		case 305:
 		case 306:
+            if (ev.ID - 301 >= levels.Length)
+                break;
             levelSelectTouched = true;
             levelIndex = ev.ID - 301;
             switch (CurrentLevel.LevelState)
@@ -2277,7 +2279,7 @@ public class GameController : MonoBehaviour
     private void ResetScore()
     {
 
-        lastRestart = timePlayed;
+        lastRestart = TimePlayed;
         itemsPurchased = sickBadSurvived = sickBadKilled = fastBadKilled = fastBadSurvived = NormalBadKilled = normalBadSurvived = bigBadKilled = bigBadSurvived =
             goodSadSpiders = GoodHappySpiders = candyEaten = candyEscaped = giftsWrong = giftsDelivered = giftEscaped = giftEaten = champagnesWrong = champagnesDelivered =
             champagneEscaped = champagneEaten = websUsed = websReachedToMaxCombo = uselessWebs = colorSpiders = windSpiders = bombSpiders = iceSpiders =
@@ -2960,7 +2962,8 @@ public class GameController : MonoBehaviour
 
         CurrentLevel.ChangeStateTo(LevelState.AllPassed);
         levelIndex++;
-        Level.FirstOpenWave = levelIndex * 10;
+        if (Level.FirstOpenWave < levelIndex * 10)
+            Level.FirstOpenWave = levelIndex * 10;
         GameplayFlow.Main.SetWaveIndex(0);
 
         cameraMover.Original();

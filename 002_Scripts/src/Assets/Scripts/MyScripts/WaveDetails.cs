@@ -375,7 +375,7 @@ namespace Assets.Scripts.MyScripts
             go.timeFromLastObject = time;
             go.line = line;
 
-            if (placeIndex < gameplayObjects.Count - 1)
+            if (placeIndex < gameplayObjects.Count)
             {
                 gameplayObjects[placeIndex].timeFromLastObject -= time;
                 if (gameplayObjects[placeIndex].timeFromLastObject < 0)
@@ -385,11 +385,13 @@ namespace Assets.Scripts.MyScripts
             }
             if (placeIndex > gameplayObjects.Count)
             {
-                placeIndex = gameplayObjects.Count - 1;
+                placeIndex = gameplayObjects.Count;
             }
             go.speed = speed;
 
             gameplayObjects.Insert(placeIndex, go);
+
+            AnalyseType(type);
         }
 
         public void InsertItem(int placeIndex, GameplayObjectType type, float time, int lineIndex)
@@ -423,6 +425,8 @@ namespace Assets.Scripts.MyScripts
             go.speed = speed;
 
             gameplayObjects.Insert(placeIndex, go);
+
+            AnalyseType(type);
         }
 
         private bool IsGoodSpiderOrCandy(GameplayObjectType type)
