@@ -1,5 +1,5 @@
 using UnityEngine;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 public class BilbilButton : UIEvent {
 	public bool isAnimated;
 	public float EveryMoveDuration = 0.1f;

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 
 public class BuyBanner : MonoBehaviour {
 	

@@ -1,6 +1,6 @@
 using System.Linq;
 using UnityEngine;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 
 public class WaveSpider : MonoBehaviour {
     public GameObject[] minigameIcons;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 
 public class Web : MonoBehaviour {
     public int WebID { get; set; }

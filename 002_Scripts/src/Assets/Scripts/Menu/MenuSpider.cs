@@ -1,5 +1,5 @@
 using UnityEngine;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 using System;
 
 public class MenuSpider : MonoBehaviour

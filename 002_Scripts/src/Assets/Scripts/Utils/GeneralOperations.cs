@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Irrelevant.Assets.Scripts
+namespace Assets.Scripts
 {
     public class GeneralOperations
     {

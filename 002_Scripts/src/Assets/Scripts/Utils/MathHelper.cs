@@ -1,7 +1,7 @@
 using UnityEngine;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 
-namespace Irrelevant.Assets.Scripts
+namespace Assets.Scripts
 {
     public class MathHelper
     {

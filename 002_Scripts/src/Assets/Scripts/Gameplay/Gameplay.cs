@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 using Assets.Scripts.MyScripts;
 using UnityEngine;
 

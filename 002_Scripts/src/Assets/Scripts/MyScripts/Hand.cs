@@ -1,5 +1,5 @@
 using UnityEngine;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 
 public enum HandState { FollowAndOrTap, DrawLine, Point2Points }
 public enum DrawLineState { Pointing, Dragging, Releasing }

@@ -1,4 +1,4 @@
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 using UnityEngine;
 
 public class Layer : MonoBehaviour

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Irrelevant.Assets.Scripts;
+using Assets.Scripts;
 
 public class RateReviewSuggestionTablet : Tablet
 {
