@@ -36,7 +36,7 @@ public partial class Animator : UnityEngine.MonoBehaviour
 	
 	
 	float flow_synch;
-	bool	startAfterWait;
+	bool	scaleAfterWait;
 	bool	fadeAfterWait, moveAfterWait, movePAfterWait, rotateAfterWait, colorAfterWait;
 	
 
@@ -275,7 +275,7 @@ public partial class Animator : UnityEngine.MonoBehaviour
 
 	public void StopScale()
 	{
-		Scale.playing = startAfterWait = false;
+		Scale.playing = scaleAfterWait = false;
 		StopCoroutine("_ScaleTo");
 	}
 	

@@ -10,9 +10,9 @@ public partial class Animator
 	
 	IEnumerator _ScaleTo(UnityEngine.Vector2 size, float wait)
 	{
-		startAfterWait = true;
+		scaleAfterWait = true;
 		yield return new UnityEngine.WaitForSeconds(wait);
-		if(startAfterWait) //still the same?
+		if(scaleAfterWait) //still the same?
 			ScaleTo(size,Scale);
 	}
 
