@@ -60,9 +60,9 @@ public class FingerManager : MonoBehaviour {
 
     #region SCREEN CULLING
     public bool isLayerOn(int l) {
-        int i = 1 << l;
-        int f = (int)Culling;
-        return (f & i) != 0;
+        int bit = 1 << l;
+        int mask = (int)Culling;
+        return (mask & bit) != 0;
     }
 
     public void TurnLayerOff(int l) {
@@ -77,8 +77,8 @@ public class FingerManager : MonoBehaviour {
         Culling = -1;
     }
 
-    public void TurnOffExcept(int l) {
-        Culling = l;
+    public void TurnOffExcept(int mask) {
+        Culling = mask;
     }
     #endregion
 
