@@ -20,17 +20,17 @@ class Finger
 	
 	
 	
-	public TouchData doTouchingColliders(FingerManager fm, RaycastHit[] c)
+	public TouchData doTouchingColliders(FingerManager fm, RaycastHit[] hits)
 	{
-		colliders = new Collider[c.Length];
+		colliders = new Collider[hits.Length];
 		TouchData td = new TouchData();
 		td.ID = index;
 		td.TouchPos = world2DPos;
 		td.World2DPos = world2DPos;
 		
-		for(int i=0; i<c.Length; i++)
+		for(int i=0; i<hits.Length; i++)
 		{
-			colliders[i] = c[i].collider;
+			colliders[i] = hits[i].collider;
 			fm.callColliderTouches(colliders[i], TouchColliderEvent.Touched, td);
 		}
 		
@@ -40,27 +40,27 @@ class Finger
 	
 	
 	
-	public TouchData doDetouchingColliders(FingerManager fm, RaycastHit[] c)
+	public TouchData doDetouchingColliders(FingerManager fm, RaycastHit[] hits)
 	{
 		TouchData td = new TouchData();
 		td.ID = index;
 		td.TouchPos = world2DPos;
 		td.World2DPos = world2DPos;
 		
-		for(int i=0; i<c.Length; i++)
+		for(int i=0; i<hits.Length; i++)
 		{
 			if(colliders != null)
 			{	
 				for(int o=0; o<colliders.Length; o++)
 				{
-					if(c[i].collider == colliders[o])
+					if(hits[i].collider == colliders[o])
 					{
 						colliders[o] = null;
 					}
 				}
 			}
 			
-			fm.callColliderTouches(c[i].collider, TouchColliderEvent.Detouched, td);
+			fm.callColliderTouches(hits[i].collider, TouchColliderEvent.Detouched, td);
 		}
 		
 		if(colliders != null)
@@ -80,7 +80,7 @@ class Finger
 	}
 	
 	
-	public TouchData doMoveColliders(FingerManager fm, RaycastHit[] c)
+	public TouchData doMoveColliders(FingerManager fm, RaycastHit[] hits)
 	{
 		TouchData td = new TouchData();
 		td.ID = index;
@@ -89,30 +89,30 @@ class Finger
 		
 		if(colliders != null)
 		{
-			bool came;
+			bool found;
 			
 			
 			//first send the move messages to allready touching items plus enter
-			for(int i=0; i<c.Length; i++)
+			for(int i=0; i<hits.Length; i++)
 			{
-				came = false;
+				found = false;
 				for(int o=0; o<colliders.Length; o++)
 				{
-					if(colliders[o] == c[i].collider)
+					if(colliders[o] == hits[i].collider)
 					{
-						came = true;
+						found = true;
 						break;
 						
 					}
 				}
 				
-				if(came)
+				if(found)
 				{
-					fm.callColliderTouches(c[i].collider, TouchColliderEvent.Moved, td);
+					fm.callColliderTouches(hits[i].collider, TouchColliderEvent.Moved, td);
 				}
 				else
 				{
-					fm.callColliderTouches(c[i].collider, TouchColliderEvent.Entered, td);
+					fm.callColliderTouches(hits[i].collider, TouchColliderEvent.Entered, td);
 				}
 			}
 			
@@ -120,39 +120,39 @@ class Finger
 			//secound call exit function!
 			for(int i=0; i<colliders.Length; i++)
 			{
-				came = false;
-				for(int o=0; o<c.Length; o++)
+				found = false;
+				for(int o=0; o<hits.Length; o++)
 				{
-					if(c[o].collider == colliders[i])
+					if(hits[o].collider == colliders[i])
 					{
-						came = true;
+						found = true;
 						break;
 						
 					}
 				}
 				
-				if(!came)
+				if(!found)
 				{
 					fm.callColliderTouches(colliders[i], TouchColliderEvent.Exited, td);
 				}
 			}
 			
 			
-			colliders = new Collider[c.Length];
+			colliders = new Collider[hits.Length];
 			
-			for(int i=0; i<c.Length; i++)
+			for(int i=0; i<hits.Length; i++)
 			{
-				colliders[i] = c[i].collider;
+				colliders[i] = hits[i].collider;
 			}
 		}
 		else
 		{
-			colliders = new Collider[c.Length];
+			colliders = new Collider[hits.Length];
 			
-			for(int i=0; i<c.Length; i++)
+			for(int i=0; i<hits.Length; i++)
 			{
-				colliders[i] = c[i].collider;
-				fm.callColliderTouches(c[i].collider, TouchColliderEvent.Entered, td);
+				colliders[i] = hits[i].collider;
+				fm.callColliderTouches(hits[i].collider, TouchColliderEvent.Entered, td);
 			}
 		}
 		
