@@ -286,18 +286,18 @@ public class SoundManager : MonoBehaviour {
 	/// </summary>
 	/// <returns><c>true</c> if this music is playing at index the specified index; otherwise, <c>false</c>.</returns>
 	public bool IsMusicPlaying(int index) {
-		bool v = musics[index].isPlaying;
+		bool playing = musics[index].isPlaying;
 		
-		bool v2 = false;
+		bool fadingOut = false;
 		
 		foreach (FadeMusic fm in fademusics) {
 			if (fm.MusicIndex == index && !fm.isPlay) {
-				v2 = true;
+				fadingOut = true;
 				break;
 			}
 		}
 		
-		return v && !v2;
+		return playing && !fadingOut;
 	}
 
 	#endregion
