@@ -1551,8 +1551,8 @@ public class GameController : MonoBehaviour
         achievments.ResetSavedData();
         PlayerPrefs.SetInt("FbAndRate", 0);
         store.ExamineRateAndFb();
-        foreach (Assets.Scripts.MyScripts.WaveDetails wdentails in GameplayFlow.Main.waves)
-            wdentails.ResetHighscores();
+        foreach (Assets.Scripts.MyScripts.WaveDetails waveDetails in GameplayFlow.Main.waves)
+            waveDetails.ResetHighscores();
         for (int i = 0; i < 5; i++)
             levels[i].ChangeStateTo(LevelState.Locked);
         Level.FirstOpenWave = 0;
@@ -2641,10 +2641,10 @@ public class GameController : MonoBehaviour
                 wavesProxyTransform.localPosition = new Vector3(
                     wavesProxyTransform.localPosition.x, 0, wavesProxyTransform.localPosition.z);
 			}
-            if (wavesProxyTransform.localPosition.y > amount1)
+            if (wavesProxyTransform.localPosition.y > wavesTabletHeight)
             {
                 wavesProxyTransform.localPosition = new Vector3(
-                    wavesProxyTransform.localPosition.x, amount1, wavesProxyTransform.localPosition.z);
+                    wavesProxyTransform.localPosition.x, wavesTabletHeight, wavesProxyTransform.localPosition.z);
             }
 
             if (Mathf.Abs(diffY) < 0.5f)
@@ -2777,7 +2777,7 @@ public class GameController : MonoBehaviour
                     {
                         Positive(ref diffY);
                     }
-                    if (wavesProxyTransform.localPosition.y > amount1)
+                    if (wavesProxyTransform.localPosition.y > wavesTabletHeight)
                     {
                         Negative(ref diffY);
                     }
@@ -2804,9 +2804,9 @@ public class GameController : MonoBehaviour
                 {
                     diffY = -wavesProxyTransform.localPosition.y - 50;
                 }
-                if (wavesProxyTransform.localPosition.y + diffY > amount2)
+                if (wavesProxyTransform.localPosition.y + diffY > wavesTabletDragHeight)
                 {
-                    diffY = (-wavesProxyTransform.localPosition.y) + amount2;
+                    diffY = (-wavesProxyTransform.localPosition.y) + wavesTabletDragHeight;
                 }
 
                 if (Mathf.Abs(diffY) > 0.5f && !SharedManager.SoundManager.sfxsource[GameSoundIndexes.WebDown].isPlaying)
@@ -2821,10 +2821,10 @@ public class GameController : MonoBehaviour
                     wavesProxyTransform.localPosition = new Vector3(
                         wavesProxyTransform.localPosition.x, -50, wavesProxyTransform.localPosition.z);
                 }
-                if (wavesProxyTransform.localPosition.y > amount2)
+                if (wavesProxyTransform.localPosition.y > wavesTabletDragHeight)
                 {
                     wavesProxyTransform.localPosition = new Vector3(
-                        wavesProxyTransform.localPosition.x, amount2, wavesProxyTransform.localPosition.z);
+                        wavesProxyTransform.localPosition.x, wavesTabletDragHeight, wavesProxyTransform.localPosition.z);
                 }
 
                 draggingPos = touch.TouchPos;
@@ -2995,13 +2995,13 @@ public class GameController : MonoBehaviour
                 optionsDefaultPos.x - 373f, optionsDefaultPos.y, optionsDefaultPos.z);
         }
     }
-    private int amount1 = 0;
-    private int amount2 = 0;
+    private int wavesTabletHeight = 0;
+    private int wavesTabletDragHeight = 0;
     #region utilities
     public void SetWavesTabletHeight(int amount)
     {
-        amount1 = amount;
-        amount2 = amount + 50;
+        wavesTabletHeight = amount;
+        wavesTabletDragHeight = amount + 50;
     }
     #endregion
 	
@@ -3012,11 +3012,11 @@ public class GameController : MonoBehaviour
 
     public void UnlockCurrentMinigame()
     {
-        int albIndex = (int)minigames.CurrentMinigameType;
-        albIndex += 34;
+        int achievementIndex = (int)minigames.CurrentMinigameType;
+        achievementIndex += (int)AchievementIDs.AllStarsMinigameUnlocked;
         if (minigames.CurrentMinigameType == MiniGameType.BroomStick)
-            albIndex -= 2;
-        UnlockAchivement((AchievementIDs)albIndex);
+            achievementIndex -= 2;
+        UnlockAchivement((AchievementIDs)achievementIndex);
     }
 
     public void CheckForMinigames()
