@@ -58,7 +58,7 @@ public class Level : UIEvent
 			this.loc.Disapear();
 		}
 		ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
-		ActionSetting actionSetting2 = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.invisibleAll));
+		ActionSetting hideAllSetting = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.invisibleAll));
 		for (int i = 0; i < 3; i++)
 		{
 			this.emptyStars[i].animator.FadeTo(0f, actionSetting);
@@ -68,7 +68,7 @@ public class Level : UIEvent
 			}
 			else
 			{
-				this.stars[i].animator.FadeTo(0f, actionSetting2);
+				this.stars[i].animator.FadeTo(0f, hideAllSetting);
 			}
 		}
 	}
@@ -225,24 +225,24 @@ public class Level : UIEvent
 	{
 		switch (this.levelState)
 		{
-		case global::LevelState.Locked:
+		case LevelState.Locked:
 			this.loc.ShowUp();
 			return;
-		case global::LevelState.Unlocked:
+		case LevelState.Unlocked:
 			break;
-		case global::LevelState.AllPassed:
+		case LevelState.AllPassed:
 		{
-			int num = 0;
+			int starCount = 0;
 			for (int i = this.levelIndex * 10; i < this.levelIndex * 10 + 9; i++)
 			{
-				num += GameplayFlow.Main.waves[i].BestStars;
+				starCount += GameplayFlow.Main.waves[i].BestStars;
 			}
-			num = (int)((float)num / 9f);
+			starCount = (int)(starCount / 9f);
 			for (int j = 0; j < 3; j++)
 			{
 				this.emptyStars[j].SetAlpha(1f);
 				this.emptyStars[j].Visible = true;
-				if (j < num)
+				if (j < starCount)
 				{
 					this.stars[j].SetAlpha(1f);
 					this.stars[j].Visible = true;
@@ -263,12 +263,12 @@ public class Level : UIEvent
 	{
 		get
 		{
-			int num = 0;
+			int totalStars = 0;
 			for (int i = this.levelIndex * 10; i < this.levelIndex * 10 + 9; i++)
 			{
-				num += GameplayFlow.Main.waves[i].BestStars;
+				totalStars += GameplayFlow.Main.waves[i].BestStars;
 			}
-			return (int)((float)num / 9f);
+			return (int)(totalStars / 9f);
 		}
 	}
 
@@ -276,12 +276,12 @@ public class Level : UIEvent
 	{
 		switch (this.levelState)
 		{
-		case global::LevelState.Locked:
+		case LevelState.Locked:
 			this.loc.Appear();
 			return;
-		case global::LevelState.Unlocked:
+		case LevelState.Unlocked:
 			break;
-		case global::LevelState.AllPassed:
+		case LevelState.AllPassed:
 		{
 			int starsAverage = this.StarsAverage;
 			ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
@@ -308,15 +308,15 @@ public class Level : UIEvent
 	{
 		switch (this.levelState)
 		{
-		case global::LevelState.Locked:
+		case LevelState.Locked:
 			this.loc.Disapear();
 			return;
-		case global::LevelState.Unlocked:
+		case LevelState.Unlocked:
 			break;
-		case global::LevelState.AllPassed:
+		case LevelState.AllPassed:
 		{
 			ActionSetting actionSetting = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
-			ActionSetting actionSetting2 = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.invisibleAll));
+			ActionSetting hideAllSetting = new ActionSetting(0.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.invisibleAll));
 			for (int i = 0; i < 3; i++)
 			{
 				this.emptyStars[i].animator.FadeTo(0f, actionSetting);
@@ -326,7 +326,7 @@ public class Level : UIEvent
 				}
 				else
 				{
-					this.stars[i].animator.FadeTo(0f, actionSetting2);
+					this.stars[i].animator.FadeTo(0f, hideAllSetting);
 				}
 			}
 			return;
@@ -340,15 +340,15 @@ public class Level : UIEvent
 	{
 		switch (this.levelState)
 		{
-		case global::LevelState.Locked:
+		case LevelState.Locked:
 			if (this.loc != null)
 			{
 				this.loc.DisapearImmediately();
 			}
 			return;
-		case global::LevelState.Unlocked:
+		case LevelState.Unlocked:
 			break;
-		case global::LevelState.AllPassed:
+		case LevelState.AllPassed:
 			for (int i = 0; i < 3; i++)
 			{
 				this.emptyStars[i].Visible = false;
