@@ -16,7 +16,7 @@ public class OptionsWeb : MonoBehaviour
 	public float Duration;
 	private float angles;
 	private float time;
-	private bool flag = true;
+	private bool swingingForward = true;
 	public float AngleLimit = 15f;
 
 	private bool moving;
@@ -43,17 +43,17 @@ public class OptionsWeb : MonoBehaviour
 
 	void Update()
 	{
-		if (flag)
+		if (swingingForward)
 		{
 			time += Time.deltaTime;
 			if (time >= Duration - 0.2f)
-				flag = false;
+				swingingForward = false;
 		}
 		else
 		{
 			time -= Time.deltaTime;
 			if (time <= 0.2f)
-				flag = true;
+				swingingForward = true;
 		}
 
 		angles = time / Duration;
