@@ -104,7 +104,7 @@ public class HUD : MonoBehaviour {
 	}
 	
 	
-	ActionSetting setting1;
+	ActionSetting jarooSetting;
 	
 	
 	// Use this for initialization
@@ -118,7 +118,7 @@ public class HUD : MonoBehaviour {
 		minigameSignsIsOut = true;
 		
 		heartSetting = new ActionSetting(0.4f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
-		setting1 = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
+		jarooSetting = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
 		
 		heartsRemains = GetHearts();
 		heartsText.text = heartsRemains.ToString();
@@ -277,7 +277,7 @@ public int GetHearts() {
 				return;
 			}
 		
-		Gameplay.Main.jaroo.animator.MovePosTo(jarooInScreenPos, setting1);
+		Gameplay.Main.jaroo.animator.MovePosTo(jarooInScreenPos, jarooSetting);
 		
 		if (GameController.Main.CurrentLevel.IsClockwise) {
 			Gameplay.Main.backJarooTransform.rotation = Quaternion.AngleAxis(45, Vector3.forward);
@@ -296,7 +296,7 @@ public int GetHearts() {
 	public void JumpOut(Animator.HandleAnimatorEvent func) {
 		ActionSetting s = new ActionSetting(Settings.Main.HUDComingTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, func);
 		animator.MovePosTo(outScreenPos, s);
-		Gameplay.Main.jaroo.animator.MovePosTo(jarooOutScreenPos, setting1);
+		Gameplay.Main.jaroo.animator.MovePosTo(jarooOutScreenPos, jarooSetting);
 	}
 	
 	
