@@ -51,7 +51,7 @@ public class BilbilButton : UIEvent {
 		if(isAnimated){
 			if(!IsActive){
 				LayerManager.SetLayer(Layers.None);
-				SharedManager.SoundManager.PlaySFXSound((int) GameSoundIndexes.BilbilButtonRun);
+				SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.BilbilButtonRun);
 				IsActive = true;
 				time = 0;
 				k = 1;
