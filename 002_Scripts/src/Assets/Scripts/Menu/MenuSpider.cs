@@ -64,7 +64,7 @@ public class MenuSpider : MonoBehaviour
 	void Start () {
         openEyesTime = UnityEngine.Random.Range(3f, 5f);
         closedEyesTime = 0.2f;
-        myTransform = this.transform;
+        myTransform = transform;
         frameIndex = 0;
         sprites[0].Visible = true;
         sprites[1].Visible = false;
@@ -116,8 +116,7 @@ public class MenuSpider : MonoBehaviour
                 sprites[i].Visible = i == frameIndex;
         }
 
-        bool frameIndexIsZero = frameIndex == 0;
-        if (!frameIndexIsZero)
+        if (frameIndex != 0)
         {
             lmove = minDotMove;
             rmove = maxDotMove;
