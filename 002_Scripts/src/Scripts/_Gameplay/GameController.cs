@@ -685,7 +685,7 @@ public class GameController : MonoBehaviour
             case CameraLocation.LevelSelect:
                 if (!nextLevel)
                 {
-                    if (!SharedManager.SoundManager.musics[0].isPlaying)
+                    if (!SharedManager.SoundManager.musics[(int)BackGroundMusic.Menu].isPlaying)
                     {
                         PumpkinsStartToDance();
                         PlayMusic(BackGroundMusic.Menu);
@@ -1748,14 +1748,14 @@ public class GameController : MonoBehaviour
     public void StopJeerJeer()
     {
         jeerjeerMustPlay = false;
-        SharedManager.SoundManager.FadeStopMusic(8);
+        SharedManager.SoundManager.FadeStopMusic((int)BackGroundMusic.JeerJeer);
     }
 
     void PlayJeerJeer()
     {
         if (jeerjeerMustPlay && LayerManager.CurrnetLayer == Layers.PauseMenu)
         {
-            SharedManager.SoundManager.FadePlayMusic(8, 10);
+            SharedManager.SoundManager.FadePlayMusic((int)BackGroundMusic.JeerJeer, 10);
         }
     }
 
