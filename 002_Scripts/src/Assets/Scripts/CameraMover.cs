@@ -81,7 +81,7 @@ public class CameraMover : MonoBehaviour {
 	float k;
 	float darkK;
 	
-	float et;
+	float earthquakePieceTime;
 	
 	public int cameraEffectZoomAmount;
 	public bool cameraEffectOn;
@@ -94,13 +94,13 @@ public class CameraMover : MonoBehaviour {
 	
 	
 	
-	float distanceToTarget, df;
+	float distanceToTarget, deltaK;
 	float earthquakeTime;
 	
 	float earthQuakePieceDuration;
 	float iPadAspect;
 	float iPhoneAspect;
-	int etCount;
+	int earthquakePieceCount;
 	
 	int arrowIndex;
 	
@@ -235,19 +235,19 @@ public class CameraMover : MonoBehaviour {
 			if (newK > 1) {
 				newK = 1;
 			}
-			df = newK - k;
+			deltaK = newK - k;
 			k = newK;
 			
 			if (moving) {
-				Vector3 delta = direction * df * distanceToTarget;
+				Vector3 delta = direction * deltaK * distanceToTarget;
 				cameraTransform.Translate(delta);
 				if (moveRealistic) {
-					GameController.Main.MoveLayers(df);
+					GameController.Main.MoveLayers(deltaK);
 					
 					if (targetLocation == CameraLocation.Options) {
-						backButton.Translate(Vector3.up * df * Settings.Main.BackButtonMove);
+						backButton.Translate(Vector3.up * deltaK * Settings.Main.BackButtonMove);
 					} else if (location == CameraLocation.Options) {
-						backButton.Translate(Vector3.down * df * Settings.Main.BackButtonMove);
+						backButton.Translate(Vector3.down * deltaK * Settings.Main.BackButtonMove);
 					}
 				}
 			}
@@ -305,9 +305,9 @@ public class CameraMover : MonoBehaviour {
 		}
 		
 		if (earthquake) {
-			et += Time.deltaTime;
-			if (et >= earthQuakePieceDuration) {
-				if (etCount == 16) {
+			earthquakePieceTime += Time.deltaTime;
+			if (earthquakePieceTime >= earthQuakePieceDuration) {
+				if (earthquakePieceCount == 16) {
 					cameraTransform.position = posBeforeEarthQuake;
 					earthquake = false;
 					Gameplay.Main.Paused = false;
@@ -318,9 +318,9 @@ public class CameraMover : MonoBehaviour {
 						cameraTransform.position = posBeforeEarthQuake + Vector3.right * 10;
 					}
 					left = !left;
-					etCount ++;
+					earthquakePieceCount ++;
 				}
-				et = 0;
+				earthquakePieceTime = 0;
 			}
 		}
 	}
@@ -388,7 +388,7 @@ public class CameraMover : MonoBehaviour {
 		posBeforeEarthQuake = cameraTransform.position;
 		earthquake = left = true;
 		earthquakeTime = time;
-		et = etCount = 0;
+		earthquakePieceTime = earthquakePieceCount = 0;
 		earthQuakePieceDuration = earthquakeTime / 17.0f;
 		cameraTransform.position = posBeforeEarthQuake + Vector3.right * 10;
 	}
