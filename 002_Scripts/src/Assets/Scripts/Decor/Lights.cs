@@ -38,19 +38,19 @@ public class Lights : MonoBehaviour {
 
 	public void ArrangeLights(Level level)
     {
-        Color[] cs = new Color[3];
-        Color[] rs = new Color[] { Color.red, Color.blue, Color.yellow };
+        Color[] lineColors = new Color[3];
+        Color[] spiderColors = new Color[] { Color.red, Color.blue, Color.yellow };
 
         for (int i = 0; i < 3; i++)
-            cs[i] = rs[(int)level.lines[i].LineColor];
+            lineColors[i] = spiderColors[(int)level.lines[i].LineColor];
 
         for (int i = 0; i < 3; i++)
         {
             Line line = level.lines[i];
-            float d = line.MyFinishDegree + Settings.Main.SmartWebMargin;
-            Vector2 v = line.GetPointOnCirlceArea(d);
+            float degree = line.MyFinishDegree + Settings.Main.SmartWebMargin;
+            Vector2 point = line.GetPointOnCirlceArea(degree);
 
-            lightsGroups[i].position = new Vector3(v.x, v.y, lightsGroups[i].position.z);
+            lightsGroups[i].position = new Vector3(point.x, point.y, lightsGroups[i].position.z);
 
             if (!line.IsClockwise)
                 degrees[i] = line.FinishDegree;
@@ -58,8 +58,8 @@ public class Lights : MonoBehaviour {
                 degrees[i] = line.FinishDegree + 180;
 
 
-            lights[i*2].SetColor(cs[i]);
-            lights[i*2+1].SetColor(cs[i]);
+            lights[i*2].SetColor(lineColors[i]);
+            lights[i*2+1].SetColor(lineColors[i]);
 
             lights[i*2].SetAlpha(0);
             lights[i*2+1].SetAlpha(0);
