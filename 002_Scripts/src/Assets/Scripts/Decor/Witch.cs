@@ -127,9 +127,9 @@ public class Witch : MonoBehaviour {
         float x = myTransform.localPosition.x + Mathf.Cos(MathHelper.ToRadians(degree)) * 300;
         float y = myTransform.localPosition.y + Mathf.Sin(MathHelper.ToRadians(degree)) * 300;
 
-        Vector3 v = new Vector3(x, y, fallingZ);
+        Vector3 fallTarget = new Vector3(x, y, fallingZ);
 
-        sprite.animator.MoveTo(v, new ActionSetting(.7f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, NextLevel));
+        sprite.animator.MoveTo(fallTarget, new ActionSetting(.7f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, NextLevel));
     }
 
 }
