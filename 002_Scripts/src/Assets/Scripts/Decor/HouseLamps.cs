@@ -44,7 +44,7 @@ public class HouseLamps : MonoBehaviour {
         if (e == TouchColliderEvent.Detouched || e == TouchColliderEvent.Exited)
         {
             moving = false;
-            Timer.Main.Set(0.005f, Helper);
+            Timer.Main.Set(0.005f, HouseReleased);
         }
         else if (e == TouchColliderEvent.Touched)
         {
@@ -67,7 +67,7 @@ public class HouseLamps : MonoBehaviour {
         }
     }
 
-    void Helper()
+    void HouseReleased()
     {
         if (moving)
             return;
