@@ -840,8 +840,8 @@ public class Gameplay : MonoBehaviour
 			}
 			if (this.ItIsWind)
 			{
-				this.windSoundPos = SharedManager.SoundManager.sfxsource[82].time;
-				SharedManager.SoundManager.StopSFXSound(82);
+				this.windSoundPos = SharedManager.SoundManager.sfxsource[GameSoundIndexes.WindFX].time;
+				SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WindFX);
 			}
 		}
 		if (!GameController.Main.PausedByUser && this.lastPaused)
@@ -851,8 +851,8 @@ public class Gameplay : MonoBehaviour
 			GameController.Main.hud.inventory.Resume();
 			if (this.ItIsWind)
 			{
-				SharedManager.SoundManager.sfxsource[82].time = this.windSoundPos;
-				SharedManager.SoundManager.PlaySFXSound(82);
+				SharedManager.SoundManager.sfxsource[GameSoundIndexes.WindFX].time = this.windSoundPos;
+				SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.WindFX);
 			}
 		}
 		if (this.ItIsWind && !GameController.Main.PausedByUser)
@@ -1242,7 +1242,7 @@ public class Gameplay : MonoBehaviour
 		this.thingsTouched = false;
 		this.winds.Activate();
 		this.windTime = Settings.Main.SpiderWindTime;
-		SharedManager.SoundManager.PlaySFXSound(82);
+		SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.WindFX);
 	}
 
 	public void WindCompleted()
