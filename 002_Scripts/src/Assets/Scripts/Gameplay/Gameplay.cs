@@ -378,7 +378,7 @@ public class Gameplay : MonoBehaviour
 				level.lines[j].SetSpeedK(level.lines[j].Length / maxLength);
 			}
 		}
-		this.IceScreen.Size = (this.bombFlash.Size = CameraMover.Main.camSize);
+		this.IceScreen.Size = this.bombFlash.Size = CameraMover.Main.camSize;
 		this.bombFlashTransform = this.bombFlash.transform;
 		this.trafficController = new TrafficController();
 	}
@@ -595,8 +595,8 @@ public class Gameplay : MonoBehaviour
 				this.secondLineIndex = 2;
 			}
 		}
-		float magnitude = (t.TouchPos - this.firstPoint).magnitude;
-		float lengthRatio = magnitude / this.ThicknessOfTemporaryWeb;
+		float ropeLength = (t.TouchPos - this.firstPoint).magnitude;
+		float lengthRatio = ropeLength / this.ThicknessOfTemporaryWeb;
 		float thickness;
 		if (lengthRatio != 0f)
 		{
@@ -606,7 +606,7 @@ public class Gameplay : MonoBehaviour
 		{
 			thickness = this.defaultThicknessOfTemporaryWeb;
 		}
-		this.temporaryRopeSprite.Size = new Vector2(magnitude, thickness);
+		this.temporaryRopeSprite.Size = new Vector2(ropeLength, thickness);
 		float angle = MathHelper.AngleBetween(t.TouchPos, this.firstPoint, true);
 		this.temporaryRopeTransform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 		float touchDistance = (t.TouchPos - this.firstPoint).magnitude;
@@ -738,14 +738,12 @@ public class Gameplay : MonoBehaviour
 		this.guideRopeSprite.Size = new Vector2((ropeStart - this.targetPoint).magnitude, this.guideRopeSprite.Size.y);
 	}
 
-	public void InitializeTemporaryRope(Vector2 t)
+	public void InitializeTemporaryRope(Vector2 touchPos)
 	{
-		Transform guideTransform = this.guideRopeTransform;
-		Vector2 startPoint;
 		Quaternion rotation = Quaternion.AngleAxis(this.firstDegree, Vector3.forward);
 		this.temporaryRopeTransform.rotation = rotation;
-		guideTransform.rotation = rotation;
-		startPoint = this.FirstLine.GetPointOnCirlceArea(this.firstDegree);
+		this.guideRopeTransform.rotation = rotation;
+		Vector2 startPoint = this.FirstLine.GetPointOnCirlceArea(this.firstDegree);
 		this.guideRopeTransform.position = new Vector3(startPoint.x, startPoint.y, this.guideRopeTransform.position.z);
 		this.temporaryRopeTransform.position = new Vector3(startPoint.x, startPoint.y, this.temporaryRopeTransform.position.z);
 		if (GameController.Main.minigames.IsTutorials)
@@ -875,10 +873,10 @@ public class Gameplay : MonoBehaviour
 				}
 				if (this.DotLeavesOnScene < 10)
 				{
-					Leaf firstAvailableLeaf2 = this.FirstAvailableLeaf;
-					if (firstAvailableLeaf2 != null)
+					Leaf dotLeaf = this.FirstAvailableLeaf;
+					if (dotLeaf != null)
 					{
-						firstAvailableLeaf2.SetNewRandomSettings(true);
+						dotLeaf.SetNewRandomSettings(true);
 					}
 				}
 			}
@@ -1081,21 +1079,21 @@ public class Gameplay : MonoBehaviour
 	public void Ice()
 	{
 		this.speedUp = false;
-		float action = (!Settings.Main.IceTimeDouble) ? Settings.Main.IceActiveTime : (Settings.Main.IceActiveTime * 2f);
+		float iceDuration = (!Settings.Main.IceTimeDouble) ? Settings.Main.IceActiveTime : (Settings.Main.IceActiveTime * 2f);
 		SharedManager.SoundManager.PlaySFXSound(7);
 		this.IceScreen.SetAlpha(1f);
 		this.IceScreen.Visible = true;
-		this.IceScreen.animator.FadeTo(0f, new ActionSetting(action, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.IceGone)));
+		this.IceScreen.animator.FadeTo(0f, new ActionSetting(iceDuration, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.IceGone)));
 		foreach (Spider spider in this.GoodSpiders)
 		{
 			if (spider.IsActive && !spider.IsLock && spider.IsInScene && !spider.Locked && spider.FirstSample == 0)
 			{
 				if (!spider.freezed)
 				{
-					IceCube firstAvailableIceCube = this.FirstAvailableIceCube;
-					if (firstAvailableIceCube != null)
+					IceCube iceCube = this.FirstAvailableIceCube;
+					if (iceCube != null)
 					{
-						spider.Freez(firstAvailableIceCube);
+						spider.Freez(iceCube);
 						GameController.Main.iceSpiders++;
 					}
 				}
@@ -1111,10 +1109,10 @@ public class Gameplay : MonoBehaviour
 			{
 				if (!badBigSpider.freezed)
 				{
-					IceCube firstAvailableIceCube2 = this.FirstAvailableIceCube;
-					if (firstAvailableIceCube2 != null)
+					IceCube iceCube = this.FirstAvailableIceCube;
+					if (iceCube != null)
 					{
-						badBigSpider.Freez(firstAvailableIceCube2);
+						badBigSpider.Freez(iceCube);
 						GameController.Main.iceSpiders++;
 					}
 				}
@@ -1124,22 +1122,22 @@ public class Gameplay : MonoBehaviour
 				}
 			}
 		}
-		foreach (BadBigSpider badBigSpider2 in this.NormalBadSpiders)
+		foreach (BadBigSpider normalBadSpider in this.NormalBadSpiders)
 		{
-			if (badBigSpider2.IsActive && !badBigSpider2.IsFalling && badBigSpider2.IsInScene && !badBigSpider2.IsLock && badBigSpider2.FirstSample == 0 && !badBigSpider2.Dying)
+			if (normalBadSpider.IsActive && !normalBadSpider.IsFalling && normalBadSpider.IsInScene && !normalBadSpider.IsLock && normalBadSpider.FirstSample == 0 && !normalBadSpider.Dying)
 			{
-				if (!badBigSpider2.freezed)
+				if (!normalBadSpider.freezed)
 				{
-					IceCube firstAvailableIceCube3 = this.FirstAvailableIceCube;
-					if (firstAvailableIceCube3 != null)
+					IceCube iceCube = this.FirstAvailableIceCube;
+					if (iceCube != null)
 					{
-						badBigSpider2.Freez(firstAvailableIceCube3);
+						normalBadSpider.Freez(iceCube);
 						GameController.Main.iceSpiders++;
 					}
 				}
 				else
 				{
-					badBigSpider2.RenewFreez();
+					normalBadSpider.RenewFreez();
 				}
 			}
 		}
@@ -1149,10 +1147,10 @@ public class Gameplay : MonoBehaviour
 			{
 				if (!fastBadSpider.freezed)
 				{
-					IceCube firstAvailableIceCube4 = this.FirstAvailableIceCube;
-					if (firstAvailableIceCube4 != null)
+					IceCube iceCube = this.FirstAvailableIceCube;
+					if (iceCube != null)
 					{
-						fastBadSpider.Freez(firstAvailableIceCube4);
+						fastBadSpider.Freez(iceCube);
 						GameController.Main.iceSpiders++;
 					}
 				}
@@ -1272,9 +1270,9 @@ public class Gameplay : MonoBehaviour
 		}
 	}
 
-	public void SetGState(NormalGameplayState normalGameplayState)
+	public void SetGState(NormalGameplayState newState)
 	{
-		this.gState = normalGameplayState;
+		this.gState = newState;
 	}
 
 	public void IceCubeTouched()
