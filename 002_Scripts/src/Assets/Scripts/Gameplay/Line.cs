@@ -54,7 +54,7 @@ public class Line : MonoBehaviour
 
 	private void Start()
 	{
-		this.myTransform = base.transform;
+		this.myTransform = transform;
 	}
 
 	public void SetLights(float degree, Transform lights, GOAnimator groupAnimator, NSpriteBase l1, NSpriteBase l2, Transform l1Transform, Transform l2Transform)
@@ -70,35 +70,35 @@ public class Line : MonoBehaviour
 
 	public void SwapLightsWith(Line targetLine)
 	{
-		NSpriteBase nSpriteBase = this.l1;
+		NSpriteBase mySprite = this.l1;
 		this.l1 = targetLine.l1;
-		targetLine.l1 = nSpriteBase;
-		nSpriteBase = this.l2;
+		targetLine.l1 = mySprite;
+		mySprite = this.l2;
 		this.l2 = targetLine.l2;
-		targetLine.l2 = nSpriteBase;
-		Transform transform = this.lightsGroupTransform;
+		targetLine.l2 = mySprite;
+		Transform myGroupTransform = this.lightsGroupTransform;
 		this.lightsGroupTransform = targetLine.lightsGroupTransform;
-		targetLine.lightsGroupTransform = transform;
-		GOAnimator gOAnimator = this.groupAnimator;
+		targetLine.lightsGroupTransform = myGroupTransform;
+		GOAnimator myGroupAnimator = this.groupAnimator;
 		this.groupAnimator = targetLine.groupAnimator;
-		targetLine.groupAnimator = gOAnimator;
+		targetLine.groupAnimator = myGroupAnimator;
 	}
 
 	public void SwapLightTransforms(Line targetLine)
 	{
-		Transform transform = this.l1Transform;
+		Transform myLightTransform = this.l1Transform;
 		this.l1Transform = targetLine.l1Transform;
-		targetLine.l1Transform = transform;
-		transform = this.l2Transform;
+		targetLine.l1Transform = myLightTransform;
+		myLightTransform = this.l2Transform;
 		this.l2Transform = targetLine.l2Transform;
-		targetLine.l2Transform = transform;
+		targetLine.l2Transform = myLightTransform;
 	}
 
 	private void SwapNSprite(ref NSpriteBase n1, ref NSpriteBase n2)
 	{
-		NSpriteBase nSpriteBase = n1;
+		NSpriteBase t = n1;
 		n1 = n2;
-		n2 = nSpriteBase;
+		n2 = t;
 	}
 
 	public static void Swap<T>(ref T a, ref T b)
@@ -139,8 +139,8 @@ public class Line : MonoBehaviour
 
 	public bool IsInCircle(Vector3 point)
 	{
-		Vector2 point2 = new Vector2(point.x, point.y);
-		return this.IsInCircle(point2);
+		Vector2 flatPoint = new Vector2(point.x, point.y);
+		return this.IsInCircle(flatPoint);
 	}
 
 	public bool IsInCircle(Vector2 point)
@@ -150,16 +150,16 @@ public class Line : MonoBehaviour
 
 	public Vector2 GetPoint(float degree, float distance, CirclePointState state)
 	{
-		float num = this.radius;
+		float pointRadius = this.radius;
 		if (state == CirclePointState.Outside)
 		{
-			num += distance;
+			pointRadius += distance;
 		}
 		else
 		{
-			num -= distance;
+			pointRadius -= distance;
 		}
-		return this.GetPointOnCirlceArea(degree, num);
+		return this.GetPointOnCirlceArea(degree, pointRadius);
 	}
 
 	public float StartDegreeForItems
@@ -188,8 +188,7 @@ public class Line : MonoBehaviour
 
 	public Vector3 GetScorePosition()
 	{
-		float finishDegreeForWrongSigns = this.FinishDegreeForWrongSigns;
-		return this.GetPointOnCirlceArea(finishDegreeForWrongSigns);
+		return this.GetPointOnCirlceArea(this.FinishDegreeForWrongSigns);
 	}
 
 	public float FinishDegreeForWrongSigns
@@ -245,26 +244,26 @@ public class Line : MonoBehaviour
 		return (!this.IsClockwise && deg < this.StartDegree + this.StartAcceptableSection) || (this.IsClockwise && deg > this.StartDegree - this.StartAcceptableSection) || (!this.IsClockwise && deg > this.MyFinishAcceptableSection) || (this.IsClockwise && deg < this.MyFinishAcceptableSection);
 	}
 
-	public void SetSpeedK(float p)
+	public void SetSpeedK(float k)
 	{
-		this.speedK = p;
+		this.speedK = k;
 	}
 
 	public float RandomDegreeNearCenter(float radius)
 	{
-		float num = (this.StartDegree + this.FinishDegree) / 2f;
-		float num2 = 0f;
-		float num3 = 0f;
+		float center = (this.StartDegree + this.FinishDegree) / 2f;
+		float from = 0f;
+		float to = 0f;
 		if (this.IsClockwise)
 		{
-			num2 = num + radius;
-			num3 = num - radius;
+			from = center + radius;
+			to = center - radius;
 		}
 		else
 		{
-			num2 = num - radius;
-			num3 = num + radius;
+			from = center - radius;
+			to = center + radius;
 		}
-		return UnityEngine.Random.Range(num2, num3);
+		return UnityEngine.Random.Range(from, to);
 	}
 }
