@@ -813,10 +813,10 @@ public class GameplayFlow : MonoBehaviour
                 firstOne = firstAppearance[(int)thisWave.CurrentObject.type] = true;
                 if (thisWave.CurrentObject.type == GameplayObjectType.RandomStar || thisWave.CurrentObject.type == GameplayObjectType.GoldenStar || thisWave.CurrentObject.type == GameplayObjectType.BronzeStar || thisWave.CurrentObject.type == GameplayObjectType.SilverStar)
                 {
-                    firstAppearance[14] = true;
-                    firstAppearance[9] = true;
-                    firstAppearance[10] = true;
-                    firstAppearance[11] = true;
+                    firstAppearance[(int)GameplayObjectType.RandomStar] = true;
+                    firstAppearance[(int)GameplayObjectType.GoldenStar] = true;
+                    firstAppearance[(int)GameplayObjectType.SilverStar] = true;
+                    firstAppearance[(int)GameplayObjectType.BronzeStar] = true;
                 }
             }
             tempSpider = null;
@@ -841,7 +841,7 @@ public class GameplayFlow : MonoBehaviour
                         if (thisWave.CurrentObject.line != LineChanceType.Static)
                             lineIndex = differ + (int)thisWave.CurrentObject.line;
                         else
-                            lineIndex = (int)thisWave.CurrentObject.lineIndex;
+                            lineIndex = thisWave.CurrentObject.lineIndex;
                     }
                     SendSpider(GetColorOfLineIndex(differ), lineIndex, speed);
                     break;
@@ -881,7 +881,7 @@ public class GameplayFlow : MonoBehaviour
                 case GameplayObjectType.SideCandy:
                     differ = 0;
                     if (thisWave.CurrentObject.type != GameplayObjectType.SideCandy)
-                        differ = (int)thisWave.CurrentObject.type - 6;
+                        differ = (int)thisWave.CurrentObject.type - (int)GameplayObjectType.SideLeftCandy;
                     else
                         differ = UnityEngine.Random.Range(0, 2) * 2;
                     if (thisWave.CurrentObject.line != LineChanceType.Random)
@@ -889,7 +889,7 @@ public class GameplayFlow : MonoBehaviour
                         if (thisWave.CurrentObject.line != LineChanceType.Static)
                             lineIndex = differ + (int)thisWave.CurrentObject.line;
                         else
-                            lineIndex = (int)thisWave.CurrentObject.lineIndex;
+                            lineIndex = thisWave.CurrentObject.lineIndex;
                     }
                     if (!Candy.fullHouses[lineIndex][(int)thisWave.CurrentObject.tag])
                         tempTransform = SendCandy(GetColorOfLineIndex(differ), lineIndex, (int)thisWave.CurrentObject.tag, firstOne);
@@ -920,12 +920,12 @@ public class GameplayFlow : MonoBehaviour
                     break;
                 case GameplayObjectType.Gift:
                     if (thisWave.CurrentObject.line != LineChanceType.Random)
-                        lineIndex = (int)thisWave.CurrentObject.lineIndex;
+                        lineIndex = thisWave.CurrentObject.lineIndex;
                     tempTransform = SendGift(lineIndex, (int)thisWave.CurrentObject.tag, firstOne);
                     break;
                 case GameplayObjectType.Champagne:
                     if (thisWave.CurrentObject.line != LineChanceType.Random)
-                        lineIndex = (int)thisWave.CurrentObject.lineIndex;
+                        lineIndex = thisWave.CurrentObject.lineIndex;
                     tempTransform = SendChampagne(lineIndex, (int)thisWave.CurrentObject.tag, firstOne);
                     break;
             }
@@ -979,7 +979,7 @@ public class GameplayFlow : MonoBehaviour
             case GameplayObjectType.GoldenStar:
             case GameplayObjectType.SilverStar:
             case GameplayObjectType.BronzeStar:
-                Gameplay.Main.Items[3].IsVulenrable = false;
+                Gameplay.Main.Items[(int)Items.GoldenStar].IsVulenrable = false;
                 GameController.Main.introducer.Introduce(IntroduceScenario.Stars,1f,
                     tempTransform);
                 break;
@@ -1103,8 +1103,8 @@ public class GameplayFlow : MonoBehaviour
         {
             if (firstOne && type == Items.GoldenStar)
             {
-                StarItem sigleypowerfulThing = (StarItem)item;
-                sigleypowerfulThing.SetSettingsForFirstOne();
+                StarItem starItem = (StarItem)item;
+                starItem.SetSettingsForFirstOne();
             }
             else
                 item.SetNewRandomSettings(lineindex);
@@ -1261,11 +1261,11 @@ public class GameplayFlow : MonoBehaviour
         }
         return null;
     }
-    void SetStraight(ref int item)
+    void SetStraight(ref int lineIndex)
     {
-        item = (item) % 3;
-        if (item < 0)
-            item = -item;
+        lineIndex = lineIndex % 3;
+        if (lineIndex < 0)
+            lineIndex = -lineIndex;
     }
 
     private Item FirstAvailableItem(Items type)
