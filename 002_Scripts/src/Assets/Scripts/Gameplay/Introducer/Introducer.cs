@@ -476,7 +476,7 @@ public class Introducer : MonoBehaviour
                                     for (int i = 0; i < 3; i++)
                                     {
                                         hitsSprite[i].Visible = (i == hits);
-                                        hitsSprite[i].Size = this.hitsDefaultSize;
+                                        hitsSprite[i].Size = hitsDefaultSize;
                                         hitsSprite[i].SetAlpha(1);
                                     }
 
@@ -493,7 +493,7 @@ public class Introducer : MonoBehaviour
                                 break;
                             case IntroduceType.Item:
                                 GameController.Main.hud.inventory.ButtonsDonotReact = false;
-                                Gameplay.Main.Items[3].IsVulenrable = true;
+                                Gameplay.Main.Items[(int)Items.GoldenStar].IsVulenrable = true;
                                 if (GameController.Main.CurrentLevel.IsClockwise)
                                     yDiff = 330;
                                 break;
