@@ -49,8 +49,8 @@ public class Inventory : MonoBehaviour {
     private Vector2[] iconDefaultSizes;
     private Vector3[] mainIconDefaultPos;
 
-    private ActionSetting settings1;
-    private ActionSetting settings2;
+    private ActionSetting animSettings;
+    private ActionSetting animSettingsThenUnlock;
 
     private InventoryItem suggestingItem;
     private bool suggesting;
@@ -84,8 +84,8 @@ public class Inventory : MonoBehaviour {
         SharedManager.TouchManager.RegisterColliderListener(WindTouched, colliders[2]);
         SharedManager.TouchManager.RegisterColliderListener(ColorTouched, colliders[3]);
 
-        settings1 = new ActionSetting(animDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null);
-        settings2 = new ActionSetting(animDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, UnlockButtons);
+        animSettings = new ActionSetting(animDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null);
+        animSettingsThenUnlock = new ActionSetting(animDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, UnlockButtons);
 
         iconDefaultSizes = new Vector2[4];
         for (int i = 0; i < 4; i++) {
@@ -374,24 +374,24 @@ public class Inventory : MonoBehaviour {
         buttonIndex = index;
         for (int i = 0; i < 4; i++) {
             if (i == index) {
-                mainIcons[i].animator.ScaleTo(iconDefaultSizes[i] * 1.8f, settings1);
+                mainIcons[i].animator.ScaleTo(iconDefaultSizes[i] * 1.8f, animSettings);
                 mainIconsTransforms[i].localPosition = new Vector3(mainIconsTransforms[i].localPosition.x, mainIconsTransforms[i].localPosition.y, -1f);
                 backIcons[i].Visible = true;
                 backIcons[i].SetAlpha(.5f);
                 if (!GameController.Main.CurrentLevel.IsClockwise) {
                     mainIcons[i].animator.MoveTo(new Vector3(mainIconsTransforms[i].localPosition.x + iconsMoveAmount
-                        , mainIconsTransforms[i].localPosition.y, mainIconsTransforms[i].localPosition.z), settings1);
+                        , mainIconsTransforms[i].localPosition.y, mainIconsTransforms[i].localPosition.z), animSettings);
                     backIconTransforms[i].localPosition = new Vector3(-140f, backIconTransforms[i].localPosition.y, backIconTransforms[i].localPosition.z);
                 } 
                 else {
                     mainIcons[i].animator.MoveTo(new Vector3(mainIconsTransforms[i].localPosition.x - iconsMoveAmount, 
-                        mainIconsTransforms[i].localPosition.y, mainIconsTransforms[i].localPosition.z), settings1);
+                        mainIconsTransforms[i].localPosition.y, mainIconsTransforms[i].localPosition.z), animSettings);
                     backIconTransforms[i].localPosition = new Vector3(140f, backIconTransforms[i].localPosition.y, backIconTransforms[i].localPosition.z);
                 }
 
-                float duration1 = GetDuration(touchingItem);
+                float backIconDuration = GetDuration(touchingItem);
                 backIcons[i].animator.MoveTo(new Vector3(0, backIconTransforms[i].localPosition.y, backIconTransforms[i].localPosition.z),
-                    new ActionSetting(duration1, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, BackToNormal));
+                    new ActionSetting(backIconDuration, 1, false, EaseMode.CubicIn, AnimatorEndAct.Nothing, BackToNormal));
             }
         }
     }
@@ -431,23 +431,23 @@ public class Inventory : MonoBehaviour {
 
     void BackToNormal(object sender, AnimatorEvent ev) {
         if (ev == AnimatorEvent.Ended) {
-            backIcons[buttonIndex].animator.FadeTo(0, settings1);
+            backIcons[buttonIndex].animator.FadeTo(0, animSettings);
 
             for (int i = 0; i < 4; i++) {
                 if (i != buttonIndex) {
                     if (remainingItems[i] > 0) {
-                        mainIcons[i].animator.VertexColorTo(Color.white, settings1);
+                        mainIcons[i].animator.VertexColorTo(Color.white, animSettings);
                     }
                 }
                 else {
-                    mainIcons[i].animator.ScaleTo(iconDefaultSizes[i], settings1);
+                    mainIcons[i].animator.ScaleTo(iconDefaultSizes[i], animSettings);
                     if (!GameController.Main.CurrentLevel.IsClockwise) {
                         mainIcons[i].animator.MoveTo(new Vector3(mainIconsTransforms[i].localPosition.x - iconsMoveAmount,
-                            mainIconsTransforms[i].localPosition.y, 0), settings2);
+                            mainIconsTransforms[i].localPosition.y, 0), animSettingsThenUnlock);
                     }  
                     else {
                         mainIcons[i].animator.MoveTo(new Vector3(mainIconsTransforms[i].localPosition.x + iconsMoveAmount,
-                            mainIconsTransforms[i].localPosition.y, 0), settings2);
+                            mainIconsTransforms[i].localPosition.y, 0), animSettingsThenUnlock);
                     }
                 }
             }
@@ -460,10 +460,10 @@ public class Inventory : MonoBehaviour {
         if (count < 0) count = 0;
         if (remainingItems[i] == count) return;
         if (count == 0) {
-            mainIcons[i].animator.VertexColorTo(Color.black, settings1);
+            mainIcons[i].animator.VertexColorTo(Color.black, animSettings);
         } 
         else if (remainingItems[i] == 0) {
-            mainIcons[i].animator.VertexColorTo(Color.white, settings1);
+            mainIcons[i].animator.VertexColorTo(Color.white, animSettings);
         }
         remainingItems[i] = count;
         SetTextLabel(i, count);
