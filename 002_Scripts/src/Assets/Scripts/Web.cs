@@ -182,8 +182,7 @@ public class Web : MonoBehaviour {
         secondPoint = lineSecond.GetPointOnCirlceArea(secondDegree);
 
         webLeftTransform.position = new Vector3(pFirst.x, firstPoint.y, webLeftTransform.position.z);
-        Vector2 temp = secondPoint;
-        webRightTransform.position = new Vector3(temp.x, temp.y, webRightTransform.position.z);
+        webRightTransform.position = new Vector3(secondPoint.x, secondPoint.y, webRightTransform.position.z);
 
         webRightTransform.rotation = Quaternion.AngleAxis(secondDegree, Vector3.zero);
         
@@ -246,7 +245,7 @@ public class Web : MonoBehaviour {
 
     bool DegreeAnimation = false, Shaking = false;
 
-    float startDegree, finishDegree, shakingDuration, targetDegree, diff, d, temp;
+    float startDegree, finishDegree, shakingDuration, targetDegree, diff, curveDegree, swingStartDegree;
 
     float time;
     int state;
@@ -257,7 +256,7 @@ public class Web : MonoBehaviour {
             return;
         }
 
-        this.startDegree = d = startDegree;
+        this.startDegree = curveDegree = startDegree;
         this.finishDegree = finishDegree;
 
         diff = finishDegree - startDegree;
@@ -413,7 +412,7 @@ public class Web : MonoBehaviour {
             time += Time.deltaTime;
             float percentage = time / durations[state];
             if (Gameplay.Main.ItIsWind) {
-                d = finishDegree;
+                curveDegree = finishDegree;
                 WindStarted();
                 DegreeAnimation = false;
             }
@@ -422,25 +421,25 @@ public class Web : MonoBehaviour {
             switch (state) {
                 case 0:
                     factor = ease_flow(EaseMode.CubicIn, percentage);
-                    d = factor * targetDegree;
+                    curveDegree = factor * targetDegree;
                     break;
                 case 1:
                     factor = 1 - ease_flow(EaseMode.CubicOut, percentage);
-                    d = targetDegree - factor * diff;
+                    curveDegree = targetDegree - factor * diff;
                     break;
             }
 
-            DrawCurve(d);
+            DrawCurve(curveDegree);
 
             if (percentage >= 1) {
                 if (state == 0) {
-                    temp = d;
+                    swingStartDegree = curveDegree;
                     targetDegree = finishDegree - (targetDegree - startDegree) / 5;
-                    diff = targetDegree - d;
+                    diff = targetDegree - curveDegree;
                 }
                 else {
                     DegreeAnimation = false;
-                    CurveAnimation(d, finishDegree);
+                    CurveAnimation(curveDegree, finishDegree);
                 }
                 time = 0;
                 state++;
@@ -452,25 +451,25 @@ public class Web : MonoBehaviour {
             float percentage = time / shakingDuration;
             switch (state) {
                 case 1:
-                    d = temp + percentage * shakingDifference;
+                    curveDegree = swingStartDegree + percentage * shakingDifference;
                     break;
                 case 2:
-                    d = temp - percentage * shakingDifference;
+                    curveDegree = swingStartDegree - percentage * shakingDifference;
                     break;
                 case 3:
-                    d = temp + percentage * shakingDifference;
+                    curveDegree = swingStartDegree + percentage * shakingDifference;
                     break;
             }
 
-            DrawCurve(d);
+            DrawCurve(curveDegree);
 
             if (percentage >= 1) {
                 if (state == 1) {
-                    temp = d;
+                    swingStartDegree = curveDegree;
                     shakingDifference = shakingAmount * 1.5f;
                 }
                 else if (state == 2) {
-                    temp = d;
+                    swingStartDegree = curveDegree;
                     shakingDifference = shakingAmount * 0.75f;
                 }
                 else {
@@ -492,12 +491,12 @@ public class Web : MonoBehaviour {
             time += Time.deltaTime;
             float percentage = time / 0.1f;
             if(windGoesUp)
-                d = temp + percentage * shakingDifference;
+                curveDegree = swingStartDegree + percentage * shakingDifference;
             else
-                d = temp - percentage * shakingDifference;
+                curveDegree = swingStartDegree - percentage * shakingDifference;
 
 
-            DrawCurve(d);
+            DrawCurve(curveDegree);
 
             if(percentage >= 1) {
                 windGoesUp = !windGoesUp;
@@ -514,7 +513,7 @@ public class Web : MonoBehaviour {
     bool windGoesUp = false;
     public void WindStarted() {
         windGoesUp = true;
-        shakingStartDegree = temp = d;
+        shakingStartDegree = swingStartDegree = curveDegree;
         shakingDifference = 5;
     }
 
@@ -522,14 +521,14 @@ public class Web : MonoBehaviour {
     public void Shake(float amount) {
         if (DegreeAnimation || Shaking || Gameplay.Main.ItIsWind) return;
         if (amount < 1) {
-            DrawCurve(d);
+            DrawCurve(curveDegree);
             return;
         }
-        d = Settings.Main.WebCurveDegree;
+        curveDegree = Settings.Main.WebCurveDegree;
 
-        shakingStartDegree = temp = d;
+        shakingStartDegree = swingStartDegree = curveDegree;
         time = 0;
-        targetDegree = d + amount;
+        targetDegree = curveDegree + amount;
         shakingAmount = shakingDifference = amount;
         shakingDuration = Gameplay.Main.shakeDurations[0];
         state = 1;
