@@ -10,25 +10,25 @@ public class WebParticles : MonoBehaviour {
         particleEmitter.minEmission = particleEmitter.maxEmission = 0;
     }
 
-    public Color SetLevel(int l) {
+    public Color SetLevel(int level) {
         particleEmitter.minSize = 2;
-        particleEmitter.maxSize = 4 + l;
-        particleEmitter.minEmission = l * 2;
-        particleEmitter.maxEmission = l * 4;
-        return Color.Lerp(Color.white, Settings.Main.webMaxYellow, l / 5f);
+        particleEmitter.maxSize = 4 + level;
+        particleEmitter.minEmission = level * 2;
+        particleEmitter.maxEmission = level * 4;
+        return Color.Lerp(Color.white, Settings.Main.webMaxYellow, level / 5f);
     }
 
     public void Clear() {
         particleEmitter.ClearParticles();
     }
 
-    public void SetLength(float l, bool firstminussecond) {
-        float length = l / 200;
-        particleEmitter.minEnergy = particleEmitter.maxEnergy = length;
-        if (firstminussecond)
-            myTransform.localPosition = new Vector3(l / 2, 0, myTransform.localPosition.z);
+    public void SetLength(float length, bool extendsRight) {
+        float energy = length / 200;
+        particleEmitter.minEnergy = particleEmitter.maxEnergy = energy;
+        if (extendsRight)
+            myTransform.localPosition = new Vector3(length / 2, 0, myTransform.localPosition.z);
         else
-            myTransform.localPosition = new Vector3(-l / 2, 0, myTransform.localPosition.z);
+            myTransform.localPosition = new Vector3(-length / 2, 0, myTransform.localPosition.z);
     }
 
     public void SetPosition(Vector2 CenterPoint) {
