@@ -337,8 +337,8 @@ public class Gameplay : MonoBehaviour
 
 	public void Activate()
 	{
-		this.isActive = true;
-		this.State = GameplayState.NormalGameplay;
+		isActive = true;
+		State = GameplayState.NormalGameplay;
 		GameplayFlow.Main.Activate();
 	}
 
@@ -346,26 +346,26 @@ public class Gameplay : MonoBehaviour
 	{
 		if (ev == AnimatorEvent.Ended)
 		{
-			this.jarooDefaultPos = this.jarooTransform.position;
+			jarooDefaultPos = jarooTransform.position;
 		}
 	}
 
 	public void Deactivate()
 	{
-		this.isActive = false;
+		isActive = false;
 		GameplayFlow.Main.Deactivate();
 	}
 
 	// Use this for initialization
 	private void Start()
 	{
-		SharedManager.TouchManager.OnScreenTouchEvent += this.OnScreenTouchEvent;
-		SharedManager.TouchManager.RegisterColliderListener(this.JarooTouched, this.backJarooCollider);
-		this.boomDefaultPos = this.boomTransform.position;
-		this.defaultThicknessOfTemporaryWeb = this.temporaryRopeSprite.Size.y;
-		this.jarooBackLightDefaultLocalPosition = this.backJarooTransform.localPosition;
-		this.correctOriginalSize = this.correctSprite.Size;
-		this.correctDefaultPos = this.correctTransform.position;
+		SharedManager.TouchManager.OnScreenTouchEvent += OnScreenTouchEvent;
+		SharedManager.TouchManager.RegisterColliderListener(JarooTouched, backJarooCollider);
+		boomDefaultPos = boomTransform.position;
+		defaultThicknessOfTemporaryWeb = temporaryRopeSprite.Size.y;
+		jarooBackLightDefaultLocalPosition = backJarooTransform.localPosition;
+		correctOriginalSize = correctSprite.Size;
+		correctDefaultPos = correctTransform.position;
 		foreach (Level level in GameController.Main.levels)
 		{
 			float maxLength = level.lines[0].Length;
@@ -378,9 +378,9 @@ public class Gameplay : MonoBehaviour
 				level.lines[j].SetSpeedK(level.lines[j].Length / maxLength);
 			}
 		}
-		this.IceScreen.Size = this.bombFlash.Size = CameraMover.Main.camSize;
-		this.bombFlashTransform = this.bombFlash.transform;
-		this.trafficController = new TrafficController();
+		IceScreen.Size = bombFlash.Size = CameraMover.Main.camSize;
+		bombFlashTransform = bombFlash.transform;
+		trafficController = new TrafficController();
 	}
 
 	public void BroomStickAttack(Animator.HandleAnimatorEvent func)
@@ -414,29 +414,29 @@ public class Gameplay : MonoBehaviour
 			}
 			return;
 		}
-		if (this.gState != NormalGameplayState.Free)
+		if (gState != NormalGameplayState.Free)
 		{
 			return;
 		}
-		this.backJarooLight.animator.StopAll();
-		this.gState = NormalGameplayState.Deleting;
+		backJarooLight.animator.StopAll();
+		gState = NormalGameplayState.Deleting;
 		ActionSetting action = new ActionSetting(0.3f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
-		this.backJarooLight.animator.FadeTo(0f, action);
-		this.backJarooTransform.localPosition = new Vector3(12000f, 0f, 0f);
+		backJarooLight.animator.FadeTo(0f, action);
+		backJarooTransform.localPosition = new Vector3(12000f, 0f, 0f);
 	}
 
 	public void SetWindTime(float time)
 	{
-		this.windTime = time;
+		windTime = time;
 	}
 
 	private void OnScreenTouchEvent(TouchEvent e, TouchData t)
 	{
 		if (GameController.Main.introducer.Introducing && e == TouchEvent.Detouched)
 		{
-			this.thingsTouched = false;
+			thingsTouched = false;
 		}
-		if (!this.isActive || this.paused || !SharedManager.TouchManager.isLayerOn(10))
+		if (!isActive || paused || !SharedManager.TouchManager.isLayerOn(10))
 		{
 			return;
 		}
@@ -444,11 +444,11 @@ public class Gameplay : MonoBehaviour
 		{
 			if (e == TouchEvent.Detouched)
 			{
-				this.Detouched();
+				Detouched();
 			}
 			if (!GameController.Main.minigames.CurrentMiniGame.DrawLinesAllowed)
 			{
-				if (!this.thingsTouched)
+				if (!thingsTouched)
 				{
 					GameController.Main.minigames.CurrentMiniGame.OnScreenTouchEvent(e, t);
 				}
@@ -456,11 +456,11 @@ public class Gameplay : MonoBehaviour
 			}
 			if (GameController.Main.minigames.IsTutorials)
 			{
-				if (GameController.Main.minigames.tutorials.LockState == TutorialLockState.CleaningAllowed && this.gState == NormalGameplayState.Deleting)
+				if (GameController.Main.minigames.tutorials.LockState == TutorialLockState.CleaningAllowed && gState == NormalGameplayState.Deleting)
 				{
 					if (e == TouchEvent.Moved)
 					{
-						this.Deleting(t);
+						Deleting(t);
 					}
 				}
 				else if (GameController.Main.minigames.tutorials.LockState != TutorialLockState.DrawAllowed)
@@ -472,168 +472,168 @@ public class Gameplay : MonoBehaviour
 		switch (e)
 		{
 		case TouchEvent.Touched:
-			if (this.gState != NormalGameplayState.Free)
+			if (gState != NormalGameplayState.Free)
 			{
 				break;
 			}
-			if (this.thingsTouched)
+			if (thingsTouched)
 			{
 				break;
 			}
-			this.distance = 10000f;
+			distance = 10000f;
 			float lineDistance = 0f;
 			int nearestLineIndex = -1;
 			for (int i = 0; i < CameraMover.Main.CurrentLevel.lines.Length; i++)
 			{
 				lineDistance = Mathf.Abs((CameraMover.Main.CurrentLevel.lines[i].Center - t.TouchPos).magnitude - CameraMover.Main.CurrentLevel.lines[i].radius);
-				if (lineDistance < this.distance)
+				if (lineDistance < distance)
 				{
-					this.distance = lineDistance;
+					distance = lineDistance;
 					nearestLineIndex = i;
 				}
 			}
-			if (this.distance > Settings.Main.LineTouchTolerance)
+			if (distance > Settings.Main.LineTouchTolerance)
 			{
 				break;
 			}
-			this.firstDegree = MathHelper.AngleBetween(t.TouchPos, GameController.Main.CurrentLevel.lines[nearestLineIndex].Center, true);
+			firstDegree = MathHelper.AngleBetween(t.TouchPos, GameController.Main.CurrentLevel.lines[nearestLineIndex].Center, true);
 			if (GameController.Main.minigames.IsTutorials)
 			{
 				if (nearestLineIndex == GameController.Main.minigames.tutorials.ForbiddenLineIndex)
 				{
 					break;
 				}
-				if (!GameController.Main.minigames.tutorials.Acceptable(nearestLineIndex, this.firstDegree))
+				if (!GameController.Main.minigames.tutorials.Acceptable(nearestLineIndex, firstDegree))
 				{
 					break;
 				}
 			}
-			this.gState = NormalGameplayState.Drawing;
-			this.firstLineIndex = nearestLineIndex;
-			this.firstPoint = t.TouchPos;
-			this.InitializeTemporaryRope(t.TouchPos);
+			gState = NormalGameplayState.Drawing;
+			firstLineIndex = nearestLineIndex;
+			firstPoint = t.TouchPos;
+			InitializeTemporaryRope(t.TouchPos);
 			break;
 		case TouchEvent.Moved:
-			if (this.gState == NormalGameplayState.Drawing)
+			if (gState == NormalGameplayState.Drawing)
 			{
-				this.Drawing(t);
+				Drawing(t);
 			}
-			else if (this.gState == NormalGameplayState.Deleting)
+			else if (gState == NormalGameplayState.Deleting)
 			{
-				this.Deleting(t);
+				Deleting(t);
 			}
 			break;
 		case TouchEvent.Detouched:
-			this.Detouched();
+			Detouched();
 			break;
 		}
 	}
 
 	public void Detouched()
 	{
-		this.thingsTouched = false;
-		this.SetFreeState(true);
+		thingsTouched = false;
+		SetFreeState(true);
 	}
 
 	public void SetFreeState(bool gameCut)
 	{
-		if (this.gState == NormalGameplayState.Drawing)
+		if (gState == NormalGameplayState.Drawing)
 		{
-			this.gState = NormalGameplayState.Free;
-			if (gameCut && this.allowDrawing && this.guideRopeSprite.Visible)
+			gState = NormalGameplayState.Free;
+			if (gameCut && allowDrawing && guideRopeSprite.Visible)
 			{
-				Web firstFreeWeb = this.FirstFreeWeb;
+				Web firstFreeWeb = FirstFreeWeb;
 				if (firstFreeWeb != null)
 				{
 					GameController.Main.hud.MinusWebs();
-					firstFreeWeb.Activate(this.firstLineIndex, this.secondLineIndex, this.firstDegree, this.secondDegree);
-					this.guideRopeSprite.Visible = false;
+					firstFreeWeb.Activate(firstLineIndex, secondLineIndex, firstDegree, secondDegree);
+					guideRopeSprite.Visible = false;
 					GameplayFlow.Main.CurrentWave.UsedWebs++;
 				}
 			}
 		}
-		else if (this.gState == NormalGameplayState.Deleting)
+		else if (gState == NormalGameplayState.Deleting)
 		{
-			this.jaroo.animator.StopRotate();
-			this.JarooReleased();
+			jaroo.animator.StopRotate();
+			JarooReleased();
 		}
-		this.gState = NormalGameplayState.Free;
-		this.temporaryRopeSprite.Size = new Vector2(0f, this.temporaryRopeSprite.Size.y);
-		this.guideRopeSprite.Size = new Vector2(0f, this.guideRopeSprite.Size.y);
+		gState = NormalGameplayState.Free;
+		temporaryRopeSprite.Size = new Vector2(0f, temporaryRopeSprite.Size.y);
+		guideRopeSprite.Size = new Vector2(0f, guideRopeSprite.Size.y);
 	}
 
 	public void Drawing(TouchData t)
 	{
-		if (this.firstLineIndex == 1)
+		if (firstLineIndex == 1)
 		{
-			Line line = CameraMover.Main.CurrentLevel.lines[this.firstLineIndex];
+			Line line = CameraMover.Main.CurrentLevel.lines[firstLineIndex];
 			if (line.IsInCircle(t.TouchPos))
 			{
-				if (this.secondLineIndex == 2)
+				if (secondLineIndex == 2)
 				{
 					if (!GameController.Main.minigames.IsTutorials || GameController.Main.minigames.tutorials.ForbiddenLineIndex != 0)
 					{
-						this.secondLineIndex = 0;
-						this.GenerateGuideRope();
+						secondLineIndex = 0;
+						GenerateGuideRope();
 					}
 				}
 				else if (!GameController.Main.minigames.IsTutorials || GameController.Main.minigames.tutorials.ForbiddenLineIndex != 0)
 				{
-					this.secondLineIndex = 0;
+					secondLineIndex = 0;
 				}
 			}
-			else if (this.secondLineIndex == 0)
+			else if (secondLineIndex == 0)
 			{
 				if (!GameController.Main.minigames.IsTutorials || GameController.Main.minigames.tutorials.ForbiddenLineIndex != 2)
 				{
-					this.secondLineIndex = 2;
-					this.GenerateGuideRope();
+					secondLineIndex = 2;
+					GenerateGuideRope();
 				}
 			}
 			else if (!GameController.Main.minigames.IsTutorials || GameController.Main.minigames.tutorials.ForbiddenLineIndex != 2)
 			{
-				this.secondLineIndex = 2;
+				secondLineIndex = 2;
 			}
 		}
-		float ropeLength = (t.TouchPos - this.firstPoint).magnitude;
-		float lengthRatio = ropeLength / this.ThicknessOfTemporaryWeb;
+		float ropeLength = (t.TouchPos - firstPoint).magnitude;
+		float lengthRatio = ropeLength / ThicknessOfTemporaryWeb;
 		float thickness;
 		if (lengthRatio != 0f)
 		{
-			thickness = this.defaultThicknessOfTemporaryWeb / lengthRatio;
+			thickness = defaultThicknessOfTemporaryWeb / lengthRatio;
 		}
 		else
 		{
-			thickness = this.defaultThicknessOfTemporaryWeb;
+			thickness = defaultThicknessOfTemporaryWeb;
 		}
-		this.temporaryRopeSprite.Size = new Vector2(ropeLength, thickness);
-		float angle = MathHelper.AngleBetween(t.TouchPos, this.firstPoint, true);
-		this.temporaryRopeTransform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
-		float touchDistance = (t.TouchPos - this.firstPoint).magnitude;
-		float distanceToSecondLine = Mathf.Abs((this.SecondLine.Center - t.TouchPos).magnitude - this.SecondLine.radius);
-		this.guideRopeSprite.Visible = (this.allowDrawing && distanceToSecondLine <= touchDistance);
+		temporaryRopeSprite.Size = new Vector2(ropeLength, thickness);
+		float angle = MathHelper.AngleBetween(t.TouchPos, firstPoint, true);
+		temporaryRopeTransform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
+		float touchDistance = (t.TouchPos - firstPoint).magnitude;
+		float distanceToSecondLine = Mathf.Abs((SecondLine.Center - t.TouchPos).magnitude - SecondLine.radius);
+		guideRopeSprite.Visible = (allowDrawing && distanceToSecondLine <= touchDistance);
 	}
 
 	public void Deleting(TouchData t)
 	{
-		if (!this.jaroo.animator.isMoving())
+		if (!jaroo.animator.isMoving())
 		{
-			this.jarooLastPos = new Vector2(this.jarooTransform.position.x, this.jarooTransform.position.y);
+			jarooLastPos = new Vector2(jarooTransform.position.x, jarooTransform.position.y);
 			if (SharedManager.Device.iPadDevice)
 			{
-				this.jarooTransform.position = new Vector3(t.TouchPos.x + Settings.Main.iPadJarooOffset.x, t.TouchPos.y + 100f + Settings.Main.iPadJarooOffset.y, this.jarooTransform.position.z);
+				jarooTransform.position = new Vector3(t.TouchPos.x + Settings.Main.iPadJarooOffset.x, t.TouchPos.y + 100f + Settings.Main.iPadJarooOffset.y, jarooTransform.position.z);
 			}
 			else
 			{
-				this.jarooTransform.position = new Vector3(t.TouchPos.x + Settings.Main.iPhoneJarooOffset.x, t.TouchPos.y + 100f + Settings.Main.iPhoneJarooOffset.y, this.jarooTransform.position.z);
+				jarooTransform.position = new Vector3(t.TouchPos.x + Settings.Main.iPhoneJarooOffset.x, t.TouchPos.y + 100f + Settings.Main.iPhoneJarooOffset.y, jarooTransform.position.z);
 			}
 		}
-		foreach (Web web in this.GetActiveWebs())
+		foreach (Web web in GetActiveWebs())
 		{
 			Vector2 intersection;
-			if (web.Intersects(this.jarooLastPos, t.TouchPos, out intersection) && !this.IsSpiderOnThisWeb(web))
+			if (web.Intersects(jarooLastPos, t.TouchPos, out intersection) && !IsSpiderOnThisWeb(web))
 			{
-				if (this.IsThisWebConquerred(web))
+				if (IsThisWebConquerred(web))
 				{
 					continue;
 				}
@@ -646,35 +646,35 @@ public class Gameplay : MonoBehaviour
 					Main.ShowCorrectSign(web.CenterPoint, web.CenterPoint);
 					GameController.Main.minigames.tutorials.CleaningDone();
 				}
-				this.jarooTransform.rotation = Quaternion.AngleAxis(0f, Vector3.forward);
+				jarooTransform.rotation = Quaternion.AngleAxis(0f, Vector3.forward);
 				SharedManager.SoundManager.PlaySFXSound(4);
-				this.jaroo.animator.RotateZTo(30f, new ActionSetting(0.05f, 4, true, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.JarooReleased)));
+				jaroo.animator.RotateZTo(30f, new ActionSetting(0.05f, 4, true, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(JarooReleased)));
 			}
 		}
 	}
 
 	public void JarooReleased()
 	{
-		if (this.gState == NormalGameplayState.Deleting)
+		if (gState == NormalGameplayState.Deleting)
 		{
-			this.forceRelaseJaroo = true;
-			this.JarooReleased(null, AnimatorEvent.Ended);
+			forceRelaseJaroo = true;
+			JarooReleased(null, AnimatorEvent.Ended);
 		}
 	}
 
 	private void JarooReleased(object sender, AnimatorEvent ev)
 	{
-		if (this.gState != NormalGameplayState.Deleting || this.forceRelaseJaroo)
+		if (gState != NormalGameplayState.Deleting || forceRelaseJaroo)
 		{
-			this.forceRelaseJaroo = false;
-			this.gState = NormalGameplayState.Free;
-			this.jaroo.animator.StopRotate();
-			this.jarooTransform.rotation = Quaternion.AngleAxis(0f, Vector3.forward);
-			ActionSetting action = new ActionSetting(0.3f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.broomstickreached));
-			this.backJarooLight.animator.StopAll();
-			this.backJarooLight.animator.FadeTo(0.5f, action);
-			this.backJarooTransform.localPosition = this.jarooBackLightDefaultLocalPosition;
-			this.jaroo.animator.MovePosTo(this.jarooDefaultPos, action);
+			forceRelaseJaroo = false;
+			gState = NormalGameplayState.Free;
+			jaroo.animator.StopRotate();
+			jarooTransform.rotation = Quaternion.AngleAxis(0f, Vector3.forward);
+			ActionSetting action = new ActionSetting(0.3f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(broomstickreached));
+			backJarooLight.animator.StopAll();
+			backJarooLight.animator.FadeTo(0.5f, action);
+			backJarooTransform.localPosition = jarooBackLightDefaultLocalPosition;
+			jaroo.animator.MovePosTo(jarooDefaultPos, action);
 		}
 	}
 
@@ -688,14 +688,14 @@ public class Gameplay : MonoBehaviour
 
 	public bool IsThisWebConquerred(Web w)
 	{
-		foreach (Spider spider in this.BigBadSpiders)
+		foreach (Spider spider in BigBadSpiders)
 		{
 			if (spider.IsActive && spider.web != null && spider.web == spider.lastWeb && spider.web == w)
 			{
 				return true;
 			}
 		}
-		foreach (Spider normalSpider in this.NormalBadSpiders)
+		foreach (Spider normalSpider in NormalBadSpiders)
 		{
 			if (normalSpider.IsActive && normalSpider.web != null && normalSpider.web == normalSpider.lastWeb && normalSpider.web == w)
 			{
@@ -707,7 +707,7 @@ public class Gameplay : MonoBehaviour
 
 	private bool IsSpiderOnThisWeb(Web w)
 	{
-		foreach (Spider spider in this.GoodSpiders)
+		foreach (Spider spider in GoodSpiders)
 		{
 			if (spider.IsActive && spider.web != null && spider.web == w)
 			{
@@ -731,51 +731,51 @@ public class Gameplay : MonoBehaviour
 
 	public void SwitchTargetPoint()
 	{
-		Vector2 previousTarget = this.targetPoint;
-		this.targetPoint = this.switchedTargetPoint;
-		this.switchedTargetPoint = previousTarget;
-		Vector2 ropeStart = new Vector2(this.guideRopeTransform.position.x, this.guideRopeTransform.position.y);
-		this.guideRopeSprite.Size = new Vector2((ropeStart - this.targetPoint).magnitude, this.guideRopeSprite.Size.y);
+		Vector2 previousTarget = targetPoint;
+		targetPoint = switchedTargetPoint;
+		switchedTargetPoint = previousTarget;
+		Vector2 ropeStart = new Vector2(guideRopeTransform.position.x, guideRopeTransform.position.y);
+		guideRopeSprite.Size = new Vector2((ropeStart - targetPoint).magnitude, guideRopeSprite.Size.y);
 	}
 
 	public void InitializeTemporaryRope(Vector2 touchPos)
 	{
-		Quaternion rotation = Quaternion.AngleAxis(this.firstDegree, Vector3.forward);
-		this.temporaryRopeTransform.rotation = rotation;
-		this.guideRopeTransform.rotation = rotation;
-		Vector2 startPoint = this.FirstLine.GetPointOnCirlceArea(this.firstDegree);
-		this.guideRopeTransform.position = new Vector3(startPoint.x, startPoint.y, this.guideRopeTransform.position.z);
-		this.temporaryRopeTransform.position = new Vector3(startPoint.x, startPoint.y, this.temporaryRopeTransform.position.z);
+		Quaternion rotation = Quaternion.AngleAxis(firstDegree, Vector3.forward);
+		temporaryRopeTransform.rotation = rotation;
+		guideRopeTransform.rotation = rotation;
+		Vector2 startPoint = FirstLine.GetPointOnCirlceArea(firstDegree);
+		guideRopeTransform.position = new Vector3(startPoint.x, startPoint.y, guideRopeTransform.position.z);
+		temporaryRopeTransform.position = new Vector3(startPoint.x, startPoint.y, temporaryRopeTransform.position.z);
 		if (GameController.Main.minigames.IsTutorials)
 		{
-			if (this.firstLineIndex == 0 || this.firstLineIndex == 2)
+			if (firstLineIndex == 0 || firstLineIndex == 2)
 			{
-				this.secondLineIndex = 1;
+				secondLineIndex = 1;
 			}
 			else if (GameController.Main.minigames.tutorials.ForbiddenLineIndex == 0)
 			{
-				this.secondLineIndex = 2;
+				secondLineIndex = 2;
 			}
 			else
 			{
-				this.secondLineIndex = 0;
+				secondLineIndex = 0;
 			}
 		}
-		else if (this.firstLineIndex < 2)
+		else if (firstLineIndex < 2)
 		{
-			this.secondLineIndex = this.firstLineIndex + 1;
+			secondLineIndex = firstLineIndex + 1;
 		}
 		else
 		{
-			this.secondLineIndex = this.firstLineIndex - 1;
+			secondLineIndex = firstLineIndex - 1;
 		}
-		this.GenerateGuideRope();
-		this.temporaryRopeSprite.Size = new Vector2(0f, this.temporaryRopeSprite.Size.y);
+		GenerateGuideRope();
+		temporaryRopeSprite.Size = new Vector2(0f, temporaryRopeSprite.Size.y);
 	}
 
 	public void SetSpeedEffect(Vector3 position)
 	{
-		SpeedEffect firstFreeSpeedEffect = this.FirstFreeSpeedEffect;
+		SpeedEffect firstFreeSpeedEffect = FirstFreeSpeedEffect;
 		if (firstFreeSpeedEffect != null)
 		{
 			firstFreeSpeedEffect.Activate(position);
@@ -784,36 +784,36 @@ public class Gameplay : MonoBehaviour
 
 	private void GenerateGuideRope()
 	{
-		this.secondDegree = MathHelper.AngleBetweenLines(this.firstLineIndex, this.secondLineIndex, this.firstDegree);
-		if (this.FirstLine.IsInForbiddenRange(this.firstDegree) || this.SecondLine.IsInForbiddenRange(this.secondDegree) || GameController.Main.hud.WebsRemains <= 0)
+		secondDegree = MathHelper.AngleBetweenLines(firstLineIndex, secondLineIndex, firstDegree);
+		if (FirstLine.IsInForbiddenRange(firstDegree) || SecondLine.IsInForbiddenRange(secondDegree) || GameController.Main.hud.WebsRemains <= 0)
 		{
-			this.temporaryRopeSprite.SetColor(Color.red);
-			this.allowDrawing = false;
+			temporaryRopeSprite.SetColor(Color.red);
+			allowDrawing = false;
 			return;
 		}
-		this.temporaryRopeSprite.SetColor(Color.white);
-		this.allowDrawing = true;
-		this.targetPoint = this.SecondLine.GetPointOnCirlceArea(this.secondDegree);
-		if (this.secondLineIndex > this.firstLineIndex)
+		temporaryRopeSprite.SetColor(Color.white);
+		allowDrawing = true;
+		targetPoint = SecondLine.GetPointOnCirlceArea(secondDegree);
+		if (secondLineIndex > firstLineIndex)
 		{
-			this.guideRopeSprite.Anchor = AnchorPoint.MiddleLeft;
+			guideRopeSprite.Anchor = AnchorPoint.MiddleLeft;
 		}
 		else
 		{
-			this.guideRopeSprite.Anchor = AnchorPoint.MiddleRight;
+			guideRopeSprite.Anchor = AnchorPoint.MiddleRight;
 		}
-		Vector2 ropeStart = new Vector2(this.guideRopeTransform.position.x, this.guideRopeTransform.position.y);
-		this.guideRopeSprite.Size = new Vector2((ropeStart - this.targetPoint).magnitude, this.guideRopeSprite.Size.y);
+		Vector2 ropeStart = new Vector2(guideRopeTransform.position.x, guideRopeTransform.position.y);
+		guideRopeSprite.Size = new Vector2((ropeStart - targetPoint).magnitude, guideRopeSprite.Size.y);
 	}
 
 	private void SetTemporaryRope(float length)
 	{
-		this.temporaryRopeSprite.Size = new Vector2(length, this.temporaryRopeSprite.Size.y);
+		temporaryRopeSprite.Size = new Vector2(length, temporaryRopeSprite.Size.y);
 	}
 
 	public void CancelWind()
 	{
-		this.wind = false;
+		wind = false;
 	}
 
 	private void Update()
@@ -826,77 +826,77 @@ public class Gameplay : MonoBehaviour
 		{
 			GameController.Main.UnlockAchivement(AchievementIDs.BigFanMySon);
 		}
-		if (GameController.Main.PausedByUser && !this.lastPaused)
+		if (GameController.Main.PausedByUser && !lastPaused)
 		{
-			this.lastPaused = true;
-			this.lastIceAnimator = this.IceScreen.animator.enabled;
-			this.SetFreeState(false);
+			lastPaused = true;
+			lastIceAnimator = IceScreen.animator.enabled;
+			SetFreeState(false);
 			GameController.Main.hud.inventory.Pause();
-			if (this.lastIceAnimator)
+			if (lastIceAnimator)
 			{
-				this.IceScreen.animator.enabled = false;
+				IceScreen.animator.enabled = false;
 			}
-			if (this.ItIsWind)
+			if (ItIsWind)
 			{
-				this.windSoundPos = SharedManager.SoundManager.sfxsource[GameSoundIndexes.WindFX].time;
+				windSoundPos = SharedManager.SoundManager.sfxsource[GameSoundIndexes.WindFX].time;
 				SharedManager.SoundManager.StopSFXSound(GameSoundIndexes.WindFX);
 			}
 		}
-		if (!GameController.Main.PausedByUser && this.lastPaused)
+		if (!GameController.Main.PausedByUser && lastPaused)
 		{
-			this.lastPaused = false;
-			this.IceScreen.animator.enabled = this.lastIceAnimator;
+			lastPaused = false;
+			IceScreen.animator.enabled = lastIceAnimator;
 			GameController.Main.hud.inventory.Resume();
-			if (this.ItIsWind)
+			if (ItIsWind)
 			{
-				SharedManager.SoundManager.sfxsource[GameSoundIndexes.WindFX].time = this.windSoundPos;
+				SharedManager.SoundManager.sfxsource[GameSoundIndexes.WindFX].time = windSoundPos;
 				SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.WindFX);
 			}
 		}
-		if (this.ItIsWind && !GameController.Main.PausedByUser)
+		if (ItIsWind && !GameController.Main.PausedByUser)
 		{
-			this.windTime -= Time.deltaTime;
-			if (this.windTime <= 0f)
+			windTime -= Time.deltaTime;
+			if (windTime <= 0f)
 			{
 				GameController.ResumeMusic();
-				this.wind = false;
+				wind = false;
 			}
-			else if (this.windTime > 2.5f)
+			else if (windTime > 2.5f)
 			{
-				if (this.LeavesOnScene < 5)
+				if (LeavesOnScene < 5)
 				{
-					Leaf firstAvailableLeaf = this.FirstAvailableLeaf;
+					Leaf firstAvailableLeaf = FirstAvailableLeaf;
 					if (firstAvailableLeaf != null)
 					{
 						firstAvailableLeaf.SetNewRandomSettings(false);
 					}
 				}
-				if (this.DotLeavesOnScene < 10)
+				if (DotLeavesOnScene < 10)
 				{
-					Leaf dotLeaf = this.FirstAvailableLeaf;
+					Leaf dotLeaf = FirstAvailableLeaf;
 					if (dotLeaf != null)
 					{
 						dotLeaf.SetNewRandomSettings(true);
 					}
 				}
 			}
-			else if (this.windTime > 1.5f && this.LeavesOnScene < 5)
+			else if (windTime > 1.5f && LeavesOnScene < 5)
 			{
-				this.FirstAvailableLeaf.SetNewRandomSettings(false, this.windTime - 1f);
+				FirstAvailableLeaf.SetNewRandomSettings(false, windTime - 1f);
 			}
 		}
-		if (this.isActive)
+		if (isActive)
 		{
-			switch (this.State)
+			switch (State)
 			{
 			case GameplayState.NormalGameplay:
-				if (this.boom)
+				if (boom)
 				{
-					this.boomTime -= Time.deltaTime;
-					if (this.boomTime <= 0f)
+					boomTime -= Time.deltaTime;
+					if (boomTime <= 0f)
 					{
-						this.boomTransform.position = this.boomDefaultPos;
-						foreach (BadBigSpider badBigSpider in this.AllActiveBadBigSpiders())
+						boomTransform.position = boomDefaultPos;
+						foreach (BadBigSpider badBigSpider in AllActiveBadBigSpiders())
 						{
 							if (badBigSpider.FirstSample == 0 && !badBigSpider.Dying)
 							{
@@ -904,7 +904,7 @@ public class Gameplay : MonoBehaviour
 								GameController.Main.bombSpiders++;
 							}
 						}
-						foreach (FastBadSpider fastBadSpider in this.AllActiveFastSpiders())
+						foreach (FastBadSpider fastBadSpider in AllActiveFastSpiders())
 						{
 							if (fastBadSpider.FirstSample == 0 && !fastBadSpider.Dying)
 							{
@@ -912,19 +912,19 @@ public class Gameplay : MonoBehaviour
 								GameController.Main.bombSpiders++;
 							}
 						}
-						foreach (GoodSpider spider in this.GoodSpiders)
+						foreach (GoodSpider spider in GoodSpiders)
 						{
 							if (spider.IsActive && spider.freezed)
 							{
 								spider.BreakIce();
 							}
 						}
-						this.SpeedUpMeltDownIce();
-						this.boom = false;
-						this.ItemFinished();
+						SpeedUpMeltDownIce();
+						boom = false;
+						ItemFinished();
 					}
 				}
-				this.trafficController.ControlTraffic();
+				trafficController.ControlTraffic();
 				break;
 			}
 		}
@@ -932,7 +932,7 @@ public class Gameplay : MonoBehaviour
 
 	private void ItemFinished()
 	{
-		if (this.pauseAfterAction)
+		if (pauseAfterAction)
 		{
 			GameController.Main.PauseGameplay();
 		}
@@ -943,7 +943,7 @@ public class Gameplay : MonoBehaviour
 		get
 		{
 			int count = 0;
-			foreach (Leaf leaf in this.leaves)
+			foreach (Leaf leaf in leaves)
 			{
 				if (leaf.IsActive && !leaf.IsDot)
 				{
@@ -959,7 +959,7 @@ public class Gameplay : MonoBehaviour
 		get
 		{
 			int count = 0;
-			foreach (Leaf leaf in this.leaves)
+			foreach (Leaf leaf in leaves)
 			{
 				if (leaf.IsActive && leaf.IsDot)
 				{
@@ -974,7 +974,7 @@ public class Gameplay : MonoBehaviour
 	{
 		get
 		{
-			foreach (Leaf leaf in this.leaves)
+			foreach (Leaf leaf in leaves)
 			{
 				if (!leaf.IsActive)
 				{
@@ -1018,17 +1018,17 @@ public class Gameplay : MonoBehaviour
 
 	public void SpiderTouched()
 	{
-		this.thingsTouched = true;
+		thingsTouched = true;
 	}
 
 	public void ItemTouched()
 	{
-		this.thingsTouched = true;
+		thingsTouched = true;
 	}
 
 	public void FlyScore(Vector3 pos, int score)
 	{
-		FlyingScore firstAvailableFlyingScore = this.FirstAvailableFlyingScore;
+		FlyingScore firstAvailableFlyingScore = FirstAvailableFlyingScore;
 		if (firstAvailableFlyingScore == null)
 		{
 			GameController.Main.hud.scoreboard.AddScore(score);
@@ -1041,7 +1041,7 @@ public class Gameplay : MonoBehaviour
 
 	public void FlyScore(Vector3 pos, int score, string description)
 	{
-		FlyingScore firstAvailableFlyingScore = this.FirstAvailableFlyingScore;
+		FlyingScore firstAvailableFlyingScore = FirstAvailableFlyingScore;
 		if (firstAvailableFlyingScore == null)
 		{
 			GameController.Main.hud.scoreboard.AddScore(score);
@@ -1056,15 +1056,15 @@ public class Gameplay : MonoBehaviour
 	{
 		get
 		{
-			return this.IceScreen.Visible;
+			return IceScreen.Visible;
 		}
 	}
 
 	public void CancelIce()
 	{
 		SharedManager.SoundManager.StopSFXSound(7);
-		this.IceScreen.animator.StopFade();
-		this.IceScreen.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.IceVisibleFalse)));
+		IceScreen.animator.StopFade();
+		IceScreen.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(IceVisibleFalse)));
 	}
 
 	private void IceVisibleFalse(object sender, AnimatorEvent ev)
@@ -1072,25 +1072,25 @@ public class Gameplay : MonoBehaviour
 		if (ev == AnimatorEvent.Ended)
 		{
 			SharedManager.SoundManager.StopSFXSound(7);
-			this.IceScreen.Visible = false;
+			IceScreen.Visible = false;
 		}
 	}
 
 	public void Ice()
 	{
-		this.speedUp = false;
+		speedUp = false;
 		float iceDuration = (!Settings.Main.IceTimeDouble) ? Settings.Main.IceActiveTime : (Settings.Main.IceActiveTime * 2f);
 		SharedManager.SoundManager.PlaySFXSound(7);
-		this.IceScreen.SetAlpha(1f);
-		this.IceScreen.Visible = true;
-		this.IceScreen.animator.FadeTo(0f, new ActionSetting(iceDuration, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.IceGone)));
-		foreach (Spider spider in this.GoodSpiders)
+		IceScreen.SetAlpha(1f);
+		IceScreen.Visible = true;
+		IceScreen.animator.FadeTo(0f, new ActionSetting(iceDuration, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(IceGone)));
+		foreach (Spider spider in GoodSpiders)
 		{
 			if (spider.IsActive && !spider.IsLock && spider.IsInScene && !spider.Locked && spider.FirstSample == 0)
 			{
 				if (!spider.freezed)
 				{
-					IceCube iceCube = this.FirstAvailableIceCube;
+					IceCube iceCube = FirstAvailableIceCube;
 					if (iceCube != null)
 					{
 						spider.Freez(iceCube);
@@ -1103,13 +1103,13 @@ public class Gameplay : MonoBehaviour
 				}
 			}
 		}
-		foreach (BadBigSpider badBigSpider in this.BigBadSpiders)
+		foreach (BadBigSpider badBigSpider in BigBadSpiders)
 		{
 			if (badBigSpider.IsActive && !badBigSpider.IsFalling && badBigSpider.IsInScene && !badBigSpider.IsLock && badBigSpider.FirstSample == 0 && !badBigSpider.Dying)
 			{
 				if (!badBigSpider.freezed)
 				{
-					IceCube iceCube = this.FirstAvailableIceCube;
+					IceCube iceCube = FirstAvailableIceCube;
 					if (iceCube != null)
 					{
 						badBigSpider.Freez(iceCube);
@@ -1122,13 +1122,13 @@ public class Gameplay : MonoBehaviour
 				}
 			}
 		}
-		foreach (BadBigSpider normalBadSpider in this.NormalBadSpiders)
+		foreach (BadBigSpider normalBadSpider in NormalBadSpiders)
 		{
 			if (normalBadSpider.IsActive && !normalBadSpider.IsFalling && normalBadSpider.IsInScene && !normalBadSpider.IsLock && normalBadSpider.FirstSample == 0 && !normalBadSpider.Dying)
 			{
 				if (!normalBadSpider.freezed)
 				{
-					IceCube iceCube = this.FirstAvailableIceCube;
+					IceCube iceCube = FirstAvailableIceCube;
 					if (iceCube != null)
 					{
 						normalBadSpider.Freez(iceCube);
@@ -1141,13 +1141,13 @@ public class Gameplay : MonoBehaviour
 				}
 			}
 		}
-		foreach (FastBadSpider fastBadSpider in this.fastBadSpiders)
+		foreach (FastBadSpider fastBadSpider in fastBadSpiders)
 		{
 			if (fastBadSpider.IsActive && !fastBadSpider.IsFalling && fastBadSpider.IsInScene && !fastBadSpider.IsLock && fastBadSpider.FirstSample == 0 && !fastBadSpider.Dying)
 			{
 				if (!fastBadSpider.freezed)
 				{
-					IceCube iceCube = this.FirstAvailableIceCube;
+					IceCube iceCube = FirstAvailableIceCube;
 					if (iceCube != null)
 					{
 						fastBadSpider.Freez(iceCube);
@@ -1169,7 +1169,7 @@ public class Gameplay : MonoBehaviour
 		{
 			SharedManager.SoundManager.StopSFXSound(7);
 			GameController.ResumeMusic();
-			this.IceScreen.Visible = false;
+			IceScreen.Visible = false;
 		}
 	}
 
@@ -1177,32 +1177,32 @@ public class Gameplay : MonoBehaviour
 	{
 		get
 		{
-			return this.pauseAfterAction;
+			return pauseAfterAction;
 		}
 		set
 		{
-			this.pauseAfterAction = value;
+			pauseAfterAction = value;
 		}
 	}
 
 	public void Boom(Vector3 pos)
 	{
-		this.pauseAfterAction = false;
-		this.boomTransform.position = new Vector3(pos.x, pos.y, this.boomTransform.position.z);
-		this.boom = true;
-		this.boomTime = Settings.Main.BoomStayTime;
-		this.thingsTouched = false;
+		pauseAfterAction = false;
+		boomTransform.position = new Vector3(pos.x, pos.y, boomTransform.position.z);
+		boom = true;
+		boomTime = Settings.Main.BoomStayTime;
+		thingsTouched = false;
 		SharedManager.SoundManager.PlaySFXSound(19);
 		Main.Paused = true;
-		CameraMover.Main.EarthQuake(this.boomTime);
-		GameplayFlow.Main.Delay(this.boomTime);
+		CameraMover.Main.EarthQuake(boomTime);
+		GameplayFlow.Main.Delay(boomTime);
 		if (GameController.Main.minigames.IsActive && GameController.Main.minigames.CurrentMinigameType == MiniGameType.AllStars)
 		{
 			foreach (SoundStar soundStar in Main.stars)
 			{
 				if (soundStar.enabled)
 				{
-					soundStar.Die(this.boomTime);
+					soundStar.Die(boomTime);
 				}
 			}
 			foreach (SoundBomb soundBomb in Main.soundBomb)
@@ -1219,11 +1219,11 @@ public class Gameplay : MonoBehaviour
 	{
 		get
 		{
-			return this.wind;
+			return wind;
 		}
 		set
 		{
-			this.wind = value;
+			wind = value;
 		}
 	}
 
@@ -1231,23 +1231,23 @@ public class Gameplay : MonoBehaviour
 	{
 		get
 		{
-			return this.windTime;
+			return windTime;
 		}
 	}
 
 	public void Wind()
 	{
-		this.thingsTouched = false;
-		this.winds.Activate();
-		this.windTime = Settings.Main.SpiderWindTime;
+		thingsTouched = false;
+		winds.Activate();
+		windTime = Settings.Main.SpiderWindTime;
 		SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.WindFX);
 	}
 
 	public void WindCompleted()
 	{
-		this.wind = true;
+		wind = true;
 		byte counter = 0;
-		foreach (Web web in this.allWebs)
+		foreach (Web web in allWebs)
 		{
 			if (web.IsActive)
 			{
@@ -1266,40 +1266,40 @@ public class Gameplay : MonoBehaviour
 		{
 			GameController.ResumeMusic();
 			Main.Paused = false;
-			this.ItemFinished();
+			ItemFinished();
 		}
 	}
 
 	public void SetGState(NormalGameplayState newState)
 	{
-		this.gState = newState;
+		gState = newState;
 	}
 
 	public void IceCubeTouched()
 	{
-		this.thingsTouched = true;
+		thingsTouched = true;
 	}
 
 	public void ShowCorrectSign(Vector3 p1, Vector3 p2)
 	{
-		this.correctSprite.Size = Vector2.zero;
-		this.correctTransform.position = new Vector3(p1.x, p1.y, this.correctTransform.position.z);
-		this.correctSprite.animator.MovePosTo(new Vector3(p2.x, p2.y, this.correctTransform.position.z), new ActionSetting(0.4f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
-		this.correctSprite.animator.ScaleTo(this.correctOriginalSize, new ActionSetting(0.8f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.CorrectShowingComplete)));
+		correctSprite.Size = Vector2.zero;
+		correctTransform.position = new Vector3(p1.x, p1.y, correctTransform.position.z);
+		correctSprite.animator.MovePosTo(new Vector3(p2.x, p2.y, correctTransform.position.z), new ActionSetting(0.4f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
+		correctSprite.animator.ScaleTo(correctOriginalSize, new ActionSetting(0.8f, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(CorrectShowingComplete)));
 	}
 
 	public void ShowCorrectSign(int lineIndex)
 	{
 		Vector2 p = GameController.Main.CurrentLevel.lines[lineIndex].GetPointOnCirlceArea(GameController.Main.CurrentLevel.lines[lineIndex].FinishDegree);
 		Vector2 p2 = GameController.Main.CurrentLevel.lines[lineIndex].GetPointOnCirlceArea(GameController.Main.CurrentLevel.lines[lineIndex].FinishDegreeForWrongSigns);
-		this.ShowCorrectSign(p, p2);
+		ShowCorrectSign(p, p2);
 	}
 
 	private void CorrectShowingComplete(object sender, AnimatorEvent ev)
 	{
 		if (ev == AnimatorEvent.Ended)
 		{
-			this.correctTransform.position = this.correctDefaultPos;
+			correctTransform.position = correctDefaultPos;
 		}
 	}
 
@@ -1307,9 +1307,9 @@ public class Gameplay : MonoBehaviour
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			if (!this.wrongSigns[i].enabled)
+			if (!wrongSigns[i].enabled)
 			{
-				this.wrongSigns[i].Activate(p1, p2);
+				wrongSigns[i].Activate(p1, p2);
 				return;
 			}
 		}
@@ -1319,15 +1319,15 @@ public class Gameplay : MonoBehaviour
 	{
 		Vector2 p = GameController.Main.CurrentLevel.lines[lineIndex].GetPointOnCirlceArea(GameController.Main.CurrentLevel.lines[lineIndex].FinishDegree);
 		Vector2 p2 = GameController.Main.CurrentLevel.lines[lineIndex].GetPointOnCirlceArea(GameController.Main.CurrentLevel.lines[lineIndex].FinishDegreeForWrongSigns);
-		this.ShowWrongSign(p, p2);
+		ShowWrongSign(p, p2);
 	}
 
 	public void SpeedUpMeltDownIce()
 	{
-		if (!this.speedUp)
+		if (!speedUp)
 		{
-			this.IceScreen.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.IceGone)));
-			this.speedUp = true;
+			IceScreen.animator.FadeTo(0f, new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(IceGone)));
+			speedUp = true;
 		}
 	}
 
@@ -1349,27 +1349,27 @@ public class Gameplay : MonoBehaviour
 
 	public void Flash()
 	{
-		this.bombFlashTransform.position = new Vector3(0f, 0f, this.bombFlashTransform.position.z);
-		this.bombFlash.Visible = true;
-		Timer.Main.Set(0.1f, new Lock.breakingFinished(this.VisibleFlashOff));
+		bombFlashTransform.position = new Vector3(0f, 0f, bombFlashTransform.position.z);
+		bombFlash.Visible = true;
+		Timer.Main.Set(0.1f, new Lock.breakingFinished(VisibleFlashOff));
 	}
 
 	private void VisibleFlashOff()
 	{
-		this.bombFlash.Visible = false;
+		bombFlash.Visible = false;
 	}
 
 	private void FlashComplete(object sender, AnimatorEvent ev)
 	{
 		if (ev == AnimatorEvent.Ended)
 		{
-			this.bombFlash.Visible = false;
+			bombFlash.Visible = false;
 		}
 	}
 
 	public void InventoryTouched()
 	{
-		this.thingsTouched = true;
+		thingsTouched = true;
 	}
 
 	private void PaintSoundPlay()
@@ -1379,11 +1379,11 @@ public class Gameplay : MonoBehaviour
 
 	public void PaintSpiders()
 	{
-		this.pauseAfterAction = false;
+		pauseAfterAction = false;
 		Main.thingsTouched = false;
 		Main.paused = true;
-		Timer.Main.Set(0.8f, new Lock.breakingFinished(this.PaintSoundPlay));
-		foreach (Spider spider in this.GoodSpiders)
+		Timer.Main.Set(0.8f, new Lock.breakingFinished(PaintSoundPlay));
+		foreach (Spider spider in GoodSpiders)
 		{
 			if (spider.IsActive)
 			{
@@ -1394,7 +1394,7 @@ public class Gameplay : MonoBehaviour
 					{
 						goodSpider.BreakIce();
 					}
-					Brush firstAvailableBrush = this.FirstAvailableBrush;
+					Brush firstAvailableBrush = FirstAvailableBrush;
 					if (firstAvailableBrush != null)
 					{
 						firstAvailableBrush.Activate(goodSpider);
@@ -1403,6 +1403,6 @@ public class Gameplay : MonoBehaviour
 				}
 			}
 		}
-		Timer.Main.Set(2f, new Lock.breakingFinished(this.PauseOff), true);
+		Timer.Main.Set(2f, new Lock.breakingFinished(PauseOff), true);
 	}
 }
