@@ -24,7 +24,7 @@ public class Line : MonoBehaviour
 	{
 		get
 		{
-			return this.speedK;
+			return speedK;
 		}
 	}
 
@@ -32,7 +32,7 @@ public class Line : MonoBehaviour
 	{
 		get
 		{
-			return Mathf.Abs(this.FinishDegree - this.StartDegree);
+			return Mathf.Abs(FinishDegree - StartDegree);
 		}
 	}
 
@@ -40,7 +40,7 @@ public class Line : MonoBehaviour
 	{
 		get
 		{
-			return new Vector2(this.myTransform.position.x, this.myTransform.position.y);
+			return new Vector2(myTransform.position.x, myTransform.position.y);
 		}
 	}
 
@@ -48,13 +48,13 @@ public class Line : MonoBehaviour
 	{
 		get
 		{
-			return (this.StartDegree + this.FinishDegree) / 2f;
+			return (StartDegree + FinishDegree) / 2f;
 		}
 	}
 
 	private void Start()
 	{
-		this.myTransform = transform;
+		myTransform = transform;
 	}
 
 	public void SetLights(float degree, Transform lights, GOAnimator groupAnimator, NSpriteBase l1, NSpriteBase l2, Transform l1Transform, Transform l2Transform)
@@ -70,27 +70,27 @@ public class Line : MonoBehaviour
 
 	public void SwapLightsWith(Line targetLine)
 	{
-		NSpriteBase mySprite = this.l1;
-		this.l1 = targetLine.l1;
+		NSpriteBase mySprite = l1;
+		l1 = targetLine.l1;
 		targetLine.l1 = mySprite;
-		mySprite = this.l2;
-		this.l2 = targetLine.l2;
+		mySprite = l2;
+		l2 = targetLine.l2;
 		targetLine.l2 = mySprite;
-		Transform myGroupTransform = this.lightsGroupTransform;
-		this.lightsGroupTransform = targetLine.lightsGroupTransform;
+		Transform myGroupTransform = lightsGroupTransform;
+		lightsGroupTransform = targetLine.lightsGroupTransform;
 		targetLine.lightsGroupTransform = myGroupTransform;
-		GOAnimator myGroupAnimator = this.groupAnimator;
-		this.groupAnimator = targetLine.groupAnimator;
+		GOAnimator myGroupAnimator = groupAnimator;
+		groupAnimator = targetLine.groupAnimator;
 		targetLine.groupAnimator = myGroupAnimator;
 	}
 
 	public void SwapLightTransforms(Line targetLine)
 	{
-		Transform myLightTransform = this.l1Transform;
-		this.l1Transform = targetLine.l1Transform;
+		Transform myLightTransform = l1Transform;
+		l1Transform = targetLine.l1Transform;
 		targetLine.l1Transform = myLightTransform;
-		myLightTransform = this.l2Transform;
-		this.l2Transform = targetLine.l2Transform;
+		myLightTransform = l2Transform;
+		l2Transform = targetLine.l2Transform;
 		targetLine.l2Transform = myLightTransform;
 	}
 
@@ -111,46 +111,46 @@ public class Line : MonoBehaviour
 	public void BlinkLights()
 	{
 		ActionSetting actionSetting = new ActionSetting(0.1f, 0, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
-		this.l1.animator.FadeTo(0f, actionSetting);
-		this.l2.animator.FadeTo(0f, actionSetting);
+		l1.animator.FadeTo(0f, actionSetting);
+		l2.animator.FadeTo(0f, actionSetting);
 	}
 
 	public void StopBlinkingLights()
 	{
-		this.l1.animator.StopFade();
-		this.l2.animator.StopFade();
-		this.l1.SetAlpha(Settings.Main.LightsAlpha);
-		this.l2.SetAlpha(Settings.Main.LightsAlpha);
+		l1.animator.StopFade();
+		l2.animator.StopFade();
+		l1.SetAlpha(Settings.Main.LightsAlpha);
+		l2.SetAlpha(Settings.Main.LightsAlpha);
 	}
 
 	public Vector2 GetPointOnCirlceArea(float degree)
 	{
-		float x = this.myTransform.position.x + Mathf.Cos(MathHelper.ToRadians(degree)) * this.radius;
-		float y = this.myTransform.position.y + Mathf.Sin(MathHelper.ToRadians(degree)) * this.radius;
+		float x = myTransform.position.x + Mathf.Cos(MathHelper.ToRadians(degree)) * radius;
+		float y = myTransform.position.y + Mathf.Sin(MathHelper.ToRadians(degree)) * radius;
 		return new Vector2(x, y);
 	}
 
 	public Vector2 GetPointOnCirlceArea(float degree, float radius)
 	{
-		float x = this.myTransform.position.x + Mathf.Cos(MathHelper.ToRadians(degree)) * radius;
-		float y = this.myTransform.position.y + Mathf.Sin(MathHelper.ToRadians(degree)) * radius;
+		float x = myTransform.position.x + Mathf.Cos(MathHelper.ToRadians(degree)) * radius;
+		float y = myTransform.position.y + Mathf.Sin(MathHelper.ToRadians(degree)) * radius;
 		return new Vector2(x, y);
 	}
 
 	public bool IsInCircle(Vector3 point)
 	{
 		Vector2 flatPoint = new Vector2(point.x, point.y);
-		return this.IsInCircle(flatPoint);
+		return IsInCircle(flatPoint);
 	}
 
 	public bool IsInCircle(Vector2 point)
 	{
-		return (this.Center - point).magnitude < this.radius;
+		return (Center - point).magnitude < radius;
 	}
 
 	public Vector2 GetPoint(float degree, float distance, CirclePointState state)
 	{
-		float pointRadius = this.radius;
+		float pointRadius = radius;
 		if (state == CirclePointState.Outside)
 		{
 			pointRadius += distance;
@@ -159,18 +159,18 @@ public class Line : MonoBehaviour
 		{
 			pointRadius -= distance;
 		}
-		return this.GetPointOnCirlceArea(degree, pointRadius);
+		return GetPointOnCirlceArea(degree, pointRadius);
 	}
 
 	public float StartDegreeForItems
 	{
 		get
 		{
-			if (this.IsClockwise)
+			if (IsClockwise)
 			{
-				return this.StartDegree - Settings.Main.MainWebMarginDegree;
+				return StartDegree - Settings.Main.MainWebMarginDegree;
 			}
-			return this.StartDegree + Settings.Main.MainWebMarginDegree;
+			return StartDegree + Settings.Main.MainWebMarginDegree;
 		}
 	}
 
@@ -178,28 +178,28 @@ public class Line : MonoBehaviour
 	{
 		get
 		{
-			if (this.IsClockwise)
+			if (IsClockwise)
 			{
-				return this.FinishDegree + Settings.Main.MainWebMarginDegree * 2f;
+				return FinishDegree + Settings.Main.MainWebMarginDegree * 2f;
 			}
-			return this.FinishDegree - Settings.Main.MainWebMarginDegree * 2f;
+			return FinishDegree - Settings.Main.MainWebMarginDegree * 2f;
 		}
 	}
 
 	public Vector3 GetScorePosition()
 	{
-		return this.GetPointOnCirlceArea(this.FinishDegreeForWrongSigns);
+		return GetPointOnCirlceArea(FinishDegreeForWrongSigns);
 	}
 
 	public float FinishDegreeForWrongSigns
 	{
 		get
 		{
-			if (this.IsClockwise)
+			if (IsClockwise)
 			{
-				return this.FinishDegree + Settings.Main.MainWebMarginDegree * 1.5f;
+				return FinishDegree + Settings.Main.MainWebMarginDegree * 1.5f;
 			}
-			return this.FinishDegree - Settings.Main.MainWebMarginDegree * 1.5f;
+			return FinishDegree - Settings.Main.MainWebMarginDegree * 1.5f;
 		}
 	}
 
@@ -209,13 +209,13 @@ public class Line : MonoBehaviour
 		{
 			if (SharedManager.Device.iPadDevice)
 			{
-				return this.FinishDegree;
+				return FinishDegree;
 			}
 			if (GameController.Main.CurrentLevel.IsClockwise)
 			{
-				return this.FinishDegree + 2f;
+				return FinishDegree + 2f;
 			}
-			return this.FinishDegree - 2f;
+			return FinishDegree - 2f;
 		}
 	}
 
@@ -223,7 +223,7 @@ public class Line : MonoBehaviour
 	{
 		get
 		{
-			return this.GetPointOnCirlceArea(this.MyFinishDegree);
+			return GetPointOnCirlceArea(MyFinishDegree);
 		}
 	}
 
@@ -231,30 +231,30 @@ public class Line : MonoBehaviour
 	{
 		get
 		{
-			if (this.IsClockwise)
+			if (IsClockwise)
 			{
-				return this.MyFinishDegree + 4f + Settings.Main.WebMargin;
+				return MyFinishDegree + 4f + Settings.Main.WebMargin;
 			}
-			return this.MyFinishDegree - 4f - Settings.Main.WebMargin;
+			return MyFinishDegree - 4f - Settings.Main.WebMargin;
 		}
 	}
 
 	public bool IsInForbiddenRange(float deg)
 	{
-		return (!this.IsClockwise && deg < this.StartDegree + this.StartAcceptableSection) || (this.IsClockwise && deg > this.StartDegree - this.StartAcceptableSection) || (!this.IsClockwise && deg > this.MyFinishAcceptableSection) || (this.IsClockwise && deg < this.MyFinishAcceptableSection);
+		return (!IsClockwise && deg < StartDegree + StartAcceptableSection) || (IsClockwise && deg > StartDegree - StartAcceptableSection) || (!IsClockwise && deg > MyFinishAcceptableSection) || (IsClockwise && deg < MyFinishAcceptableSection);
 	}
 
 	public void SetSpeedK(float k)
 	{
-		this.speedK = k;
+		speedK = k;
 	}
 
 	public float RandomDegreeNearCenter(float radius)
 	{
-		float center = (this.StartDegree + this.FinishDegree) / 2f;
+		float center = (StartDegree + FinishDegree) / 2f;
 		float from = 0f;
 		float to = 0f;
-		if (this.IsClockwise)
+		if (IsClockwise)
 		{
 			from = center + radius;
 			to = center - radius;
