@@ -1374,7 +1374,7 @@ public class GameplayFlow : MonoBehaviour
 
     public void IntroduceMinigameFinished()
     {
-        GameController.Main.hud.JumpIn(new Animator.HandleAnimatorEvent(this.BringInMinigameSigns));
+        GameController.Main.hud.JumpIn(new Animator.HandleAnimatorEvent(BringInMinigameSigns));
         GameController.Main.counting.Count();
     }
     private void BringInMinigameSigns(object sender, AnimatorEvent ev)
@@ -1598,7 +1598,7 @@ public class GameplayFlow : MonoBehaviour
     }
     public void NextLevel()
     {
-        Timer.Main.Set(1f, new Lock.breakingFinished(this.NextLevelSeriously));
+        Timer.Main.Set(1f, new Lock.breakingFinished(NextLevelSeriously));
     }
     void NextLevelSeriously()
     {

@@ -148,7 +148,7 @@ public class Inventory : MonoBehaviour {
         if (Suggesting || lockButtons) return;
         
 
-        this.suggestingItem = item;
+        suggestingItem = item;
         int intItem = (int)suggestingItem;
 
         suggesting = true;
