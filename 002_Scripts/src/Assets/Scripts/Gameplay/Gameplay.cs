@@ -726,7 +726,6 @@ public class Gameplay : MonoBehaviour
 				yield return w;
 			}
 		}
-		yield break;
 	}
 
 	public void SwitchTargetPoint()
@@ -1001,7 +1000,6 @@ public class Gameplay : MonoBehaviour
 				yield return sp;
 			}
 		}
-		yield break;
 	}
 
 	private IEnumerable<FastBadSpider> AllActiveFastSpiders()
@@ -1013,7 +1011,6 @@ public class Gameplay : MonoBehaviour
 				yield return sp;
 			}
 		}
-		yield break;
 	}
 
 	public void SpiderTouched()
