@@ -95,7 +95,7 @@ public class Introducer : MonoBehaviour
 
         hitsTextDefaultPos = allHitsTransform.position;
 
-        i = 0;
+        i = (int)IntroduceScenario.BadSpider;
         //BadSpider
         lines[i] = new string[2][];
         lines[i][0] = new string[]{
