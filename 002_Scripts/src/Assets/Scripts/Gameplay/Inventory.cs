@@ -79,10 +79,10 @@ public class Inventory : MonoBehaviour {
             SetRemainingItemInLoad((InventoryItem)i, PlayerPrefs.GetInt("item" + (i + 1)));
             lastRemainingItems[i] = remainingItems[i];
         }
-        SharedManager.TouchManager.RegisterColliderListener(IceTouched, colliders[0]);
-        SharedManager.TouchManager.RegisterColliderListener(BombTouched, colliders[1]);
-        SharedManager.TouchManager.RegisterColliderListener(WindTouched, colliders[2]);
-        SharedManager.TouchManager.RegisterColliderListener(ColorTouched, colliders[3]);
+        SharedManager.TouchManager.RegisterColliderListener(IceTouched, colliders[(int)InventoryItem.Ice]);
+        SharedManager.TouchManager.RegisterColliderListener(BombTouched, colliders[(int)InventoryItem.Bomb]);
+        SharedManager.TouchManager.RegisterColliderListener(WindTouched, colliders[(int)InventoryItem.Wind]);
+        SharedManager.TouchManager.RegisterColliderListener(ColorTouched, colliders[(int)InventoryItem.Color]);
 
         animSettings = new ActionSetting(animDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null);
         animSettingsThenUnlock = new ActionSetting(animDuration, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, UnlockButtons);
