@@ -377,9 +377,9 @@ public class Web : MonoBehaviour {
         return MathHelper.AngleBetween(myPos, nextPos, true);
     }
 
-    public bool Intersects(Vector2 lastP, Vector2 thisP, out Vector2 rf) {
-        rf = Vector2.zero;
-        return MathHelper.DoLinesIntersect(lastP, thisP, firstPoint, secondPoint, ref rf);
+    public bool Intersects(Vector2 lastP, Vector2 thisP, out Vector2 intersection) {
+        intersection = Vector2.zero;
+        return MathHelper.DoLinesIntersect(lastP, thisP, firstPoint, secondPoint, ref intersection);
     }
 
     public Vector2 CenterPoint {
