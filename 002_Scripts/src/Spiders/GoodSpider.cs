@@ -73,16 +73,16 @@ public class GoodSpider : Spider
             {
                 return true;
             }
-            float single = this.degree % 360f;
-            if (single > 0f)
+            float testDegree = this.degree % 360f;
+            if (testDegree > 0f)
             {
-                single = single - 360f;
+                testDegree = testDegree - 360f;
             }
             if (!GameController.Main.CurrentLevel.IsClockwise)
             {
-                return single > base.currentLine.StartDegree;
+                return testDegree > base.currentLine.StartDegree;
             }
-            return single < base.currentLine.StartDegree;
+            return testDegree < base.currentLine.StartDegree;
         }
     }
 
@@ -112,25 +112,25 @@ public class GoodSpider : Spider
             {
                 while (enumerator.MoveNext())
                 {
-                    Candy current = enumerator.Current;
-                    if (current.enabled && !(current.myCollider != cl))
+                    Candy candy = enumerator.Current;
+                    if (candy.enabled && candy.myCollider == cl)
                     {
-                        if ((current.CandyColor == this.color || this.IsInRainbowMode) && !current.Eaten)
+                        if ((candy.CandyColor == this.color || this.IsInRainbowMode) && !candy.Eaten)
                         {
-                            if (current.FirstSample == 1)
+                            if (candy.FirstSample == 1)
                             {
                                 return;
                             }
                             SharedManager.SoundManager.PlaySFXSound(34 + GoodSpider.CandySoundIndex);
-                            current.Eated();
+                            candy.Eated();
                             if (!GameController.Main.minigames.IsActive)
                             {
-                                Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
+                                Gameplay.Main.FlyScore(candy.GetPosition(), SettingsPoints.Main.CandyPoints);
                             }
                             else
                             {
-                                Gameplay.Main.FlyScore(current.GetPosition(), SettingsPoints.Main.CandyPoints);
-                                GameController.Main.minigames.candyMinigame.CandyTaken(current.CandyColor);
+                                Gameplay.Main.FlyScore(candy.GetPosition(), SettingsPoints.Main.CandyPoints);
+                                GameController.Main.minigames.candyMinigame.CandyTaken(candy.CandyColor);
                             }
                             break;
                         }
@@ -141,15 +141,15 @@ public class GoodSpider : Spider
         if (!this.gift.Visible && cl != this.inProgressCollider && cl.tag == "Gift")
         {
             this.inProgressCollider = cl;
-            using (IEnumerator<GiftChampagne> enumerator1 = ((IEnumerable<GiftChampagne>)Gameplay.Main.gifts).GetEnumerator())
+            using (IEnumerator<GiftChampagne> giftEnumerator = ((IEnumerable<GiftChampagne>)Gameplay.Main.gifts).GetEnumerator())
             {
-                while (enumerator1.MoveNext())
+                while (giftEnumerator.MoveNext())
                 {
-                    GiftChampagne giftChampagne = enumerator1.Current;
-                    if (giftChampagne.enabled && !(giftChampagne.myCollider != cl) && !giftChampagne.Eaten)
+                    GiftChampagne giftItem = giftEnumerator.Current;
+                    if (giftItem.enabled && giftItem.myCollider == cl && !giftItem.Eaten)
                     {
                         SharedManager.SoundManager.PlaySFXSound(76);
-                        giftChampagne.Eated();
+                        giftItem.Eated();
                         this.gift.Visible = true;
                         break;
                     }
@@ -159,15 +159,15 @@ public class GoodSpider : Spider
         if (!this.champagne.Visible && cl != this.inProgressCollider && cl.tag == "Champagne")
         {
             this.inProgressCollider = cl;
-            using (IEnumerator<GiftChampagne> enumerator2 = ((IEnumerable<GiftChampagne>)Gameplay.Main.champagnes).GetEnumerator())
+            using (IEnumerator<GiftChampagne> champagneEnumerator = ((IEnumerable<GiftChampagne>)Gameplay.Main.champagnes).GetEnumerator())
             {
-                while (enumerator2.MoveNext())
+                while (champagneEnumerator.MoveNext())
                 {
-                    GiftChampagne giftChampagne1 = enumerator2.Current;
-                    if (giftChampagne1.enabled && !(giftChampagne1.myCollider != cl) && !giftChampagne1.Eaten)
+                    GiftChampagne champagneItem = champagneEnumerator.Current;
+                    if (champagneItem.enabled && champagneItem.myCollider == cl && !champagneItem.Eaten)
                     {
                         SharedManager.SoundManager.PlaySFXSound(77);
-                        giftChampagne1.Eated();
+                        champagneItem.Eated();
                         this.champagne.Visible = true;
                         break;
                     }
@@ -216,20 +216,20 @@ public class GoodSpider : Spider
         }
         if (!this.isHappy)
         {
-            bool flag = false;
+            bool candyNear = false;
             if (this.State == SpiderState.Walking)
             {
                 using (IEnumerator<Candy> enumerator = ((IEnumerable<Candy>)Gameplay.Main.candies).GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
-                        Candy current = enumerator.Current;
-                        if (current.enabled && (current.enabled && !current.IsDeactiving) && (current.LineIndex == this.lineIndex && (this.IsInRainbowMode || current.CandyColor == this.Color)))
+                        Candy candy = enumerator.Current;
+                        if (candy.enabled && (candy.enabled && !candy.IsDeactiving) && (candy.LineIndex == this.lineIndex && (this.IsInRainbowMode || candy.CandyColor == this.Color)))
                         {
-                            float distance = this.GetDistance(current.position, this.MyTransform.position);
-                            if (distance <= (float)120 || current.FirstSample > 0 && distance <= (float)150)
+                            float distance = this.GetDistance(candy.position, this.MyTransform.position);
+                            if (distance <= 120f || candy.FirstSample > 0 && distance <= 150f)
                             {
-                                flag = true;
+                                candyNear = true;
                                 break;
                             }
                         }
@@ -238,11 +238,11 @@ public class GoodSpider : Spider
             }
             if (this.isInRainbowMode)
             {
-                this.rainbowHead.Visible = flag;
+                this.rainbowHead.Visible = candyNear;
             }
             else
             {
-                this.happyHead.Visible = flag;
+                this.happyHead.Visible = candyNear;
             }
         }
         base.Update();
@@ -250,9 +250,9 @@ public class GoodSpider : Spider
 
     private float GetDistance(Vector3 a, Vector3 b)
     {
-        Vector2 vector2 = new Vector2(a.x, a.y);
-        Vector2 vector21 = new Vector2(b.x, b.y);
-        return (vector2 - vector21).magnitude;
+        Vector2 flatA = new Vector2(a.x, a.y);
+        Vector2 flatB = new Vector2(b.x, b.y);
+        return (flatA - flatB).magnitude;
     }
 
     private void Painted(object sender, AnimatorEvent ev)
@@ -277,22 +277,21 @@ public class GoodSpider : Spider
     public override void SetNewRandomSettings()
     {
         this.lineIndex = UnityEngine.Random.Range(0, CameraMover.Main.CurrentLevel.lines.Length);
-        float single = UnityEngine.Random.Range(Settings.Main.MinSpiderSpeed, Settings.Main.MaxSpiderSpeed);
-        this.SetNewRandomSettings(this.lineIndex, single);
+        float speed = UnityEngine.Random.Range(Settings.Main.MinSpiderSpeed, Settings.Main.MaxSpiderSpeed);
+        this.SetNewRandomSettings(this.lineIndex, speed);
     }
 
     public override void SetNewRandomSettings(int lineIndex)
     {
-        float single = UnityEngine.Random.Range(Settings.Main.MinSpiderSpeed, Settings.Main.MaxSpiderSpeed);
-        this.SetNewRandomSettings(lineIndex, single);
+        float speed = UnityEngine.Random.Range(Settings.Main.MinSpiderSpeed, Settings.Main.MaxSpiderSpeed);
+        this.SetNewRandomSettings(lineIndex, speed);
     }
 
     public override void SetNewRandomSettings(int lineIndex, float speed)
     {
         this.lineIndex = lineIndex;
-        float single1 = speed;
         this.originalSpeed = speed;
-        this.speed = single1;
+        this.speed = speed;
         this.SetFeetSpeed();
         this.onWebSpeed = speed * Settings.Main.SpiderIncreaseSpeedKOnWeb;
         this.Degree = base.currentLine.StartDegree;
@@ -447,36 +446,36 @@ public class GoodSpider : Spider
         {
             return;
         }
-        float single = 0f;
+        float delta = 0f;
         if (!Gameplay.Main.ItIsWind)
         {
-            single = this.speed * base.currentLine.SpeedK * Time.deltaTime * (float)this.k;
+            delta = this.speed * base.currentLine.SpeedK * Time.deltaTime * this.k;
         }
         else
         {
-            single = this.speed / 2f * base.currentLine.SpeedK * Time.deltaTime * (float)this.k;
+            delta = this.speed / 2f * base.currentLine.SpeedK * Time.deltaTime * this.k;
         }
-        float single1 = (this.speed != Settings.Main.SpiderMaxSpeed ? Time.deltaTime / 2f : Time.deltaTime * 4f);
+        float webStep = (this.speed != Settings.Main.SpiderMaxSpeed ? Time.deltaTime / 2f : Time.deltaTime * 4f);
         if (this.lineIndex != this.web.firstLineIndex)
         {
-            this.onwebPos -= single1;
+            this.onwebPos -= webStep;
         }
         else
         {
-            this.onwebPos += single1;
+            this.onwebPos += webStep;
         }
-        this.Degree += single;
+        this.Degree += delta;
         Vector3 normal = this.web.GetNormal(this.onwebPos);
         float degrees = this.ToDegrees(Mathf.Atan2(normal.y, normal.x));
-        int num = (GameController.Main.CurrentLevel.IsClockwise ? -1 : 1);
+        int sign = (GameController.Main.CurrentLevel.IsClockwise ? -1 : 1);
         if (this.lineIndex == this.web.secondLineIndex)
         {
-            num = num * -1;
+            sign = sign * -1;
             degrees = degrees + 180f;
         }
-        degrees = (!this.web.ToBottom(this.lineIndex) ? degrees - (float)(30 * num) : degrees + (float)(30 * num));
+        degrees = (!this.web.ToBottom(this.lineIndex) ? degrees - 30 * sign : degrees + 30 * sign);
         this.myTransform.rotation = Quaternion.AngleAxis(degrees, Vector3.forward);
-        Vector2 position = (Vector2)this.web.GetPosition(this.onwebPos);
+        Vector2 position = this.web.GetPosition(this.onwebPos);
         this.myTransform.position = new Vector3(position.x, position.y, this.myTransform.position.z);
         if (this.lineIndex == this.web.firstLineIndex && this.onwebPos >= 0.4f || this.lineIndex == this.web.secondLineIndex && this.onwebPos <= 0.1f)
         {
@@ -560,7 +559,7 @@ public class GoodSpider : Spider
         {
             this.gAnim.Wind();
         }
-        int windDegree = (int)(base.freezed ? 4 : 10);
+        int windDegree = base.freezed ? 4 : 10;
         if (GameController.Main.CurrentLevel.IsClockwise)
         {
             base.afterWindDegree += windDegree;
@@ -571,13 +570,13 @@ public class GoodSpider : Spider
             base.afterWindDegree -= windDegree;
         }
         Vector2 pointOnCirlceArea = GameController.Main.CurrentLevel.lines[base.afterWindLineIndex].GetPointOnCirlceArea(base.afterWindDegree);
-        Vector3 vector3 = new Vector3(pointOnCirlceArea.x, pointOnCirlceArea.y, this.myTransform.position.z);
+        Vector3 windTarget = new Vector3(pointOnCirlceArea.x, pointOnCirlceArea.y, this.myTransform.position.z);
         if (base.freezed)
         {
             base.iceCubeParent = this.iceCube.myTransform.parent;
             this.iceCube.myTransform.parent = this.sprite.transform;
         }
-        this.sprite.animator.MovePosTo(vector3, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing));
+        this.sprite.animator.MovePosTo(windTarget, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing));
         if (!base.currentLine.IsClockwise)
         {
             this.sprite.animator.RotateZTo(base.afterWindDegree + 180f, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.WindCompleted)));
