@@ -80,9 +80,9 @@ public class GoodSpider : Spider
             }
             if (!GameController.Main.CurrentLevel.IsClockwise)
             {
-                return testDegree > base.currentLine.StartDegree;
+                return testDegree > this.currentLine.StartDegree;
             }
-            return testDegree < base.currentLine.StartDegree;
+            return testDegree < this.currentLine.StartDegree;
         }
     }
 
@@ -294,8 +294,8 @@ public class GoodSpider : Spider
         this.speed = speed;
         this.SetFeetSpeed();
         this.onWebSpeed = speed * Settings.Main.SpiderIncreaseSpeedKOnWeb;
-        this.Degree = base.currentLine.StartDegree;
-        this.k = (!base.currentLine.IsClockwise ? 1 : -1);
+        this.Degree = this.currentLine.StartDegree;
+        this.k = (!this.currentLine.IsClockwise ? 1 : -1);
         this.state = SpiderState.Walking;
         this.gAnim.Reset();
         this.crazyTime = 0f;
@@ -396,7 +396,7 @@ public class GoodSpider : Spider
         {
             return;
         }
-        if (!base.freezed)
+        if (!this.freezed)
         {
             this.SwitchSpeed();
         }
@@ -449,11 +449,11 @@ public class GoodSpider : Spider
         float delta = 0f;
         if (!Gameplay.Main.ItIsWind)
         {
-            delta = this.speed * base.currentLine.SpeedK * Time.deltaTime * this.k;
+            delta = this.speed * this.currentLine.SpeedK * Time.deltaTime * this.k;
         }
         else
         {
-            delta = this.speed / 2f * base.currentLine.SpeedK * Time.deltaTime * this.k;
+            delta = this.speed / 2f * this.currentLine.SpeedK * Time.deltaTime * this.k;
         }
         float webStep = (this.speed != Settings.Main.SpiderMaxSpeed ? Time.deltaTime / 2f : Time.deltaTime * 4f);
         if (this.lineIndex != this.web.firstLineIndex)
@@ -481,8 +481,8 @@ public class GoodSpider : Spider
         {
             this.movingOnWeb = 0f;
             this.time = 0f;
-            float frontSpiderExtraDegree = (!base.currentLine.IsClockwise ? Settings.Main.FrontSpiderExtraDegree : -Settings.Main.FrontSpiderExtraDegree);
-            if (!this.IsInRainbowMode && this.IsWebNear(this.web.TargetLine(this.lineIndex), this.web.TargetDegree(this.lineIndex), this.web.GetLandingPoint(this.lineIndex) + frontSpiderExtraDegree, false) && (!Gameplay.Main.IsThisWebConquerred(this.web) && !base.webIDs.Contains(this.web.WebID)))
+            float frontSpiderExtraDegree = (!this.currentLine.IsClockwise ? Settings.Main.FrontSpiderExtraDegree : -Settings.Main.FrontSpiderExtraDegree);
+            if (!this.IsInRainbowMode && this.IsWebNear(this.web.TargetLine(this.lineIndex), this.web.TargetDegree(this.lineIndex), this.web.GetLandingPoint(this.lineIndex) + frontSpiderExtraDegree, false) && (!Gameplay.Main.IsThisWebConquerred(this.web) && !this.webIDs.Contains(this.web.WebID)))
             {
                 if (this.lastWeb != null)
                 {
@@ -491,7 +491,7 @@ public class GoodSpider : Spider
                 }
                 else
                 {
-                    this.lineIndex = base.lastWebTargetLineIndex;
+                    this.lineIndex = this.lastWebTargetLineIndex;
                 }
                 this.ReachedWeb();
             }
@@ -526,64 +526,64 @@ public class GoodSpider : Spider
 
     public override void TakeEffectByWind()
     {
-        if (base.locked)
+        if (this.locked)
         {
             return;
         }
-        base.webIDs.Clear();
+        this.webIDs.Clear();
         if (this.state == SpiderState.Walking)
         {
             if (GameController.Main.CurrentLevel.IsClockwise)
             {
-                if (this.degree > base.currentLine.StartDegree + 10f)
+                if (this.degree > this.currentLine.StartDegree + 10f)
                 {
                     return;
                 }
             }
-            else if (this.degree < base.currentLine.StartDegree - 10f)
+            else if (this.degree < this.currentLine.StartDegree - 10f)
             {
                 return;
             }
         }
-        base.afterWindLineIndex = this.lineIndex;
+        this.afterWindLineIndex = this.lineIndex;
         if (this.state == SpiderState.Walking || this.state == SpiderState.EffectingByWind)
         {
-            base.afterWindDegree = this.degree;
+            this.afterWindDegree = this.degree;
         }
         else
         {
-            base.afterWindDegree = this.web.DegreeOnLine(this.lineIndex);
+            this.afterWindDegree = this.web.DegreeOnLine(this.lineIndex);
         }
         this.state = SpiderState.EffectingByWind;
-        if (!base.freezed)
+        if (!this.freezed)
         {
             this.gAnim.Wind();
         }
-        int windDegree = base.freezed ? 4 : 10;
+        int windDegree = this.freezed ? 4 : 10;
         if (GameController.Main.CurrentLevel.IsClockwise)
         {
-            base.afterWindDegree += windDegree;
+            this.afterWindDegree += windDegree;
             this.afterWindDegree = this.afterWindDegree + 360f;
         }
         else
         {
-            base.afterWindDegree -= windDegree;
+            this.afterWindDegree -= windDegree;
         }
-        Vector2 pointOnCirlceArea = GameController.Main.CurrentLevel.lines[base.afterWindLineIndex].GetPointOnCirlceArea(base.afterWindDegree);
+        Vector2 pointOnCirlceArea = GameController.Main.CurrentLevel.lines[this.afterWindLineIndex].GetPointOnCirlceArea(this.afterWindDegree);
         Vector3 windTarget = new Vector3(pointOnCirlceArea.x, pointOnCirlceArea.y, this.myTransform.position.z);
-        if (base.freezed)
+        if (this.freezed)
         {
-            base.iceCubeParent = this.iceCube.myTransform.parent;
+            this.iceCubeParent = this.iceCube.myTransform.parent;
             this.iceCube.myTransform.parent = this.sprite.transform;
         }
         this.sprite.animator.MovePosTo(windTarget, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing));
-        if (!base.currentLine.IsClockwise)
+        if (!this.currentLine.IsClockwise)
         {
-            this.sprite.animator.RotateZTo(base.afterWindDegree + 180f, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.WindCompleted)));
+            this.sprite.animator.RotateZTo(this.afterWindDegree + 180f, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.WindCompleted)));
         }
         else
         {
-            this.sprite.animator.RotateZTo(base.afterWindDegree, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.WindCompleted)));
+            this.sprite.animator.RotateZTo(this.afterWindDegree, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.WindCompleted)));
         }
     }
 
@@ -591,16 +591,16 @@ public class GoodSpider : Spider
     {
         if (ev == AnimatorEvent.Ended)
         {
-            if (base.freezed)
+            if (this.freezed)
             {
-                this.iceCube.myTransform.parent = base.iceCubeParent;
+                this.iceCube.myTransform.parent = this.iceCubeParent;
             }
-            this.degree = base.afterWindDegree;
+            this.degree = this.afterWindDegree;
             if (GameController.Main.CurrentLevel.IsClockwise && this.degree > 0f)
             {
                 this.degree = this.degree - 360f;
             }
-            this.lineIndex = base.afterWindLineIndex;
+            this.lineIndex = this.afterWindLineIndex;
             this.state = SpiderState.Walking;
             this.gAnim.jState = GoodSpiderJumpingState.None;
             if (this.lastWeb != null)
