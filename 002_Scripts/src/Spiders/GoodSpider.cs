@@ -514,12 +514,12 @@ public class GoodSpider : Spider
         return degrees;
     }
 
-    private void Play74()
+    private void PlayGiftDeliveredSound()
     {
         SharedManager.SoundManager.PlaySFXSound(74);
     }
 
-    private void Play75()
+    private void PlayChampagneDeliveredSound()
     {
         SharedManager.SoundManager.PlaySFXSound(75);
     }
@@ -750,14 +750,14 @@ public class GoodSpider : Spider
             {
                 if (!this.champagne.Visible)
                 {
-                    Timer.Main.Set(0.25f, new Lock.breakingFinished(this.Play74));
+                    Timer.Main.Set(0.25f, new Lock.breakingFinished(this.PlayGiftDeliveredSound));
                 }
                 GameController.Main.giftsDelivered++;
                 eachSpiderPoints += SettingsPoints.Main.GiftPoints;
             }
             if (this.champagne.Visible)
             {
-                Timer.Main.Set(0.7f, new Lock.breakingFinished(this.Play75));
+                Timer.Main.Set(0.7f, new Lock.breakingFinished(this.PlayChampagneDeliveredSound));
                 GameController.Main.champagnesDelivered++;
                 eachSpiderPoints += SettingsPoints.Main.ChampagnePoints;
             }
