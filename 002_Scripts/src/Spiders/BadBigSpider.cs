@@ -210,7 +210,7 @@ public class BadBigSpider : Spider {
 			// sound
 			if(!deathInSilence) {
 				if (type == SpiderType.Bad)
-					SharedManager.SoundManager.PlaySFXSound((int)GameSoundIndexes.WormKilled);
+					SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.WormKilled);
 				else if(!isSick){
 					SharedManager.SoundManager.PlaySFXSound(52 + resistance);		// big one // 52 refers to index in sounds file
 				}
@@ -423,11 +423,11 @@ public class BadBigSpider : Spider {
 				GameController.Main.sickBadSurvived++;
 			else
 				GameController.Main.bigBadSurvived++;
-			SharedManager.SoundManager.PlaySFXSound((int)GameSoundIndexes.BigSpiderCrossed);
+			SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.BigSpiderCrossed);
 		}
 		else{
 			GameController.Main.normalBadSurvived++;
-			SharedManager.SoundManager.PlaySFXSound((int)GameSoundIndexes.NormalSpiderCrossed);
+			SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.NormalSpiderCrossed);
 		}
 		if(GameController.Main.minigames.IsActive){
 			if(GameController.Main.minigames.CurrentMinigameType != MiniGameType.Final)
