@@ -19,14 +19,14 @@ public class FastBadSpider : Spider
             if (state == SpiderState.Jumping || state == SpiderState.JumpingBack || state == SpiderState.OnWeb)
                 return true;
 
-            float d = degree % 360f;
-            if (d > 0)
-                d -= 360f;
+            float testDegree = degree % 360f;
+            if (testDegree > 0)
+                testDegree -= 360f;
 
             if (GameController.Main.CurrentLevel.IsClockwise)
-                return d < currentLine.StartDegree;
+                return testDegree < currentLine.StartDegree;
             else
-                return d > currentLine.StartDegree;
+                return testDegree > currentLine.StartDegree;
 
         }
     }
@@ -81,15 +81,15 @@ public class FastBadSpider : Spider
         else
             afterWindDegree -= offset;
 
-        Vector2 v = GameController.Main.CurrentLevel.lines[afterWindLineIndex].GetPointOnCirlceArea(afterWindDegree);
-        Vector3 v3 = new Vector3(v.x, v.y, myTransform.position.z);
+        Vector2 windPoint = GameController.Main.CurrentLevel.lines[afterWindLineIndex].GetPointOnCirlceArea(afterWindDegree);
+        Vector3 windTarget = new Vector3(windPoint.x, windPoint.y, myTransform.position.z);
 
         if (freezed)
         {
             iceCubeParent = iceCube.myTransform.parent;
             iceCube.myTransform.parent = sprite.transform;
         }
-        animator.MovePosTo(v3, new ActionSetting(1, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
+        animator.MovePosTo(windTarget, new ActionSetting(1, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, null));
 
         if (!currentLine.IsClockwise)
             animator.RotateZTo(afterWindDegree + 180f, new ActionSetting(1, 1, false, EaseMode.CubicOut, AnimatorEndAct.Nothing, WindCompleted));
@@ -319,9 +319,9 @@ public class FastBadSpider : Spider
         if (ev == AnimatorEvent.Ended)
         {
             falling = true;
-            Vector3 v = new Vector3(myTransform.position.x, -600, myTransform.position.z);
+            Vector3 dest = new Vector3(myTransform.position.x, -600, myTransform.position.z);
             float time = .7f;
-            animator.MovePosTo(v, new ActionSetting(time, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Deactivate));
+            animator.MovePosTo(dest, new ActionSetting(time, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Deactivate));
         }
     }
 
