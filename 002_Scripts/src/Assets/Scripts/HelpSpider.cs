@@ -212,8 +212,8 @@ public class HelpSpider : MonoBehaviour
     /// </summary>
     public void TakeBadSpider(BadBigSpider spider,int lineIndex, float speed, bool isSick)
     {
-        float degress = GameController.Main.CurrentLevel.lines[lineIndex].RandomDegreeNearCenter(3);
-        TakeBadSpider(spider, lineIndex, speed, isSick,degress);
+        float degrees = GameController.Main.CurrentLevel.lines[lineIndex].RandomDegreeNearCenter(3);
+        TakeBadSpider(spider, lineIndex, speed, isSick,degrees);
     }
 
     /// <summary>
@@ -282,14 +282,14 @@ public class HelpSpider : MonoBehaviour
 
     public void Joke()
     {
-        bool seenAll = false;
+        bool untoldLeft = false;
         for (int i = 0; i < jokes.Length; i++)
             if (!toldJokes[i])
             {
-                seenAll = true;                
+                untoldLeft = true;                
                 break;
             }
-        if (!seenAll)
+        if (!untoldLeft)
             toldJokes.FromInt(0);
 
         jokeIndex = -1;
