@@ -29,7 +29,7 @@ public class WindAnimation : MonoBehaviour {
 		anim[0].OnAnimationEnded += WindAnimation_OnAnimationEnded;
 	}
 
-	void WindAnimation_OnAnimationEnded (AnimBase asd)
+	void WindAnimation_OnAnimationEnded (AnimBase sender)
 	{
 		animationState = 2;
 	}
@@ -47,13 +47,12 @@ public class WindAnimation : MonoBehaviour {
 			degree = targetLine.FinishDegree + 3;
 		}
 
-		Quaternion d;
 		if( GameController.Main.CurrentLevel.IsClockwise){
 			q = Quaternion.AngleAxis(0 , Vector3.up);			
-			myTransform[0].rotation = myTransform[1].rotation = d = q;
+			myTransform[0].rotation = myTransform[1].rotation = q;
 		}else{
 			q = Quaternion.AngleAxis(180 , Vector3.up);	
-			myTransform[0].rotation  = myTransform[1].rotation = d = q;
+			myTransform[0].rotation  = myTransform[1].rotation = q;
 		}
 
 
@@ -77,9 +76,9 @@ public class WindAnimation : MonoBehaviour {
     {
         if (leavesReleased < 4)
         {
-            Leaf asd = Gameplay.Main.FirstAvailableLeaf;
-            if (asd != null)
-                asd.SetNewRandomSettings(false);
+            Leaf leaf = Gameplay.Main.FirstAvailableLeaf;
+            if (leaf != null)
+                leaf.SetNewRandomSettings(false);
             
                 Timer.Main.Set(Random.Range(0.1f, 0.5f), ReleaseLeave, true);
                 leavesReleased++;
@@ -129,49 +128,49 @@ public class WindAnimation : MonoBehaviour {
 			MoveWind();
 
 
-			Vector2 g = new Vector2(myTransform[0].position.x , myTransform[0].position.y);
+			Vector2 windPos = new Vector2(myTransform[0].position.x , myTransform[0].position.y);
 
 
-            foreach (Spider i in Gameplay.Main.GoodSpiders)
+            foreach (Spider spider in Gameplay.Main.GoodSpiders)
             {
-                if (i.IsActive && !windedSpiders.Contains(i) && i.NearWind(g))
+                if (spider.IsActive && !windedSpiders.Contains(spider) && spider.NearWind(windPos))
                 {
-                    i.TakeEffectByWind();
-                    windedSpiders.Add(i);
+                    spider.TakeEffectByWind();
+                    windedSpiders.Add(spider);
                     GameController.Main.windSpiders ++;
                 }
             }
 
 
-            foreach (Spider i in Gameplay.Main.BigBadSpiders)
+            foreach (Spider spider in Gameplay.Main.BigBadSpiders)
             {
-                if (i.IsActive && !windedSpiders.Contains(i) && i.FirstSample == 0 && i.NearWind(myTransform[0].position) && !i.Dying)
+                if (spider.IsActive && !windedSpiders.Contains(spider) && spider.FirstSample == 0 && spider.NearWind(myTransform[0].position) && !spider.Dying)
                 {
-					if(i.test)Debug.Log("Wind emaled");
-                    i.TakeEffectByWind();
-                    windedSpiders.Add(i);
+					if(spider.test)Debug.Log("Wind emaled");
+                    spider.TakeEffectByWind();
+                    windedSpiders.Add(spider);
                     GameController.Main.windSpiders++;
                 }
             }
 
 
-            foreach (Spider i in Gameplay.Main.NormalBadSpiders)
+            foreach (Spider spider in Gameplay.Main.NormalBadSpiders)
             {
-                if (i.FirstSample == 0 && !i.Dying && i.IsActive && !windedSpiders.Contains(i) && i.NearWind(myTransform[0].position))
+                if (spider.FirstSample == 0 && !spider.Dying && spider.IsActive && !windedSpiders.Contains(spider) && spider.NearWind(myTransform[0].position))
                 {
-                    i.TakeEffectByWind();
-                    windedSpiders.Add(i);
+                    spider.TakeEffectByWind();
+                    windedSpiders.Add(spider);
                     GameController.Main.windSpiders++;
                 }
             }
 
 
-            foreach (Spider i in Gameplay.Main.fastBadSpiders)
+            foreach (Spider spider in Gameplay.Main.fastBadSpiders)
             {
-                if (i.FirstSample == 0 && !i.Dying && i.IsActive && !windedSpiders.Contains(i) && i.NearWind(myTransform[0].position))
+                if (spider.FirstSample == 0 && !spider.Dying && spider.IsActive && !windedSpiders.Contains(spider) && spider.NearWind(myTransform[0].position))
                 {
-                    i.TakeEffectByWind();
-                    windedSpiders.Add(i);
+                    spider.TakeEffectByWind();
+                    windedSpiders.Add(spider);
                     GameController.Main.windSpiders++;
                 }
             }
