@@ -35,8 +35,8 @@ public class TNT : Item
 	{
 		if (ev == AnimatorEvent.Ended)
 		{
-			float num = UnityEngine.Random.Range(1.1f, 1.2f);
-			this.Sprite.animator.ScaleTo(this.Sprite.Size * num, new ActionSetting(Settings.Main.TNTEachMoveTime, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.RepeatEffect)));
+			float scale = UnityEngine.Random.Range(1.1f, 1.2f);
+			this.Sprite.animator.ScaleTo(this.Sprite.Size * scale, new ActionSetting(Settings.Main.TNTEachMoveTime, 2, true, EaseMode.Linear, AnimatorEndAct.Nothing, new Animator.HandleAnimatorEvent(this.RepeatEffect)));
 		}
 	}
 
@@ -46,7 +46,7 @@ public class TNT : Item
 		{
 			return;
 		}
-		if (!base.enabled)
+		if (!this.enabled)
 		{
 			return;
 		}
@@ -55,8 +55,8 @@ public class TNT : Item
 			return;
 		}
 		this.time += UnityEngine.Time.deltaTime;
-		float num = 1f - this.time / this.stayTime;
-		this.emitter.minEmission = this.emitter.maxEmission = num * 250f;
+		float remaining = 1f - this.time / this.stayTime;
+		this.emitter.minEmission = this.emitter.maxEmission = remaining * 250f;
 		if (this.time >= this.stayTime)
 		{
 			this.emitter.emit = false;
