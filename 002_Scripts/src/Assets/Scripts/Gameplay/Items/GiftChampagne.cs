@@ -41,7 +41,7 @@ public class GiftChampagne : MonoBehaviour {
         enabled = sprite.animator.enabled = particles.emit = false;
 
         settings = new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
-        settings2 = new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.Deactivate);
+        settings2 = new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, Deactivate);
     }
 
     public void Activate(int lineIndex, Vector3 pos){
@@ -137,9 +137,9 @@ public class GiftChampagne : MonoBehaviour {
         }else{
             to = currnetLine.MyFinishDegree-7 - Settings.Main.WebMargin;
         }
-        float ff = to - from;
-        ff /= 2;
-        return from+ff*PosOnWeb;
+        float segment = to - from;
+        segment /= 2;
+        return from+segment*PosOnWeb;
     }
 
     private float time = 0.0f;
