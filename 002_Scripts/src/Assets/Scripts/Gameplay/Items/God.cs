@@ -38,7 +38,7 @@ public class God : MonoBehaviour {
 
     void Start(){
         setting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
-        finalSetting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.finished);
+        finalSetting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, finished);
         finalSetting2 = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
         fadeSetting = new ActionSetting(.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
         bigLightOriginalSize = bigLight.Size;
@@ -46,7 +46,7 @@ public class God : MonoBehaviour {
 
         originalSize = backLight.Size;
 
-        SharedManager.TouchManager.RegisterColliderListener(this.Hitted, targetCollider);
+        SharedManager.TouchManager.RegisterColliderListener(Hitted, targetCollider);
 
         myTransform = transform;
         Deactivate(false);
@@ -202,7 +202,7 @@ public class God : MonoBehaviour {
 
             GameController.Main.hud.inventory.SetItemVisibleAnimation(item, true);
 
-            iconSprite.animator.ScaleTo(iconOriginalSize, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.DeactivateHelper));
+            iconSprite.animator.ScaleTo(iconOriginalSize, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, DeactivateHelper));
             iconSprite.animator.MoveTo(defaultPos, new ActionSetting(Settings.Main.GiveNewPowerTime, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
             MusicOn();
             touchable = false;

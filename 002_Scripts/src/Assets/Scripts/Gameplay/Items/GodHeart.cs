@@ -35,8 +35,8 @@ public class GodHeart : MonoBehaviour {
 
     void Start(){
         setting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
-        finalSetting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.finished);
-        heartSetting = new ActionSetting(.125f, 4, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.beat);
+        finalSetting = new ActionSetting(duration, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, finished);
+        heartSetting = new ActionSetting(.125f, 4, true, EaseMode.CubicInOut, AnimatorEndAct.Nothing, beat);
         fadeSetting = new ActionSetting(.5f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null);
         bigLightOriginalSize = bigLight.Size;
         bigLightSecondSize = new Vector2(bigLightOriginalSize.x * 0.95f, bigLightOriginalSize.y);
@@ -47,7 +47,7 @@ public class GodHeart : MonoBehaviour {
         myTransform = transform;
         Deactivate(false);
 
-        SharedManager.TouchManager.RegisterColliderListener(this.Hitted, heartCollider);
+        SharedManager.TouchManager.RegisterColliderListener(Hitted, heartCollider);
     }
 
     public void Deactivate(){
@@ -194,7 +194,7 @@ public class GodHeart : MonoBehaviour {
             SharedManager.SoundManager.StopSFXSound(17);
             heart.animator.StopScale();
             heart.animator.ScaleTo(GameController.Main.hud.HeartIconSize, new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, null));
-            heart.animator.MovePosTo(GameController.Main.hud.HeartsPosition + new Vector3(0f, -25f), new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, this.DeactivateHelper));
+            heart.animator.MovePosTo(GameController.Main.hud.HeartsPosition + new Vector3(0f, -25f), new ActionSetting(1f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing, DeactivateHelper));
             MusicOn();
             touchable = playbeat = false;
         }
