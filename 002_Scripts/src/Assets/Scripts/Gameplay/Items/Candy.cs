@@ -298,7 +298,7 @@ public class Candy : MonoBehaviour {
     public static float GetFreeHouse(int lineIndex) {
         for (int i = 0; i < 3; i++) {
             if (!fullHouses[lineIndex][i]) {
-                return (float)i;
+                return i;
             }
         }
         return -1f;
