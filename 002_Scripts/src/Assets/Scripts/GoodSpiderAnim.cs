@@ -121,8 +121,7 @@ public class GoodSpiderAnim : MonoBehaviour {
 	int CurrentEyesFrame {
 		set {
 			eyesFrameIndex = value;
-			int f = eyesFrameIndex;
-			rightEye.CurrentFrame = leftEye.CurrentFrame = f;
+			rightEye.CurrentFrame = leftEye.CurrentFrame = eyesFrameIndex;
 			rightDot.Visible = leftDot.Visible = eyesFrameIndex != 3;
 		}
 	}
