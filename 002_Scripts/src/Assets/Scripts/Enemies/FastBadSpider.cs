@@ -183,7 +183,7 @@ public class FastBadSpider : Spider
                 GameController.Main.introducer.FirstSampleDied();
 
 
-            SharedManager.SoundManager.PlaySFXSound(52);
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.WormKilled);
 
             Smash();
             smash = dying = true;
@@ -245,7 +245,7 @@ public class FastBadSpider : Spider
     protected override void ReachedEnd()
     {
         GameController.Main.fastBadSurvived++;
-        SharedManager.SoundManager.PlaySFXSound(51);
+        SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.NormalSpiderCrossed);
 
         if (GameController.Main.minigames.IsActive)
         {
