@@ -199,7 +199,7 @@ public class Candy : MonoBehaviour {
 
     Line currnetLine;
 
-    private float GetStep(int lineIndex, int PosOnWeb) {
+    private float GetStep(int lineIndex, int posOnWeb) {
         currnetLine = GameController.Main.CurrentLevel.lines[lineIndex];
                 
         float end = currnetLine.FinishDegree - currnetLine.StartDegree;
@@ -217,7 +217,7 @@ public class Candy : MonoBehaviour {
         float segment = lastStep - firstStep;
         segment /= 2f;
 
-        return firstStep + segment * (PosOnWeb);
+        return firstStep + segment * (posOnWeb);
     }
 
     public void SetRandomColor() {

@@ -126,7 +126,7 @@ public class GiftChampagne : MonoBehaviour {
         Activate(lineIndex, currnetLine.GetPointOnCirlceArea(step));
     }
 
-    private float GetStep(int lineIndex, int PosOnWeb){
+    private float GetStep(int lineIndex, int posOnWeb){
         currnetLine = GameController.Main.CurrentLevel.lines[lineIndex];
         float fullStep = currnetLine.FinishDegree - currnetLine.StartDegree;
         fullStep /= 2;
@@ -139,7 +139,7 @@ public class GiftChampagne : MonoBehaviour {
         }
         float segment = to - from;
         segment /= 2;
-        return from+segment*PosOnWeb;
+        return from+segment*posOnWeb;
     }
 
     private float time = 0.0f;
