@@ -350,13 +350,13 @@ public class GoodSpiderAnim : MonoBehaviour {
 						}
 						
 						
-						Line l = mainScript.currentLine;
+						Line line = mainScript.currentLine;
 						if (mainScript.WebToBottom()) {
 							if (mainScript.state == SpiderState.Jumping)
 								jumpDegree =  mainScript.web.firstDegree + 90;
 							else {
 								jumpDegree = (mainScript.web.TargetDegree(mainScript.lineIndex));
-								if (!l.IsClockwise) jumpDegree += 180;
+								if (!line.IsClockwise) jumpDegree += 180;
 							}
 						}
 						else {
@@ -364,7 +364,7 @@ public class GoodSpiderAnim : MonoBehaviour {
 								jumpDegree = mainScript.web.firstDegree - 90;
 							else {
 								jumpDegree = (mainScript.web.TargetDegree(mainScript.lineIndex));
-								if (!l.IsClockwise) jumpDegree += 180;
+								if (!line.IsClockwise) jumpDegree += 180;
 							}
 						}
 					
@@ -376,9 +376,9 @@ public class GoodSpiderAnim : MonoBehaviour {
 						
 						SetAllSizes();
 
-						Vector3 v = new Vector3(targetJumpingPoint.x, targetJumpingPoint.y, myTransform.position.z);
+						Vector3 target = new Vector3(targetJumpingPoint.x, targetJumpingPoint.y, myTransform.position.z);
 						
-						mainScript.sprite.animator.MovePosTo(v, new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false,  EaseMode.Linear, AnimatorEndAct.Nothing, null));
+						mainScript.sprite.animator.MovePosTo(target, new ActionSetting(Settings.Main.SpiderJumpingTime, 1, false,  EaseMode.Linear, AnimatorEndAct.Nothing, null));
 						
 						if (jumpDegree < currentDeg) jumpDegree += 360;
 						
