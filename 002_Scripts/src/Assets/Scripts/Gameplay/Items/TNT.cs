@@ -1,4 +1,3 @@
-using System;
 public class TNT : Item
 {
 	public UnityEngine.ParticleEmitter emitter;
