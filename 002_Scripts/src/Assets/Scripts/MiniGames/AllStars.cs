@@ -127,19 +127,19 @@ public class AllStars : MiniGame
         notes[1][40] = new MusicNote(7, 0.25f);
         notes[1][41] = new MusicNote(8, 0.5f);
 
-        int[][] AvailableSource = CheckNotesAndCreateAudioSources();
+        int[][] availableSource = CheckNotesAndCreateAudioSources();
 
-        AvailableSource[0][1] += 2;
-        AvailableSource[0][4] += 2;
-        soundfiles = new AudioSource[AvailableSource.Length][][];
+        availableSource[0][1] += 2;
+        availableSource[0][4] += 2;
+        soundfiles = new AudioSource[availableSource.Length][][];
 
-        for (int music = 0; music < AvailableSource.Length; music++)
+        for (int music = 0; music < availableSource.Length; music++)
         {
-            soundfiles[music] = new AudioSource[AvailableSource[music].Length][];
+            soundfiles[music] = new AudioSource[availableSource[music].Length][];
 
-            for (int note = 0; note < AvailableSource[music].Length; note++)
+            for (int note = 0; note < availableSource[music].Length; note++)
             {
-                int sourceLength = AvailableSource[music][note];
+                int sourceLength = availableSource[music][note];
                 soundfiles[music][note] = new AudioSource[sourceLength];
 
                 for (int i = 0; i < sourceLength; i++)
@@ -220,9 +220,9 @@ public class AllStars : MiniGame
     {
         if (ev == AnimatorEvent.Ended)
         {
-            if (!IssongNameInScene)
+            if (!isSongNameInScene)
             {
-                IssongNameInScene = true;
+                isSongNameInScene = true;
                 songNameAnimator.MovePosTo(finalPos, 0.6f, settings);
             }
             else
@@ -263,7 +263,7 @@ public class AllStars : MiniGame
     private float increaseSpeedAmount;
     private float increaseSpeedDuration;
     private float lastSpeed;
-    private bool IssongNameInScene;
+    private bool isSongNameInScene;
     private bool increaseSpeed;
     private int lineIndex;
     private int starCount;
@@ -347,19 +347,19 @@ public class AllStars : MiniGame
 
             if (time > delay)
             {
-                bool sendNote = false;
+                bool sendBomb = false;
                 for (int i = 0; i < bombsPlace.Length; i++)
                 {
                     if (melodyIndex == bombsPlace[i] && melodyIndex != lastBombSentIndex)
                     {
                         lastBombSentIndex = melodyIndex;
-                        sendNote = true;
+                        sendBomb = true;
                         break;
                     }
                 }
 
                 time = 0;
-                if (sendNote)
+                if (sendBomb)
                 {
                     SendBomb();
                 }
@@ -484,7 +484,7 @@ public class AllStars : MiniGame
         lineIndex = melodyIndex = lastMelodyIndex = starCount = cycles = 0;
 
         songNameText.text = songNames[musicTurn];
-        IssongNameInScene = false;
+        isSongNameInScene = false;
         songNameTextTransform.position = firstPos;
         songNameAnimator.MovePosTo(delayPos, settings);
 
