@@ -134,6 +134,6 @@ public class AllEvils : MiniGame
         foreach (Web w in Gameplay.Main.allWebs)
             w.Deactivate();
 
-        this.enabled = true;
+        enabled = true;
     }
 }

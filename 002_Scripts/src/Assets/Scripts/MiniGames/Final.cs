@@ -92,7 +92,7 @@ public class Final : MiniGame {
                         }
                     }
                 } else {
-                    this.state = FinalMinigameState.BadSpiderRunningOut;
+                    state = FinalMinigameState.BadSpiderRunningOut;
                 }
                 break;
 
@@ -165,7 +165,7 @@ public class Final : MiniGame {
     /// Control the final minimgame if the screen is dark
     /// </summary>
     private void ScreenIsDark() {
-        if (this.enabled) {
+        if (enabled) {
             LeaderboardManager.main.ReportElement(
                 LeaderboardIDMap.GameFinish,
                 GameController.Main.TotalScores);
@@ -179,21 +179,21 @@ public class Final : MiniGame {
     }
 
     /// <summary>
-    /// Send the bad spider in x line
+    /// Send the bad spider in the given line
     /// </summary>
     /// <param name="type">spider type</param>
-    /// <param name="x">line x</param>
+    /// <param name="lineIndex">index of the line</param>
     /// <returns>returns the spider</returns>
-    private Spider SendBadSpider(BadSpiderType type, int x) {
+    private Spider SendBadSpider(BadSpiderType type, int lineIndex) {
         Spider spider = FirstAvailableBadSpider(type);
 
         if (spider != null) {
             if (type == BadSpiderType.Fast) {
-                float Speed = Random.Range(10, 12);
-                spider.SetNewRandomSettings(x, Speed);
+                float speed = Random.Range(10, 12);
+                spider.SetNewRandomSettings(lineIndex, speed);
             } else {
-                float Speed = Random.Range(6, 9);
-                spider.SetNewRandomSettings(x, Speed);
+                float speed = Random.Range(6, 9);
+                spider.SetNewRandomSettings(lineIndex, speed);
             }
         }
 
@@ -245,14 +245,14 @@ public class Final : MiniGame {
 
         state = FinalMinigameState.BadSpiderComming;
 
-        this.enabled = continueSpiders = true;
+        enabled = continueSpiders = true;
 
-        int Score = 0;
+        int score = 0;
         for (int i = 0; i < GameplayFlow.Main.waves.Length; i++) {
-            Score += GameplayFlow.Main.waves[i].BestPoints;
+            score += GameplayFlow.Main.waves[i].BestPoints;
         }
 
-        LeaderboardManager.main.ReportElement(LeaderboardIDMap.GameFinish, Score);
+        LeaderboardManager.main.ReportElement(LeaderboardIDMap.GameFinish, score);
     }
 
     /// <summary>
