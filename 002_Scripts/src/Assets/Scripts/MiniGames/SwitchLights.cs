@@ -100,17 +100,17 @@ public class SwitchLights : MiniGame
 	
 	private void RemindTutorials()
 	{
-		Vector3 v=(Vector3)GameController.Main.lightsManager.CenterPoint(1);
-		GameController.Main.hand.Tap(v);
+		Vector3 tapPos=GameController.Main.lightsManager.CenterPoint(1);
+		GameController.Main.hand.Tap(tapPos);
 	}
 	
 
 
 	private void ShowTutorials ()
 	{
-		Vector3 v1=(Vector3)GameController.Main.lightsManager.CenterPoint(1);
+		Vector3 v1=GameController.Main.lightsManager.CenterPoint(1);
 		
-		Vector3 v2=(Vector3)GameController.Main.lightsManager.CenterPoint(2);
+		Vector3 v2=GameController.Main.lightsManager.CenterPoint(2);
 		
 		GameController.Main.hand.PointTwoPoints(v1,v2);
 		
@@ -196,7 +196,7 @@ private void SendSpider (int lineIndex)
 	if(!ContinueMinigame)
 		return;
 	ItemSended++;
-	GoodSpider spider = FirstAvailableBadSpider;
+	GoodSpider spider = FirstAvailableGoodSpider;
 	if (spider != null) {
 		float speed = UnityEngine.Random.Range (minSpiderSpeed, maxSpiderSpeed);
 	
@@ -205,7 +205,7 @@ private void SendSpider (int lineIndex)
 	}
 }
 
-private GoodSpider FirstAvailableBadSpider {
+private GoodSpider FirstAvailableGoodSpider {
 	get {
 		foreach (GoodSpider c in Gameplay.Main.GoodSpiders) {
 			if (!c.IsActive) {
@@ -268,8 +268,8 @@ private GoodSpider FirstAvailableBadSpider {
 					index = i;
 				}
 			}
-			float dis2=(t.TouchPos-GameController.Main.CurrentLevel.lines[index].FinishPosition).magnitude;
-			if(dis2<=350)
+			float finishDis=(t.TouchPos-GameController.Main.CurrentLevel.lines[index].FinishPosition).magnitude;
+			if(finishDis<=350)
 			{
 				DetectLine(GameController.Main.CurrentLevel.lines[index].LineColor);
 			}
