@@ -50,14 +50,14 @@ public class SoundBomb : MonoBehaviour {
     }
 
     public void SetNewRandomSetting() {
-        int rn = UnityEngine.Random.Range(0, 3);
+        int lineIndex = UnityEngine.Random.Range(0, 3);
 
-        SetNewRandomSetting(rn);
+        SetNewRandomSetting(lineIndex);
     }
 
     public void SetNewRandomSetting(int lineIndex) {
-        float s = UnityEngine.Random.Range(1f, 5f);
-        SetNewRandomSetting(lineIndex, s);
+        float speed = UnityEngine.Random.Range(1f, 5f);
+        SetNewRandomSetting(lineIndex, speed);
     }
 
     public void SetNewRandomSetting(int lineIndex, float speed) {

@@ -54,13 +54,13 @@ public class SoundStar : MonoBehaviour {
     }
 
     public void SetNewRandomSetting() {
-        int rn = UnityEngine.Random.Range(0, 3);
-        SetNewRandomSetting(rn);
+        int lineIndex = UnityEngine.Random.Range(0, 3);
+        SetNewRandomSetting(lineIndex);
     }
 
     public void SetNewRandomSetting(int lineIndex) {
-        float s = UnityEngine.Random.Range(1f, 5f);
-        SetNewRandomSetting(lineIndex, s, 0);
+        float speed = UnityEngine.Random.Range(1f, 5f);
+        SetNewRandomSetting(lineIndex, speed, 0);
     }
 
     public void SetNewRandomSetting(int lineIndex, float speed, int melody) {
