@@ -5,8 +5,8 @@ public class Tutorials : MiniGame {
 	public Hand hand;
 	public HelpSpider helpSpider;	
 	
-	SpiderColor[] c ;
-	int[] l;
+	SpiderColor[] turnColors ;
+	int[] turnLines;
 	int turn;		
 	int flow;
 		
@@ -43,8 +43,8 @@ public class Tutorials : MiniGame {
 	}	
 	
 	public override void Start () {
-		c = new SpiderColor[] { SpiderColor.Blue , SpiderColor.Red , SpiderColor.Yellow };
-		l = new int[] { 2, 1, 0 };
+		turnColors = new SpiderColor[] { SpiderColor.Blue , SpiderColor.Red , SpiderColor.Yellow };
+		turnLines = new int[] { 2, 1, 0 };
 	}
 
 	public void Skip () {	
@@ -130,7 +130,7 @@ public class Tutorials : MiniGame {
 				
 				desiredPoints = 300;
 				lockState = TutorialLockState.SpeedEffectAllowed;
-				Transform s = GameplayFlow.Main.SendSpider (c[turn], l[turn], 3.0f);				
+				Transform s = GameplayFlow.Main.SendSpider (turnColors[turn], turnLines[turn], 3.0f);				
 				hand.FollowAndTap (s);
 				break;			
 			case 15:				
@@ -267,7 +267,7 @@ public class Tutorials : MiniGame {
 				if (turn == 3)
 					turn = 0;
 				
-				Transform s = GameplayFlow.Main.SendSpider (c[turn], l[turn], 3.0f);
+				Transform s = GameplayFlow.Main.SendSpider (turnColors[turn], turnLines[turn], 3.0f);
 				hand.FollowAndTap (s);
 			}
 			else if (flow == 13) {

@@ -19,9 +19,9 @@ public class InitTutorials : MiniGame
 	
 	private float[] maxDeg=new float[3] ;
 	
-	private SpiderColor[] c;
+	private SpiderColor[] turnColors;
 	
-	private int[] l;
+	private int[] turnLines;
 	
 	private int turn=0;
 	
@@ -97,9 +97,9 @@ public class InitTutorials : MiniGame
 	
 	public override void Start ()
 	{ 
-		c=new SpiderColor[] {
+		turnColors=new SpiderColor[] {
 			SpiderColor.Blue,SpiderColor.Red,SpiderColor.Yellow};
-		l=new int[] {
+		turnLines=new int[] {
 			2, 1,0};
 		skipButtonDefaultPos=skipButtonTransform.position;
 		act=new ActionSetting(1,1,false,EaseMode.CubicOut,AnimatorEndAct.Nothing,new Animator. HandleAnimatorEvent (TakeOutFinished));
@@ -192,7 +192,7 @@ public class InitTutorials : MiniGame
 				desiredPoints=30;
 				LayerManager.SetLayers(Layers.Gameplay,Layers.SkipTutorialsButton);
 				lockState=TutorialLockState.SpeedEffectAllowed;
-				Transform t=GameplayFlow.Main.SendSpider (c [turn], l [turn], 3);
+				Transform t=GameplayFlow.Main.SendSpider (turnColors [turn], turnLines [turn], 3);
 				hand.FollowAndTap (t);
 				break;
 				
@@ -326,7 +326,7 @@ public class InitTutorials : MiniGame
 				if (turn == 3) {
 					turn = 0;
 				}
-				Transform t = GameplayFlow.Main.SendSpider (c [turn], l [turn], 3);
+				Transform t = GameplayFlow.Main.SendSpider (turnColors [turn], turnLines [turn], 3);
 				hand.FollowAndTap (t);
 			} else if (flow == 13) {
 				flow = 14;
