@@ -68,9 +68,9 @@ public class WaveDetailsTablet : UIEvent
 
         if (type == TouchColliderEvent.Detouched)
         {
-            float s = (data.TouchPos - touchPos).magnitude;
-            float t = Time.time - touchTime;
-            if (s < 10 && t < 0.5f)
+            float dragDistance = (data.TouchPos - touchPos).magnitude;
+            float touchDuration = Time.time - touchTime;
+            if (dragDistance < 10 && touchDuration < 0.5f)
             {
                 if (!IsLocked)
                     SharedManager.RecieveUIEvent(this, UIEventType.ButtonTapped);
@@ -235,10 +235,10 @@ public class WaveDetailsTablet : UIEvent
             points.text = wave.BestPoints + " pts";
 
 
-            int timr = wave.BestTime;
+            int bestTime = wave.BestTime;
 
-            int min = (int)(timr / 60);
-            int sec = (timr) % 60;
+            int min = bestTime / 60;
+            int sec = bestTime % 60;
 
             time.text = min + ":" + sec.ToString("00");
 
