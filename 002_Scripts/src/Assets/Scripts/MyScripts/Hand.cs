@@ -249,9 +249,9 @@ public class Hand : MonoBehaviour
                             {
                                 if (drawDashedLine)
                                 {
-                                    Vector2 pp1 = new Vector2(p1.x, p1.y);
-                                    Vector2 pp2 = new Vector2(myTransform.position.x, myTransform.position.y);
-                                    float magnitude = (pp1 - pp2).magnitude;
+                                    Vector2 lineStart = new Vector2(p1.x, p1.y);
+                                    Vector2 handPos = new Vector2(myTransform.position.x, myTransform.position.y);
+                                    float magnitude = (lineStart - handPos).magnitude;
 
                                     dashLineSprie.Size = new Vector2(magnitude, dashLineSprie.Size.y);
                                 }

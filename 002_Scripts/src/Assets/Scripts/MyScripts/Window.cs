@@ -53,9 +53,9 @@ public class Window : MonoBehaviour
 
         for (int i = 0; i < MaxTextLines; i++)
         {
-            GameObject textlinee = (GameObject)Instantiate(TextLinePrefab);
-            textlinee.transform.parent = windowTransform;
-            textlines[i] = textlinee.GetComponent<TextLine>();
+            GameObject textLineObject = (GameObject)Instantiate(TextLinePrefab);
+            textLineObject.transform.parent = windowTransform;
+            textlines[i] = textLineObject.GetComponent<TextLine>();
             textlines[i].gameObject.layer = thisObject.layer;
             textlines[i].CharacterSize = characterSize;
             textlines[i].LineFinished += new TextLine.linefinished(Text_LineFinished);
