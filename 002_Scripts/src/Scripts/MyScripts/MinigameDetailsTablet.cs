@@ -19,9 +19,9 @@ public class MinigameDetailsTablet : MonoBehaviour {
 		minigameTitle.text = GameController.Main.minigames.miniGames[(int)minigame].Title;		
 		if (!locked) {
 			highscore.text = "highest score: " + GameplayFlow.Main.GetMinigameHighScore(minigame);
-			float t = GameplayFlow.Main.GetMinigameBestTime(minigame);
-			int minute = (int)(t/60);
-			int second = (int)(t%60);
+			float bestTime = GameplayFlow.Main.GetMinigameBestTime(minigame);
+			int minute = (int)(bestTime/60);
+			int second = (int)(bestTime%60);
 			besttime.text = string.Format("best time: {0} min {1} sec", minute, second);
 		}
 		else {

@@ -50,9 +50,9 @@ public class MinigamesManager : MonoBehaviour {
 
 			highscore[index].text = "highest score: " + GameplayFlow.Main.GetMinigameHighScore(minigame);
 			
-			float t = GameplayFlow.Main.GetMinigameBestTime(minigame);
-			int minute = (int)(t/60);
-			int second = (int)(t%60);
+			float bestTime = GameplayFlow.Main.GetMinigameBestTime(minigame);
+			int minute = (int)(bestTime/60);
+			int second = (int)(bestTime%60);
 			besttime[index].text = string.Format("best time: {0} min {1} sec", minute, second);
 		}
 		else {

@@ -85,8 +85,8 @@ public class MinigamesTablet : MonoBehaviour {
 			method();
 	}
 	
-	public void SetActive (bool en) {
-		myGameObject.SetActiveRecursively(en);
+	public void SetActive (bool active) {
+		myGameObject.SetActiveRecursively(active);
 	}	
 	
 	void detailsInScene(object sender, AnimatorEvent ev) {
