@@ -84,8 +84,7 @@ namespace Assets.Scripts.MyScripts
         {
             get
             {
-                float done = Mathf.Min(99.9f, ((float)goodSpidersPassed / (float)goodSpidersCount) * 100);
-                return done;
+                return Mathf.Min(99.9f, ((float)goodSpidersPassed / (float)goodSpidersCount) * 100);
             }
         }
 
@@ -441,9 +440,9 @@ namespace Assets.Scripts.MyScripts
 
         #region InTime Commands
 
-        public void SetStaticSpeed(int index)
+        public void SetStaticSpeed(int speed)
         {
-            staticSpeed = index;
+            staticSpeed = speed;
         }
         public void InsertInTime(float time, GameplayObjectType type, float afterTime, LineChanceType line)
         {
@@ -452,15 +451,15 @@ namespace Assets.Scripts.MyScripts
 
         public void InsertInTime(float time, GameplayObjectType type, float afterTime, LineChanceType line, float speed)
         {
-            float beforeIndex = 0;
+            float objectStartTime = 0;
             for (int i = 0; i < gameplayObjects.Count; i++)
             {
-                if (time >= beforeIndex && time <= beforeIndex + gameplayObjects[i].timeFromLastObject)
+                if (time >= objectStartTime && time <= objectStartTime + gameplayObjects[i].timeFromLastObject)
                 {
-                    InsertItem(i, type, time - beforeIndex, line, speed);
+                    InsertItem(i, type, time - objectStartTime, line, speed);
                     return;
                 }
-                beforeIndex += gameplayObjects[i].timeFromLastObject;
+                objectStartTime += gameplayObjects[i].timeFromLastObject;
             }
         }
 
@@ -470,15 +469,15 @@ namespace Assets.Scripts.MyScripts
         }
         public void InsertInTime(float time, GameplayObjectType type, float afterTime, int lineIndex, float speed)
         {
-            float beforeIndex = 0;
+            float objectStartTime = 0;
             for (int i = 0; i < gameplayObjects.Count; i++)
             {
-                if (time >= beforeIndex && time <= beforeIndex + gameplayObjects[i].timeFromLastObject)
+                if (time >= objectStartTime && time <= objectStartTime + gameplayObjects[i].timeFromLastObject)
                 {
-                    InsertItem(i, type, time - beforeIndex, lineIndex, speed);
+                    InsertItem(i, type, time - objectStartTime, lineIndex, speed);
                     return;
                 }
-                beforeIndex += gameplayObjects[i].timeFromLastObject;
+                objectStartTime += gameplayObjects[i].timeFromLastObject;
             }
         }
 
@@ -573,7 +572,7 @@ namespace Assets.Scripts.MyScripts
         public void AddPackage(int level, float beforeTime, float kTime)
         {
             int targetLevelIndex = levelIndex * 10 + waveIndex;
-            float progress = (float)targetLevelIndex / (float)50;
+            float progress = (float)targetLevelIndex / 50;
             if (gameplayObjects.Count == 0 || beforeTime == 0)
             {
                 beforeTime = 0;
@@ -1007,7 +1006,7 @@ namespace Assets.Scripts.MyScripts
         public void AddPackage(int level, int index)
         {
             int targetLevelIndex = levelIndex * 10 + waveIndex;
-            float progress = (float)targetLevelIndex / (float)50;
+            float progress = (float)targetLevelIndex / 50;
             float beforeTime = 0.1f;
             if (gameplayObjects.Count == 0 || beforeTime == 0)
             {
@@ -1579,7 +1578,7 @@ namespace Assets.Scripts.MyScripts
         public void AddCandyPackage(int level, float beforeTime, float kTime)
         {
             int targetLevelIndex = levelIndex * 10 + waveIndex;
-            float progress = (float)targetLevelIndex / (float)50;
+            float progress = (float)targetLevelIndex / 50;
             if (gameplayObjects.Count == 0 || beforeTime == 0)
             {
                 beforeTime = 0;
@@ -1693,9 +1692,9 @@ namespace Assets.Scripts.MyScripts
 
         public bool HasThisType(GameplayObjectType targetType)
         {
-            foreach (var obj in gameplayObjects)
+            foreach (var gameplayObject in gameplayObjects)
             {
-                if (obj.type == targetType)
+                if (gameplayObject.type == targetType)
                 {
                     return true;
                 }
@@ -1716,7 +1715,7 @@ namespace Assets.Scripts.MyScripts
             int fullPointsToStars = 0;
             if ((levelIndex * 10 + waveIndex) > SettingsLevels.Main.ComboIntroLevel)
             {
-                fullPointsToStars = (int)((float)maximumScore * starsPercent[2]);
+                fullPointsToStars = (int)(maximumScore * starsPercent[2]);
             }
             else
             {
@@ -1728,14 +1727,14 @@ namespace Assets.Scripts.MyScripts
             }
             else
             {
-                int twoStarPointsLess = (int)((float)maximumScore * starsPercent[1]);
+                int twoStarPointsLess = (int)(maximumScore * starsPercent[1]);
                 if (earnedPoints >= twoStarPointsLess)
                 {
                     return 2;
                 }
                 else
                 {
-                    int oneStarPointsLess = (int)((float)maximumScore * starsPercent[0]);
+                    int oneStarPointsLess = (int)(maximumScore * starsPercent[0]);
                     if (earnedPoints >= oneStarPointsLess)
                     {
                         return 1;
@@ -1748,23 +1747,23 @@ namespace Assets.Scripts.MyScripts
             }
         }
 
-        public int GetPointsOfStars(int p)
+        public int GetPointsOfStars(int stars)
         {
-            switch (p)
+            switch (stars)
             {
                 case 3:
                     if ((levelIndex * 10 + waveIndex) > SettingsLevels.Main.ComboIntroLevel)
                     {
-                        return (int)((float)maximumScore * starsPercent[2]);
+                        return (int)(maximumScore * starsPercent[2]);
                     }
                     else
                     {
                         return maximumScore;
                     }
                 case 2:
-                    return (int)((float)maximumScore * starsPercent[1]);
+                    return (int)(maximumScore * starsPercent[1]);
                 case 1:
-                    return (int)((float)maximumScore * starsPercent[0]);
+                    return (int)(maximumScore * starsPercent[0]);
                 default:
                     return (int)((float)maximumScore * 0);
             }
@@ -1832,7 +1831,7 @@ namespace Assets.Scripts.MyScripts
         {
             string starsKeyTime = "wts" + levelIndex + waveIndex;
             int gettedStarsTime = PlayerPrefs.GetInt(starsKeyTime, 0);
-            bestStars = (int)(gettedStarsTime / 1000);
+            bestStars = gettedStarsTime / 1000;
             bestTime = gettedStarsTime % 1000;
             bestPoints = PlayerPrefs.GetInt("wp" + levelIndex + waveIndex, 0);
         }
