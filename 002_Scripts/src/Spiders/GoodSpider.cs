@@ -685,7 +685,7 @@ public class GoodSpider : Spider
 
     protected override void ReachedEnd()
     {
-        if (GameController.Main.minigames.IsFinalMinigameRunning)
+        if (GameController.Main.minigames.IsFinalMinigameEnding)
         {
             return;
         }

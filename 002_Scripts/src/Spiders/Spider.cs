@@ -215,7 +215,7 @@ public abstract class Spider : MonoBehaviour {
 
 		//a touch event can be called multiple times in 1 time
 		//in order to disable we have to check the time
-		if(GameController.Main.minigames.IsFinalMinigameRunning || Gameplay.Main.ThingsTouched || DonotAcceptTap)
+		if(GameController.Main.minigames.IsFinalMinigameEnding || Gameplay.Main.ThingsTouched || DonotAcceptTap)
 			return;
 
 		 if(ev == TouchColliderEvent.Touched || ev == TouchColliderEvent.Detouched){

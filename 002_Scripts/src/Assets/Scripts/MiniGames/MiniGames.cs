@@ -62,7 +62,7 @@ public  class MiniGames : MonoBehaviour
 		get { return IsActive && type==MiniGameType.InitTutorials;}
 	}
 
-	public bool IsFinalMinigameRunning {
+	public bool IsFinalMinigameEnding {
 		get { return IsActive && type == MiniGameType.Final && !miniGames[(int)MiniGameType.Final].ContinueMinigame; }
 	}
 

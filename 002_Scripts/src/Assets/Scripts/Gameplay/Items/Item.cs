@@ -82,7 +82,7 @@ public abstract class Item : MonoBehaviour {
 	public abstract void SetNewRandomSettings(int lineindex);
 
 	private void HittedN(TouchColliderEvent ev, TouchData t) {
-		if (GameController.Main.minigames.IsFinalMinigameRunning) return;
+		if (GameController.Main.minigames.IsFinalMinigameEnding) return;
 		if (!IsVulenrable) return;
 		if (GameController.Main.introducer.Introducing && !GameController.Main.introducer.Waiting && wasVulenrable) return;
 		if (!enabled) return;
