@@ -84,7 +84,7 @@ namespace Assets.Scripts.MyScripts
         {
             get
             {
-                return Mathf.Min(99.9f, ((float)goodSpidersPassed / (float)goodSpidersCount) * 100);
+                return Mathf.Min(99.9f, ((float)goodSpidersPassed / goodSpidersCount) * 100);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Assets.Scripts.MyScripts
         {
             get
             {
-                return ((float)goodSpidersPassed / (float)goodSpidersCount);
+                return ((float)goodSpidersPassed / goodSpidersCount);
             }
         }
 
@@ -1816,7 +1816,7 @@ namespace Assets.Scripts.MyScripts
         }
         public int GetScoreOfPercent(float percent)
         {
-            return (int)(percent * (float)maximumScore);
+            return (int)(percent * maximumScore);
         }
 
         #region HIGH SCORES
