@@ -71,20 +71,18 @@ public abstract class MiniGame : MonoBehaviour
 		}
 	}
 	
-	private Vector3 FaultHappednedFromFinish(int lineIndex)
+	private Vector3 FaultPosFromFinish(int lineIndex)
 	{
 		
 		Line line=GameController.Main.CurrentLevel.lines[lineIndex];
-		Vector3 pos=line.GetPointOnCirlceArea(line. FinishDegreeForItems);
-		return pos;
+		return line.GetPointOnCirlceArea(line. FinishDegreeForItems);
 	}
 	
-	private Vector3 FaultHappednedFromStart(int lineIndex)
+	private Vector3 FaultPosFromStart(int lineIndex)
 	{
 		
 		Line line=GameController.Main.CurrentLevel.lines[lineIndex];
-		Vector3 pos=line.GetPointOnCirlceArea(line. StartDegreeForItems);
-		return pos;
+		return line.GetPointOnCirlceArea(line. StartDegreeForItems);
 	}
 	
 	
@@ -123,15 +121,15 @@ public abstract class MiniGame : MonoBehaviour
 	public void Fault(int lineIndex,bool finish)
 	{
 		if(GameController.Main.minigames.CurrentMinigameType==MiniGameType.InitTutorials)
-			GameController.Main.minigames.tutorials.FalseSpiders(finish ? FaultHappednedFromFinish(lineIndex) : FaultHappednedFromStart(lineIndex));
+			GameController.Main.minigames.tutorials.FalseSpiders(finish ? FaultPosFromFinish(lineIndex) : FaultPosFromStart(lineIndex));
 		else
 		{
 			if(GameController.Main.minigames.CurrentMinigameType==MiniGameType.AllStars)
 			GameController.Main.minigames.starsMinigame.FalseNote();
 		if(finish)
-		FaultHappedned(FaultHappednedFromFinish(lineIndex));
+		FaultHappedned(FaultPosFromFinish(lineIndex));
 		else
-		FaultHappedned(FaultHappednedFromStart(lineIndex));
+		FaultHappedned(FaultPosFromStart(lineIndex));
 		}
 		
 	}
