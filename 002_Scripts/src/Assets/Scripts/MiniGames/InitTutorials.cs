@@ -31,7 +31,7 @@ public class InitTutorials : MiniGame
 	
 	private TutorialLockState lockState=TutorialLockState.AllLocked;
 	
-	private ActionSetting act;
+	private ActionSetting fadeSetting;
 	
 	public int ForbiddenLineIndex
 	{
@@ -45,7 +45,7 @@ public class InitTutorials : MiniGame
 	{
 		takeout=true;
 		LayerManager.SetLayer(Layers.Gameplay);
-		skipButtonSprite.animator.FadeTo(0,act);
+		skipButtonSprite.animator.FadeTo(0,fadeSetting);
 	}
 	
 	private void TakeOutFinished(object sender,AnimatorEvent ev)
@@ -63,7 +63,7 @@ public class InitTutorials : MiniGame
 	{
 		skipButtonTransform.position=new Vector3(GameController.Main.hud.webIconTransform.position.x+220,GameController.Main.hud.webIconTransform.position.y-30,skipButtonTransform.position.z);
 		takeout=false;
-		skipButtonSprite.animator.FadeTo(1,act);
+		skipButtonSprite.animator.FadeTo(1,fadeSetting);
 	}
 	
 	public void Skip()
@@ -102,7 +102,7 @@ public class InitTutorials : MiniGame
 		turnLines=new int[] {
 			2, 1,0};
 		skipButtonDefaultPos=skipButtonTransform.position;
-		act=new ActionSetting(1,1,false,EaseMode.CubicOut,AnimatorEndAct.Nothing,new Animator. HandleAnimatorEvent (TakeOutFinished));
+		fadeSetting=new ActionSetting(1,1,false,EaseMode.CubicOut,AnimatorEndAct.Nothing,new Animator. HandleAnimatorEvent (TakeOutFinished));
 	}
 	
 	private int flow;
