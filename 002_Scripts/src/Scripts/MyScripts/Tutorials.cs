@@ -55,7 +55,7 @@ public class Tutorials : MiniGame {
 		FinishMinigame ();
 	}
 		
-	void Hand () {
+	void ShowHand () {
 		hand.DrawLine (new Vector3(85,60,15), new Vector3(180,-60,15), true);	
 	}
 	
@@ -97,7 +97,7 @@ public class Tutorials : MiniGame {
 				minDeg = new float[]{ -70, -56, 0};
 				maxDeg = new float[]{ -50, -41, 0};
 				
-				Timer.Main.Set (1.0f, Hand);
+				Timer.Main.Set (1.0f, ShowHand);
 				break;			
 			case 5:
 				LayerManager.SetLayer (Layers.Baloon);
