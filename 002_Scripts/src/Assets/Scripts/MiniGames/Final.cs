@@ -82,9 +82,9 @@ public class Final : MiniGame {
                         lastSpiderReaveledOnLine[i] += Time.deltaTime;
 
                         if (lastSpiderReaveledOnLine[i] >= 0.3f) {
-                            BadSpiderType bs = (BadSpiderType) Random.Range(0, 3);
+                            BadSpiderType badSpiderType = (BadSpiderType) Random.Range(0, 3);
 
-                            Spider sp = SendBadSpider(bs, i);
+                            Spider sp = SendBadSpider(badSpiderType, i);
                             if (sp != null) {
                                 spiders.Add(sp);
                                 lastSpiderReaveledOnLine[i] = 0;
@@ -111,9 +111,9 @@ public class Final : MiniGame {
 
                 /* Send the good spider */
                 if (time >= .1f) {
-                    SpiderColor sp = (SpiderColor) goodSpiderTurn;
-                    GameplayFlow.Main.SendSpider(sp,
-                                                 GameController.Main.CurrentLevel.GetLineIndexOfColor(sp),
+                    SpiderColor color = (SpiderColor) goodSpiderTurn;
+                    GameplayFlow.Main.SendSpider(color,
+                                                 GameController.Main.CurrentLevel.GetLineIndexOfColor(color),
                                                  Random.Range(8f, 11f));
                     goodSpiderTurn++;
                     if (goodSpiderTurn == 3) {
@@ -123,10 +123,10 @@ public class Final : MiniGame {
                 }
 
                 if (candyTime >= 2.3f) {
-                    SpiderColor sp = (SpiderColor) Random.Range(0, 3);
+                    SpiderColor color = (SpiderColor) Random.Range(0, 3);
                     GameplayFlow.Main.SendCandy(
-                        sp,
-                        GameController.Main.CurrentLevel.GetLineIndexOfColor(sp),
+                        color,
+                        GameController.Main.CurrentLevel.GetLineIndexOfColor(color),
                         Random.Range(0, 3));
                     candyTime = 0;
                 }
