@@ -153,13 +153,13 @@ public class AllStars : MiniGame
             }
         }
 
-        firstPos = new Vector3(0, 1000, songNameTextTransform.position.z);;
-        delayPos = new Vector3(0, 0, songNameTextTransform.position.z);;
-        finalPos = new Vector3(0, -1000, songNameTextTransform.position.z);;
+        firstPos = new Vector3(0, 1000, songNameTextTransform.position.z);
+        delayPos = new Vector3(0, 0, songNameTextTransform.position.z);
+        finalPos = new Vector3(0, -1000, songNameTextTransform.position.z);
 
         settings = new ActionSetting(1,
                         end: AnimatorEndAct.Nothing,
-                        ev: SongNameIsInScebe);
+                        ev: SongNameIsInScene);
         enabled = false;
     }
 
@@ -216,7 +216,7 @@ public class AllStars : MiniGame
 
     private float delay = 0.45f;
 
-    private void SongNameIsInScebe(System.Object sender, AnimatorEvent ev)
+    private void SongNameIsInScene(System.Object sender, AnimatorEvent ev)
     {
         if (ev == AnimatorEvent.Ended)
         {
