@@ -5,8 +5,8 @@ public class Tutorials : MiniGame {
 	public Hand hand;
 	public HelpSpider helpSpider;	
 	
-	SpiderColor[] c ;
-	int[] l;
+	SpiderColor[] turnColors ;
+	int[] turnLines;
 	int turn;		
 	int flow;
 		
@@ -43,8 +43,8 @@ public class Tutorials : MiniGame {
 	}	
 	
 	public override void Start () {
-		c = new SpiderColor[] { SpiderColor.Blue , SpiderColor.Red , SpiderColor.Yellow };
-		l = new int[] { 2, 1, 0 };
+		turnColors = new SpiderColor[] { SpiderColor.Blue , SpiderColor.Red , SpiderColor.Yellow };
+		turnLines = new int[] { 2, 1, 0 };
 	}
 
 	public void Skip () {	
@@ -55,7 +55,7 @@ public class Tutorials : MiniGame {
 		FinishMinigame ();
 	}
 		
-	void Hand () {
+	void ShowHand () {
 		hand.DrawLine (new Vector3(85,60,15), new Vector3(180,-60,15), true);	
 	}
 	
@@ -97,7 +97,7 @@ public class Tutorials : MiniGame {
 				minDeg = new float[]{ -70, -56, 0};
 				maxDeg = new float[]{ -50, -41, 0};
 				
-				Timer.Main.Set (1.0f, Hand);
+				Timer.Main.Set (1.0f, ShowHand);
 				break;			
 			case 5:
 				LayerManager.SetLayer (Layers.Baloon);
@@ -130,7 +130,7 @@ public class Tutorials : MiniGame {
 				
 				desiredPoints = 300;
 				lockState = TutorialLockState.SpeedEffectAllowed;
-				Transform s = GameplayFlow.Main.SendSpider (c[turn], l[turn], 3.0f);				
+				Transform s = GameplayFlow.Main.SendSpider (turnColors[turn], turnLines[turn], 3.0f);				
 				hand.FollowAndTap (s);
 				break;			
 			case 15:				
@@ -267,7 +267,7 @@ public class Tutorials : MiniGame {
 				if (turn == 3)
 					turn = 0;
 				
-				Transform s = GameplayFlow.Main.SendSpider (c[turn], l[turn], 3.0f);
+				Transform s = GameplayFlow.Main.SendSpider (turnColors[turn], turnLines[turn], 3.0f);
 				hand.FollowAndTap (s);
 			}
 			else if (flow == 13) {

@@ -82,9 +82,9 @@ public class Final : MiniGame {
                         lastSpiderReaveledOnLine[i] += Time.deltaTime;
 
                         if (lastSpiderReaveledOnLine[i] >= 0.3f) {
-                            BadSpiderType bs = (BadSpiderType) Random.Range(0, 3);
+                            BadSpiderType badSpiderType = (BadSpiderType) Random.Range(0, 3);
 
-                            Spider sp = SendBadSpider(bs, i);
+                            Spider sp = SendBadSpider(badSpiderType, i);
                             if (sp != null) {
                                 spiders.Add(sp);
                                 lastSpiderReaveledOnLine[i] = 0;
@@ -92,7 +92,7 @@ public class Final : MiniGame {
                         }
                     }
                 } else {
-                    this.state = FinalMinigameState.BadSpiderRunningOut;
+                    state = FinalMinigameState.BadSpiderRunningOut;
                 }
                 break;
 
@@ -111,9 +111,9 @@ public class Final : MiniGame {
 
                 /* Send the good spider */
                 if (time >= .1f) {
-                    SpiderColor sp = (SpiderColor) goodSpiderTurn;
-                    GameplayFlow.Main.SendSpider(sp,
-                                                 GameController.Main.CurrentLevel.GetLineIndexOfColor(sp),
+                    SpiderColor color = (SpiderColor) goodSpiderTurn;
+                    GameplayFlow.Main.SendSpider(color,
+                                                 GameController.Main.CurrentLevel.GetLineIndexOfColor(color),
                                                  Random.Range(8f, 11f));
                     goodSpiderTurn++;
                     if (goodSpiderTurn == 3) {
@@ -123,10 +123,10 @@ public class Final : MiniGame {
                 }
 
                 if (candyTime >= 2.3f) {
-                    SpiderColor sp = (SpiderColor) Random.Range(0, 3);
+                    SpiderColor color = (SpiderColor) Random.Range(0, 3);
                     GameplayFlow.Main.SendCandy(
-                        sp,
-                        GameController.Main.CurrentLevel.GetLineIndexOfColor(sp),
+                        color,
+                        GameController.Main.CurrentLevel.GetLineIndexOfColor(color),
                         Random.Range(0, 3));
                     candyTime = 0;
                 }
@@ -165,7 +165,7 @@ public class Final : MiniGame {
     /// Control the final minimgame if the screen is dark
     /// </summary>
     private void ScreenIsDark() {
-        if (this.enabled) {
+        if (enabled) {
             LeaderboardManager.main.ReportElement(
                 LeaderboardIDMap.GameFinish,
                 GameController.Main.TotalScores);
@@ -179,21 +179,21 @@ public class Final : MiniGame {
     }
 
     /// <summary>
-    /// Send the bad spider in x line
+    /// Send the bad spider in the given line
     /// </summary>
     /// <param name="type">spider type</param>
-    /// <param name="x">line x</param>
+    /// <param name="lineIndex">index of the line</param>
     /// <returns>returns the spider</returns>
-    private Spider SendBadSpider(BadSpiderType type, int x) {
+    private Spider SendBadSpider(BadSpiderType type, int lineIndex) {
         Spider spider = FirstAvailableBadSpider(type);
 
         if (spider != null) {
             if (type == BadSpiderType.Fast) {
-                float Speed = Random.Range(10, 12);
-                spider.SetNewRandomSettings(x, Speed);
+                float speed = Random.Range(10, 12);
+                spider.SetNewRandomSettings(lineIndex, speed);
             } else {
-                float Speed = Random.Range(6, 9);
-                spider.SetNewRandomSettings(x, Speed);
+                float speed = Random.Range(6, 9);
+                spider.SetNewRandomSettings(lineIndex, speed);
             }
         }
 
@@ -245,14 +245,14 @@ public class Final : MiniGame {
 
         state = FinalMinigameState.BadSpiderComming;
 
-        this.enabled = continueSpiders = true;
+        enabled = continueSpiders = true;
 
-        int Score = 0;
+        int score = 0;
         for (int i = 0; i < GameplayFlow.Main.waves.Length; i++) {
-            Score += GameplayFlow.Main.waves[i].BestPoints;
+            score += GameplayFlow.Main.waves[i].BestPoints;
         }
 
-        LeaderboardManager.main.ReportElement(LeaderboardIDMap.GameFinish, Score);
+        LeaderboardManager.main.ReportElement(LeaderboardIDMap.GameFinish, score);
     }
 
     /// <summary>
