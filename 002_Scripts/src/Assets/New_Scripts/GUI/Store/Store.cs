@@ -525,7 +525,7 @@ public class Store : MonoBehaviour {
     {
         if (e == TouchColliderEvent.Detouched)
         {
-            SharedManager.SoundManager.PlaySFXSound(32);
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
             CloseTablet();
             freeCoinsComming = false;
             SetScale(0, StoreState.IconsComming);
@@ -537,7 +537,7 @@ public class Store : MonoBehaviour {
     {
         if (e == TouchColliderEvent.Detouched)
         {
-            SharedManager.SoundManager.PlaySFXSound(32);
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
             CloseTablet();
             freeCoinsComming = true;
             SetScale(0, StoreState.FreeIconsComming);
@@ -549,7 +549,7 @@ public class Store : MonoBehaviour {
     {
         if (e == TouchColliderEvent.Detouched)
         {
-            SharedManager.SoundManager.PlaySFXSound(32);
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
             CloseTablet();
             SetScale(0, StoreState.DollarsGoing);
             State = StoreState.IconsGoing;
@@ -561,7 +561,7 @@ public class Store : MonoBehaviour {
     {
         if (e == TouchColliderEvent.Detouched)
         {
-            SharedManager.SoundManager.PlaySFXSound(32);
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
             GameController.Main.StoreClosed();
         }
     }
@@ -610,11 +610,11 @@ public class Store : MonoBehaviour {
         buying = false;
         SharedManager.SoundManager.PlaySFXSound(88);
         neonSprite.animator.MoveTo(inScenePos, settings);
-        int q = GameController.Main.CurrentLevel.IsClockwise ? -80 : 80;
+        int x = GameController.Main.CurrentLevel.IsClockwise ? -80 : 80;
         if (SharedManager.Device.iPadDevice)
-            mySprite.animator.MovePosTo(new Vector3(q, -340, myTransform.position.z), new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Enabled));
+            mySprite.animator.MovePosTo(new Vector3(x, -340, myTransform.position.z), new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Enabled));
         else
-            mySprite.animator.MovePosTo(new Vector3(q, -260, myTransform.position.z), new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Enabled));
+            mySprite.animator.MovePosTo(new Vector3(x, -260, myTransform.position.z), new ActionSetting(0.5f, 1, false, EaseMode.Linear, AnimatorEndAct.Nothing, Enabled));
     }
 
     void Enabled(object sender, AnimatorEvent ev)
@@ -638,12 +638,12 @@ public class Store : MonoBehaviour {
 
     void OpenTablet()
     {
-        bool b = (state == StoreState.DollarsComming) || (state == StoreState.FreeIconsComming);
-        backbutton.SetActiveRecursively(b);
-        buyMoreCoins.SetActiveRecursively(!b);
+        bool showBack = (state == StoreState.DollarsComming) || (state == StoreState.FreeIconsComming);
+        backbutton.SetActiveRecursively(showBack);
+        buyMoreCoins.SetActiveRecursively(!showBack);
         lastState = state;
         tabletSprite.animator.RotateZTo(380, new ActionSetting(0.5f, ev: CollidersEnabled));
-        if (b && (state != StoreState.FreeIconsComming) && freeCoinsTabletShouldCome)
+        if (showBack && (state != StoreState.FreeIconsComming) && freeCoinsTabletShouldCome)
             freeCoinsTabletSprite.animator.RotateZTo(340, new ActionSetting(0.5f));
     }
 
@@ -660,10 +660,10 @@ public class Store : MonoBehaviour {
     {
         if (ev == AnimatorEvent.Ended)
         {
-            bool b = (lastState == StoreState.DollarsComming) || (lastState == StoreState.FreeIconsComming);
-            backCollider.enabled = b;
-            freeCoinsCollider.enabled = b && (lastState != StoreState.FreeIconsComming) && freeCoinsTabletShouldCome;
-            iconColliders[5].enabled = !b;
+            bool showBack = (lastState == StoreState.DollarsComming) || (lastState == StoreState.FreeIconsComming);
+            backCollider.enabled = showBack;
+            freeCoinsCollider.enabled = showBack && (lastState != StoreState.FreeIconsComming) && freeCoinsTabletShouldCome;
+            iconColliders[5].enabled = !showBack;
         }
     }
 
@@ -715,15 +715,15 @@ public class Store : MonoBehaviour {
             case StoreState.FreeIconsComming:
                 time += Time.deltaTime;
                 flow = time / changingDuration;
-                float f2 = ease_flow(EaseMode.CubicInOut, flow);
-                if (f2 >= 1)
+                float eased = ease_flow(EaseMode.CubicInOut, flow);
+                if (eased >= 1)
                 {
                     LayerManager.SetLayer(Layers.Credits);
                     SetScale(1);
                     State = StoreState.Shopping;
                 }
                 else
-                    SetScale(f2);
+                    SetScale(eased);
                 break;
             case StoreState.IconsGoing:
             case StoreState.DollarsGoing:
@@ -768,8 +768,8 @@ public class Store : MonoBehaviour {
                 {
                     time += Time.deltaTime;
                     flow = time / changingDuration;
-                    int tmp = (int) (moneyAmount * flow);
-                    coinsNumber.text = "x " + (coins - tmp);
+                    int spent = (int) (moneyAmount * flow);
+                    coinsNumber.text = "x " + (coins - spent);
                     if (flow >= 1)
                     {
                         coins -= moneyAmount;
