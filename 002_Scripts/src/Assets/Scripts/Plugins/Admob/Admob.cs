@@ -66,9 +66,9 @@ public class AdmobBanner{
 				ScreenSize = new Vector2(320.0f, 480.0f); 
 			}
 			if(ls){
-				float iii = ScreenSize.x;
+				float width = ScreenSize.x;
 				ScreenSize.x = ScreenSize.y;
-				ScreenSize.y = iii;
+				ScreenSize.y = width;
 			}
 		}
 		else if(Application.platform == RuntimePlatform.Android)
@@ -425,15 +425,15 @@ public class AdmobAgent : GalvelioPlugin {
 				int evt     = hash.Contains("Event")       ? int.Parse(hash["Event"].ToString()) : 1;
 				
 				Debug.Log("Event: " + (AdmobBannerEvent)evt + " for banner: " + banner);
-				if(evt == 1){
+				if(evt == (int)AdmobBannerEvent.FaildReceiveAd){
 					string error 	= hash.Contains("Error")     ? hash["Error"].ToString(): "UNKNOWN";
 					StartCoroutine(waitAndRequestForNewAdvertise(banner, 20.0f));
 					iOS_AdmobBannerError (banner,error);
 				}else{
-					if(evt == 2)
+					if(evt == (int)AdmobBannerEvent.DidReceiveAd)
 					{
-						int width = int.Parse( ((Hashtable)hash)["BannerWidth"].ToString() );
-						int height = int.Parse( ((Hashtable)hash)["BannerHeight"].ToString() );
+						int width = int.Parse( hash["BannerWidth"].ToString() );
+						int height = int.Parse( hash["BannerHeight"].ToString() );
 						Debug.Log("Banner Received With Size: " + width + " : " + height);
 					}
 					iOS_AdmobBannerEvent(banner, evt);
