@@ -132,7 +132,7 @@ public class FacebookAgent : MonoBehaviour {
 	static void iOS_FacebookAgentEvent(int hid, int eid, string data)
 	{
 		if(	_reference.handles.ContainsKey(hid) ){
-			if(eid == 3){
+			if(eid == (int)FacebookAgentEvent.GrabbedUserInfo){
 				Hashtable hash = (Hashtable)MiniJSON.JsonDecode(data);
 				_reference.Name = hash.ContainsKey("name") ? hash["name"].ToString() : string.Empty;
 				_reference.Location = hash.ContainsKey("location") ? ((Hashtable)hash["location"])["name"].ToString() : string.Empty;
