@@ -26,7 +26,7 @@ public class _News : MonoBehaviour {
 
 	public void CheckForNews()
 	{
-		string LastNews =  PlayerPrefs.GetString(PPPLastNews,"2010-01-01 12:12:21");;
+		string LastNews =  PlayerPrefs.GetString(PPPLastNews,"2010-01-01 12:12:21");
 		URLConnection.main.RequestASyncData( "http://news.example/online_data/news.php?job=any&appid=" 
 		                                   + SharedManager.main.AppStoreID + "&news=" + LastNews + "&uid=" 
 		                                   + SystemInfo.deviceUniqueIdentifier ,
@@ -37,7 +37,7 @@ public class _News : MonoBehaviour {
 													Debug.Log("News Responde: " + data);
 													GotNews = data.StartsWith("yes");
 													if(GotNews){
-														int start = data.IndexOf("<latest>", 0) + "<latest>".Length + 1 - 1;
+														int start = data.IndexOf("<latest>", 0) + "<latest>".Length;
 														int end = data.IndexOf("</latest>", 0);
 														LatestAppNews = data.Substring(start, end - start);
 														Debug.Log ("Latest News Found On: " + LatestAppNews);
