@@ -146,9 +146,9 @@ public class EndWaveTablet : MonoBehaviour
 		}
 	}
 
-	public void GoOut(AfterTabletAction a)
+	public void GoOut(AfterTabletAction action)
 	{
-		afterAction = a;
+		afterAction = action;
 		enabled = isInPage = false;
 		LayerManager.SetLayer(Layers.None);
 
