@@ -41,7 +41,7 @@ public class Tablet : MonoBehaviour
 			new ActionSetting(0.6f, 1, false, EaseMode.CubicInOut, AnimatorEndAct.Nothing,
 			null));
 		
-		this.enabled = true;
+		enabled = true;
 	}
 	
 	void ItIsInPage(object sender, AnimatorEvent ev)
@@ -58,7 +58,7 @@ public class Tablet : MonoBehaviour
 		if (e == TouchColliderEvent.Touched)
 		{
 			
-			SharedManager.SoundManager.PlaySFXSound(32);
+			SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
 			GoOut();
 		}
 	}
