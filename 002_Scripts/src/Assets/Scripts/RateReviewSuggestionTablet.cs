@@ -10,16 +10,16 @@ public class RateReviewSuggestionTablet : Tablet
 
 	void Start()
 	{
-		SharedManager.TouchManager.OverWriteColliderListener(buy, buyBurronCollider);
+		SharedManager.TouchManager.OverWriteColliderListener(rate, buyBurronCollider);
 		SharedManager.TouchManager.OverWriteColliderListener(no, noButtonCollider);
 
-		TabletComeIn += EndOfLiteVersionTablet_TabletComeIn;
-		TabletGoOut += EndOfLiteVersionTablet_TabletGoOut;
+		TabletComeIn += RateReviewSuggestionTablet_TabletComeIn;
+		TabletGoOut += RateReviewSuggestionTablet_TabletGoOut;
 
 		base.Start();
 	}
 
-	void EndOfLiteVersionTablet_TabletComeIn()
+	void RateReviewSuggestionTablet_TabletComeIn()
 	{
 		rateReviewClicked = false;
 	}
@@ -41,7 +41,7 @@ public class RateReviewSuggestionTablet : Tablet
 	}
 
 	private bool rateReviewClicked;
-	void EndOfLiteVersionTablet_TabletGoOut()
+	void RateReviewSuggestionTablet_TabletGoOut()
 	{
 		if (rateReviewClicked)
 			GameController.Main.RateTouched();
@@ -53,7 +53,7 @@ public class RateReviewSuggestionTablet : Tablet
 	{
 		if (e == TouchColliderEvent.Detouched)
 		{
-			SharedManager.SoundManager.PlaySFXSound(32);
+			SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
 
 			rateReviewClicked = false;
 
@@ -61,11 +61,11 @@ public class RateReviewSuggestionTablet : Tablet
 		}
 	}
 
-	void buy(TouchColliderEvent e, TouchData t)
+	void rate(TouchColliderEvent e, TouchData t)
 	{
 		if (e == TouchColliderEvent.Detouched)
 		{
-			SharedManager.SoundManager.PlaySFXSound(32);
+			SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
 
 			rateReviewClicked = true;
 
