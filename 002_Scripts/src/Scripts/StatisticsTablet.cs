@@ -17,16 +17,16 @@ public class StatisticsTablet : Tablet
     public int PageIndex
     {
         get
-        { return this.pageIndex; }
+        { return pageIndex; }
         set
         {
-            this.pageIndex = value;
+            pageIndex = value;
             for (int i = 0; i < pages.Length; i++)
             {
-                pages[i].SetActiveRecursively(i == this.pageIndex);
+                pages[i].SetActiveRecursively(i == pageIndex);
             }
-            this.prevButton.SetActiveRecursively(this.pageIndex != 0);
-            this.nextButton.SetActiveRecursively(this.pageIndex != pages.Length - 1);
+            prevButton.SetActiveRecursively(pageIndex != 0);
+            nextButton.SetActiveRecursively(pageIndex != pages.Length - 1);
         }
     }
 
@@ -109,10 +109,10 @@ public class StatisticsTablet : Tablet
 
         if (seconds > 3600)
         {
-            int h = (int)seconds / (60 * 60);
-            if (h > 1)
+            int hours = (int)seconds / (60 * 60);
+            if (hours > 1)
             {
-                sb.AppendFormat("{0} hours", h);
+                sb.AppendFormat("{0} hours", hours);
             }
             else
             {
@@ -122,14 +122,14 @@ public class StatisticsTablet : Tablet
         }
         if (seconds > 60)
         {
-            int s = (int)seconds / (60);
+            int minutes = (int)seconds / (60);
             if (sb.Length > 0)
             {
                 sb.Append(" and ");
             }
-            if (s > 1)
+            if (minutes > 1)
             {
-                sb.AppendFormat("{0} minutes", s);
+                sb.AppendFormat("{0} minutes", minutes);
             }
             else
             {
@@ -160,8 +160,8 @@ public class StatisticsTablet : Tablet
     {
         if (e == TouchColliderEvent.Touched)
         {
-            SharedManager.SoundManager.PlaySFXSound(32);
-            this.PageIndex--;
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
+            PageIndex--;
         }
     }
 
@@ -169,8 +169,8 @@ public class StatisticsTablet : Tablet
     {
         if (e == TouchColliderEvent.Touched)
         {
-            SharedManager.SoundManager.PlaySFXSound(32);
-            this.PageIndex++;
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
+            PageIndex++;
         }
     }
 
@@ -178,7 +178,7 @@ public class StatisticsTablet : Tablet
     {
         if (e == TouchColliderEvent.Touched)
         {
-            SharedManager.SoundManager.PlaySFXSound(32);
+            SharedManager.SoundManager.PlaySFXSound(GameSoundIndexes.Active);
             GameController.Main.ShareStatsOnfacebook();
         }
     }
