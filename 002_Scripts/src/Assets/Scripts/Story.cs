@@ -37,9 +37,9 @@ public class Story : MonoBehaviour {
 		Vector3 center = new Vector3(0, 0, 0);
 		for (int i=0; i<5; i++)
 		{
-			Vector3 temp = inPos[i] - center;
-			temp.Normalize();
-			outPos[i] = framesTransforms[i].localPosition = new Vector3(temp.x * 1200, temp.y * 1200, (-i));
+			Vector3 direction = inPos[i] - center;
+			direction.Normalize();
+			outPos[i] = framesTransforms[i].localPosition = new Vector3(direction.x * 1200, direction.y * 1200, (-i));
 			framesTransforms[i].localRotation = Quaternion.AngleAxis(0, Vector3.forward);
 		}
 
@@ -334,7 +334,7 @@ public class Story : MonoBehaviour {
 	
 	void FinishStory()
 	{
-		this.enabled = false;
+		enabled = false;
 		
 		SharedManager.TouchManager.OnScreenTouchEvent -= new FingerManager.handleTouchEvent(TouchManager_OnScreenTouchEvent);
 		if (GameController.Main.StoryTelling)
