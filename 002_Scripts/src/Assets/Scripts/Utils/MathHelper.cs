@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts;
 
 namespace Assets.Scripts
 {
@@ -7,9 +6,7 @@ namespace Assets.Scripts
     {
         public static float Ease(float flow, EaseMode ActionEase)
         {
-            EaseMode Ease = ActionEase;
-
-            switch (Ease)
+            switch (ActionEase)
             {
                 case EaseMode.Linear:
                     return flow;
@@ -20,7 +17,7 @@ namespace Assets.Scripts
                 case EaseMode.CubicInOut:
                     if ((flow * 2) < 1)
                         return (flow * flow * flow * 4);
-                    return (((flow - 1) * (flow - 1) * (flow - 1)) * 8 + 1) / 2 + 0.5f; ;
+                    return (((flow - 1) * (flow - 1) * (flow - 1)) * 8 + 1) / 2 + 0.5f;
                 default:
                     break;
             }
