@@ -17,58 +17,58 @@ public class Layer : MonoBehaviour
 
 	private void Start()
 	{
-		this.myTransform = base.transform;
-		this.go = base.gameObject;
-		this.defaultPos = this.myTransform.position;
+		myTransform = transform;
+		go = gameObject;
+		defaultPos = myTransform.position;
 	}
 
 	public void Reset(float offset)
 	{
-		this.myTransform.position = new Vector3(this.defaultPos.x + offset * (1f - this.layerMoveAmount), this.defaultPos.y, this.defaultPos.z);
+		myTransform.position = new Vector3(defaultPos.x + offset * (1f - layerMoveAmount), defaultPos.y, defaultPos.z);
 	}
 
 	public void MoveLayer(float amount)
 	{
-		if (!this.ondefault)
+		if (!ondefault)
 		{
-			this.myTransform.Translate(amount * this.direction * this.distance * (1f - this.layerMoveAmount));
+			myTransform.Translate(amount * direction * distance * (1f - layerMoveAmount));
 			return;
 		}
-		this.myTransform.Translate(amount * this.direction * this.distance);
+		myTransform.Translate(amount * direction * distance);
 	}
 
 	public void SimpleMoveX(float amount)
 	{
-		this.myTransform.Translate(amount * this.layerMoveAmount * Vector3.right);
+		myTransform.Translate(amount * layerMoveAmount * Vector3.right);
 	}
 
 	public void SimpleMoveY(float amount)
 	{
-		this.myTransform.Translate(amount * this.layerMoveAmount * Vector3.down);
+		myTransform.Translate(amount * layerMoveAmount * Vector3.down);
 	}
 
 	public void SetDestination(Vector3 dir, float distanceToTarget)
 	{
-		this.distance = distanceToTarget;
-		this.direction = new Vector3(dir.x, dir.y * 0.3f, dir.z);
-		this.ondefault = false;
+		distance = distanceToTarget;
+		direction = new Vector3(dir.x, dir.y * 0.3f, dir.z);
+		ondefault = false;
 	}
 
 	public void SetDestinationOnDefault()
 	{
-		Vector3 vector = this.defaultPos - this.myTransform.position;
-		this.direction = vector.normalized;
-		this.distance = vector.magnitude;
-		this.ondefault = true;
+		Vector3 toDefault = defaultPos - myTransform.position;
+		direction = toDefault.normalized;
+		distance = toDefault.magnitude;
+		ondefault = true;
 	}
 
 	public void Disable()
 	{
-		this.go.SetActiveRecursively(false);
+		go.SetActiveRecursively(false);
 	}
 
 	public void Enable()
 	{
-		this.go.SetActiveRecursively(true);
+		go.SetActiveRecursively(true);
 	}
 }
