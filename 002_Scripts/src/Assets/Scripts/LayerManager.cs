@@ -7,13 +7,13 @@ public class LayerManager
 	{
 		get
 		{
-			return LayerManager.currnetLayer;
+			return currnetLayer;
 		}
 	}
 
 	public static void SetLayer(Layers layer)
 	{
-		LayerManager.currnetLayer = layer;
+		currnetLayer = layer;
 		SharedManager.TouchManager.TurnOffExcept(1 << LayerMask.NameToLayer(layer.ToString()));
 	}
 
