@@ -46,15 +46,15 @@ public class GUIHelper : MonoBehaviour
 
         if (GUI.Button(new Rect(300, 5, 30, 30), "Do"))
         {
-            int i = 0;
-            if (int.TryParse(text, out i))
+            int achievementId = 0;
+            if (int.TryParse(text, out achievementId))
             {
-                if (i > 24 || i < 0)
+                if (achievementId > 24 || achievementId < 0)
                     Debug.Log("Invalid Achivement");
                 else
                 {
                     text = string.Empty;
-                    GameController.Main.UnlockAchivement((AchievementIDs)i);
+                    GameController.Main.UnlockAchivement((AchievementIDs)achievementId);
                 }
             }
         }
