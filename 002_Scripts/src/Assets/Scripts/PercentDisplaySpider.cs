@@ -42,7 +42,7 @@ public class PercentDisplaySpider : MonoBehaviour
 		}
 	}
 
-	public int Dpercent
+	public int ClampedPercent
 	{
 		get
 		{
@@ -56,9 +56,9 @@ public class PercentDisplaySpider : MonoBehaviour
 
 		var setting = new ActionSetting(Settings.Main.DisplaySpidersTime, 1, false, EaseMode.CubicOut);
 
-		sprite.animator.MoveTo(new Vector3(myTransform.localPosition.x, -(everyMoveAmount * Dpercent) + defaultY, myTransform.localPosition.z), setting);
+		sprite.animator.MoveTo(new Vector3(myTransform.localPosition.x, -(everyMoveAmount * ClampedPercent) + defaultY, myTransform.localPosition.z), setting);
 
-		web.animator.ScaleTo(new Vector2(2, (everyMoveAmount * Dpercent) - defaultY + 16f), setting);
+		web.animator.ScaleTo(new Vector2(2, (everyMoveAmount * ClampedPercent) - defaultY + 16f), setting);
 	}
 
 	public void Change(int perc)
