@@ -384,9 +384,9 @@ public class Store : MonoBehaviour {
         GiveCoins(SettingsPrices.Main.RateAward);
     }
 
-    void GiveCoins(int coinsNumber)
+    void GiveCoins(int amount)
     {
-        coinsAmount = coinsNumber;
+        coinsAmount = amount;
         cTime = time = 0;
         actualPurchasing = false;
         coins = GameController.Main.GetCoins();
@@ -680,9 +680,9 @@ public class Store : MonoBehaviour {
                 if (cTime > 0.1f)
                 {
                     cTime = 0;
-                    var c = FirstAvailableCoin;
-                    if (c != null)
-                        c.Go(startCoinsMovePos, coinTransform.localPosition, 0.2f);
+                    var coin = FirstAvailableCoin;
+                    if (coin != null)
+                        coin.Go(startCoinsMovePos, coinTransform.localPosition, 0.2f);
                 }
                 if (actualPurchasing)
                 {
