@@ -36,12 +36,12 @@ public class AdmobBanner{
 		this.Position = position;
 		this.Magnet = BannerPositionMagnet.None;
 	}
-	public AdmobBanner(string name, string bannerid, AdmobBannerSize size, BannerPositionMagnet magent)
+	public AdmobBanner(string name, string bannerid, AdmobBannerSize size, BannerPositionMagnet magnet)
 	{
 		this.Name = name;
 		this.BannerID = bannerid;
 		this.Size = size;
-		this.Magnet = magent;
+		this.Magnet = magnet;
 	}
 
 
