@@ -28,10 +28,10 @@ public class FunnyCredits : MonoBehaviour
 	[ContextMenu("Add Line to credits")]
 	void AddLineToCredits()
 	{
-		string[] temp = new string[credits.Length];
-		credits.CopyTo(temp, 0);
+		string[] oldCredits = new string[credits.Length];
+		credits.CopyTo(oldCredits, 0);
 		credits = new string[credits.Length+1];
-		temp.CopyTo(credits, 1);
+		oldCredits.CopyTo(credits, 1);
 	}
 	
 	// Use this for initialization
